@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UUResources;
+
+public class MUStoryEventTradeBackGround : MUBaseCanvas
+{
+	[SerializeField]
+    private RawImage _bg;
+
+    public void AddRequests(List<IRequest> requests, string path)
+	{
+        if(path != string.Empty)
+        requests.Add( new Request<Texture>(path, result =>{
+			UUExt.SetActive(_bg, true);
+			_bg.texture = result.asset;
+		} ) );
+	}
+}

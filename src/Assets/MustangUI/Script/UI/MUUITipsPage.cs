@@ -1,0 +1,6 @@
+using MustangUI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MUUITipsPage : MUUIPagerPage {
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Projector))]
+public class MUACSOResetShadowShader : MonoBehaviour {
+
+    void Start()
+    {
+        GetComponent<Projector>().material.shader = MUShader.ProjectorMultiply;
+    }
+}

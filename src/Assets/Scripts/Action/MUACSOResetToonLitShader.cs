@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[RequireComponent(typeof(MeshRenderer))]
+public class MUACSOResetToonLitShader : MonoBehaviour
+{
+    void Start()
+    {
+        var renderer = GetComponent<MeshRenderer>();
+        renderer.material.shader = MUShader.ToonLit;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MUDCInheritingCreateResult : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public class MUMakeCostumeBackGround : MUBaseCanvas
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MUACStageItem : UUMonoBehaviour {
+
+  public virtual void Hit() { }
+}

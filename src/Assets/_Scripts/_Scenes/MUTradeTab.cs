@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MUTradeTab : MUUITabButtonBase {
+
+	public MUTradeData.DisplayType itemtype;
+}

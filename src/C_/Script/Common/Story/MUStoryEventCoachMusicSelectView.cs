@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UUResources;
+
+public class MUStoryEventCoachMusicSelectView : MUStoryEventCoachViewBase
+{
+}

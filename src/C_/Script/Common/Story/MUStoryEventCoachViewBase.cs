@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MUStoryEventCoachViewBase : MonoBehaviour
+{
+    public virtual void InitView()
+    {
+    }
+}

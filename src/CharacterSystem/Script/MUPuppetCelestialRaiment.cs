@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>天衣のクラス</summary>
+public class MUPuppetCelestialRaiment : MUPuppetAccessory
+{
+}

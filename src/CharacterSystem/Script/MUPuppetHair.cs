@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>髪のクラス</summary>
+public class MUPuppetHair : MUPuppetAccessory
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>帽子のクラス</summary>
+public class MUPuppetHat : MUPuppetAccessory
+{
+}

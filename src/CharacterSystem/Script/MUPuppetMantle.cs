@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>外套のクラス</summary>
+public class MUPuppetMantle : MUPuppetAccessory
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>リボンのクラス</summary>
+public class MUPuppetRibbon : MUPuppetAccessory
+{
+}

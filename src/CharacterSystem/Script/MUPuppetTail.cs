@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>尻尾のクラス</summary>
+public class MUPuppetTail : MUPuppetAccessory
+{
+}

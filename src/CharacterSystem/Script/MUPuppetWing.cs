@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>翼のクラス</summary>
+public class MUPuppetWing : MUPuppetAccessory
+{
+}

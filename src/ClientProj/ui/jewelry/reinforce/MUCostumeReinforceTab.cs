@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MUCostumeReinforceTab : MUUITabButtonBase {
+
+	public MUCostumeWindowInfo.CostumeType viewItemType;
+}

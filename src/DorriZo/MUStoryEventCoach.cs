@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+using uTools;
+using MU;
+using UU;
+using UU.JS;
+using UU.PlatformEvent;
+using UUResources;
+
+public class MUStoryEventCoach : MUScene {
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

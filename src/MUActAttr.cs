@@ -1,0 +1,10 @@
+using UnityEngine;
+
+// 色
+public enum MUActAttr : int {
+  None,
+  Red,
+  Yellow,
+  Green,
+  Length,
+}

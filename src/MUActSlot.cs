@@ -1,0 +1,11 @@
+using UnityEngine;
+
+// スロット
+public enum MUActSlot : int {
+  Unknown = 0,
+  Center,
+  Right,
+  Left,
+  Up,
+  Down,
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public delegate void MUButtonAction(MUIButton button);

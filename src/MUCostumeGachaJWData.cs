@@ -1,0 +1,10 @@
+namespace MUCostumeGachaJWData
+
+{
+    public enum GachaType
+    {
+        Costume,
+        Material,
+        Accessory,
+    }
+}

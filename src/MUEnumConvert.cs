@@ -1,0 +1,4 @@
+public enum EMOTION_TYPE {
+  TALK,
+  ANGER,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MUHelpDialogContent : MUDialogContent
+{
+    public MUHelpDialogContent()
+    {
+    }
+}

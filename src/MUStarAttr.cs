@@ -1,0 +1,6 @@
+public enum MUStarAttr : int {
+  None = 0, // 無し
+  Sora, // ソラ
+  Mizu, // ミズ
+  Hibiki, // ヒビキ
+}

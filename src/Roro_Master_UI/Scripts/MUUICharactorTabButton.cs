@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MUUICharactorTabButton : MUUITabButtonBase {
+
+    public MUChara.ID charactorID;
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MUUICharactorToggleGroup : MUUIToggleGroup {
+
+    public override void OnClickTabButtons(MUUITabButtonBase buton)
+    {
+        buton.ChangeToggle();
+        this.onClickTabButton.Invoke(buton);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MUTrainingAnimationEvent : MonoBehaviour
+{
+	public void OnfinishAnimation () {
+		GameObject.FindObjectOfType <MUTrainingScene>().OnFinishDialog();
+	}
+}

@@ -1,0 +1,7 @@
+public interface UUIAsyncHandle {
+	bool isCancel { get; } // キャンセルフラグ.
+}
+
+public interface UUIObject {
+	void Cleanup();
+}

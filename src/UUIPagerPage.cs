@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface UUUIIPagerPage {
+
+	Transform transform { get; }
+	Vector2 size { get; set; }
+}
