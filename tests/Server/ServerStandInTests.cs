@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using MUServerStandIn;
+using Xunit;
+
+/// <summary>The server stand-in's rules the start jobs rest on, through HTTP as the game sends it.</summary>
+public class ServerStandInTests : IDisposable
+{
+	readonly string _stateFile = Path.Combine(Path.GetTempPath(), "mu-server-" + Guid.NewGuid().ToString("N") + ".json");
+	readonly CookieContainer _cookies = new CookieContainer();
+	Server _server;
+	DateTime _now = new DateTime(2026, 4, 1, 10, 0, 0);
+
+	public ServerStandInTests()
+	{
+		Restart();
+	}
+
+	public void Dispose()
+	{
+		_server.Stop();
+		File.Delete(_stateFile);
+	}
+
+	void Restart()
+	{
+		if (_server != null) {
+			_server.Stop();
+		}
+		_server = Server.Start(Server.FreePort(), _stateFile);
+		_server.Clock = () => _now;
+	}
+
+	/// <summary>POSTs json to name as UUServerApi does (basic auth from GameSetting.json, session cookie kept); the envelope.</summary>
+	JsonObject Post(string name, string json)
+	{
+		using (var client = new HttpClient(new HttpClientHandler { CookieContainer = _cookies }, true)) {
+			var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + _server.Port + "/api/" + name) {
+				Content = new StringContent(json, Encoding.UTF8, "application/json"),
+			};
+			request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("mu:mu-stand-in")));
+			var response = client.Send(request);
+			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+			return JsonNode.Parse(response.Content.ReadAsStringAsync().Result).AsObject();
+		}
+	}
+
+	static int Code(JsonObject answer) { return (int)answer["code"]; }
+
+	[Fact]
+	public void NewDeviceIsCreatedThenLogsInWithItsNameAlsoInTheNextRun()
+	{
+		const string device = "{\"deviceId\":\"new-device\",\"os\":\"editor\"}";
+		var exists = Post("user/exists", device);
+		Assert.Equal(0, Code(exists));
+		Assert.False((bool)exists["data"]["exists"]);
+		var login = Post("login", "{\"deviceId\":\"new-device\"}");
+		Assert.Equal(204, Code(login));
+		Assert.Equal(1, (int)login["data"]["policyVersion"]);
+
+		Assert.Equal(0, Code(Post("user/create", "{\"deviceId\":\"new-device\",\"os\":\"editor\",\"playerName\":\"はじめ\",\"pnsToken\":\"\"}")));
+		Assert.True((bool)Post("user/exists", device)["data"]["exists"]);
+		login = Post("login", "{\"deviceId\":\"new-device\"}");
+		Assert.Equal(0, Code(login));
+		Assert.Equal("はじめ", (string)login["data"]["name"]);
+		Assert.Equal("はじめ", (string)Post("user/generalInfo", "{}")["data"]["name"]);
+		Assert.Equal("FirstBatchDownload", (string)Post("tutorial/check", "{}")["data"]["result"]["nowScene"]);
+
+		Restart();
+		login = Post("login", "{\"deviceId\":\"new-device\"}");
+		Assert.Equal(0, Code(login));
+		Assert.Equal("はじめ", (string)login["data"]["name"]);
+	}
+
+	[Theory]
+	[InlineData("")]
+	[InlineData("   ")]
+	[InlineData("運営です")]
+	[InlineData("とても長い名前のプレイヤー")]
+	public void CreateRefusesAnEmptyOrInvalidName(string name)
+	{
+		var create = Post("user/create", "{\"deviceId\":\"new-device\",\"os\":\"android\",\"playerName\":\"" + name + "\",\"pnsToken\":\"\"}");
+		Assert.Equal(402, Code(create));
+		Assert.Equal(204, Code(Post("login", "{\"deviceId\":\"new-device\"}")));
+	}
+
+	[Fact]
+	public void LoginBonusIsGivenOnTheFirstCallOfAServerDayOnly()
+	{
+		Assert.Equal(0, Code(Post("login", "{\"deviceId\":\"mu-standin-user-1\"}")));
+		int money = (int)Post("user/generalInfo", "{}")["data"]["money"];
+
+		var bonus = Post("loginbonus/get", "{}");
+		Assert.Equal(0, Code(bonus));
+		var today = bonus["data"]["loginBonus"][0]["today"];
+		Assert.Equal(4, (int)today["day"]);
+		Assert.Equal(money + 2000, (int)Post("user/generalInfo", "{}")["data"]["money"]);
+		Assert.Equal(800, Code(Post("loginbonus/get", "{}")));
+
+		Restart();
+		Assert.Equal(800, Code(Post("loginbonus/get", "{}")));
+		_now = _now.AddDays(1);
+		bonus = Post("loginbonus/get", "{}");
+		Assert.Equal(0, Code(bonus));
+		Assert.Equal(5, (int)bonus["data"]["loginBonus"][0]["today"]["day"]);
+	}
+}
