@@ -60,7 +60,7 @@ public class MUCostumeReinforceCostumeListWindow : MonoBehaviour {
 				Path.Combine("icon",GetResourceid(c)),
 				(result)=>{
 					
-					if (result.code == UUResources.ResultCode.SUCCESS)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						info.costumeIconImage = result.asset.ToSprite();
 					}

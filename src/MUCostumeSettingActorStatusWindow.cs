@@ -120,7 +120,7 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 		List<UUResources.IRequest> list = new List<UUResources.IRequest>();
 		list.Add((UUResources.IRequest)new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[0])), (UUResources.OnCompletion<Texture2D>)delegate(UUResources.Result<Texture2D> result)
 		{
-			if (result.code == UUResources.ResultCode.OK)
+			if (result.code == UUResources.ResultCode.Success)
 			{
 				Vector2 size = new Vector2((float)result.asset.width, (float)result.asset.height);
 				Sprite mainImage = Sprite.Create(result.asset, new Rect(Vector2.zero, size), Vector2.one / 2f);
@@ -133,7 +133,7 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 			_subicon.gameObject.SetActive(true);
 			list.Add((UUResources.IRequest)new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[1])), (UUResources.OnCompletion<Texture2D>)delegate(UUResources.Result<Texture2D> result)
 			{
-				if (result.code == UUResources.ResultCode.OK)
+				if (result.code == UUResources.ResultCode.Success)
 				{
 					Vector2 size2 = new Vector2((float)result.asset.width, (float)result.asset.height);
 					Sprite mainImage2 = Sprite.Create(result.asset, new Rect(Vector2.zero, size2), Vector2.one / 2f);

@@ -988,7 +988,7 @@ public class MUGameManager : MonoBehaviour
                 (UUResources.Result<UnityEngine.Object> result) =>
                 {
                     EndWWWProgress();
-                    if (result.code == UUResources.ResultCode.NoError) _advPlayer.AdventurePartStart(false);
+                    if (result.code == UUResources.ResultCode.Success) _advPlayer.AdventurePartStart(false);
                     if (loadCompletion != null) loadCompletion(result.code);
                 });
             return true;
@@ -1019,7 +1019,7 @@ public class MUGameManager : MonoBehaviour
             requests,
            (UUResources.ResultCode code) =>
            {
-               if (code != UUResources.ResultCode.NoError)
+               if (code != UUResources.ResultCode.Success)
                {
                    _advPlayer.DestroyManager();
                    _advPlayer = null;

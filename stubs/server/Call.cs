@@ -60,15 +60,18 @@ namespace MUServerStandIn
 		public readonly string Name;
 		public readonly State State;
 		public JsonObject Body;
+		/// <summary>This server's root URL as the game reached it, e.g. http://127.0.0.1:18080/ (for URLs the answer names).</summary>
+		public readonly string Origin;
 		readonly string _session;
 		internal bool changed;
 		internal string newSession;
 
-		internal Call(string name, State state, string session)
+		internal Call(string name, State state, string session, string origin)
 		{
 			Name = name;
 			State = state;
 			_session = session;
+			Origin = origin;
 		}
 
 		public DateTime Now { get { return State.Now; } }

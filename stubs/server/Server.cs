@@ -130,6 +130,10 @@ namespace MUServerStandIn
 			var request = context.Request;
 			var response = context.Response;
 			string path = request.Url.AbsolutePath;
+			if (request.HttpMethod == "GET" && path.StartsWith(Handlers.AssetBundle.FilesPath, StringComparison.Ordinal)) {
+				SendFile(response, path, Handlers.AssetBundle.PackFile(_state, path.Substring(Handlers.AssetBundle.FilesPath.Length)));
+				return;
+			}
 			if (request.HttpMethod != "POST") {
 				Close(response, 405);
 				return;
@@ -153,7 +157,7 @@ namespace MUServerStandIn
 				text = reader.ReadToEnd();
 			}
 			var cookie = request.Cookies[SessionCookie];
-			var call = new Call(name, _state, cookie != null ? cookie.Value : null);
+			var call = new Call(name, _state, cookie != null ? cookie.Value : null, "http://" + request.Url.Authority + "/");
 			Answer answer;
 			try {
 				call.Body = ParseBody(text);
@@ -199,6 +203,22 @@ namespace MUServerStandIn
 				throw new CallError(Codes.BadRequest, "the body is not a JSON object");
 			}
 			return body;
+		}
+
+		/// <summary>A file's bytes (GET, no auth: the game's WWW downloads them plainly), or 404 when bytes is null.</summary>
+		void SendFile(HttpListenerResponse response, string path, byte[] bytes)
+		{
+			if (bytes == null) {
+				Close(response, 404);
+				Write(path + " -> 404");
+				return;
+			}
+			response.StatusCode = 200;
+			response.ContentType = "application/octet-stream";
+			response.ContentLength64 = bytes.Length;
+			response.OutputStream.Write(bytes, 0, bytes.Length);
+			response.Close();
+			Write(path + " -> 200");
 		}
 
 		static void Close(HttpListenerResponse response, int status)

@@ -31,6 +31,9 @@ namespace MUServerStandIn
 		readonly HashSet<string> _mutable = new HashSet<string> { "users" };
 		readonly string _stateFile;
 
+		/// <summary>The seed folder (data/): asset bundle files are read from data/assetbundles/.</summary>
+		public string DataDir { get; private set; }
+
 		public Func<DateTime> Clock = () => DateTime.Now;
 
 		State(string stateFile)
@@ -40,7 +43,7 @@ namespace MUServerStandIn
 
 		public static State Load(string dataDir, string stateFile)
 		{
-			var state = new State(stateFile);
+			var state = new State(stateFile) { DataDir = dataDir };
 			foreach (var file in Directory.GetFiles(dataDir, "*.json").OrderBy(f => f, StringComparer.Ordinal)) {
 				state._root[Path.GetFileNameWithoutExtension(file)] = JsonNode.Parse(File.ReadAllText(file));
 			}

@@ -12,8 +12,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using uTools;
 using UU;
-using UU.Resources;
-using UU.Resources.Extension;
+using static UUResources;
 
 #endregion
 

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using uTools;
 
 using UU;
-using UU.Resources;
+using static UUResources;
 
 public class MUStoryEventRankingTopMenu : MUBaseCanvas
 {

@@ -50,7 +50,7 @@ public class MUStoryEventRankingUIMenu : MUBaseCanvas
         fadeImage.transform.SetAsLastSibling();
     }
 
-    public void AddResourcesRequests(List<UU.Resources.IRequest> requests)
+    public void AddResourcesRequests(List<UUResources.IRequest> requests)
     {
         _uiMenu.AddResourcesRequests(requests);
     }

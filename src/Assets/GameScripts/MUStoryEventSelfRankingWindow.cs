@@ -29,11 +29,11 @@ public class MUStoryEventSelfRankingWindow : MonoBehaviour
         return _icon.sprite;
     }
 
-    public void AddRequests(List<UU.Resources.IRequest> requests, string resourceName)
+    public void AddRequests(List<UUResources.IRequest> requests, string resourceName)
 	{
 		if (resourceName != string.Empty)
 		{
-			requests.Add(new UU.Resources.Request<Texture2D>("iconplain/" + resourceName,
+			requests.Add(new UUResources.Request<Texture2D>("iconplain/" + resourceName,
 				result =>
 				{
 					var texSize = new Vector2(result.asset.width, result.asset.height);

@@ -123,7 +123,7 @@ public partial class UUResources : UUMonoBehaviour
         public Result<NT> ConvertType<NT>()
             where NT : UnityEngine.Object
         {
-            return Result<NT>.NewWithAssets( _path, _code, (NT[])_assets, _isGroup );
+            return Result<NT>.NewWithAssets( _path, _code, _assets == null ? null : System.Array.ConvertAll( _assets, a => a as NT ), _isGroup );
         }
     };
 
@@ -841,15 +841,12 @@ public partial class UUResources : UUMonoBehaviour
                             downloadCrc = (uint)crc32.GetCrc32(new MemoryStream(bytes));
                         };
 
-                        var getCrc32AR = getCrc32.BeginInvoke((r) =>
-                        {
-                            
-                        }, null);
+                        var getCrc32AR = System.Threading.Tasks.Task.Run(getCrc32);
                         _Loop(() =>
                         {
                             if (getCrc32AR.IsCompleted)
                             {
-                                getCrc32.EndInvoke(getCrc32AR);
+                                getCrc32AR.Wait();
                                 getCrc32AR = null;
                                 getCrc32 = null;
 
@@ -1092,10 +1089,7 @@ public partial class UUResources : UUMonoBehaviour
             manifestData = ManifestData.NewWithBase64String<AssetBundleManifestData>(info.manifest);
         };
 
-        var parseAR = parseAction.BeginInvoke( (r) =>
-        {
-
-        }, null);
+        var parseAR = System.Threading.Tasks.Task.Run(parseAction);
 
         _Loop(() =>
         {
@@ -1478,10 +1472,7 @@ public partial class UUResources : UUMonoBehaviour
             currentVersion = ReadAssetBundleVersion(versionPath);
         };
 
-        var parseAR = parseAction.BeginInvoke((r) =>
-        {
-
-        }, null);
+        var parseAR = System.Threading.Tasks.Task.Run(parseAction);
 
         _Loop(() =>
         {
@@ -1564,10 +1555,7 @@ public partial class UUResources : UUMonoBehaviour
                                                                 false);
                                                         };
 
-                                                        var writeStringAR = writeString.BeginInvoke((r) =>
-                                                        {
-
-                                                        }, null);
+                                                        var writeStringAR = System.Threading.Tasks.Task.Run(writeString);
 
                                                         _Loop(() =>
                                                         {

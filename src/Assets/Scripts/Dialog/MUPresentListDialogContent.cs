@@ -60,7 +60,7 @@ public class MUPresentListDialogContent : MUDialogContent
                 requests.Add(new UUResources.Request<Texture2D>(
                  Path.Combine("icon", item.resourceId), (result) =>
                  {
-                     if (result.code == UU.Resources.ResultCode.Success)
+                     if (result.code == UUResources.ResultCode.Success)
                      {
                          var rect = new Vector2(result.asset.width, result.asset.height);
                          var sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, rect), Vector2.one / 2.0f);
@@ -130,7 +130,7 @@ public class MUPresentListDialogContent : MUDialogContent
                     requests.Add(new UUResources.Request<Texture2D>(
                      Path.Combine("icon", item.resourceId), (result) =>
                      {
-                         if (result.code == UU.Resources.ResultCode.Success)
+                         if (result.code == UUResources.ResultCode.Success)
                          {
                              var rect = new Vector2(result.asset.width, result.asset.height);
                              var sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, rect), Vector2.one / 2.0f);

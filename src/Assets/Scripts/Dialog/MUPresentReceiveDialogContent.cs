@@ -28,7 +28,7 @@ public class MUPresentReceiveDialogContent : MUDialogContent
                 new UUResources.Request<Texture2D>(
                  System.IO.Path.Combine("icon", data.resourceId), (result) =>
                  {
-                     if (result.code == UU.Resources.ResultCode.Success)
+                     if (result.code == UUResources.ResultCode.Success)
                      {
                          var rect = new Vector2(result.asset.width, result.asset.height);
                          var sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, rect), Vector2.one / 2.0f);
@@ -67,7 +67,7 @@ public class MUPresentReceiveDialogContent : MUDialogContent
                 new UUResources.Request<Texture2D>(
                  System.IO.Path.Combine("icon", GetResourceid(data)), (result) =>
                  {
-                     if (result.code == UU.Resources.ResultCode.Success)
+                     if (result.code == UUResources.ResultCode.Success)
                      {
                          var rect = new Vector2(result.asset.width, result.asset.height);
                          var sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, rect), Vector2.one / 2.0f);

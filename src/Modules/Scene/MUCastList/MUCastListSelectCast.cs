@@ -322,7 +322,7 @@ public class MUCastListSelectCast : MUBaseCanvas {
     foreach(var p in resourceKeyList){
 
       requests.Add(new UUResources.Request<AudioClip>(Path.Combine("voice", p.ToLower()),(res) => {
-        if(res.code == UUResources.ResultCode.OK)
+        if(res.code == UUResources.ResultCode.Success)
         {
           _voiceDic[_currentid].Add(res.asset);
         }
@@ -331,7 +331,7 @@ public class MUCastListSelectCast : MUBaseCanvas {
 
     foreach(var da in _profileResourceDataList){
       requests.Add(new UUResources.Request<Texture2D>(Path.Combine("charaimage",da.mainImage),(res)=>{
-        if(res.code == UUResources.ResultCode.OK){
+        if(res.code == UUResources.ResultCode.Success){
           foreach(var d in _profileResourceDataList){
             if(d.mainImage == res.asset.name)
             {
@@ -345,7 +345,7 @@ public class MUCastListSelectCast : MUBaseCanvas {
       }));
 
       requests.Add(new UUResources.Request<Texture2D>(Path.Combine("charaimage",da.backImage),(res)=>{
-        if(res.code == UUResources.ResultCode.OK){
+        if(res.code == UUResources.ResultCode.Success){
           foreach(var d in _profileResourceDataList){
             if(d.backImage == res.asset.name)
             {
@@ -359,7 +359,7 @@ public class MUCastListSelectCast : MUBaseCanvas {
       }));
 
       requests.Add(new UUResources.Request<Texture2D>(Path.Combine("ui",da.namePlate),(res)=>{
-        if(res.code == UUResources.ResultCode.OK){
+        if(res.code == UUResources.ResultCode.Success){
           foreach(var d in _profileResourceDataList){
             if(d.namePlate == res.asset.name)
             {

@@ -23,7 +23,7 @@ public class MUCastSceneList : MonoBehaviour
 					"charaimage/castlist_actor_8800",
 					result =>
 					{
-						if (result.code == UUResources.Result<Texture2D>.Code.Success)
+						if (result.code == UUResources.ResultCode.Success)
 						{
 							var info = new MUCastListActorListItemView.ItemInfo(0, result.asset.ToSprite(), 8800, eventStoryData.unreadCount, true);
 							itemInfos.Add(info);
@@ -41,7 +41,7 @@ public class MUCastSceneList : MonoBehaviour
 						"charaimage/castlist_actor_"+ actorInfo.actorId,
 						result =>
 						{
-							if (result.code == UUResources.Result<Texture2D>.Code.Success)
+							if (result.code == UUResources.ResultCode.Success)
 							{
 								//Texture 2 DからSpriteに変更
 								var info = new MUCastListActorListItemView.ItemInfo(lamdaInfo.idx, result.asset.ToSprite(), lamdaInfo.actorId, lamdaInfo.unread, lamdaInfo.unlocked);

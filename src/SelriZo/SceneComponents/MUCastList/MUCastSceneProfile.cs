@@ -287,7 +287,7 @@ public class MUCastSceneProfile : MonoBehaviour
 		var resData = _profileResourceDataList.SafeGet(actorId - 1);
 		rl.Add(new UUResources.Request<Texture2D>(Path.Combine("charaimage", resData.mainImage), res =>
 		{
-			if (res.code == UUResources.Result<Texture2D>.Code.Success)
+			if (res.code == UUResources.ResultCode.Success)
 			{
 				resData.imageSprite = res.asset.ToSprite();
 			}
@@ -295,7 +295,7 @@ public class MUCastSceneProfile : MonoBehaviour
 
 		rl.Add(new UUResources.Request<Texture2D>(Path.Combine("charaimage", resData.backImage), res =>
 		{
-			if (res.code == UUResources.Result<Texture2D>.Code.Success)
+			if (res.code == UUResources.ResultCode.Success)
 			{
 				resData.backImageSprite = res.asset.ToSprite();
 			}
@@ -303,7 +303,7 @@ public class MUCastSceneProfile : MonoBehaviour
 
 		rl.Add(new UUResources.Request<Texture2D>(Path.Combine("ui", resData.namePlate), res =>
 		{
-			if (res.code == UUResources.Result<Texture2D>.Code.Success)
+			if (res.code == UUResources.ResultCode.Success)
 			{
 				resData.nameSprite = res.asset.ToSprite();
 			}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UU.UI;
 using UU.Scene;
 using UnityEngine;
-using UU.Resources;
+using static UUResources;
 using UU.UnityExtension;
 using UU.Animations;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using UU.UI;
 using UU.Beacon;
 using UU.Scene;
 using UnityEngine;
-using UU.Resources;
+using static UUResources;
 using UU.UnityExtension;
 using UU.Animations;
 using UnityEngine.UI;

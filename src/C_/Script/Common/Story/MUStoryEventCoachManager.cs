@@ -83,7 +83,7 @@ public class MUStoryEventCoachManager : MUScene
                 result =>
                 {
                     //ロードした情報の代入
-                    if (result.code == ResultCode.SUCCESS)
+                    if (result.code == ResultCode.Success)
                     {
                         StartCoroutine(SetActor2DAsset(result.asset));
                     }

@@ -10,7 +10,7 @@ public class MUAssetBundleInfos : JWData
 	const string PID_latestIncludeNumber = "latestIncludeNumber";
 	const string PID_list = "list"; 
 
-	AssetBundle.AssetBundleInfos _infos;
+	UU.AssetBundle.AssetBundleInfos _infos;
 
 	static int s_latestIncludeNumber = -1;
 	public static int latestIncludeNumber
@@ -20,7 +20,7 @@ public class MUAssetBundleInfos : JWData
 			if (s_latestIncludeNumber < 0)
 			{
 				string v;
-				if (FileUtility.ReadPersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, out v, AssetBundle.Config.EncryptStorage))
+				if (FileUtility.ReadPersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, out v, UU.AssetBundle.Config.EncryptStorage))
 				{
 					if (!int.TryParse(v, out s_latestIncludeNumber))
 						s_latestIncludeNumber = 0;
@@ -38,7 +38,7 @@ public class MUAssetBundleInfos : JWData
 	public static void RefreshLatestIncludeNumberFromStorage()
 	{
 		string v;
-		if (FileUtility.ReadPersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, out v, AssetBundle.Config.EncryptStorage))
+		if (FileUtility.ReadPersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, out v, UU.AssetBundle.Config.EncryptStorage))
 		{
 			if (!int.TryParse(v, out s_latestIncludeNumber))
 				s_latestIncludeNumber = 0;
@@ -52,10 +52,10 @@ public class MUAssetBundleInfos : JWData
 
 	static void WriteLatestIncludeNumber()
 	{
-		FileUtility.WritePersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, s_latestIncludeNumber.ToString(), AssetBundle.Config.EncryptStorage, false);
+		FileUtility.WritePersistentString(DeviceInfo.assetBundleDirectory, FID_latestIncludeNumber, s_latestIncludeNumber.ToString(), UU.AssetBundle.Config.EncryptStorage, false);
 	}
 
-	public AssetBundle.AssetBundleInfos infos{ get{ return _infos; } }
+	public UU.AssetBundle.AssetBundleInfos infos{ get{ return _infos; } }
 
 	protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 	{
@@ -73,7 +73,7 @@ public class MUAssetBundleInfos : JWData
 
 				if (_infos == null)
 				{
-					_infos = new AssetBundle.AssetBundleInfos();
+					_infos = new UU.AssetBundle.AssetBundleInfos();
 				}
 
 				foreach (var x in list)
@@ -82,7 +82,7 @@ public class MUAssetBundleInfos : JWData
 					if (ext != ".uupk")
 						continue;
 
-					AssetBundle.IAssetBundleInfo current;
+					UU.AssetBundle.IAssetBundleInfo current;
 					if (_infos.TryGetValue(x.category, x.name, out current))
 					{
 						var currentMU = current as Info;
@@ -119,11 +119,11 @@ public class MUAssetBundleInfos : JWData
 
 	public static void DeleteStorageImmediate()
 	{
-		FileUtility.DeletePersistentDirectory("AssetBundle", AssetBundle.Config.EncryptStorage);
+		FileUtility.DeletePersistentDirectory("AssetBundle", UU.AssetBundle.Config.EncryptStorage);
 		s_latestIncludeNumber = -1;
 	}
 
-	public class Info : JWData, AssetBundle.IAssetBundleInfo
+	public class Info : JWData, UU.AssetBundle.IAssetBundleInfo
 	{
 		string _category;
 
@@ -160,14 +160,14 @@ public class MUAssetBundleInfos : JWData
 		public string manifest{ get{ return _manifest; } }
 		public long size{ get{ return _size; } }
 
-		public AssetBundle.AssetBundlePack GetPack()
+		public UU.AssetBundle.AssetBundlePack GetPack()
 		{
-			return AssetBundle.ManifestData.NewWithBase64String<AssetBundle.AssetBundlePack>(_manifest);
+			return UU.AssetBundle.ManifestData.NewWithBase64String<UU.AssetBundle.AssetBundlePack>(_manifest);
 		}
 
 		public void UnpackManifest()
 		{
-			_manifest = AssetBundle.ManifestData.FromCompressedString(_manifest);
+			_manifest = UU.AssetBundle.ManifestData.FromCompressedString(_manifest);
 
 			_manifest = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(_manifest));
 		}
@@ -180,17 +180,17 @@ public class MUAssetBundleInfos : JWData
 
 			System.Action task = () => {
 				string json;
-				if (FileUtility.ReadString(storagePath, out json, AssetBundle.Config.EncryptStorage))
+				if (FileUtility.ReadString(storagePath, out json, UU.AssetBundle.Config.EncryptStorage))
 				{
 					result = CreateWithJsonString<Info>(json);
 				}
 			};
-			var token = task.BeginInvoke(ar => {}, null);
+			var token = System.Threading.Tasks.Task.Run(task);
 
 			UUExtEventDelegator.Loop(MUGameManager.instance, () => {
 				if (token.IsCompleted)
 				{
-					task.EndInvoke(token);
+					token.Wait();
 					token = null;
 					task = null;
 					completion(result);
@@ -203,7 +203,7 @@ public class MUAssetBundleInfos : JWData
 		public static Info LoadStorage(string groupName, string name)
 		{
 			string json;
-			if (FileUtility.ReadString(UUResources.GetAssetBundleStoragePath(groupName, name) + AssetBundle.Config.IndexExtension, out json, AssetBundle.Config.EncryptStorage))
+			if (FileUtility.ReadString(UUResources.GetAssetBundleStoragePath(groupName, name) + UU.AssetBundle.Config.IndexExtension, out json, UU.AssetBundle.Config.EncryptStorage))
 			{
 				return CreateWithJsonString<Info>(json);
 			}
@@ -216,7 +216,7 @@ public class MUAssetBundleInfos : JWData
 			path = System.IO.Path.Combine(DeviceInfo.assetBundleDirectory, path);
 
 			string json;
-			if (FileUtility.ReadString(path, out json, AssetBundle.Config.EncryptStorage))
+			if (FileUtility.ReadString(path, out json, UU.AssetBundle.Config.EncryptStorage))
 			{
 				return CreateWithJsonString<Info>(json);
 			}
@@ -236,7 +236,7 @@ public class MUAssetBundleInfos : JWData
 			if (proc.isReader)
 			{
 				string ext = System.IO.Path.GetExtension(_name);
-				if (ext == AssetBundle.Config.ManifestExtension)
+				if (ext == UU.AssetBundle.Config.ManifestExtension)
 				{
 					_name = System.IO.Path.GetFileNameWithoutExtension(_name);
 				}
@@ -257,13 +257,13 @@ public class MUAssetBundleInfos : JWData
 		public SaveInfo(Info info)
 		{
 			this.info = info;
-			this.isPack = System.IO.Path.GetExtension(info.name) == AssetBundle.Config.ManifestOrganizeFileExtension;
+			this.isPack = System.IO.Path.GetExtension(info.name) == UU.AssetBundle.Config.ManifestOrganizeFileExtension;
 		}
 
 		public bool Save()
 		{
 			string assetBundlePath = UUResources.GetAssetBundleStoragePath(info.groupName, info.name);
-			string indexPath = assetBundlePath + AssetBundle.Config.IndexExtension;
+			string indexPath = assetBundlePath + UU.AssetBundle.Config.IndexExtension;
 
 			if (System.IO.File.Exists(indexPath))
 			{
@@ -292,7 +292,7 @@ public class MUAssetBundleInfos : JWData
 				FileUtility.DeleteFile(assetBundlePath);
 			}
 
-			FileUtility.WriteString(indexPath, info.GetJson(), AssetBundle.Config.EncryptStorage, false);
+			FileUtility.WriteString(indexPath, info.GetJson(), UU.AssetBundle.Config.EncryptStorage, false);
 			return true;
 		}
 	}
@@ -301,7 +301,7 @@ public class MUAssetBundleInfos : JWData
 	{
 		private Info _info;
 
-		private AssetBundle.AssetBundlePack _pack;
+		private UU.AssetBundle.AssetBundlePack _pack;
 
 		public PackInfo(Info info_)
 		{
@@ -310,7 +310,7 @@ public class MUAssetBundleInfos : JWData
 		}
 
 		public Info info{ get{ return _info; } }
-		public AssetBundle.AssetBundlePack pack{ get{ return _pack; } }
+		public UU.AssetBundle.AssetBundlePack pack{ get{ return _pack; } }
 	}
 
 	private static System.Collections.IEnumerator DeleteStorage(UUIAsyncHandle handle, string[] directoryPaths, string[] filePaths, System.Action<bool> completion, System.Action<float> progress)
@@ -341,7 +341,7 @@ public class MUAssetBundleInfos : JWData
 			}
             
 		};
-		System.IAsyncResult token = task.BeginInvoke(ar => { }, null);
+		var token = System.Threading.Tasks.Task.Run(task);
 		
 		while (!token.IsCompleted)
 		{
@@ -350,7 +350,7 @@ public class MUAssetBundleInfos : JWData
 			yield return null;
 		}
 		
-		task.EndInvoke(token);
+		token.Wait();
 		token = null;
 		task = null;
 		
@@ -368,7 +368,7 @@ public class MUAssetBundleInfos : JWData
 
 		var handle = UUAsyncHandle.New();
 
-		string rootDir = FileUtility.GetPersistentFilePath(DeviceInfo.assetBundleDirectory, AssetBundle.Config.EncryptStorage);
+		string rootDir = FileUtility.GetPersistentFilePath(DeviceInfo.assetBundleDirectory, UU.AssetBundle.Config.EncryptStorage);
 
 		if (!System.IO.Directory.Exists(rootDir))
 		{
@@ -409,14 +409,14 @@ public class MUAssetBundleInfos : JWData
 			filePaths = System.IO.Directory.GetFiles(rootDir, "*", System.IO.SearchOption.AllDirectories);
 			directoryPaths = System.IO.Directory.GetDirectories(rootDir, "*", System.IO.SearchOption.AllDirectories);
 		};
-		System.IAsyncResult token = task.BeginInvoke(ar => { }, null);
+		var token = System.Threading.Tasks.Task.Run(task);
 		while (!token.IsCompleted)
 		{
 			idling();
 			yield return null;
 		}
 		
-		task.EndInvoke(token);
+		token.Wait();
 		token = null;
 		task = null;
 		
@@ -432,7 +432,7 @@ public class MUAssetBundleInfos : JWData
 		System.Action task = () => {
 			SaveStorage(handle, pv => progressValue = pv, r => result = r);
 		};
-		System.IAsyncResult token = task.BeginInvoke(ar => { }, null);
+		var token = System.Threading.Tasks.Task.Run(task);
 		
 		while (!token.IsCompleted)
 		{
@@ -440,7 +440,7 @@ public class MUAssetBundleInfos : JWData
 			yield return null;
 		}
 		
-		task.EndInvoke(token);
+		token.Wait();
 		token = null;
 		task = null;
 
@@ -472,7 +472,7 @@ public class MUAssetBundleInfos : JWData
 				if (saveInfo.isPack)
 				{
 					info.UnpackManifest();
-					var pack = AssetBundle.ManifestData.NewWithBase64String<AssetBundle.AssetBundlePack>(info.manifest);
+					var pack = UU.AssetBundle.ManifestData.NewWithBase64String<UU.AssetBundle.AssetBundlePack>(info.manifest);
 					foreach (var y in pack.assetBundleManifests)
 					{
 						var inner = new Info(info.groupName, y.assetBundleName, info.includeNumber, info.name, y.ToBase64String(), y.size);
@@ -520,11 +520,11 @@ public class MUAssetBundleInfos : JWData
 
 	public static System.Collections.IEnumerator GetNotDownloadedStorageInfos(UUIAsyncHandle handle, List<PackInfo> packInfos, System.Action<bool> completion, System.Action<float> progress)
 	{
-		string rootDir = FileUtility.GetPersistentFilePath(DeviceInfo.assetBundleDirectory, AssetBundle.Config.EncryptStorage);
+		string rootDir = FileUtility.GetPersistentFilePath(DeviceInfo.assetBundleDirectory, UU.AssetBundle.Config.EncryptStorage);
 		float progressValue = 0f;
 		
 		System.Action task = () => {
-			string[] allFile = System.IO.Directory.GetFiles(rootDir, "*" + AssetBundle.Config.ManifestOrganizeFileExtension + AssetBundle.Config.IndexExtension, System.IO.SearchOption.AllDirectories);
+			string[] allFile = System.IO.Directory.GetFiles(rootDir, "*" + UU.AssetBundle.Config.ManifestOrganizeFileExtension + UU.AssetBundle.Config.IndexExtension, System.IO.SearchOption.AllDirectories);
 			
 			int count = 0;
 			foreach (var path in allFile)
@@ -533,7 +533,7 @@ public class MUAssetBundleInfos : JWData
 					break;
 				
 				string json;
-				if (FileUtility.ReadString(path, out json, AssetBundle.Config.EncryptStorage))
+				if (FileUtility.ReadString(path, out json, UU.AssetBundle.Config.EncryptStorage))
 				{
 					var info = JWData.CreateWithJsonString<MUAssetBundleInfos.Info>(json);
 					if (info != null)
@@ -553,7 +553,7 @@ public class MUAssetBundleInfos : JWData
 				progressValue = (float)count / (float)allFile.Length;
 			}
 		};
-		System.IAsyncResult token = task.BeginInvoke(ar => { }, null);
+		var token = System.Threading.Tasks.Task.Run(task);
 		
 		while (!token.IsCompleted)
 		{
@@ -565,7 +565,7 @@ public class MUAssetBundleInfos : JWData
 			yield return null;
 		}
 		
-		task.EndInvoke(token);
+		token.Wait();
 		token = null;
 		task = null;
 		
