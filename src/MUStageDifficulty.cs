@@ -1,5 +1,4 @@
 using System;
-using ExtensionMethods;
 
 public static class MUStageDifficulty {
 	#region 定数

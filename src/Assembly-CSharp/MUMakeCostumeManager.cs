@@ -15,7 +15,6 @@ using UUResources;
 using UUServerApi;
 using Weltavan.ServerApi.SApis;
 
-using UREU;
 
 using UUShaders;
 public class MUMakeCostumeManager : MUScene {

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UU;
 using MU;
-using MU.Chara;
 
 public class MUStoryEventSelectCast : MUBaseCanvas {
 	[Serializable] 

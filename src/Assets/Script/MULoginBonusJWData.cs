@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UURuntimeUtility;
 using UULib;
 using UU;
-using Definitions;
 
 public class MULoginBonusJWData : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Definitions;
 using System;
 
 public class MULoginBonusScene : MUScene

@@ -9,8 +9,6 @@ using UUApplication.Ext;
 using Weltavan.ServerApi;
 using Weltavan.ServerApi.SApis;
 using MU;
-using MU.ResourcesRequests;
-using MUListViewController;
 
 
 public class MUFriendManager: MUScene {

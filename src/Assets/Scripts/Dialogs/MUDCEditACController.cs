@@ -2,7 +2,6 @@ using UnityEngine;
 using UU;
 using UU.JWData;
 using UnityEngine.UI;
-using LitJson;
 
 public class MUDCEditACController : MUDialogContent
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 
 public class MUDCInheritingData : MUDialogContent
 {

@@ -8,9 +8,7 @@ using uTools;
 using UU;
 using UU.Base;
 using UUResources;
-using MUBaucu;
 using Weltavan;
-using Titan;
 using Weltavan.ServerApi.SApis;
 using Weltavan.ServerApi.SApis.CostumeGacha;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UU;
 using UUTasks;
-using UniRx;
 
 public class MUWaitingRoomDialogs : MUDialogs {
 

@@ -1,4 +1,3 @@
-using Live2D.Cubism.Core;
 using uTools;
 using UnityEngine;
 

@@ -15,7 +15,6 @@ using Weltavan.ServerApi.SApis.Voice;
 using MUCastListJWData;
 using MUVoiceJWData;
 using MUItemData;
-using MUStoryItemData;
 
 public class MUCastScene : MUScene
 {

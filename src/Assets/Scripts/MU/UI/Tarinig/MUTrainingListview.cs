@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using GameDataDefine;
-using GcmDataDefine;
 using UU;
 using Weltavan.ServerApi.SApis.Costume;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using GcmDataDefine;
-using GameDataDefine;
 using Weltavan;
 
 public class MUTrainingPerformanceListItem : MUUIListItemView {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CommonLogic;
 using UU;
 using System.Collections.Generic;
 

@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CommonLogic;
 using UU;
-using Network.Data;
-using Network.Packet;
-using Constant;
 
 namespace MUSelectPerformanceJWData
 {

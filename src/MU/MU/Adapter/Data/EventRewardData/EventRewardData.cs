@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CommonLogic;
 using UU;
-using Network.Data;
-using Network.Packet;
-using Constant;
 
 namespace MUSelectPerformanceJWData
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XUnity;
 using UU;
 using UU.IO;
 

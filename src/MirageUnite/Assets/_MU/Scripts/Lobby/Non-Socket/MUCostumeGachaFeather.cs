@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MUUnityLibrary;
 
 public class MUCostumeGachaFeather : MonoBehaviour {
 	public Animator animator = null;

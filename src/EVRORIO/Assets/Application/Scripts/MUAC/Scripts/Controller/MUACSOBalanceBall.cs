@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SheetDataType;
 using Object = UnityEngine.Object;
 
 public class MUACSOBalanceBall : MUACStageElement

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SheetDataType;
 
 public class MUACSOCoin : MUACStageElement
 {
