@@ -1,6 +1,8 @@
 // A plain stand-in of Unity (headless): Animator, Animation, AudioSource, ParticleSystem: state only. An Animator goes
 // to the state that Play names, or that a trigger or parameter leads to where its scene/prefab list line says so
-// (`_animator:Trigger=State`, `_animator:Param(2)=State` for an int value); its StateMachineBehaviours hear OnStateEnter/OnStateExit; every state reports itself
+// (`_animator:Trigger=State`, `_animator:Param(2)=State` for an int value); an animation event (a clip calling a method
+// by name when it ends) fires in the next frame after its state is entered where the line names it
+// (`_animator:@State=Method`; for a legacy Animation, `_animation:@Clip=Method`, when the clip's length has passed); its StateMachineBehaviours hear OnStateEnter/OnStateExit; every state reports itself
 // finished (normalizedTime 1). An AudioSource plays until its clip's length has passed; nothing sounds.
 using System;
 using System.Collections;
@@ -140,6 +142,14 @@ namespace UnityEngine
 			_stateHash = hash;
 			var info = Info(name, hash);
 			foreach (var b in _behaviours.ToArray()) b.OnStateEnter(this, info, 0);
+			foreach (var method in Events(_transitions, "@" + name))
+				Engine.After(0f, () => { if (this != null && _stateHash == hash) gameObject.SendMessage(method); });
+		}
+
+		internal static IEnumerable<string> Events(List<string> facts, string key)
+		{
+			foreach (var t in facts)
+				if (t.StartsWith(key + "=")) yield return t.Substring(key.Length + 1);
 		}
 
 		AnimatorStateInfo Info(string name, int hash)
@@ -195,6 +205,7 @@ namespace UnityEngine
 	/// The legacy animation component: playing lasts the clip's length.
 	public sealed class Animation : Behaviour, IEnumerable
 	{
+		[SerializeField] internal List<string> _events = new List<string>();   // "@Clip=Method" from the list line
 		readonly List<AnimationState> _states = new List<AnimationState>();
 		string _playing;
 		float _endTime;
@@ -216,6 +227,9 @@ namespace UnityEngine
 			if (c == null) return false;
 			_playing = animation;
 			_endTime = Time.time + c.length;
+			var end = _endTime;
+			foreach (var method in Animator.Events(_events, "@" + animation))
+				Engine.After(c.length, () => { if (this != null && _playing == animation && _endTime == end) gameObject.SendMessage(method); });
 			return true;
 		}
 		public bool Play(string animation, PlayMode mode) { return Play(animation); }

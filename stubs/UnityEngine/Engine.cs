@@ -44,6 +44,7 @@ namespace UnityEngine
 			s_behaviours.Clear();
 			s_pendingDestroy.Clear();
 			s_coroutines.Clear();
+			s_timed.Clear();
 			s_building = 0;
 			s_inFrame = false;
 			s_phase = Phase.None;
@@ -74,6 +75,7 @@ namespace UnityEngine
 				RunStarts();
 				ForEachActive("Update");
 				RunCoroutines(Phase.Update);
+				RunTimed();
 				s_phase = Phase.Late;
 				RunStarts();
 				ForEachActive("LateUpdate");
@@ -91,6 +93,20 @@ namespace UnityEngine
 		}
 
 		static partial void BeginFrameSubsystems();
+
+		// animation events and the like: each runs in the Update phase of a later frame, once its time has come
+		static readonly List<Tuple<int, float, Action>> s_timed = new List<Tuple<int, float, Action>>();
+		internal static void After(float seconds, Action action) { s_timed.Add(Tuple.Create(Time.frameCount + 1, Time.time + seconds, action)); }
+		static void RunTimed()
+		{
+			foreach (var t in s_timed.ToArray())
+			{
+				if (t.Item1 > Time.frameCount || t.Item2 > Time.time) continue;
+				s_timed.Remove(t);
+				try { t.Item3(); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
 
 		// ---------------------------------------------------------------- registry
 
@@ -417,15 +433,19 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- types
 
-		/// A type by name (simple or full) from the game's assemblies, then this one.
-		public static Type FindType(string name)
+		/// A type by name: a full name in the game's assemblies or this one, else a simple name of a top-level type
+		/// (the game's first, then this one's, e.g. Button for UnityEngine.UI.Button).
+		internal static Type FindType(string name)
 		{
-			foreach (var a in s_assemblies.Concat(new[] { typeof(Engine).Assembly }))
+			var all = s_assemblies.Concat(new[] { typeof(Engine).Assembly }).ToArray();
+			foreach (var a in all)
 			{
 				var t = a.GetType(name);
 				if (t != null) return t;
-				foreach (var x in SafeTypes(a)) if (x.Name == name || x.FullName == name) return x;
 			}
+			foreach (var a in all)
+				foreach (var x in SafeTypes(a))
+					if (!x.IsNested && x.Name == name) return x;
 			return null;
 		}
 		static readonly Dictionary<Assembly, Type[]> s_types = new Dictionary<Assembly, Type[]>();

@@ -149,14 +149,15 @@ namespace UnityEngine.SceneManagement
 			return false;
 		}
 
-		static bool Unload(Scene scene)
+		static bool Unload(Scene scene) { return Unload(scene, true); }
+		static bool Unload(Scene scene, bool pickActive)
 		{
 			var d = scene.data;
 			if (d == null || !d.loaded || d.handle == s_dontDestroy) return false;
 			foreach (var root in scene.GetRootGameObjects()) Engine.DestroyNow(root);
 			d.loaded = false;
 			s_scenes.Remove(d);
-			if (s_active == d.handle)
+			if (s_active == d.handle && pickActive)
 			{
 				var next = s_scenes.FirstOrDefault(s => s.loaded && s.handle != s_dontDestroy);
 				s_active = next != null ? next.handle : NewScene("").handle;
@@ -168,7 +169,7 @@ namespace UnityEngine.SceneManagement
 		static void Load(string sceneName, LoadSceneMode mode, AsyncOperation op)
 		{
 			if (mode == LoadSceneMode.Single)
-				foreach (var d in s_scenes.Where(s => s.handle != s_dontDestroy).ToArray()) Unload(new Scene(d.handle));
+				foreach (var d in s_scenes.Where(s => s.handle != s_dontDestroy).ToArray()) Unload(new Scene(d.handle), false);
 			var data = NewScene(sceneName);
 			if (mode == LoadSceneMode.Single || Data(s_active) == null || Data(s_active).name == "") s_active = data.handle;
 			var line = Engine.SceneLine(sceneName);

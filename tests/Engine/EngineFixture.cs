@@ -3,13 +3,15 @@ using System.IO;
 using UnityEngine;
 
 /// Starts the engine stand-in with the game's assembly and a fresh data folder; resets it afterwards.
+/// With testLists, the scene and prefab lists come from tests/Engine/lists instead of stubs/UnityEngine.
 public abstract class EngineTest : IDisposable
 {
 	protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "mu-test-" + Guid.NewGuid().ToString("N"));
 
-	protected EngineTest()
+	protected EngineTest(bool testLists = false)
 	{
 		Engine.Log = TextWriter.Null;
+		if (testLists) Engine.ListFolder = Path.Combine(AppContext.BaseDirectory, "EngineLists");
 		Engine.Start(DataFolder, typeof(MUGesture).Assembly);
 	}
 
@@ -21,6 +23,7 @@ public abstract class EngineTest : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
+		Engine.ListFolder = AppContext.BaseDirectory;
 		try { Directory.Delete(DataFolder, true); } catch (IOException) { }
 	}
 }
