@@ -118,6 +118,8 @@ namespace UnityEngine
 		internal static void AddRoot(GameObject go) { if (!go._asset && !s_roots.Contains(go)) s_roots.Add(go); }
 		internal static void RemoveRoot(GameObject go) { s_roots.Remove(go); }
 		internal static IEnumerable<GameObject> Roots { get { return s_roots.Where(r => !r._destroyed).ToArray(); } }
+		/// The roots as drawn: the scenes' first, those kept across loads (the game manager's dialog layers) over them.
+		internal static IEnumerable<GameObject> DrawOrder() { return Roots.OrderBy(r => r.scene.name == "DontDestroyOnLoad" ? 1 : 0); }
 
 		/// Moves an object built as an asset (a prefab, a clone in the making) into the scene, or back.
 		internal static void SetAsset(GameObject go, bool asset)
@@ -157,19 +159,25 @@ namespace UnityEngine
 					foreach (var t in root.GetComponentsInChildren<Transform>(false)) yield return t.gameObject;
 		}
 
-		/// An active object by name, or by '/' path (matched against the end of its hierarchy path).
-		internal static GameObject FindActive(string nameOrPath)
+		/// An active object by name, or by '/' path (matched against the end of its hierarchy path; a leading '/'
+		/// anchors it at a root): the first in hierarchy order, or with last, the last (the one drawn on top).
+		internal static GameObject FindActive(string nameOrPath, bool last = false)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
 			var parts = nameOrPath.Trim('/').Split('/');
-			foreach (var root in Roots)
+			GameObject found = null;
+			foreach (var root in DrawOrder())
 				foreach (var t in root.GetComponentsInChildren<Transform>(false))
 				{
 					var x = t; int i = parts.Length - 1;
 					while (i >= 0 && x != null && x.name == parts[i]) { x = x._parent; i--; }
-					if (i < 0 && (!nameOrPath.StartsWith("/") || x == null)) return t.gameObject;
+					if (i < 0 && (!nameOrPath.StartsWith("/") || x == null))
+					{
+						if (!last) return t.gameObject;
+						found = t.gameObject;
+					}
 				}
-			return null;
+			return found;
 		}
 
 		// ---------------------------------------------------------------- components and messages

@@ -34,8 +34,9 @@ namespace UnityEngine
 		}
 
 		/// An active GameObject by name, or by a '/' path matched against the end of its hierarchy path
-		/// ("Title/_startButton", "/Title/_startButton" from a root).
-		public static GameObject Find(string nameOrPath) { return FindActive(nameOrPath); }
+		/// ("Title/_startButton", "/Title/_startButton" from a root); of several, the last in hierarchy order (the one
+		/// a UI draws on top, e.g. the newest dialog's).
+		public static GameObject Find(string nameOrPath) { return FindActive(nameOrPath, true); }
 
 		/// Types into an InputField (on the object or below it): sets its text, then fires its end-edit event.
 		public static bool Type(GameObject target, string text)
@@ -52,7 +53,7 @@ namespace UnityEngine
 		public static string Dump()
 		{
 			var sb = new StringBuilder();
-			foreach (var root in Roots.OrderBy(r => r.scene.name == "DontDestroyOnLoad" ? 1 : 0))
+			foreach (var root in DrawOrder())
 				if (root.activeInHierarchy) Dump(root.transform, 0, sb);
 			return sb.ToString();
 		}
