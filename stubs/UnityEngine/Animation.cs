@@ -39,9 +39,7 @@ namespace UnityEngine
 	public sealed class AnimationClip : Motion
 	{
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -52,11 +50,8 @@ namespace UnityEngine
 		internal float _length, _normalizedTime;
 		public int fullPathHash { get { return _fullPathHash; } }
 		public int shortNameHash { get { return _shortNameHash; } }
-		public int nameHash { get { return _fullPathHash; } }
 		public float normalizedTime { get { return _normalizedTime; } }
 		public float length { get { return _length; } }
-		public bool loop { get { return false; } }
-		public float speed { get { return 1f; } }
 		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == _fullPathHash || h == _shortNameHash; }
 	}
 
@@ -69,8 +64,6 @@ namespace UnityEngine
 		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
 	public sealed class Animator : Behaviour
 	{
@@ -84,10 +77,6 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
-		public int layerCount { get { return 1; } }
 
 		public static int StringToHash(string name)
 		{
@@ -117,8 +106,6 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { EnterState(NameOf(stateNameHash), stateNameHash); }
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName); }
-		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
 
 		string NameOf(int hash)
 		{
@@ -169,7 +156,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { _parameters[name] = true; Lead(name); }
 		public void SetTrigger(int id) { }
-		public void ResetTrigger(string name) { _parameters.Remove(name); }
 		public void SetBool(string name, bool value) { _parameters[name] = value; if (value) Lead(name); }
 		public void SetBool(int id, bool value) { }
 		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
@@ -181,10 +167,7 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return _parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(_state, _stateHash); }
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public bool IsInTransition(int layerIndex) { return false; }
 		public void Update(float deltaTime) { }
-		public void Rebind() { }
 	}
 
 	public sealed class AnimationState
@@ -196,8 +179,6 @@ namespace UnityEngine
 		public float normalizedTime { get; set; }
 		public float length { get { return clip == null ? 0f : clip.length; } }
 		public WrapMode wrapMode { get; set; }
-		public bool enabled { get; set; }
-		public float weight { get; set; }
 	}
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
@@ -211,13 +192,11 @@ namespace UnityEngine
 		float _endTime;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return _playing != null && (_endTime > Time.time || wrapMode == WrapMode.Loop); } }
 		public AnimationState this[string name] { get { return _states.Find(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return _states.GetEnumerator(); }
 		public void AddClip(AnimationClip clip, string newName) { _states.RemoveAll(s => s.name == newName); _states.Add(new AnimationState { name = newName, clip = clip }); }
-		public int GetClipCount() { return _states.Count; }
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation)
@@ -238,7 +217,6 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { return _playing == name && isPlaying; }
 		public void Stop() { _playing = null; }
 		public void Stop(string name) { if (_playing == name) _playing = null; }
-		public void Sample() { }
 	}
 
 	public sealed class AudioClip : Object
@@ -246,18 +224,10 @@ namespace UnityEngine
 		public float length { get; internal set; } = 1f;
 		public int samples { get { return (int)(length * frequency); } }
 		public int frequency { get; internal set; } = 44100;
-		public int channels { get; internal set; } = 2;
-		public bool LoadAudioData() { return true; }
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	/// Plays silently: isPlaying holds until the clip's length has passed (or for ever when looping).
@@ -272,8 +242,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool playOnAwake { get; set; } = true;
-		public float spatialBlend { get; set; }
-		public int priority { get; set; } = 128;
 		public bool isPlaying
 		{
 			get
@@ -299,8 +267,6 @@ namespace UnityEngine
 			set { if (clip != null) time = (float)value / clip.frequency; }
 		}
 		public void Play() { _playing = clip != null; _startTime = Time.time; _pausedAt = -1f; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); _startTime += delay; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { _playing = false; _pausedAt = -1f; }
@@ -337,8 +303,6 @@ namespace UnityEngine
 		internal Color _startColor = Color.white;
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get { return _startTime >= 0 && !_paused && (loop || Time.time - _startTime < duration); } }
-		public bool isPaused { get { return _paused; } }
-		public bool isStopped { get { return _startTime < 0; } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
@@ -357,8 +321,6 @@ namespace UnityEngine
 			if (_startTime >= 0) _paused = true;
 			if (withChildren) foreach (var c in Children()) c.Pause(false);
 		}
-		public void Clear() { }
-		public void Simulate(float t) { }
 		IEnumerable<ParticleSystem> Children()
 		{
 			foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this) yield return c;

@@ -41,26 +41,16 @@ namespace UnityEngine
 
 		public bool isDone { get { return _done; } }
 		public float progress { get { return _done ? 1f : _progress; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation
 		{
 			get { return _allow; }
 			set { _allow = value; }
 		}
-		public event Action<AsyncOperation> completed
-		{
-			add { if (_done) value(this); else _completed += value; }
-			remove { _completed -= value; }
-		}
-		Action<AsyncOperation> _completed;
 		internal void Complete()
 		{
 			if (_done) return;
 			_done = true;
 			_progress = 1f;
-			var c = _completed;
-			_completed = null;
-			if (c != null) c(this);
 		}
 		internal static T Done<T>(T op) where T : AsyncOperation { op.Complete(); return op; }
 	}
@@ -102,7 +92,6 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance) { return Engine.LoadAllAssets(path, systemTypeInstance); }
 		public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(new AsyncOperation()); }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	/// A bundle of placeholders: an asset by name is a listed prefab (prefabs.txt, by path or last segment), a data file,
@@ -113,7 +102,6 @@ namespace UnityEngine
 
 		public static AssetBundle LoadFromFile(string path) { return LoadFromFile(path, 0); }
 		public static AssetBundle LoadFromFile(string path, uint crc) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
-		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path, crc); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return LoadFromFileAsync(path, 0); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
 		{
@@ -131,8 +119,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public bool isStreamedSceneAssetBundle { get { return false; } }
-		public Object mainAsset { get { return null; } }
 		public bool Contains(string name) { return LoadAsset(name) != null; }
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
@@ -159,10 +145,8 @@ namespace UnityEngine
 		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
 		public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
 		public Object[] LoadAllAssets(Type type) { return _loaded.Select(n => LoadAsset(n, type)).Where(a => a != null).ToArray(); }
-		public AssetBundleRequest LoadAllAssetsAsync() { var r = new AssetBundleRequest { _assets = LoadAllAssets() }; Engine.CompleteNextFrame(r); return r; }
 		public string[] GetAllAssetNames() { return _loaded.ToArray(); }
 		public void Unload(bool unloadAllLoadedObjects) { _destroyed = true; }
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
 	}
 
 	public static partial class Engine

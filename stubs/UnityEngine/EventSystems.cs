@@ -8,8 +8,6 @@ using UnityEngine.UI;
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
@@ -17,8 +15,6 @@ namespace UnityEngine.EventSystems
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
@@ -33,10 +29,7 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 		protected virtual void OnRectTransformDimensionsChange() { }
-		protected virtual void OnBeforeTransformParentChanged() { }
-		protected virtual void OnTransformParentChanged() { }
 		protected virtual void OnCanvasGroupChanged() { }
-		public bool IsDestroyed() { return this == null; }
 	}
 
 	public abstract class AbstractEventData
@@ -61,19 +54,12 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public GameObject pointerEnter { get; set; }
-		public GameObject lastPress { get; private set; }
 		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public GameObject pointerPress
-		{
-			get { return m_PointerPress; }
-			set { if (m_PointerPress != value) { lastPress = m_PointerPress; m_PointerPress = value; } }
-		}
-		GameObject m_PointerPress;
+		public GameObject pointerPress { get; set; }
 		public bool eligibleForClick { get; set; }
 		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
@@ -81,14 +67,11 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition { get; set; }
 		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 		public Camera enterEventCamera { get; set; }
 		public Camera pressEventCamera { get; set; }
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
-		public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0; }
 	}
 
 	public class EventSystem : UIBehaviour
@@ -107,9 +90,6 @@ namespace UnityEngine.EventSystems
 			}
 			set { if (value != null) { s_systems.Remove(value); s_systems.Insert(0, value); } }
 		}
-		public int pixelDragThreshold { get; set; } = 5;
-		public bool sendNavigationEvents { get; set; } = true;
-		public GameObject firstSelectedGameObject { get; set; }
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 		public bool alreadySelecting { get; private set; }
 		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
@@ -125,15 +105,12 @@ namespace UnityEngine.EventSystems
 			}
 			finally { alreadySelecting = false; }
 		}
-		public bool IsPointerOverGameObject() { return Input.GetMouseButton(0); }
-		public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
 		protected override void OnEnable() { base.OnEnable(); if (!s_systems.Contains(this)) s_systems.Add(this); }
 		protected override void OnDisable() { s_systems.Remove(this); base.OnDisable(); }
 		internal static void ResetAll() { s_systems.Clear(); }
 	}
 
 	public abstract class BaseRaycaster : UIBehaviour { }
-	public class PhysicsRaycaster : BaseRaycaster { }
 }
 
 namespace UnityEngine

@@ -154,7 +154,6 @@ namespace UnityEngine
 	{
 		internal bool _awoken, _started, _enableCalled;
 
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -172,7 +171,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c._methodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public sealed class GameObject : Object
@@ -205,7 +203,6 @@ namespace UnityEngine
 		public string tag { get { return _tag; } set { _tag = value; } }
 		public bool CompareTag(string tag) { return _tag == tag; }
 		public Scene scene { get { return _transform.root.gameObject._scene; } }
-		public bool isStatic { get; set; }
 
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy
@@ -314,10 +311,8 @@ namespace UnityEngine
 
 		/// An active GameObject by name, or by '/' path ("Root/Child").
 		public static GameObject Find(string name) { return Engine.FindActive(name); }
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }
 
 namespace UnityEngine

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		internal virtual Vector3 localCenter { get { return Vector3.zero; } }
 		internal virtual Vector3 localSize { get { return Vector3.one; } }
 		public Bounds bounds
@@ -20,7 +19,6 @@ namespace UnityEngine
 				return new Bounds(transform.TransformPoint(localCenter), size);
 			}
 		}
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 	}
 
 	public class BoxCollider : Collider
@@ -29,13 +27,6 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 		internal override Vector3 localCenter { get { return center; } }
 		internal override Vector3 localSize { get { return size; } }
-	}
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		internal override Vector3 localCenter { get { return center; } }
-		internal override Vector3 localSize { get { return Vector3.one * radius * 2; } }
 	}
 	public class CapsuleCollider : Collider
 	{
@@ -46,16 +37,11 @@ namespace UnityEngine
 		internal override Vector3 localCenter { get { return center; } }
 		internal override Vector3 localSize { get { var v = Vector3.one * radius * 2; v[direction] = Math.Max(height, radius * 2); return v; } }
 	}
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-	}
 
 	public class Collider2D : Behaviour
 	{
 		internal virtual Vector2 localSize { get { return Vector2.one; } }
 		public Vector2 offset { get; set; }
-		public bool isTrigger { get; set; }
 		public Bounds bounds
 		{
 			get
@@ -67,11 +53,6 @@ namespace UnityEngine
 			}
 		}
 		public bool OverlapPoint(Vector2 point) { var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
-	}
-	public class BoxCollider2D : Collider2D
-	{
-		public Vector2 size { get; set; } = Vector2.one;
-		internal override Vector2 localSize { get { return size; } }
 	}
 	public class CircleCollider2D : Collider2D
 	{
@@ -95,23 +76,12 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
-	}
-	public class Rigidbody2D : Component
-	{
-		public Vector2 velocity { get; set; }
-		public bool isKinematic { get; set; }
-		public float gravityScale { get; set; } = 1f;
 	}
 
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody { get; set; }
 		public Vector3 connectedAnchor { get; set; }
-		public Vector3 anchor { get; set; }
 	}
 	public class ConfigurableJoint : Joint { }
 
@@ -120,7 +90,6 @@ namespace UnityEngine
 		internal Collider _collider;
 		public Collider collider { get { return _collider; } }
 		public Transform transform { get { return _collider == null ? null : _collider.transform; } }
-		public Rigidbody rigidbody { get { return _collider == null ? null : _collider.attachedRigidbody; } }
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
@@ -141,7 +110,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
@@ -162,7 +130,6 @@ namespace UnityEngine
 			}
 			return hit;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h); }
 
 		internal static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist)
 		{
@@ -211,11 +178,6 @@ namespace UnityEngine
 		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
 		{
 			return Cast(origin, radius, direction, distance, layerMask);
-		}
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
-		{
-			var all = Cast(origin, 0f, direction, distance, layerMask);
-			return all.Length > 0 ? all[0] : new RaycastHit2D();
 		}
 		static RaycastHit2D[] Cast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
 		{

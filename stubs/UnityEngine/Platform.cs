@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Write(null, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning", message); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args)); }
 		public static void LogError(object message) { Write("Error", message); }
 		public static void LogError(object message, Object context) { Write("Error", message); }
 		public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
@@ -32,15 +31,9 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
 		public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write("Assert", message); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 42 }
 
 	public static class Application
 	{
@@ -61,10 +54,7 @@ namespace UnityEngine
 		}
 
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		/// The game's build version (its assembly's version).
 		public static string version
 		{
@@ -79,11 +69,8 @@ namespace UnityEngine
 			}
 		}
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string persistentDataPath { get { return Path.Combine(dataFolder, "persistent"); } }
 		public static string temporaryCachePath { get { return Path.Combine(dataFolder, "cache"); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataFolder, "StreamingAssets"); } }
-		public static string dataPath { get { return dataFolder; } }
 		/// Prints the URL (no browser here).
 		public static void OpenURL(string url)
 		{
@@ -100,29 +87,19 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public struct Resolution
-	{
-		public int width, height, refreshRate;
-	}
-
 	/// A landscape phone screen of 1334x750.
 	public static class Screen
 	{
 		public static int width { get; internal set; } = 1334;
 		public static int height { get; internal set; } = 750;
-		public static float dpi { get { return 326f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static bool fullScreen { get; set; } = true;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
 	}
 
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
 	public static class SystemInfo
 	{
@@ -139,10 +116,7 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "MU headless player"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 	}
 
 	/// Key/value settings in <data folder>/PlayerPrefs.json, written on each change.
@@ -200,9 +174,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	/// The pointer as Engine.Click leaves it: button down in the frame after the click, up in the frame after that.
@@ -228,22 +200,18 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount == s_downFrame; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_upFrame; }
 		public static bool anyKeyDown { get { return GetMouseButtonDown(0); } }
-		public static bool anyKey { get { return GetMouseButton(0); } }
 		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonDown(0); }
 		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButton(0); }
-		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonUp(0); }
 		public static int touchCount { get { return GetMouseButton(0) || GetMouseButtonUp(0) ? 1 : 0; } }
 		public static Touch GetTouch(int index)
 		{
-			return new Touch { fingerId = 0, position = s_mousePosition, phase = GetMouseButtonUp(0) ? TouchPhase.Ended : TouchPhase.Began, tapCount = 1 };
+			return new Touch { fingerId = 0, position = s_mousePosition, phase = GetMouseButtonUp(0) ? TouchPhase.Ended : TouchPhase.Began };
 		}
-		public static bool multiTouchEnabled { get; set; }
 	}
 
 	public static class QualitySettings
 	{
 		public static int pixelLightCount { get; set; } = 4;
-		public static int vSyncCount { get; set; }
 	}
 
 	public static class ColorUtility
@@ -282,16 +250,6 @@ namespace UnityEngine
 			if (s.Length == 6) v = (v << 8) | 0xff;
 			color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
 			return true;
-		}
-		public static string ToHtmlStringRGB(Color color)
-		{
-			Color32 c = color;
-			return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-		}
-		public static string ToHtmlStringRGBA(Color color)
-		{
-			Color32 c = color;
-			return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
 		}
 	}
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
 		public virtual int width { get { return _width; } set { _width = value; } }
 		public virtual int height { get { return _height; } set { _height = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
@@ -32,21 +30,11 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 		/// A blank 100x100 texture standing for an art asset.
 		internal static Texture2D Placeholder(string name) { return new Texture2D(100, 100) { name = name }; }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.white)); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.black)); return t; } }
-		static Color[] Fill(int n, Color c) { var a = new Color[n]; for (int i = 0; i < n; i++) a[i] = c; return a; }
-		public Color GetPixel(int x, int y) { return _pixels[Math.Clamp(y, 0, _height - 1) * _width + Math.Clamp(x, 0, _width - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < _width && y < _height) _pixels[y * _width + x] = c; }
-		public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int width, int height) { _width = width; _height = height; _pixels = new Color[width * height]; return true; }
 		/// Keeps the bytes; the size stays a placeholder's (no image decoding here).
 		public bool LoadImage(byte[] data) { _encoded = data; return data != null && data.Length > 0; }
 		internal byte[] _encoded;
-		public byte[] EncodeToPNG() { return _encoded ?? new byte[0]; }
-		public void ReadPixels(Rect source, int destX, int destY) { }
 	}
 
 	public class RenderTexture : Texture
@@ -58,14 +46,6 @@ namespace UnityEngine
 		public bool isPowerOfTwo { get; set; }
 		public bool useMipMap { get; set; }
 		public bool generateMips { get; set; }
-		public int antiAliasing { get; set; } = 1;
-		public static RenderTexture active { get; set; }
-		public bool IsCreated() { return _created; }
-		bool _created;
-		public bool Create() { _created = true; return true; }
-		public void Release() { _created = false; }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public sealed class Sprite : Object
@@ -84,7 +64,6 @@ namespace UnityEngine
 		public Rect textureRect { get { return _rect; } }
 		public Vector2 pivot { get { return _pivot; } }
 		public float pixelsPerUnit { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(_rect.width / pixelsPerUnit, _rect.height / pixelsPerUnit, 0)); } }
 	}
 
 	public sealed class Shader : Object
@@ -105,21 +84,16 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public int renderQueue { get; set; } = 2000;
 		public Color GetColor(string name) { object v; return _properties.TryGetValue(name, out v) ? (Color)v : Color.white; }
 		public void SetColor(string name, Color value) { _properties[name] = value; }
 		public float GetFloat(string name) { object v; return _properties.TryGetValue(name, out v) ? (float)v : 0f; }
 		public void SetFloat(string name, float value) { _properties[name] = value; }
 		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetInt(string name, int value) { SetFloat(name, value); }
-		public Vector4 GetVector(string name) { object v; return _properties.TryGetValue(name, out v) ? (Vector4)v : Vector4.zero; }
-		public void SetVector(string name, Vector4 value) { _properties[name] = value; }
 		public Texture GetTexture(string name) { object v; return _properties.TryGetValue(name, out v) ? (Texture)v : null; }
 		public void SetTexture(string name, Texture value) { _properties[name] = value; }
 		public bool HasProperty(string name) { return _properties.ContainsKey(name); }
 		public bool SetPass(int pass) { return true; }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 
 	public sealed class Mesh : Object
@@ -127,19 +101,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount { get { return vertices.Length; } }
-		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; colors = new Color[0]; normals = new Vector3[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (var v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { }
 	}
 
 	public sealed class MeshFilter : Component
@@ -153,7 +115,6 @@ namespace UnityEngine
 		Material[] _materials = new Material[0];
 		bool _enabled = true;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }
 		public Material[] sharedMaterials { get { return _materials; } set { _materials = value ?? new Material[0]; } }
 		/// The renderer's own copy of its first material, made on first use as Unity does.
@@ -170,7 +131,6 @@ namespace UnityEngine
 		bool[] _instanced = new bool[1];
 		public Material[] materials { get { return _materials; } set { _materials = value ?? new Material[0]; _instanced = new bool[Math.Max(1, _materials.Length)]; } }
 		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
 		public bool receiveShadows { get; set; } = true;
 		public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
@@ -190,18 +150,12 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 	public class TrailRenderer : Renderer
 	{
-		public float time { get; set; } = 5f;
-		public void Clear() { }
 	}
-	public class LineRenderer : Renderer { }
 	public class ParticleSystemRenderer : Renderer { }
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	/// A camera that maps world to screen points one to one (no projection) and draws nothing.
 	public sealed class Camera : Behaviour
@@ -217,26 +171,19 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return s_cameras.FindAll(c => c != null && c.isActiveAndEnabled).ToArray(); } }
 		public float fieldOfView { get; set; } = 60f;
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; }
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
-		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		public void Render() { }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, transform.position.z), transform.forward); }
 		internal static void ResetAll() { s_cameras.Clear(); }
 	}
@@ -249,38 +196,26 @@ namespace UnityEngine
 	{
 		public Material material { get; set; }
 	}
-	public sealed class Light : Behaviour
-	{
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-	}
 
 	public sealed class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+		public const int TRIANGLE_STRIP = 5;
 		public static bool invertCulling { get; set; }
 		public static bool wireframe { get; set; }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
-		public static void Color(Color c) { }
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
 	}
 
 	public sealed class Gizmos
 	{
 		public static Color color { get; set; }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 
 	public class GUI
 	{
 		public static void Label(Rect position, string text) { }
-		public static Color color { get; set; } = Color.white;
 	}
 
 	public sealed class Font : Object
@@ -288,11 +223,8 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
-		public int fontSize { get { return 0; } }
-		public bool dynamic { get { return true; } }
 	}
 
-	public enum TextAlignment { Left, Center, Right }
 
 	public sealed class TextMesh : Component
 	{
@@ -301,7 +233,6 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 		public Font font { get; set; }
 		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -321,13 +252,6 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(layerName) || s_layers.Count >= 32) return -1;
 			s_layers.Add(layerName);
 			return s_layers.Count - 1;
-		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
 		}
 	}
 }

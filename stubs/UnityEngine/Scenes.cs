@@ -19,11 +19,8 @@ namespace UnityEngine.SceneManagement
 		internal SceneManager.SceneData data { get { return SceneManager.Data(m_Handle); } }
 		public int handle { get { return m_Handle; } }
 		public string name { get { var d = data; return d == null ? null : d.name; } }
-		public string path { get { var d = data; return d == null ? "" : "Assets/Scenes/" + d.name + ".unity"; } }
 		public bool isLoaded { get { var d = data; return d != null && d.loaded; } }
-		public int buildIndex { get { var d = data; return d == null ? -1 : Engine.SceneIndex(d.name); } }
 		public bool IsValid() { return data != null; }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 		public GameObject[] GetRootGameObjects()
 		{
 			var h = m_Handle;
@@ -51,9 +48,6 @@ namespace UnityEngine.SceneManagement
 		static int s_active;
 		static int s_dontDestroy;
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		internal static SceneData Data(int handle) { return s_scenes.FirstOrDefault(s => s.handle == handle); }
 
@@ -62,7 +56,6 @@ namespace UnityEngine.SceneManagement
 			s_scenes.Clear();
 			s_pending.Clear();
 			s_dontDestroy = 0;
-			sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
 			s_active = NewScene("").handle;
 		}
 		static SceneData NewScene(string name)
@@ -79,7 +72,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static int sceneCount { get { return s_scenes.Count(s => s.loaded && s.handle != s_dontDestroy); } }
-		public static int sceneCountInBuildSettings { get { return Engine.SceneNames.Count; } }
 		public static Scene GetActiveScene()
 		{
 			if (Data(s_active) == null) s_active = NewScene("").handle;
@@ -90,7 +82,6 @@ namespace UnityEngine.SceneManagement
 			if (!scene.isLoaded) return false;
 			var old = GetActiveScene();
 			s_active = scene.m_Handle;
-			if (activeSceneChanged != null) activeSceneChanged(old, scene);
 			return true;
 		}
 		public static Scene GetSceneByName(string name)
@@ -98,22 +89,14 @@ namespace UnityEngine.SceneManagement
 			var d = s_scenes.LastOrDefault(s => s.name == name && s.handle != s_dontDestroy);
 			return new Scene(d == null ? 0 : d.handle);
 		}
-		public static Scene GetSceneAt(int index)
-		{
-			var list = s_scenes.Where(s => s.loaded && s.handle != s_dontDestroy).ToList();
-			return new Scene(index >= 0 && index < list.Count ? list[index].handle : 0);
-		}
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(Engine.SceneNameAt(sceneBuildIndex), mode); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			if (!Known(sceneName)) return;
 			s_pending.Add(() => Load(sceneName, mode, null));
 		}
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(Engine.SceneNameAt(sceneBuildIndex), mode); }
 		/// Loads at the start of the next frame once allowSceneActivation is true (progress stays at 0.9 until then).
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -162,7 +145,6 @@ namespace UnityEngine.SceneManagement
 				var next = s_scenes.FirstOrDefault(s => s.loaded && s.handle != s_dontDestroy);
 				s_active = next != null ? next.handle : NewScene("").handle;
 			}
-			if (sceneUnloaded != null) sceneUnloaded(scene);
 			return true;
 		}
 
@@ -182,7 +164,6 @@ namespace UnityEngine.SceneManagement
 				Engine.SetAsset(root, false);
 			}
 			if (op != null) op.Complete();
-			if (sceneLoaded != null) sceneLoaded(new Scene(data.handle), mode);
 		}
 
 		/// Runs the loads and unloads asked for since the last frame.
@@ -244,10 +225,7 @@ namespace UnityEngine
 
 		static List<ListLine> SceneLines { get { return s_sceneLines ?? (s_sceneLines = ReadList("scenes.txt")); } }
 		static List<ListLine> PrefabLines { get { return s_prefabLines ?? (s_prefabLines = ReadList("prefabs.txt")); } }
-		internal static List<string> SceneNames { get { return SceneLines.Select(l => l.name).ToList(); } }
 		internal static ListLine SceneLine(string name) { return SceneLines.FirstOrDefault(l => l.name == name); }
-		internal static int SceneIndex(string name) { return SceneLines.FindIndex(l => l.name == name); }
-		internal static string SceneNameAt(int index) { return index >= 0 && index < SceneLines.Count ? SceneLines[index].name : null; }
 
 		/// The first scene of the scene list (the build's first scene).
 		public static string FirstScene { get { return SceneLines.Count > 0 ? SceneLines[0].name : null; } }

@@ -25,7 +25,6 @@ namespace UnityEngine
 			UI.Graphic.RebuildDirty();
 		}
 		internal static void ResetAll() { willRenderCanvases = null; }
-		public static void ForceUpdateCanvases() { UI.Graphic.RebuildDirty(); }
 
 		[SerializeField] RenderMode m_RenderMode;
 		[SerializeField] Camera m_Camera;
@@ -33,12 +32,6 @@ namespace UnityEngine
 		public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
 		public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public bool overrideSorting { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public float planeDistance { get; set; } = 100f;
-		public float scaleFactor { get; set; } = 1f;
-		public bool pixelPerfect { get; set; }
 		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
 		public Canvas rootCanvas
 		{
@@ -98,16 +91,13 @@ namespace UnityEngine.UI
 
 		public static Material defaultGraphicMaterial { get { return s_default ?? (s_default = new Material(Shader.Find("UI/Default"))); } }
 		static Material s_default;
-		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
-		public virtual Material material { get { return m_Material ?? defaultMaterial; } set { m_Material = value; SetMaterialDirty(); } }
-		public virtual Material materialForRendering { get { return material; } }
+		public virtual Material material { get { return m_Material ?? defaultGraphicMaterial; } set { m_Material = value; SetMaterialDirty(); } }
 		public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
 		public virtual Texture mainTexture { get { return material == null ? null : material.mainTexture; } }
-		public int depth { get { return transform.GetSiblingIndex(); } }
 
 		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetLayoutDirty() { MarkDirty(); }
@@ -120,8 +110,6 @@ namespace UnityEngine.UI
 		public virtual void GraphicUpdateComplete() { }
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { canvasRenderer.SetColor(targetColor); }
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB) { canvasRenderer.SetColor(targetColor); }
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-		public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled; }
 
 		protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
 
@@ -161,28 +149,20 @@ namespace UnityEngine.UI
 		[SerializeField] Type m_Type;
 		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
-		[SerializeField] bool m_FillClockwise = true;
-		[SerializeField] int m_FillOrigin;
-		[SerializeField] bool m_PreserveAspect;
-		Sprite m_OverrideSprite;
 
 		public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
-		public Sprite overrideSprite { get { return m_OverrideSprite ?? m_Sprite; } set { m_OverrideSprite = value; SetAllDirty(); } }
 		public Type type { get { return m_Type; } set { m_Type = value; SetVerticesDirty(); } }
 		public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; SetVerticesDirty(); } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
-		public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; } }
-		public int fillOrigin { get { return m_FillOrigin; } set { m_FillOrigin = value; } }
-		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
-		public override Texture mainTexture { get { return overrideSprite != null ? overrideSprite.texture : base.mainTexture; } }
-		public float preferredWidth { get { return overrideSprite == null ? 0 : overrideSprite.rect.width; } }
-		public float preferredHeight { get { return overrideSprite == null ? 0 : overrideSprite.rect.height; } }
+		public override Texture mainTexture { get { return m_Sprite != null ? m_Sprite.texture : base.mainTexture; } }
+		public float preferredWidth { get { return m_Sprite == null ? 0 : m_Sprite.rect.width; } }
+		public float preferredHeight { get { return m_Sprite == null ? 0 : m_Sprite.rect.height; } }
 		/// The sprite's pixel size.
 		public override void SetNativeSize()
 		{
-			if (overrideSprite == null || rectTransform == null) return;
+			if (m_Sprite == null || rectTransform == null) return;
 			rectTransform.anchorMax = rectTransform.anchorMin;
-			rectTransform.sizeDelta = overrideSprite.rect.size;
+			rectTransform.sizeDelta = m_Sprite.rect.size;
 			SetAllDirty();
 		}
 	}
@@ -214,9 +194,6 @@ namespace UnityEngine.UI
 		[SerializeField] TextAnchor m_Alignment;
 		[SerializeField] float m_LineSpacing = 1f;
 		[SerializeField] bool m_RichText = true;
-		[SerializeField] bool m_BestFit;
-		[SerializeField] HorizontalWrapMode m_HorizontalOverflow;
-		[SerializeField] VerticalWrapMode m_VerticalOverflow;
 
 		public virtual string text
 		{
@@ -234,11 +211,6 @@ namespace UnityEngine.UI
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; SetAllDirty(); } }
 		public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; SetAllDirty(); } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; SetVerticesDirty(); } }
-		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; SetAllDirty(); } }
-		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; SetAllDirty(); } }
-		public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; SetAllDirty(); } }
-		public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; SetAllDirty(); } }
-		public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { m_VerticalOverflow = value; SetAllDirty(); } }
 
 		/// An estimate: the longest line at fontSize per full-width character (half for ASCII).
 		public virtual float preferredWidth
@@ -290,45 +262,22 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public struct Navigation
-	{
-		[Flags]
-		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-		[SerializeField] Mode m_Mode;
-		public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-		public static Navigation defaultNavigation { get { return new Navigation { m_Mode = Mode.Automatic }; } }
-	}
-
-	public struct SpriteState
-	{
-		[SerializeField] Sprite m_HighlightedSprite, m_PressedSprite, m_DisabledSprite;
-		public Sprite highlightedSprite { get { return m_HighlightedSprite; } set { m_HighlightedSprite = value; } }
-		public Sprite pressedSprite { get { return m_PressedSprite; } set { m_PressedSprite = value; } }
-		public Sprite disabledSprite { get { return m_DisabledSprite; } set { m_DisabledSprite = value; } }
-	}
-
 	[DisallowMultipleComponent]
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
 	{
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
-		[SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
 		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-		[SerializeField] SpriteState m_SpriteState;
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 		bool m_GroupsAllowInteraction = true;
-		bool isPointerDown, isPointerInside, hasSelection;
+		bool isPointerDown, hasSelection;
 
-		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-		public Animator animator { get { return GetComponent<Animator>(); } }
 		public bool interactable
 		{
 			get { return m_Interactable; }
@@ -363,7 +312,7 @@ namespace UnityEngine.UI
 			{
 				if (!IsInteractable()) return SelectionState.Disabled;
 				if (isPointerDown) return SelectionState.Pressed;
-				if (hasSelection || isPointerInside) return SelectionState.Highlighted;
+				if (hasSelection) return SelectionState.Highlighted;
 				return SelectionState.Normal;
 			}
 		}
@@ -375,7 +324,7 @@ namespace UnityEngine.UI
 			if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
 		}
 		protected override void OnEnable() { base.OnEnable(); DoStateTransition(currentSelectionState, true); }
-		protected override void OnDisable() { isPointerDown = isPointerInside = hasSelection = false; base.OnDisable(); }
+		protected override void OnDisable() { isPointerDown = hasSelection = false; base.OnDisable(); }
 		protected override void OnCanvasGroupChanged() { OnSetProperty(); }
 
 		protected virtual void DoStateTransition(SelectionState state, bool instant)
@@ -405,8 +354,6 @@ namespace UnityEngine.UI
 			isPointerDown = false;
 			DoStateTransition(currentSelectionState, false);
 		}
-		public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; DoStateTransition(currentSelectionState, false); }
-		public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; DoStateTransition(currentSelectionState, false); }
 		public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; DoStateTransition(currentSelectionState, false); }
 		public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; DoStateTransition(currentSelectionState, false); }
 		public virtual void Select()
@@ -541,7 +488,7 @@ namespace UnityEngine.UI
 		public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; } }
 		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
+		public virtual float value { get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; } set { Set(value); } }
 		public float normalizedValue
 		{
 			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
@@ -550,7 +497,7 @@ namespace UnityEngine.UI
 		protected virtual void Set(float input, bool sendCallback = true)
 		{
 			float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers) v = Mathf.Round(v);
+			if (m_WholeNumbers) v = (float)Math.Round(v);
 			if (m_Value == v) return;
 			m_Value = v;
 			if (sendCallback) m_OnValueChanged.Invoke(v);
@@ -588,7 +535,7 @@ namespace UnityEngine.UI
 		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public float value
 		{
-			get { float v = m_Value; if (m_NumberOfSteps > 1) v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1); return v; }
+			get { float v = m_Value; if (m_NumberOfSteps > 1) v = (float)Math.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1); return v; }
 			set { Set(value); }
 		}
 		void Set(float input, bool sendCallback = true)
@@ -597,7 +544,6 @@ namespace UnityEngine.UI
 			m_Value = Mathf.Clamp01(input);
 			if (old != value && sendCallback) m_OnValueChanged.Invoke(value);
 		}
-		internal void SetWithoutCallback(float v) { Set(v, false); }
 		public virtual void OnDrag(PointerEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable()) return;
@@ -613,7 +559,7 @@ namespace UnityEngine.UI
 	/// Scrolls its content within its viewport: positions follow the content's anchoredPosition; a drag moves the content
 	/// (clamped unless the movement is Unrestricted); onValueChanged reports the normalized position.
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
@@ -624,13 +570,7 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Horizontal = true;
 		[SerializeField] bool m_Vertical = true;
 		[SerializeField] MovementType m_MovementType = MovementType.Elastic;
-		[SerializeField] float m_Elasticity = 0.1f;
-		[SerializeField] bool m_Inertia = true;
-		[SerializeField] float m_DecelerationRate = 0.135f;
-		[SerializeField] float m_ScrollSensitivity = 1f;
 		[SerializeField] RectTransform m_Viewport;
-		[SerializeField] Scrollbar m_HorizontalScrollbar;
-		[SerializeField] Scrollbar m_VerticalScrollbar;
 		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 		Vector2 m_Velocity;
 		bool m_Dragging;
@@ -639,13 +579,7 @@ namespace UnityEngine.UI
 		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
 		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 		public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-		public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-		public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-		public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
 		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-		public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
-		public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		protected RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
@@ -687,8 +621,6 @@ namespace UnityEngine.UI
 			if (!m_Vertical) position.y = m_Content.anchoredPosition.y;
 			if (position == m_Content.anchoredPosition) return;
 			m_Content.anchoredPosition = position;
-			if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.SetWithoutCallback(horizontalNormalizedPosition);
-			if (m_VerticalScrollbar != null) m_VerticalScrollbar.SetWithoutCallback(verticalNormalizedPosition);
 			m_OnValueChanged.Invoke(normalizedPosition);
 		}
 		public virtual void StopMovement() { m_Velocity = Vector2.zero; }
@@ -707,19 +639,11 @@ namespace UnityEngine.UI
 			}
 			SetContentAnchoredPosition(p);
 		}
-		public virtual void OnScroll(PointerEventData data)
-		{
-			if (!IsActive() || m_Content == null) return;
-			var p = m_Content.anchoredPosition + new Vector2(-data.scrollDelta.x, data.scrollDelta.y) * m_ScrollSensitivity;
-			SetContentAnchoredPosition(p);
-		}
 	}
 
 	public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
 	{
 		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum InputType { Standard, AutoCorrect, Password }
-		public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
 		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		[Serializable]
 		public class SubmitEvent : UnityEvent<string> { }
@@ -729,10 +653,8 @@ namespace UnityEngine.UI
 		[SerializeField] protected Text m_TextComponent;
 		[SerializeField] protected Graphic m_Placeholder;
 		[SerializeField] ContentType m_ContentType;
-		[SerializeField] InputType m_InputType;
 		[SerializeField] LineType m_LineType;
 		[SerializeField] int m_CharacterLimit;
-		[SerializeField] bool m_ReadOnly;
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] protected string m_Text = "";
@@ -741,12 +663,8 @@ namespace UnityEngine.UI
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
 		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
 		public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-		public InputType inputType { get { return m_InputType; } set { m_InputType = value; } }
 		public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-		public TouchScreenKeyboardType keyboardType { get; set; }
-		public CharacterValidation characterValidation { get; set; }
 		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
-		public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
 		public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
 		public bool isFocused { get { return m_Focused; } }
 		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
@@ -773,7 +691,7 @@ namespace UnityEngine.UI
 		}
 		protected override void Start() { base.Start(); UpdateLabel(); }
 
-		public void ActivateInputField() { if (IsActive() && IsInteractable() && !m_ReadOnly) m_Focused = true; }
+		public void ActivateInputField() { if (IsActive() && IsInteractable()) m_Focused = true; }
 		public void DeactivateInputField()
 		{
 			if (!m_Focused) return;
@@ -794,35 +712,22 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Mask : UIBehaviour
-	{
-		[SerializeField] bool m_ShowMaskGraphic = true;
-		public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Graphic graphic { get { return GetComponent<Graphic>(); } }
-	}
-
-	public class RectMask2D : UIBehaviour { }
+	public class Mask : UIBehaviour { }
 
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public enum BlockingObjects { None, TwoD, ThreeD, All }
-		public bool ignoreReversedGraphics { get; set; } = true;
-		public BlockingObjects blockingObjects { get; set; }
 	}
 
-	public interface ILayoutElement { }
 	public interface ILayoutController { void SetLayoutHorizontal(); void SetLayoutVertical(); }
 	public interface ILayoutGroup : ILayoutController { }
 	public interface ILayoutSelfController : ILayoutController { }
 
 	/// Layout groups hold their settings; no layout runs.
-	public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
+	public abstract class LayoutGroup : UIBehaviour, ILayoutGroup
 	{
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
 		[SerializeField] protected TextAnchor m_ChildAlignment;
 		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-		public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
 		public virtual void SetLayoutHorizontal() { }
 		public virtual void SetLayoutVertical() { }
 		public virtual void CalculateLayoutInputHorizontal() { }
@@ -833,8 +738,6 @@ namespace UnityEngine.UI
 		[SerializeField] protected float m_Spacing;
 		[SerializeField] protected bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true;
 		public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-		public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
-		public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -851,10 +754,6 @@ namespace UnityEngine.UI
 		[SerializeField] protected Axis m_StartAxis;
 		public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
 		public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-		public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
-		public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Math.Max(1, value); } }
-		public Corner startCorner { get { return m_StartCorner; } set { m_StartCorner = value; } }
-		public Axis startAxis { get { return m_StartAxis; } set { m_StartAxis = value; } }
 	}
 
 	/// Sizes its RectTransform to a Text's or Image's preferred size on the axes set to PreferredSize.
@@ -882,20 +781,9 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class LayoutElement : UIBehaviour, ILayoutElement
-	{
-		public bool ignoreLayout { get; set; }
-		public float minWidth { get; set; } = -1;
-		public float minHeight { get; set; } = -1;
-		public float preferredWidth { get; set; } = -1;
-		public float preferredHeight { get; set; } = -1;
-		public float flexibleWidth { get; set; } = -1;
-		public float flexibleHeight { get; set; } = -1;
-	}
 }
 
 namespace UnityEngine
 {
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 }

@@ -124,8 +124,6 @@ namespace UnityEngine
 		public string url { get { return _url; } }
 		public bool isDone { get { return _done; } }
 		public float progress { get { return _done ? 1f : 0f; } }
-		public float uploadProgress { get { return _done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return _done ? _bytes.Length : 0; } }
 		public override bool keepWaiting { get { return !_done; } }
 		public string error { get { return _done ? _error : null; } }
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
@@ -142,23 +140,13 @@ namespace UnityEngine
 		string AssetName { get { var p = new Uri(_url, UriKind.RelativeOrAbsolute); var s = p.IsAbsoluteUri ? p.AbsolutePath : _url; s = s.Substring(s.LastIndexOf('/') + 1); int d = s.LastIndexOf('.'); return d > 0 ? s.Substring(0, d) : s; } }
 		/// A placeholder texture holding the downloaded bytes.
 		public Texture2D texture { get { var t = Texture2D.Placeholder(AssetName); t.LoadImage(bytes); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public AudioClip audioClip { get { return GetAudioClip(); } }
 		public AudioClip GetAudioClip() { return new AudioClip { name = AssetName }; }
-		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
-		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(); }
 		public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(bytes); } }
 		public void Dispose() { if (!_done) _cancel.Cancel(); }
 
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 	}
 
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
 
 	public static partial class Engine
 	{
