@@ -260,7 +260,9 @@ namespace UnityEngine
 		static void ResetAssets()
 		{
 			foreach (var a in s_assets.Values) if (a is GameObject) DestroyNow(a); else if ((object)a != null) a._destroyed = true;
+			foreach (var p in s_prefabs.Values) if ((object)p != null) DestroyNow(p);
 			s_assets.Clear();
+			s_prefabs.Clear();
 			s_nextFrame.Clear();
 		}
 	}

@@ -249,10 +249,13 @@ namespace UnityEngine
 				line = PrefabLines.FirstOrDefault(l => string.Equals(l.name.Substring(l.name.LastIndexOf('/') + 1), last, StringComparison.OrdinalIgnoreCase));
 			}
 			if (line == null) return null;
+			GameObject built;
+			if (s_prefabs.TryGetValue(line, out built) && built != null) return built;
 			var type = FindType(line.type);
 			if (type == null) { Debug.LogError("Prefab '" + path + "': its root class " + line.type + " is not in the build"); return null; }
-			return Serializer.Build(line.name.Substring(line.name.LastIndexOf('/') + 1), type, line.facts);
+			return s_prefabs[line] = Serializer.Build(line.name.Substring(line.name.LastIndexOf('/') + 1), type, line.facts);
 		}
+		static readonly Dictionary<ListLine, GameObject> s_prefabs = new Dictionary<ListLine, GameObject>();
 
 		static IEnumerable<string> PrefabPaths(string folder)
 		{
