@@ -24,6 +24,7 @@ public abstract class EngineTest : IDisposable
 	{
 		Engine.Reset();
 		Engine.ListFolder = AppContext.BaseDirectory;
+		Engine.Log = Console.Error;
 		try { Directory.Delete(DataFolder, true); } catch (IOException) { }
 	}
 }
