@@ -21,6 +21,7 @@ namespace UnityEngine
 			Graphic.ResetAll();
 			s_eventCamera = null;
 			lock (s_requests) s_requests.Clear();
+			WWW.s_cookies = new System.Net.CookieContainer();
 			s_sceneLines = s_prefabLines = null;
 			QuitRequested = false;
 		}

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -63,6 +64,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { UseProxy = false, UseCookies = false }) { Timeout = TimeSpan.FromSeconds(60) };
+		/// Cookies kept as a device's HTTP stack keeps them; Engine.Reset forgets them.
+		internal static CookieContainer s_cookies = new CookieContainer();
 		readonly string _url;
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		Task _task;
@@ -91,6 +94,8 @@ namespace UnityEngine
 						request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(h.Value);
 					else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				}
+			var cookie = s_cookies.GetCookieHeader(request.RequestUri);
+			if (cookie.Length > 0) request.Headers.TryAddWithoutValidation("Cookie", cookie);
 			_task = Send(request);
 			Engine.TrackRequest(this);
 		}
@@ -102,6 +107,9 @@ namespace UnityEngine
 				using (var response = await s_client.SendAsync(request, _cancel.Token).ConfigureAwait(false))
 				{
 					_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+					IEnumerable<string> setCookies;
+					if (response.Headers.TryGetValues("Set-Cookie", out setCookies))
+						foreach (var c in setCookies) s_cookies.SetCookies(request.RequestUri, c);
 					var hs = new Dictionary<string, string>();
 					hs["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
 					foreach (var h in response.Headers.Concat(response.Content.Headers)) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
