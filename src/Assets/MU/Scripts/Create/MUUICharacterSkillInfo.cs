@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// キャラクターのスキル表示.
+public class MUUICharacterSkillInfo : MonoBehaviour {
+}
