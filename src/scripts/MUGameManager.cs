@@ -2101,7 +2101,7 @@ public class MUGameManager : MonoBehaviour
             {
                 if (topMost)
                 {
-                    _buttonNavigator = UUExt.AddChild<MUUIButtonNavigatorWithLifter>(navigationRoot, "Core/mu_buttonNavigatorWithLifter");
+                    _buttonNavigator = UUExt.AddChild<MUUIButtonNavigatorWithCover>(navigationRoot, "Core/mu_buttonNavigatorWithLifter");
                 }
                 else
                 {

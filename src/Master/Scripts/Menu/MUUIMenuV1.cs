@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UU;
 using UU.UUUI;
 
-public class MUUIMenuV1 : MonoBehaviour
+public class MUUIMenu : MonoBehaviour
 {
     public enum Mode
     {
@@ -69,9 +69,21 @@ public class MUUIMenuV1 : MonoBehaviour
     [SerializeField]
     UnityEngine.UI.Image _darkCover;
 
+    [SerializeField]
+    UUUIAlphaAnimationCanvasGroup _footerCastRoot;
+
     bool _isActiveFooter;
     bool _isActiveDarkCover;
     bool _isActiveGoBackButton;
+    bool _isHiddenFooter;
+    int _tabIndex;
+    GameObject _footerCast;
+
+    // フッターキャストのボタン
+    public event MUButtonAction onClickButton;
+
+    // メニューボタン
+    public event System.Action onPopupMenu;
 
     Mode _mode;
 
@@ -209,6 +221,37 @@ public class MUUIMenuV1 : MonoBehaviour
         {
             return _isActiveFooter;
         }
+
+        set
+        {
+            SetActiveFooter(value, false);
+        }
+    }
+
+    public bool isHiddenFooter
+    {
+        get
+        {
+            return _isHiddenFooter;
+        }
+
+        set
+        {
+            SetHiddenFooter(value, false);
+        }
+    }
+
+    public int tabIndex
+    {
+        get
+        {
+            return _tabIndex;
+        }
+
+        set
+        {
+            _tabIndex = value;
+        }
     }
 
     public bool isActiveDarkCover
@@ -341,7 +384,7 @@ public class MUUIMenuV1 : MonoBehaviour
         }
     }
 
-    public void SetActiveGoBackButton(bool value, bool animation = true)
+    public void SetActiveGoBackButton(bool value, bool animation = true, System.Action<bool> completion = null)
     {
         if (_isActiveGoBackButton != value)
         {
@@ -349,7 +392,8 @@ public class MUUIMenuV1 : MonoBehaviour
                 
             if (animation)
             {
-                UpdateActiveGoBackButton();
+                UpdateActiveGoBackButton(completion);
+                return;
             }
             else
             {
@@ -357,9 +401,13 @@ public class MUUIMenuV1 : MonoBehaviour
                 _leftGroup.isShown = !_isActiveGoBackButton;
             }
         }
+        if (completion != null)
+        {
+            completion(true);
+        }
     }
 
-    void UpdateActiveGoBackButton()
+    void UpdateActiveGoBackButton(System.Action<bool> completion)
     {
         if (_isActiveGoBackButton)
         {
@@ -367,7 +415,11 @@ public class MUUIMenuV1 : MonoBehaviour
             {
                 if (finished)
                 {
-                    _goBackButton.Show(true);
+                    _goBackButton.Show(true, true, completion);
+                }
+                else if (completion != null)
+                {
+                    completion(false);
                 }
             });
         }
@@ -377,7 +429,11 @@ public class MUUIMenuV1 : MonoBehaviour
             {
                 if (finished)
                 {
-                    _leftGroup.Fade(this, 1.0f, 0.3f);
+                    _leftGroup.Fade(this, 1.0f, 0.3f, completion);
+                }
+                else if (completion != null)
+                {
+                    completion(false);
                 }
             });
         }
@@ -408,14 +464,19 @@ public class MUUIMenuV1 : MonoBehaviour
         }
     }
 
-    public void SetActiveFooter(bool value, bool animation = true)
+    public void SetActiveFooter(bool value, bool animation = true, System.Action<bool> completion = null)
     {
         if (_isActiveFooter != value)
         {
             _isActiveFooter = value;
-            if (animation)
+            if (_isHiddenFooter)
             {
-                UpdateActiveFooter();
+                // 隠している間は SetHiddenFooter(false) で出す
+            }
+            else if (animation)
+            {
+                UpdateActiveFooter(completion);
+                return;
             }
             else
             {
@@ -426,9 +487,13 @@ public class MUUIMenuV1 : MonoBehaviour
                 _shopButton.isShown = value;
             }
         }
+        if (completion != null)
+        {
+            completion(true);
+        }
     }
 
-    void UpdateActiveFooter()
+    void UpdateActiveFooter(System.Action<bool> completion)
     {
         UUUpdates update;
 
@@ -460,7 +525,7 @@ public class MUUIMenuV1 : MonoBehaviour
                         _shopButton.Show(true);
                     })
                 })
-            });
+            }, completion);
         }
         else
         {
@@ -488,7 +553,7 @@ public class MUUIMenuV1 : MonoBehaviour
                         _storyButton.Show(false);
                     })
                 })
-            });
+            }, completion);
         }
         _footerAnimation = UUExtEventDelegator.Loop(this, () => { return update.Update(Time.deltaTime); });
     }
@@ -499,7 +564,80 @@ public class MUUIMenuV1 : MonoBehaviour
 
     void OnClickMenu()
     {
-        SetActiveFooter(!_isActiveFooter);
+        if (onPopupMenu != null)
+        {
+            onPopupMenu();
+        }
+    }
+
+    // 表示モードなどでフッターを隠す. isActiveFooter はそのまま
+    public void SetHiddenFooter(bool value, bool animation = true)
+    {
+        if (_isHiddenFooter != value)
+        {
+            _isHiddenFooter = value;
+            bool shown = _isActiveFooter && !_isHiddenFooter;
+            _homeButton.Show(shown, animation);
+            _charaButton.Show(shown, animation);
+            _storyButton.Show(shown, animation);
+            _costumeButton.Show(shown, animation);
+            _shopButton.Show(shown, animation);
+            if (_footerCast != null)
+            {
+                ShowFooterCastRoot(!_isHiddenFooter, animation);
+            }
+        }
+    }
+
+    // フッターキャストを prefab から作る. null なら消す
+    public void SetActiveFooterCast(GameObject prefab, bool animation = true)
+    {
+        GameObject old = _footerCast;
+        _footerCast = null;
+        if (old != null)
+        {
+            if (animation && prefab == null)
+            {
+                _footerCastRoot.Fade(this, 0.0f, 0.3f, delegate(bool finished)
+                {
+                    Destroy(old);
+                });
+            }
+            else
+            {
+                Destroy(old);
+            }
+        }
+        if (prefab != null)
+        {
+            _footerCast = _footerCastRoot.AddChild(prefab);
+            foreach (MUUIButton button in _footerCast.GetComponentsInChildren<MUUIButton>(true))
+            {
+                MUUIButton b = button;
+                b.onClick.AddListener(() => OnClickButton(b));
+            }
+            ShowFooterCastRoot(!_isHiddenFooter, animation);
+        }
+    }
+
+    void ShowFooterCastRoot(bool value, bool animation)
+    {
+        if (animation)
+        {
+            _footerCastRoot.Fade(this, value ? 1.0f : 0.0f, 0.3f);
+        }
+        else
+        {
+            _footerCastRoot.isShown = value;
+        }
+    }
+
+    void OnClickButton(MUIButton button)
+    {
+        if (onClickButton != null)
+        {
+            onClickButton(button);
+        }
     }
 
 
