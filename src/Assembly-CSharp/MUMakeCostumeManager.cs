@@ -7,16 +7,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using uTools;
 using UU;
-using UU.Graph;
 
 using UnityEngine.UI;
 
-using UUResources;
+using static UUResources;
 using UUServerApi;
 using Weltavan.ServerApi.SApis;
 
 
-using UUShaders;
 public class MUMakeCostumeManager : MUScene {
 
 	public class SetupData {

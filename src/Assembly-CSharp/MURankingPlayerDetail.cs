@@ -7,7 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UU;
-using UUResources;
+using static UUResources;
 using UUServerApi;
 
 public class MURankingPlayerDetail : MonoBehaviour {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventTradeListItemView : MUUIListItemView
 {

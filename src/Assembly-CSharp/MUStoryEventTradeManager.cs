@@ -3,7 +3,7 @@ using System.Linq;
 using Weltavan.ServerApi.SApis.Trade;
 using Weltavan.ServerApi.SApis;
 using UnityEngine;
-using UUResources;
+using static UUResources;
 using UU;
 
 public class MUStoryEventTradeManager : MUScene

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UUDebug;
+using static UUDebug;
 using Weltavan;
 
 public class MUDCCostumeSortFilter : MUDialogContent

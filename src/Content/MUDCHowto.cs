@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UUDebug;
+using static UUDebug;
 
 public class MUDCHowto : MUDialogContent
 {

@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using uTools;
 using MU;
 using UU;
-using UU.JS;
-using UU.PlatformEvent;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventCoach : MUScene {
 	// Use this for initialization

@@ -7,8 +7,7 @@ using uTools;
 using UnityEngine.EventSystems;
 using MU;
 using UU;
-using UU.PlatformEvent;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventTopMenu : MUBaseCanvas {
 	[Serializable]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using uTools;
 using UU;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventUIMenu : MUBaseCanvas {
 	[Serializable]

@@ -3,8 +3,7 @@ namespace Weltavan.ActionPart
 	using System.Collections.Generic;
 	using UnityEngine;
 	using UU;
-	using UU.UI;
-	using UUResources;
+	using static UUResources;
 
 	public class MUACPlayData : MUISkillConditions
 	{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UU.Services.UserAuth;
 
 /// <summary>
 /// main window -> scene scale ui -> overay

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UU.UGUI;
 using System;
 
 public class MUTrainingNoticeDialogContent : MUDialogContent

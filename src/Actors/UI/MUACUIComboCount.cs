@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UU;
-using UU.UI;
 
 public class MUACUIComboCount : MonoBehaviour {
 	#region Static Properties

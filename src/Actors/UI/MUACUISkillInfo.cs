@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UU.UI;
 using UU;
 
 [RequireComponent(typeof(MUUIMoveHide))]

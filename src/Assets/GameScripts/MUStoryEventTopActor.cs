@@ -4,7 +4,6 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 using uTools;
-using UU.Model;
 
 public class MUStoryEventTopActor : MUBaseCanvas
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UURuntimeUtility;
-using UULib;
 using UU;
 
 public class MULoginBonusJWData : MonoBehaviour

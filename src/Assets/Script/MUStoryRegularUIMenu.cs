@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 using uTools;
 
 public class MUStoryRegularUIMenu : MUBaseCanvas

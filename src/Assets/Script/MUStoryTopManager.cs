@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 
 public class MUStoryTopManager : MUScene
 {

@@ -1,8 +1,7 @@
 using System;
 using UU;
-using UU.MonoBehaviourExtension;
 using Weltavan.ServerApi;
-using UUResources;
+using static UUResources;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UU;
-using UU.JW;
 
 public class MULoadingImageData : JWData 
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UU;
-using UUExtensions;
-using UUApplication.Ext;
 using Weltavan.ServerApi;
 using Weltavan.ServerApi.SApis;
 using MU;

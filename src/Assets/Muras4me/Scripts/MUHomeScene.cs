@@ -4,7 +4,6 @@ using UU;
 using UU.JWData;
 using UnityEngine;
 using UnityEngine.UI;
-using UU.UnitySDK;
 using UnityEngine.Events;
 
 public class MUHomeScene : MUScene {

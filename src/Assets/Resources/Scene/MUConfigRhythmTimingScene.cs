@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Weltavan;
-using UUResources;
+using static UUResources;
 
 public class MUConfigRhythmTimingScene : MUScene
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Weltavan;
-using UUResources;
+using static UUResources;
 
 public class MUConfigScene : MUScene
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Weltavan;
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 
 public class MUDCTradeConfirmation : MUDialogContent
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UUDebug;
+using static UUDebug;
 
 public class MUContentDialog : MUDialog {
 	private const int MIN_CONTENT_WIDT_WITH_CLOSE_BUTTON = 540;

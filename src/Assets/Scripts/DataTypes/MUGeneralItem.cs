@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using UU;
-using UUResources;
+using static UUResources;
 
 [System.Serializable]
 public class MUGeneralItemData : JWData 

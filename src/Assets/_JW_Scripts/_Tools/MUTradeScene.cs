@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using Weltavan;
 using Weltavan.ServerApi.SApis.Trade; 
 using Weltavan.ServerApi.SApis.MakeCostume;
-using UU.UnityExt;
-using UU.IO;
 using UU;
-using UU.Diagnostics;
 using Weltavan.ServerApi.SApis;
-using UU.Examples;
 using System.Linq;
 
 public class MUTradeScene : MUScene {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Weltavan;
 using UU;
-using UU.UnityExt;
-using UU.IO;
 
 public class MUTradeDialog : MUDialogs
 {	

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UU;
-using UU.UUUIPath;
 
 /// <summary>
 /// 衣装ソートの切り替えを行うトグル.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UU;
-using UU.UUUI;
 
 public class MUUIMenuRef : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UU;
-using UU.UUUI;
 
 public class MUUIMenu : MonoBehaviour
 {

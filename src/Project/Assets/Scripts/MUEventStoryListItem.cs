@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UU;
 using UU.ServerApi;
-using UUResources;
+using static UUResources;
 
 using Weltavan.ServerApi.SApis;
 using System.IO;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UUResources;
+using static UUResources;
 using Weltavan.ServerApi.SApis;
 public class MUEventStoryManager : MUScene
 {

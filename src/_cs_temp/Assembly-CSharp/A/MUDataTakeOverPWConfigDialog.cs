@@ -1,7 +1,5 @@
 using System;
-using UU.UI;
 using UnityEngine;
-using UU.UnityExtension;
 
 public class MUDataTakeOverPWConfigDialog : MUDialog {
 

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using UU.UI;
-using UU.Scene;
 using UnityEngine;
 using static UUResources;
-using UU.UnityExtension;
-using UU.Animations;
 using UnityEngine.UI;
 public class MUDataTakeOverTopDialog : MUDialog {
 

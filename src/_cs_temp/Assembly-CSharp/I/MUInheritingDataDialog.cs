@@ -1,11 +1,6 @@
 using System;
-using UU.UI;
-using UU.Beacon;
-using UU.Scene;
 using UnityEngine;
 using static UUResources;
-using UU.UnityExtension;
-using UU.Animations;
 using UnityEngine.UI;
 
 public class MUInheritingDataDialog : MUDialogs {

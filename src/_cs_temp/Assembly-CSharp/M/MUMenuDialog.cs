@@ -1,6 +1,4 @@
 using System;
-using UU.UI;
-using UU.Scene;
 using UnityEngine;
 
 

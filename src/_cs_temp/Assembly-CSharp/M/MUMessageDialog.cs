@@ -1,8 +1,6 @@
 using System;
-using UU.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UU.UnityExtension;
 
 public class MUMessageDialog : MUDialog {
 

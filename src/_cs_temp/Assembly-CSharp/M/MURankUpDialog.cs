@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UU.UI;
-using UU.Animations;
-using UU.UnityExtension;
 using UnityEngine;
 
 public class MURankUpDialog : MUContentDialog {

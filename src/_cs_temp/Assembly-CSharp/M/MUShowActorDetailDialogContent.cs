@@ -1,11 +1,6 @@
 using System.Collections;
-using UU.UI;
-using UU.Backdrop;
 using UnityEngine;
 using UnityEngine.UI;
-using UU.Extensions.Cutscene;
-using UU.Extensions;
-using UU.UnityExtension;
 
 public class MUShowActorDetailDialogContent : MUDialogContent
 {

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 using UU;
-using UU.JW;
-using UU.UI;
 using System.Collections.Generic;
 
-using UUResources;
+using static UUResources;
 
 public class MUBatchDownload 
 {

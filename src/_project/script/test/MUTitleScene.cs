@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UU.JW;
-using UUResources;
+using static UUResources;
 using System.Collections.Generic;
 
 #region title

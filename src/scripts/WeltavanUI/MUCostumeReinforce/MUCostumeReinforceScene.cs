@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UU;
-using UUResources;
+using static UUResources;
 using UUServerApi;
 
 using Weltavan.ServerApi;

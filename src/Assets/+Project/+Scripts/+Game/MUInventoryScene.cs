@@ -1,6 +1,6 @@
 using UnityEngine;
 using UU;
-using UUResources;
+using static UUResources;
 using Weltavan.ServerApi;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UU;
-using UUTasks;
 
 public class MUWaitingRoomDialogs : MUDialogs {
 

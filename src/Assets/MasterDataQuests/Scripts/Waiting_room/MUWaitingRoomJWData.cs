@@ -1,5 +1,4 @@
 using UU;
-using UUTasks;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Weltavan;
-using UU.UI.Animations;
-using UUDebug;
+using static UUDebug;
 
 public class MUWaitingRoomListItemView : MUUIListItemView {
 	//サマリー

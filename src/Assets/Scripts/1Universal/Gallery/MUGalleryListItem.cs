@@ -2,8 +2,6 @@ namespace UU
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UU.Graphic.UI.Parts;
-    using UU.UI;
     public class MUGalleryListItem : MUUIListItemView
     {
         [SerializeField]

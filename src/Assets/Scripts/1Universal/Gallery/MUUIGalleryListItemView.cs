@@ -2,8 +2,6 @@ namespace UU
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UU.Graphic;
-    using UU.UI;
 
     public class MUGalleryListItemView : MUUIListItemView
     {

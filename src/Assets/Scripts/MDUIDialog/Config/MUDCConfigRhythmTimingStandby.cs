@@ -1,6 +1,6 @@
 using UnityEngine;
 using Weltavan;
-using UUResources;
+using static UUResources;
 
 public class MUDCConfigRhythmTimingStandby : MUDialogContent
 {

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UU;
-using UU.UUUIExt;
+using static UU.UUUIExt;
 
 public class MUIntensiveMissionContents : UUMonoBehaviour {
   [SerializeField] MUUIActor2D _chara = null;

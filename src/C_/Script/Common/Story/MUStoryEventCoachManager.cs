@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using uTools;
-using UUResources;
+using static UUResources;
 
 [DisallowMultipleComponent]
 public class MUStoryEventCoachManager : MUScene

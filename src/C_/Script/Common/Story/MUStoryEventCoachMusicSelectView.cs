@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventCoachMusicSelectView : MUStoryEventCoachViewBase
 {

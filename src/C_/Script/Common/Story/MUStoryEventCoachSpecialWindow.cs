@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UUResources;
+using static UUResources;
 
 public class MUStoryEventCoachSpecialWindow : MonoBehaviour
 {

@@ -1,7 +1,6 @@
-using UUActors;
 using UnityEngine;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 using System.Collections.Generic;
 
 public class MUCastListProfile : MUBaseCanvas

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UUActors;
 using System.Collections.Generic;
 using UnityEngine.UI;
 public class MUCastListTouchActor : MUTouchActor

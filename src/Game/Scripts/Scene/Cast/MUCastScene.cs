@@ -1,13 +1,11 @@
-using UUJsonProperty;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UUDebug;
-using UUResources;
-using UUUnity;
+using static UUDebug;
+using static UUResources;
 using Weltavan.ServerApi;
 using Weltavan.ServerApi.SApis;
 using Weltavan.ServerApi.SApis.CastList;

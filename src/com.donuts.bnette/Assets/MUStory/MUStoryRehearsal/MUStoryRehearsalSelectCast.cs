@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using UU;
-using UUApp;
 using Weltavan;
 using UnityEngine.UI;
 using Weltavan.ServerApi.SApis.Play;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UU;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 
 public class MUStoryRehearsalTopMenu : MUBaseCanvas
 {

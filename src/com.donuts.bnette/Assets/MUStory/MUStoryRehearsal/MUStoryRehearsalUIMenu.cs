@@ -3,8 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using uTools;
-using UUResources;
-using UUApp;
+using static UUResources;
 using UnityEngine.UI;
 
 public class MUStoryRehearsalUIMenu : MUBaseCanvas

@@ -6,9 +6,8 @@ using Weltavan;
 using Weltavan.ServerApi;
 using Weltavan.ServerApi.SApis.Costume;
 using UU;
-using UUResources;
-using UUTasks;
-using UUDebug;
+using static UUResources;
+using static UUDebug;
 
 
 public class MUWaitingRoomChangeCastDialogContent : MUDialogContent

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using UUResources;
+using static UUResources;
 
 namespace MUSelectPerformanceJWData {
 	/// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UUResources;
+using static UUResources;
 
 namespace MUSelectPerformanceJWData {
 	/// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UU;
-using UUResources;
+using static UUResources;
 
 namespace MUSelectPerformanceJWData {
 	/// <summary>

@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using uTools;
 using UU;
-using UUResources;
+using static UUResources;
 using UUServerApi;
 using Weltavan.ServerApi.SApis;
 using Weltavan.ServerApi.SApis.Play;

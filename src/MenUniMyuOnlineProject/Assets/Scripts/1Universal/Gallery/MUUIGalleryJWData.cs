@@ -3,13 +3,6 @@ namespace UU
     using System.Collections.Generic;
     using UnityEngine;
     using UU;
-    using UU.Collection;
-    using UU.GameData;
-    using UU.Graphic.UI;
-    using UU.Graphic.UI.Popup;
-    using UU.Graphic.UI.Scene;
-    using UU.Graphic.UI.Unit;
-    using UU.UI;
         public class MUGalleryJWData :UnityEngine.MonoBehaviour
 {
         public class GalleryListResponce : UU.JWData

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UU;
-using UU.IO;
 
 public class MUStorageParam<T> where T : MUStorageParam<T>
 {

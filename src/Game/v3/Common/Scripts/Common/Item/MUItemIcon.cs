@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UU;
-using UUResources;
+using static UUResources;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UU.UUUIExtension;
 
 public class MUGalleryCastListItemView : MUUIListItemView
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UU.UI;
 using UnityEngine.UI;
 
 #region チケット（UI-Tickets）
