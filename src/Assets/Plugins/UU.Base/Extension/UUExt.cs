@@ -100,6 +100,13 @@ public static class UUExt {
 		dst.localScale = src.localScale;
 	}
 
+	// dst のローカルの位置・回転・スケールを src に合わせる.
+	public static void SetLocalTransform(this Transform dst, Transform src) {
+		dst.localPosition = src.localPosition;
+		dst.localRotation = src.localRotation;
+		dst.localScale = src.localScale;
+	}
+
 	public static void SetLocalPositionX(this Component self, float x) {
 		Transform t = self.transform;
 		Vector3 p = t.localPosition;
@@ -172,6 +179,7 @@ public static class UUExt {
 	}
 
 	public static void SetLocalScaleX(this GameObject self, float x) { SetLocalScaleX(self.transform, x); }
+	public static void SetLocalScaleXYZ(this GameObject self, float value) { SetLocalScaleXYZ(self.transform, value); }
 	public static void SetLocalScaleXY(this GameObject self, float value) { SetLocalScaleXY(self.transform, value); }
 
 	public static void SetLocalEulerAngleX(this Component self, float x) {
@@ -195,6 +203,7 @@ public static class UUExt {
 		t.localEulerAngles = e;
 	}
 
+	public static void SetLocalEulerAngleX(this GameObject self, float x) { SetLocalEulerAngleX(self.transform, x); }
 	public static void SetLocalEulerAngleZ(this GameObject self, float z) { SetLocalEulerAngleZ(self.transform, z); }
 
 	public static void AddLocalEulerAngleZ(this Component self, float z) {
@@ -232,11 +241,12 @@ public static class UUExt {
 		self.color = c;
 	}
 
-	public static Sprite ToSprite(this Texture2D self) {
-		if (self == null) {
+	public static Sprite ToSprite(this Texture self) {
+		Texture2D texture = self as Texture2D;
+		if (texture == null) {
 			return null;
 		}
-		return Sprite.Create(self, new Rect(0, 0, self.width, self.height), new Vector2(0.5f, 0.5f));
+		return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 	}
 
 	// maxSize に収まる範囲で文字列に合わせた大きさにして、その大きさを返す.
@@ -252,7 +262,7 @@ public static class UUExt {
 	#endregion
 
 	#region コレクション
-	private static int ToIndex<E>(E e) where E : struct, Enum {
+	private static int ToIndex<E>(E e) where E : struct {
 		return Convert.ToInt32(e);
 	}
 
@@ -261,7 +271,7 @@ public static class UUExt {
 		return self != null && 0 <= index && index < self.Length ? self[index] : def;
 	}
 
-	public static T SafeGet<T, E>(this T[] self, E index, T def = default(T)) where E : struct, Enum {
+	public static T SafeGet<T, E>(this T[] self, E index, T def = default(T)) where E : struct {
 		return SafeGet(self, ToIndex(index), def);
 	}
 
@@ -280,12 +290,12 @@ public static class UUExt {
 	}
 
 	// 列挙値を添字に引く (範囲外は例外).
-	public static T Get<T, E>(this T[] self, E index) where E : struct, Enum {
+	public static T Get<T, E>(this T[] self, E index) where E : struct {
 		return self[ToIndex(index)];
 	}
 
 	// 範囲内なら設定する.
-	public static void SafeSet<T, E>(this T[] self, E index, T value) where E : struct, Enum {
+	public static void SafeSet<T, E>(this T[] self, E index, T value) where E : struct {
 		int i = ToIndex(index);
 		if (self != null && 0 <= i && i < self.Length) {
 			self[i] = value;
@@ -335,13 +345,16 @@ public static class UUExt {
 		return SafeParseInt(self) != 0;
 	}
 
-	public static T ParseForEnum<T>(this string self, T def) where T : struct {
+	public static T ParseForEnum<T>(this string self, T def) {
 		T value;
 		return TryParseForEnum(self, out value) ? value : def;
 	}
 
-	public static bool TryParseForEnum<T>(this string self, out T value) where T : struct {
-		if (!string.IsNullOrEmpty(self) && Enum.TryParse<T>(self, out value)) {
+	// 列挙子の名前 (または数値) を T に. T が列挙型でなければ false.
+	public static bool TryParseForEnum<T>(this string self, out T value) {
+		object result;
+		if (typeof(T).IsEnum && !string.IsNullOrEmpty(self) && Enum.TryParse(typeof(T), self, out result)) {
+			value = (T)result;
 			return true;
 		}
 		value = default(T);

@@ -63,7 +63,7 @@ public class MUStoryEventMarqueeText : MonoBehaviour
                     _targettext.rectTransform.anchoredPosition = new Vector2(posx, _targettext.rectTransform.localPosition.y);
                     Aniation();
                 }, 1);
-            }), startNow: true);
+            }), true);
     }
 
     void Start()

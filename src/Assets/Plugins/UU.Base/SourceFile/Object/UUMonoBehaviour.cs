@@ -4,6 +4,10 @@ public class UUMonoBehaviour : MonoBehaviour, UUIObject {
 	// 持っているものの後片付け. 派生クラスで上書きする.
 	public virtual void Cleanup() { }
 
+	public void SetActive(Component target, bool value) {
+		target.gameObject.SetActive(value);
+	}
+
 	// Resources の path にあるプレハブを生成して T を返す.
 	public static T InstantiateAndGetComponent<T>(string path) where T : Component {
 		GameObject prefab = Resources.Load<GameObject>(path);

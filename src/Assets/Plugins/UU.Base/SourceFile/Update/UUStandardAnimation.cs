@@ -10,6 +10,10 @@ public static class UUStandardAnimation {
 		}, finished);
 	}
 
+	public static UUUpdate GetLinear(float duration, float from, float to, Action<float> update, Action<bool> finished = null) {
+		return GetLinear(duration, 0, from, to, update, finished);
+	}
+
 	public static List<UUUpdate> GetLinearList(float duration, float delay, float from, float to, Action<float> update) {
 		return new List<UUUpdate>() { GetLinear(duration, delay, from, to, update) };
 	}
