@@ -7,4 +7,5 @@ public enum MUActAttr : int {
   Yellow,
   Green,
   Length,
+  NUM = Length,
 }

@@ -8,4 +8,5 @@ public enum MUActSlot : int {
   Left,
   Up,
   Down,
+  All, // どのスロットでも
 }

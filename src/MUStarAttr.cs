@@ -3,4 +3,5 @@ public enum MUStarAttr : int {
   Sora, // ソラ
   Mizu, // ミズ
   Hibiki, // ヒビキ
+  NONE = None,
 }

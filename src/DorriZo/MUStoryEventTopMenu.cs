@@ -117,7 +117,7 @@ public class MUStoryEventTopMenu : MUBaseCanvas {
 
 	}
 
-	public Action<Action> ww;
+	public Action<Action> requestSingerNpcDataApi;
 
 	public void SetUpNPCSingerName() { this._firstSingerNameId = this._repertoireList[0].singerList; }
 

@@ -4,6 +4,7 @@ public class MUStoryEventTabButton : MUUITabButtonBase {
 	public	enum	ViewType	{
 		DEVOTE,
 		POINT,
+		POINTREWARD = DEVOTE,
 	}
 	public	ViewType	viewtype;
 }

@@ -1416,6 +1416,13 @@ public class MUActor : MUMonoBehaviourWithTimeObject {
 		ActRight,
 		ActRightAir,
 		Sit,
+		// 色ごとのアクト (地上/空中): Yellow=左, Red=上, Green=右
+		SpecialAct1 = ActLeft,
+		SpecialAct2 = ActLeftAir,
+		SpecialAct3 = ActUp,
+		SpecialAct4 = ActUpAir,
+		SpecialAct5 = ActRight,
+		SpecialAct6 = ActRightAir,
 	}
 
 	public enum MotionType {

@@ -42,6 +42,14 @@ public class MUCostumeMasterData : JWData
 
 	public string name { get { return _name; } }
 	public ulong appearanceId { get { return _appearanceId; } set { _appearanceId = value; } }
+	// 衣装のリソースID ("ch" + 見た目ID 9桁)
+	public string outfitType { get { return "ch" + string.Format("{0:D9}", _appearanceId); } }
+	public static ulong GetAppearanceId(string outfitType) {
+		ulong appearanceId = 0;
+		if (!string.IsNullOrEmpty(outfitType) && outfitType.Length > 2)
+			ulong.TryParse(outfitType.Substring(2), out appearanceId);
+		return appearanceId;
+	}
 	public MUStarAttr starAttr { get { return _starAttr; } }
     public int rarity {  get { return _rarity; } }
     

@@ -7,6 +7,8 @@ public static class MUChara
 		public enum ID
 		{
 			Unknown = 0,
+			None = Unknown,
+			Invalid = -1,
 			Momo = 1,
 			Ayari = 2,
 			Nanase = 3,

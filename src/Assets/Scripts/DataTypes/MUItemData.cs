@@ -8,6 +8,8 @@ public class MUItemData : JWData
 	public enum ItemType
 	{
 		Material,
+		Normal = Material,
+		normalItem = Material,
 		rMaterial,
 		Ticket,
 		Money,

@@ -99,6 +99,7 @@ public class MUTradeData : MonoBehaviour
 		private RewardData _reward;
 		private int _buyocunt;
 		private int _havecount;
+		private string _cond;
 
 		public int shopexchangeid
 		{
@@ -164,6 +165,10 @@ public class MUTradeData : MonoBehaviour
 		{
 			get { return this._enddatestr; }
 		}
+		public string cond
+		{
+			get { return this._cond; }
+		}
 		protected override void PropertyProcess(JWData.PropertyProcessor proc, JWData parent)
 		{
 			proc.Property("shopExchangeId", ref this._shopexchangeid);
@@ -187,6 +192,7 @@ public class MUTradeData : MonoBehaviour
 			proc.DataProperty("reward", ref this._reward, this);
 			proc.Property("buyCount", ref this._buyocunt);
 			proc.Property("userEexchangeTargetItemCount", ref this._havecount);
+			proc.Property("cond", ref this._cond);
 
 		}
 	}
@@ -274,6 +280,7 @@ public class MUTradeData : MonoBehaviour
 		private int _actorid;
 		public int itemid;
 		public int havecount;
+		public string cond;
 
 		public RewardData rewardData;
 

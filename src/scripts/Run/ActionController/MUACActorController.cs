@@ -699,6 +699,22 @@ public class MUACActorController : UUMonoBehaviour
         return new MUBounds1(bounds.min.y, bounds.max.y + 1f);
     }
 
+    /// <summary>
+    /// 自分と全ての子孫の GameObject に action を行う
+    /// </summary>
+    public void ActionForAll(Action<GameObject> action)
+    {
+        ActionForAll(transform, action);
+    }
+
+    static void ActionForAll(Transform t, Action<GameObject> action)
+    {
+        action(t.gameObject);
+        foreach (Transform child in t) {
+            ActionForAll(child, action);
+        }
+    }
+
     delegate void OnReleaseMarkAction(MUACSOMark mark, MUNotesHitLevel hitLevel);
 
     static MUNotesHitLevel GetMarkHitLevelFromNormalizeDistance(float normalizeDistance)

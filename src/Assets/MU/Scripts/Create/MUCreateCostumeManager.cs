@@ -3,13 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum MUCreateCostume_CHANGE_CANVAS{
-	TOP_MENU,
-	CREATE_COSTUME,
-	CREATE_ACT,
-	RESULT_ITEM
-}
-
 public class MUCreateCostumeManager : MUScene {
 	#region constant
 	private readonly float _defaultDelayTime = 0.2f;

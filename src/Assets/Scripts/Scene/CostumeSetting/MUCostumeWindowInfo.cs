@@ -896,6 +896,10 @@ public class MUCostumeWindowInfo : MonoBehaviour
 			get { return _basedata; }
 			set { SetInfo(value); }
 		}
+		public override int id
+		{
+			get { return _basedata != null ? _basedata.id : 0; }
+		}
 		private void SetInfo(MUCostumeData data_)
 		{
 			UUResources.RequestGroup.LoadGroup(new List<UUResources.IRequest>

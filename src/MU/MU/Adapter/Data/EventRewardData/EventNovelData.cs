@@ -14,6 +14,7 @@ namespace MUSelectPerformanceJWData
       UNLOCK,
       PLAYING,
       FINISHED,
+      NEW = YET,
     }
 
     int _novelNo;

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 [RequireComponent(typeof(CanvasRenderer))]
 [RequireComponent(typeof(RectTransform))]
-public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDownHandler, IPointerUpHandler, ICancelHandler, MUIButton {
+public class MUUIButton : Button, IBeginDragHandler, IDragHandler, IPointerDownHandler, IPointerUpHandler, ICancelHandler, MUIButton {
 	[SerializeField]
 	string							_buttonId;
 	[SerializeField]
@@ -19,10 +19,10 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 	bool							_syncChildGraphics;
 	[FormerlySerializedAs("onDown")]
 	[SerializeField]
-	protected UnityEvent			_onDown;
+	protected UnityAction			_onDown;
 	[FormerlySerializedAs("onUp")]
 	[SerializeField]
-	protected UnityEvent			_onUp;
+	protected UnityAction			_onUp;
 
 	static MUMultiDictionary<string, MUIButton> s_buttons = new MUMultiDictionary<string, MUIButton>();
 	public static event MUButtonAction onAddButton;
@@ -49,10 +49,11 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 	Vector3				_defaultScale;
 	UUUpdate			_animDownUp;
 	Action				_upAction;
+	bool				_isDown;
 
 	public bool isDown {
 		get {
-			return _upAction != null;
+			return _isDown;
 		}
 	}
 
@@ -62,13 +63,13 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 	}
 
 	public event UnityAction onDown {
-		add { _onDown.AddListener(value); }
-		remove { _onDown.RemoveListener(value); }
+		add { _onDown += value; }
+		remove { _onDown -= value; }
 	}
 
 	public event UnityAction onUp {
-		add { _onUp.AddListener(value); }
-		remove { _onUp.RemoveListener(value); }
+		add { _onUp += value; }
+		remove { _onUp -= value; }
 	}
 
 	protected UnityEvent		_onPreClick;
@@ -180,7 +181,8 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 
 		InvokeOnDown();
 		_upAction = () => {
-			if (InvokeOnUp()) {
+			if (isDown) {
+				InvokeOnUp();
 				if (_onPreClick != null) {
 					_onPreClick.Invoke();
 				}
@@ -241,6 +243,7 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 		}
 		UpAnimation();
 		_upAction = null;
+		_isDown = false;
 	}
 
   public virtual void InvokeOnDown() {
@@ -257,7 +260,7 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 			);
 			UUExtEventDelegator.Loop(this, _animDownUp, true);
 		}
-		_onDown.Invoke();
+		_isDown = true;
 	}
 
 	protected void UpAnimation() {
@@ -274,15 +277,14 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 		UUExtEventDelegator.Loop(this, _animDownUp, true);
 	}
 	
-	public virtual bool InvokeOnUp() {
+	public virtual void InvokeOnUp() {
 		if (!isDown) {
-			return false;
+			return;
 		}
 		if (!_notAnimate) {
 			UpAnimation();
 		}
-		_onUp.Invoke();
-		return true;
+		_isDown = false;
 	}
 
 	void PlayClickSound() {
@@ -294,6 +296,10 @@ public class MUUIButton2 : Button, IBeginDragHandler, IDragHandler, IPointerDown
 		case MUButtonSoundType.Cancel: manager.SEPlayCancel(); break;
 		case MUButtonSoundType.Select: manager.SEPlaySelect(); break;
 		}
+	}
+
+	public Transform FindChild(string name) {
+		return transform.Find(name);
 	}
 
 	public void InvokeOnClick() {

@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+
+// 種類 (T) ごとに消音・設定音量・基本音量係数を持つ音. 変わると鳴っている AudioSource にも掛かる.
+// 音量は volume * ConfigVolume * BaseVolumeCoef. 消音と設定音量は Apply で保存する.
+public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
+	static bool? s_mute;
+	static float? s_configVolume;
+	static float s_baseVolumeCoef = 1;
+	static event Action<bool> s_onChangedMute;
+	static event Action<float> s_onChangedBaseVolume;
+
+	static string MuteKey { get { return typeof(T).Name + ".Mute"; } }
+	static string VolumeKey { get { return typeof(T).Name + ".Volume"; } }
+
+	public static bool Mute {
+		get { return s_mute ?? (s_mute = PlayerPrefs.GetInt(MuteKey, 0) != 0).Value; }
+		set {
+			s_mute = value;
+			if (s_onChangedMute != null) {
+				s_onChangedMute(value);
+			}
+		}
+	}
+
+	public static float ConfigVolume {
+		get { return s_configVolume ?? (s_configVolume = PlayerPrefs.GetFloat(VolumeKey, 1)).Value; }
+		set {
+			s_configVolume = value;
+			NotifyChangedBaseVolume();
+		}
+	}
+
+	public static float BaseVolumeCoef {
+		get { return s_baseVolumeCoef; }
+		set {
+			s_baseVolumeCoef = value;
+			NotifyChangedBaseVolume();
+		}
+	}
+
+	// 消音と設定音量を保存する
+	public static void Apply() {
+		PlayerPrefs.SetInt(MuteKey, Mute ? 1 : 0);
+		PlayerPrefs.SetFloat(VolumeKey, ConfigVolume);
+		PlayerPrefs.Save();
+	}
+
+	static void NotifyChangedBaseVolume() {
+		if (s_onChangedBaseVolume != null) {
+			s_onChangedBaseVolume(ConfigVolume * BaseVolumeCoef);
+		}
+	}
+
+	protected override event Action<bool> onChangedMute {
+		add		{ s_onChangedMute += value; }
+		remove	{ s_onChangedMute -= value; }
+	}
+
+	protected override event Action<float> onChangedBaseVolume {
+		add		{ s_onChangedBaseVolume += value; }
+		remove	{ s_onChangedBaseVolume -= value; }
+	}
+
+	protected override bool mute {
+		get { return Mute; }
+	}
+
+	protected override float baseVolume {
+		get { return ConfigVolume * BaseVolumeCoef; }
+	}
+}

@@ -1,0 +1,3 @@
+// BGM
+public class MUAudioBGM : MUAudio<MUAudioBGM> {
+}

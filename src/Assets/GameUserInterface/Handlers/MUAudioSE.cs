@@ -1,0 +1,3 @@
+// 効果音
+public class MUAudioSE : MUAudio<MUAudioSE> {
+}

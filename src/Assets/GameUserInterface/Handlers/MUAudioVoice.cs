@@ -1,0 +1,3 @@
+// ボイス
+public class MUAudioVoice : MUAudio<MUAudioVoice> {
+}

@@ -1,0 +1,10 @@
+namespace Weltavan.ActionPart.Stage
+{
+    // マジカルボックスのレア度
+    public enum MagicalBoxRareLevel
+    {
+        Bronze,
+        Silver,
+        Gold,
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// CRI Atom の効果音.
+/// </summary>
+public class MUCRIAudioSE : MUCRIAudio<MUCRIAudioSE>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// CRI Atom のボイス.
+/// </summary>
+public class MUCRIAudioVoice : MUCRIAudio<MUCRIAudioVoice>
+{
+}

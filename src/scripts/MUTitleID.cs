@@ -1,0 +1,10 @@
+/// <summary>
+/// タイトル画面のシーン.
+/// </summary>
+public static class MUTitleID
+{
+    public static MUSceneID value
+    {
+        get { return MUSceneID.Title; }
+    }
+}
