@@ -1,22 +1,18 @@
 using System;
-using UnityEngine;
 
 // 種類 (T) ごとに消音・設定音量・基本音量係数を持つ音. 変わると鳴っている AudioSource にも掛かる.
 // 音量は volume * ConfigVolume * BaseVolumeCoef. 消音と設定音量は Apply で保存する.
 public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
-	static bool? s_mute;
-	static float? s_configVolume;
+	static readonly MUConfigParam.BoolValue s_mute = new MUConfigParam.BoolValue(typeof(T).Name + "Mute", false);
+	static readonly MUConfigParam.FloatValue s_configVolume = new MUConfigParam.FloatValue(typeof(T).Name + "Volume", 1);
 	static float s_baseVolumeCoef = 1;
 	static event Action<bool> s_onChangedMute;
 	static event Action<float> s_onChangedBaseVolume;
 
-	static string MuteKey { get { return typeof(T).Name + ".Mute"; } }
-	static string VolumeKey { get { return typeof(T).Name + ".Volume"; } }
-
 	public static bool Mute {
-		get { return s_mute ?? (s_mute = PlayerPrefs.GetInt(MuteKey, 0) != 0).Value; }
+		get { return s_mute.value; }
 		set {
-			s_mute = value;
+			s_mute.value = value;
 			if (s_onChangedMute != null) {
 				s_onChangedMute(value);
 			}
@@ -24,9 +20,9 @@ public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
 	}
 
 	public static float ConfigVolume {
-		get { return s_configVolume ?? (s_configVolume = PlayerPrefs.GetFloat(VolumeKey, 1)).Value; }
+		get { return s_configVolume.value; }
 		set {
-			s_configVolume = value;
+			s_configVolume.value = value;
 			NotifyChangedBaseVolume();
 		}
 	}
@@ -41,9 +37,8 @@ public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
 
 	// 消音と設定音量を保存する
 	public static void Apply() {
-		PlayerPrefs.SetInt(MuteKey, Mute ? 1 : 0);
-		PlayerPrefs.SetFloat(VolumeKey, ConfigVolume);
-		PlayerPrefs.Save();
+		s_mute.Apply();
+		s_configVolume.Apply();
 	}
 
 	static void NotifyChangedBaseVolume() {

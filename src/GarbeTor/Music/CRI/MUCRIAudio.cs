@@ -7,24 +7,21 @@ using System;
 /// </summary>
 public class MUCRIAudio<T> : UUMonoBehaviour where T : MUCRIAudio<T>
 {
-	static bool?			s_mute;
-	static float?			s_configVolume;
-	static float			s_baseVolumeCoef = 1.0f;
-	static event Action		s_onChangedVolume;
-
-	static string MuteKey { get { return typeof(T).Name + ".Mute"; } }
-	static string VolumeKey { get { return typeof(T).Name + ".Volume"; } }
+	static readonly MUConfigParam.BoolValue		s_mute = new MUConfigParam.BoolValue( typeof(T).Name + "Mute", false );
+	static readonly MUConfigParam.FloatValue	s_configVolume = new MUConfigParam.FloatValue( typeof(T).Name + "Volume", 1.0f );
+	static float								s_baseVolumeCoef = 1.0f;
+	static event Action							s_onChangedVolume;
 
 	public static bool Mute
 	{
-		get { return s_mute ?? ( s_mute = PlayerPrefs.GetInt( MuteKey, 0 ) != 0 ).Value; }
-		set { s_mute = value; NotifyChangedVolume(); }
+		get { return s_mute.value; }
+		set { s_mute.value = value; NotifyChangedVolume(); }
 	}
 
 	public static float ConfigVolume
 	{
-		get { return s_configVolume ?? ( s_configVolume = PlayerPrefs.GetFloat( VolumeKey, 1.0f ) ).Value; }
-		set { s_configVolume = value; NotifyChangedVolume(); }
+		get { return s_configVolume.value; }
+		set { s_configVolume.value = value; NotifyChangedVolume(); }
 	}
 
 	public static float BaseVolumeCoef
@@ -36,9 +33,8 @@ public class MUCRIAudio<T> : UUMonoBehaviour where T : MUCRIAudio<T>
 	// 消音と設定音量を保存する
 	public static void Apply()
 	{
-		PlayerPrefs.SetInt( MuteKey, Mute ? 1 : 0 );
-		PlayerPrefs.SetFloat( VolumeKey, ConfigVolume );
-		PlayerPrefs.Save();
+		s_mute.Apply();
+		s_configVolume.Apply();
 	}
 
 	static void NotifyChangedVolume()
