@@ -91,7 +91,7 @@ public class MUCRIMusicFull : MUMusicBase
 
 	public override bool IsPlaying
 	{
-		get { return !_isPause && ( _criPlayback.status == CriAtomExPlayback.Status.Removed ); } 
+		get { return !_isPause && ( _criPlayback.status == CriAtomExPlayback.Status.Playing ); } 
 	}
 
 	public override float AudioTimeSec
