@@ -14,7 +14,7 @@ public class AudioTests : EngineTest
 			MUAudio<MUAudioBGM>.BaseVolumeCoef = 0.4f;
 			var bgm = new GameObject("bgm").AddComponent<MUAudioBGM>();
 			var source = bgm.GetComponent<AudioSource>();
-			bgm.Play(AudioClip.Create("bgm_02", 44100 * 10, 2, 44100, false), 0.5f, true);
+			bgm.Play(Resources.Load<AudioClip>("sound/bgm_02"), 0.5f, true);
 			Frames(1);
 			Assert.True(source.isPlaying);
 			Assert.Equal(0.5f * 1f * 0.4f, source.volume, 4);
@@ -30,7 +30,7 @@ public class AudioTests : EngineTest
 			MUAudio<MUAudioSE>.Mute = false;
 			Assert.True(source.mute);
 			MUAudio<MUAudioBGM>.Apply();
-			Assert.True(MUConfigParam.ReadIntBool("MUAudioBGMMute"));
+			Assert.Equal(1, MUConfigParam.ReadInt("MUAudioBGMMute"));
 			Assert.Equal(0.5f, MUConfigParam.ReadFloat("MUAudioBGMVolume"));
 		}
 		finally

@@ -3,16 +3,16 @@ using System;
 // 種類 (T) ごとに消音・設定音量・基本音量係数を持つ音. 変わると鳴っている AudioSource にも掛かる.
 // 音量は volume * ConfigVolume * BaseVolumeCoef. 消音と設定音量は Apply で保存する.
 public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
-	static readonly MUConfigParam.BoolValue s_mute = new MUConfigParam.BoolValue(typeof(T).Name + "Mute", false);
+	static readonly MUConfigParam.IntValue s_mute = new MUConfigParam.IntValue(typeof(T).Name + "Mute", 0);
 	static readonly MUConfigParam.FloatValue s_configVolume = new MUConfigParam.FloatValue(typeof(T).Name + "Volume", 1);
 	static float s_baseVolumeCoef = 1;
 	static event Action<bool> s_onChangedMute;
 	static event Action<float> s_onChangedBaseVolume;
 
 	public static bool Mute {
-		get { return s_mute.value; }
+		get { return s_mute.value != 0; }
 		set {
-			s_mute.value = value;
+			s_mute.value = value ? 1 : 0;
 			if (s_onChangedMute != null) {
 				s_onChangedMute(value);
 			}

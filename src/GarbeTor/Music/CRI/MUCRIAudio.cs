@@ -7,15 +7,15 @@ using System;
 /// </summary>
 public class MUCRIAudio<T> : UUMonoBehaviour where T : MUCRIAudio<T>
 {
-	static readonly MUConfigParam.BoolValue		s_mute = new MUConfigParam.BoolValue( typeof(T).Name + "Mute", false );
+	static readonly MUConfigParam.IntValue		s_mute = new MUConfigParam.IntValue( typeof(T).Name + "Mute", 0 );
 	static readonly MUConfigParam.FloatValue	s_configVolume = new MUConfigParam.FloatValue( typeof(T).Name + "Volume", 1.0f );
 	static float								s_baseVolumeCoef = 1.0f;
 	static event Action							s_onChangedVolume;
 
 	public static bool Mute
 	{
-		get { return s_mute.value; }
-		set { s_mute.value = value; NotifyChangedVolume(); }
+		get { return s_mute.value != 0; }
+		set { s_mute.value = value ? 1 : 0; NotifyChangedVolume(); }
 	}
 
 	public static float ConfigVolume
