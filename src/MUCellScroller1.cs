@@ -42,6 +42,7 @@ namespace MUCellScroller1
     public enum CellSizeType
     {
         Fixing,
+        Sizeable,
     }
 
 }

@@ -220,6 +220,10 @@ public static class UUExt {
 	public static void SetHeight(this RectTransform self, float height) {
 		self.sizeDelta = new Vector2(self.sizeDelta.x, height);
 	}
+
+	public static void SetOffsetMaxY(this RectTransform self, float y) {
+		self.offsetMax = new Vector2(self.offsetMax.x, y);
+	}
 	#endregion
 
 	#region UI / 描画

@@ -25,6 +25,12 @@ public class MUUIWidget : MonoBehaviour
 		set{ canvasGroup.alpha = value; }
 	}
 
+	///	@brief	大きさ (RectTransform の sizeDelta)
+	public Vector2 size {
+		get{ return GetComponent<RectTransform> ().sizeDelta; }
+		set{ GetComponent<RectTransform> ().sizeDelta = value; }
+	}
+
 	///	@brief	自分と子孫のすべての GameObject に action を行う
 	public void ActionForAll (Action<GameObject> action)
 	{
