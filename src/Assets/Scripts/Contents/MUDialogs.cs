@@ -134,4 +134,32 @@ public class MUDialogs {
 		content.onTextChanged += () => dialog.SetButton(okIndex, !string.IsNullOrEmpty(content.editName));
 		dialog.SetButton(okIndex, !string.IsNullOrEmpty(content.editName));
 	}
+
+	//
+	// ==============================
+	// 報酬・ランク
+	// ==============================
+	/// <summary>報酬。続けて出すときのため、他のダイアログの上に重ねる。</summary>
+	public static void ShowReward(string title, string message, MUGeneralItemData reward, Action ok = null, Action completion = null) {
+		var content = MUDCReward.GetContent();
+		content.SetContent(message, reward);
+		MUContentDialog.GetContentDialog(false, false).ShowWithButton(title, content, ok, OkText, null, null, completion);
+	}
+
+	public static void ShowRankUp(int rank, int newRank, Action ok = null, Action completion = null) {
+		var content = MUDCRankUp.GetContent();
+		content.SetContent(rank, newRank);
+		MURankUpDialog.GetRankUpDialog().ShowWithButton("ランクアップ", content, ok, OkText, null, null, completion);
+	}
+
+	//
+	// ==============================
+	// 楽曲マイソロジー
+	// ==============================
+	/// <summary>楽曲マイソロジーの上に、報酬を取れなかった項目の詳細を重ねる。</summary>
+	public static void AddSongMissionDetail(MURepertoireMissionData.MissionData mission) {
+		var content = MUDCSongMissionDetail.GetContent();
+		content.SetContent(mission);
+		MUContentDialog.GetContentDialog(false, false).ShowWithButton(null, content, null, CloseText);
+	}
 }
