@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using UnityEngine;
 
 // 種類 (T) ごとに消音・設定音量・基本音量係数を持つ音. 変わると鳴っている AudioSource にも掛かる.
 // 音量は volume * ConfigVolume * BaseVolumeCoef. 消音と設定音量は Apply で保存する.
@@ -39,6 +41,11 @@ public class MUAudio<T> : UUAudioHandler where T : MUAudio<T> {
 	public static void Apply() {
 		s_mute.Apply();
 		s_configVolume.Apply();
+	}
+
+	// 音 (sound/<name>) を読むリクエストを加える
+	public static void AddResourceRequests(List<UUResources.IRequest> requests, string name, UUResources.OnCompletion<AudioClip> completion) {
+		requests.Add(new UUResources.Request<AudioClip>("sound/" + name, completion));
 	}
 
 	static void NotifyChangedBaseVolume() {
