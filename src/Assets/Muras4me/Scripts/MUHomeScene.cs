@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UU;
-using UU.JWData;
+using static UU.JWData;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

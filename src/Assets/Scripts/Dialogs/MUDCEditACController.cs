@@ -1,6 +1,6 @@
 using UnityEngine;
 using UU;
-using UU.JWData;
+using static UU.JWData;
 using UnityEngine.UI;
 
 public class MUDCEditACController : MUDialogContent
