@@ -340,6 +340,10 @@ public static class UUExt {
 		return float.TryParse(self, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : def;
 	}
 
+	public static bool IsNullOrEmpty(this string self) {
+		return string.IsNullOrEmpty(self);
+	}
+
 	// "true"/"false" か数値 (0 以外が true).
 	public static bool SafeParseBool(this string self) {
 		bool value;
