@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MustangUI;
 using System.IO;
 using UnityEngine;
 
