@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.Play.Event;
 using MUSelectPerformanceJWData;
 
 public class MUSelectPerformanceEventTop : MUBaseCanvas

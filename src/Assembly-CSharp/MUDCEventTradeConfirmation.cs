@@ -1,6 +1,6 @@
 using System;
-using Weltavan.ServerApi.SApis.Trade;
-using Weltavan.ServerApi.SApis.MakeCostume;
+using static Weltavan.ServerApi.SApis.Trade;
+using static Weltavan.ServerApi.SApis.MakeCostume;
 using UnityEngine;
 using UnityEngine.UI;
 

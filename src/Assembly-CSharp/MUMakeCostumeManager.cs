@@ -11,8 +11,8 @@ using UU;
 using UnityEngine.UI;
 
 using static UUResources;
-using UUServerApi;
-using Weltavan.ServerApi.SApis;
+using static UUServerApi;
+using static Weltavan.ServerApi.SApis;
 
 
 public class MUMakeCostumeManager : MUScene {

@@ -1,4 +1,4 @@
-using Weltavan.ServerApi.SApis.Friend;
+using static Weltavan.ServerApi.SApis.Friend;
 using System;
 using System.Collections.Generic;
 using uTools;
@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UU;
 using static UUResources;
-using UUServerApi;
+using static UUServerApi;
 
 public class MURankingPlayerDetail : MonoBehaviour {
   [SerializeField]

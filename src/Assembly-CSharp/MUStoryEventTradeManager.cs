@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Weltavan.ServerApi.SApis.Trade;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis.Trade;
+using static Weltavan.ServerApi.SApis;
 using UnityEngine;
 using static UUResources;
 using UU;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 public class MUTrainingScene : MUScene
 {

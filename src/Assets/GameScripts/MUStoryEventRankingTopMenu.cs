@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Weltavan.ServerApi.SApis.Play.Event;
-using Weltavan.ServerApi.SApis.Profile;
+using static Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.Profile;
 
 using UnityEngine;
 using UnityEngine.UI;

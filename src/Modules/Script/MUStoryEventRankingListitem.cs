@@ -1,4 +1,4 @@
-using Weltavan.ServerApi.SApis.Play;
+using static Weltavan.ServerApi.SApis.Play;
 using UnityEngine;
 using UnityEngine.UI;
 

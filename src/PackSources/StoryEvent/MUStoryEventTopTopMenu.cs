@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UU;
 using uTools;
-using Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.Play.Event;
 
 public class MUStoryEventTopTopMenu : MUBaseCanvas
 {

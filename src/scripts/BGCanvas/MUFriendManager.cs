@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UU;
 using Weltavan.ServerApi;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 using MU;
 
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UU;
 
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 /// <summary>
 /// メニュー用ダイアログ

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Weltavan;
 using UU;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 using JWData = MUShopJWData;
 

@@ -2,7 +2,7 @@ using UU;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 using UnityEngine.UI;
 using UnityEngine;
 

@@ -1,7 +1,4 @@
 using UU;
-using MUCastListJWData = Weltavan.CastList.JWData;
-using MUSceneCastList = Weltavan.SceneCastList;
-using MUActorData = Weltavan.DressData.ActorData;
 
 namespace Weltavan.ServerApi
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UU;
-using Common     = Weltavan.ServerApi.Common;
 using SafeValue  = UU.SafeValue;
 
 namespace Weltavan.ServerApi

@@ -1,6 +1,5 @@
 using System;
 using UU;
-using MUWebWWW = Weltavan.WebWWW;
 
 namespace Weltavan.ServerApi
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UU;
-using MUCostumeReinforceJWData = Weltavan.CostumeReinforce.JWData;
-using MUActorData = Weltavan.DressData.ActorData;
 
 namespace Weltavan.ServerApi
 {

@@ -1,4 +1,3 @@
-using Common     = Weltavan.ServerApi.Common;
 using SafeValue  = UU.SafeValue;
 
 namespace Weltavan.ServerApi

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Common     = Weltavan.ServerApi.Common;
 using SafeValue  = UU.SafeValue;
 using JWData     = UU.JWData;
-using MUItemBox  = Weltavan.ItemBox;
 
 namespace Weltavan.ServerApi
 {

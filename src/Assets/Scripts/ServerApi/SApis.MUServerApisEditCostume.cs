@@ -1,6 +1,4 @@
 using UU;
-using MUActorData = Weltavan.DressData.ActorData;
-using MUCostumeSettingJWData = Weltavan.EditCostumeApi.JWData;
 
 
 namespace Weltavan.ServerApi

@@ -1,6 +1,4 @@
 using UU;
-using MUInheritingDataData = Weltavan.InheritingIdApi.JWData;
-using MUTakeOverData = Weltavan.InheritingIdApi.JWData;
 
 namespace Weltavan.ServerApi
 {

@@ -1,5 +1,4 @@
 using UU;
-using MUPresentJWData = Weltavan.PresentList.JWData;
 
 namespace Weltavan.ServerApi
 {

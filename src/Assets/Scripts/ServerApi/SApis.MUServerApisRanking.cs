@@ -1,5 +1,4 @@
 using UU;
-using MURankingJWData = Weltavan.RankingApi.JWData;
 
 namespace Weltavan.ServerApi
 {

@@ -1,5 +1,4 @@
 using UU;
-using MUShopJWData = Weltavan.ShopApi.JWData;
 
 namespace Weltavan.ServerApi
 {

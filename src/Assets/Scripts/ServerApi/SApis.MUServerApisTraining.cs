@@ -1,5 +1,4 @@
 using UU;
-using MUTrainingJWData = Weltavan.TrainingApi.JWData;
 
 namespace Weltavan.ServerApi
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common     = Weltavan.ServerApi.Common;
 using SafeValue  = UU.SafeValue;
 using UU;
 

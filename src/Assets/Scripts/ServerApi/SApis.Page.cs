@@ -1,6 +1,5 @@
 using System;
 using SafeValue      = UU.SafeValue;
-using MUWebWWW = Weltavan.WebWWW;
 
 namespace Weltavan.ServerApi
 {

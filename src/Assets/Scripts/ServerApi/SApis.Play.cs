@@ -1,5 +1,4 @@
 using System;
-using Common     = Weltavan.ServerApi.Common;
 
 namespace Weltavan.ServerApi
 {

@@ -1,4 +1,3 @@
-using Common     = Weltavan.ServerApi.Common;
 
 namespace Weltavan.ServerApi
 {

@@ -1,7 +1,5 @@
 using System;
 using UU;
-using MUActorData = Weltavan.DressData.ActorData;
-using MUTradeData = Weltavan.CostumeTradeApi.JWData;
 
 namespace Weltavan.ServerApi
 {

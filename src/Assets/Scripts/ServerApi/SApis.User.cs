@@ -1,6 +1,5 @@
 using System;
 using UU;
-using MUWWToolLog = Weltavan.WWToolLog;
 
 namespace Weltavan.ServerApi
 {

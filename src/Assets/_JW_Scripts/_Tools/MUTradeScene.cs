@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Weltavan;
-using Weltavan.ServerApi.SApis.Trade; 
-using Weltavan.ServerApi.SApis.MakeCostume;
+using static Weltavan.ServerApi.SApis.Trade; 
+using static Weltavan.ServerApi.SApis.MakeCostume;
 using UU;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 using System.Linq;
 
 public class MUTradeScene : MUScene {

@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UU.ServerApi;
+using static UU.ServerApi;
 
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 public class MUDCEventStoryUnlock : MUDialogContent
 {
 	[SerializeField] Image _itemicon;//アイテムアイコン

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using UU.ServerApi;
+using static UU.ServerApi;
 using static UUResources;
 
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 using System.IO;
 
 public class MUEventStoryListItem : MUUIListItemView

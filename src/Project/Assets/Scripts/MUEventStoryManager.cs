@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UU;
 using static UUResources;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 public class MUEventStoryManager : MUScene
 {
     [SerializeField]

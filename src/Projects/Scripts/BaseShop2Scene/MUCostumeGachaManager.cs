@@ -8,8 +8,8 @@ using uTools;
 using UU;
 using static UUResources;
 using Weltavan;
-using Weltavan.ServerApi.SApis;
-using Weltavan.ServerApi.SApis.CostumeGacha;
+using static Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis.CostumeGacha;
 
 public class MUCostumeGachaManager : MUScene
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.Play.Event;
 using MUSelectPerformanceJWData;
 
 public class MUSelectPerformanceEventStoryItemListView : MUUIListItemView

@@ -2,12 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Weltavan.ServerApi.SApis.Play.Event;
-using Weltavan.ServerApi.SApis.MUServerApisEditCostume;
-using Weltavan.ServerApi.SApis.Costume;
-using Weltavan.ServerApi.SApis.Play;
+using static Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.MUServerApisEditCostume;
+using static Weltavan.ServerApi.SApis.Costume;
+using static Weltavan.ServerApi.SApis.Play;
 using Weltavan;
-using Weltavan.ServerApi.SApis.EditCostume;
 using UU;
 
 public class MUStoryEventManager : MUScene

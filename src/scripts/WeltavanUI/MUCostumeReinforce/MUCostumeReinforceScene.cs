@@ -4,10 +4,10 @@ using System.Linq;
 using UnityEngine;
 using UU;
 using static UUResources;
-using UUServerApi;
+using static UUServerApi;
 
 using Weltavan.ServerApi;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 using WeltavanDialog;
 
 using ExpList = Weltavan.ServerApi.SApis.CostumeReinforce.ExpList;

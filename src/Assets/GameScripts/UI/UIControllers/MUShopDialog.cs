@@ -7,7 +7,7 @@ using Weltavan;
 using UU;
 
 using Tutorial.MUShop;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 public class MUShopDialog : MUDialogs
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Weltavan;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 public class MUCreateCostumeCharacterManager : MonoBehaviour
 {

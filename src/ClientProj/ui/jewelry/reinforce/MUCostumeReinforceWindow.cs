@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Weltavan;
-using Weltavan.ServerApi.SApis.CostumeReinforce;
+using static Weltavan.ServerApi.SApis.CostumeReinforce;
 
 public class MUCostumeReinforceSelectCostumeWindow : MonoBehaviour
 {  

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Weltavan;
-using Weltavan.ServerApi.SApis.CostumeSetting;
 
 public class MUCostumeComparisonStatusWindow : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Weltavan;
-using Weltavan.ServerApi.SApis.CostumeStrength;
 
 
 public class MUCostumeSettingListItemView : MUUIListItemView

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UU;
 using Weltavan;
 using UnityEngine.UI;
-using Weltavan.ServerApi.SApis.Play;
+using static Weltavan.ServerApi.SApis.Play;
 
 public class MUStoryRehearsalSelectCast : MUBaseCanvas
 {

@@ -6,7 +6,7 @@ using Weltavan;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis;
 
 using JWData = MUShopJWData;
 using UnityPurchaseLib;

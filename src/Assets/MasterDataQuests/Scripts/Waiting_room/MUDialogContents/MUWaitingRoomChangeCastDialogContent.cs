@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Weltavan;
 using Weltavan.ServerApi;
-using Weltavan.ServerApi.SApis.Costume;
+using static Weltavan.ServerApi.SApis.Costume;
 using UU;
 using static UUResources;
 using static UUDebug;

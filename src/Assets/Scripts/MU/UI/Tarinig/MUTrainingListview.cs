@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using UU;
-using Weltavan.ServerApi.SApis.Costume;
+using static Weltavan.ServerApi.SApis.Costume;
 
 public class MUTrainingListView : MonoBehaviour {
 	[SerializeField]

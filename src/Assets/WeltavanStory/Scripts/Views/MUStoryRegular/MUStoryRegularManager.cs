@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Weltavan.ServerApi.SApis.Play;
-using Weltavan.ServerApi.SApis.MUServerApisEditCostume;
+using static Weltavan.ServerApi.SApis.Play;
+using static Weltavan.ServerApi.SApis.MUServerApisEditCostume;
 
 public class MUStoryRegularManager : MUScene
 {

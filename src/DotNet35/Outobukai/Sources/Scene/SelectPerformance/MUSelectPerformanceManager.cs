@@ -6,12 +6,12 @@ using UnityEngine;
 using uTools;
 using UU;
 using static UUResources;
-using UUServerApi;
-using Weltavan.ServerApi.SApis;
-using Weltavan.ServerApi.SApis.Play;
-using Weltavan.ServerApi.SApis.Play.Event;
-using Weltavan.ServerApi.SApis.Play.Rehearsal;
-using Weltavan.ServerApi.SApis.MUServerApisEditCostume;
+using static UUServerApi;
+using static Weltavan.ServerApi.SApis;
+using static Weltavan.ServerApi.SApis.Play;
+using static Weltavan.ServerApi.SApis.Play.Event;
+using static Weltavan.ServerApi.SApis.Play.Rehearsal;
+using static Weltavan.ServerApi.SApis.MUServerApisEditCostume;
 using MUSelectPerformanceJWData;
 using MUCostumeSettingJWData;
 
