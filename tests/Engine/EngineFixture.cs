@@ -20,7 +20,7 @@ public abstract class EngineTest : IDisposable
 		for (int i = 0; i < count; i++) Engine.Step(dt);
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Engine.Reset();
 		Engine.ListFolder = AppContext.BaseDirectory;

@@ -1,4 +1,5 @@
 using System;
+using UU;
 using SafeValue      = UU.SafeValue;
 
 namespace Weltavan.ServerApi
