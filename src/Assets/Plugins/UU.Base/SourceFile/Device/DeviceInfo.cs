@@ -36,7 +36,7 @@ namespace UU
 
 		/// <summary>アセットバンドルの保存先(persistentDataPath からの相対)。</summary>
 		public static string assetBundleDirectory {
-			get { return "AssetBundles"; }
+			get { return "AssetBundle"; }
 		}
 	}
 }
