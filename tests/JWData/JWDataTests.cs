@@ -14,6 +14,28 @@ public class JWDataTests
 		return ((System.Collections.IDictionary)JsonText.Parse(body))["data"];
 	}
 
+	// MUUserData.UpdateBySApi: user/generalInfo then actor/status read into the same user; the second body's actors
+	// go to their places by actorId and what it lacks (costumes) stays.
+	[Fact]
+	public void UserDataReadsGeneralInfoThenActorStatus()
+	{
+		var user = new MUUserData();
+		user.ReadJsonObject(Data(@"{""code"":0,""data"":{""userId"":1001,""name"":""まゆ"",""userRank"":""7"",""favoriteActorId"":3,
+			""costumes"":[{""costumeId"":501,""level"":2},{""costumeId"":502}]}}"), null);
+		user.ReadJsonObject(Data(@"{""code"":0,""data"":{""userId"":1001,""name"":""まゆ"",""userRank"":7,""favoriteActorId"":3,
+			""actors"":[{""actorId"":2,""favor"":15,""costumes"":[502,0]},{""actorId"":3,""favor"":40,""costumes"":[501,0]}]}}"), null);
+
+		Assert.Equal(1001, user.userId);
+		Assert.Equal("まゆ", user.name);
+		Assert.Equal(7, user.rank);
+		Assert.Equal(MUChara.ID.Nanase, user.favoriteActorId);
+		Assert.Equal(40, user.favoriteActorData.favor);
+		Assert.Equal(15, user.GetActorData(MUChara.ID.Ayari).favor);
+		Assert.Equal(MUChara.ID.Momo, user.GetActorData(MUChara.ID.Momo).actorId);
+		Assert.Equal(2, user.costumes.AtId(501).level);
+		Assert.Equal(new[] { 501 }, user.GetActorCostumes(MUChara.ID.Nanase).Select(c => c.id));
+	}
+
 	// present/list: MUPresentListDialogContent reads the body's data into PresentListResponceDataList.
 	[Fact]
 	public void PresentListBodyFillsThePresentList()
