@@ -57,6 +57,8 @@ namespace UU {
 	}
 
 	public class JWDataList<T> : JWDataCollectionReader<T> where T : JWData, new() {
+		public T this[int index] { get { return _list[index]; } }
+
 		public void Add(T data) {
 			AddItem(data);
 		}

@@ -15,12 +15,12 @@ namespace UU {
 			return (d != null && d.Contains(key)) ? d[key] : null;
 		}
 
-		public static int GetInt(object dict, string key, int def) {
+		public static int GetInt(this object dict, string key, int def) {
 			object v;
 			return JWData.PropertyProcessor.TryConvert(GetValue(dict, key), typeof(int), out v) ? (int)v : def;
 		}
 
-		public static string GetString(IDictionary dict, string key, string def) {
+		public static string GetString(this object dict, string key, string def) {
 			object v;
 			return JWData.PropertyProcessor.TryConvert(GetValue(dict, key), typeof(string), out v) ? (string)v : def;
 		}
