@@ -1,4 +1,4 @@
-using MUCostumeData;
+using static MUCostumeData;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

@@ -34,8 +34,8 @@ namespace UU {
 	}
 
 	public static class JWDataExtension {
-		public static T Create<T>(this IDictionary dict, string key) where T : JWData, new() {
-			return JWData.Create<T>(dict, key);
+		public static T Create<T>(this object json, string key = null) where T : JWData, new() {
+			return JWData.Create<T>(json, key);
 		}
 	}
 }

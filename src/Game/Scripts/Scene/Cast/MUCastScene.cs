@@ -12,7 +12,7 @@ using static Weltavan.ServerApi.SApis.CastList;
 using static Weltavan.ServerApi.SApis.Voice;
 using MUCastListJWData;
 using MUVoiceJWData;
-using MUItemData;
+using static MUItemData;
 
 public class MUCastScene : MUScene
 {

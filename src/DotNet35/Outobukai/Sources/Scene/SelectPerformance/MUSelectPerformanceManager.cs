@@ -13,7 +13,7 @@ using static Weltavan.ServerApi.SApis.Play.Event;
 using static Weltavan.ServerApi.SApis.Play.Rehearsal;
 using static Weltavan.ServerApi.SApis.MUServerApisEditCostume;
 using MUSelectPerformanceJWData;
-using MUCostumeSettingJWData;
+using static MUCostumeSettingJWData;
 
 public class MUSelectPerformanceManager : MUScene
 {
