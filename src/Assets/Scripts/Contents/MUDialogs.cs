@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// よく使うダイアログの表示。中身(MUDC*)を作って MUContentDialog に入れる。
-/// 画面ごとのダイアログは派生クラスが持つ。
+/// 画面ごとのダイアログは派生クラスが持つ。一覧を持つダイアログは MUDialogs.Lists.cs、楽曲マイソロジーは MUDialogs.SongMissions.cs、サポートメニューは MUDialogs.Support.cs。
 /// </summary>
-public class MUDialogs {
+public partial class MUDialogs {
 	const string OkText = "OK";
 	const string CloseText = "閉じる";
 	const string CancelText = "キャンセル";
@@ -150,16 +150,5 @@ public class MUDialogs {
 		var content = MUDCRankUp.GetContent();
 		content.SetContent(rank, newRank);
 		MURankUpDialog.GetRankUpDialog().ShowWithButton("ランクアップ", content, ok, OkText, null, null, completion);
-	}
-
-	//
-	// ==============================
-	// 楽曲マイソロジー
-	// ==============================
-	/// <summary>楽曲マイソロジーの上に、報酬を取れなかった項目の詳細を重ねる。</summary>
-	public static void AddSongMissionDetail(MURepertoireMissionData.MissionData mission) {
-		var content = MUDCSongMissionDetail.GetContent();
-		content.SetContent(mission);
-		MUContentDialog.GetContentDialog(false, false).ShowWithButton(null, content, null, CloseText);
 	}
 }
