@@ -11,6 +11,11 @@ public static class UUExt {
 		self.gameObject.SetActive(value);
 	}
 
+	// 名前の子を探す.
+	public static Transform FindChild(this Component self, string name) {
+		return self.transform.Find(name);
+	}
+
 	public static void SetLayerToAll(this GameObject self, int layer) {
 		self.layer = layer;
 		foreach (Transform child in self.transform) {
