@@ -442,10 +442,11 @@ namespace UnityEngine
 		// ---------------------------------------------------------------- types
 
 		/// A type by name: a full name in the game's assemblies or this one, else a simple name of a top-level type
-		/// (the game's first, then this one's, e.g. Button for UnityEngine.UI.Button).
+		/// (the game's first, then this one's, e.g. Button for UnityEngine.UI.Button, then the third-party stand-ins
+		/// that the game is built with, e.g. SkeletonGraphic).
 		internal static Type FindType(string name)
 		{
-			var all = s_assemblies.Concat(new[] { typeof(Engine).Assembly }).ToArray();
+			var all = s_assemblies.Concat(new[] { typeof(Engine).Assembly }).Concat(ThirdPartyAssemblies()).Distinct().ToArray();
 			foreach (var a in all)
 			{
 				var t = a.GetType(name);
@@ -455,6 +456,17 @@ namespace UnityEngine
 				foreach (var x in SafeTypes(a))
 					if (!x.IsNested && x.Name == name) return x;
 			return null;
+		}
+		static IEnumerable<Assembly> ThirdPartyAssemblies()
+		{
+			foreach (var a in s_assemblies)
+				foreach (var n in a.GetReferencedAssemblies())
+				{
+					if (n.Name.StartsWith("System") || n.Name.StartsWith("Microsoft") || n.Name == "netstandard" || n.Name == "mscorlib") continue;
+					Assembly r = null;
+					try { r = Assembly.Load(n); } catch (Exception) { }
+					if (r != null) yield return r;
+				}
 		}
 		static readonly Dictionary<Assembly, Type[]> s_types = new Dictionary<Assembly, Type[]>();
 		static Type[] SafeTypes(Assembly a)

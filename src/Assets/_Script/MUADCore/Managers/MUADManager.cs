@@ -13,7 +13,7 @@ using MUADCommand;
 ///   @名前,キー=値...   話す人(CharData: fakeName, pos, face, color, costume, voice, talkSpeed, isShake, isNext, anim, mode).
 ///                      次の行から空行・@行・=行の前までがせりふ
 ///   =コマンド,キー=値... bgm, se, background, in, fade, move, shake, jump, emotion, balloon, narration, hide, other,
-///                      talkWindow, production, modalWindow(選択肢), root(選択肢の行き先), externalCommand, end
+///                      talkWindow, production, modalWindow(選択肢), root(選択肢の行き先), end
 ///   それ以外の行        話す人のいないせりふ
 /// キャラクターの見た目はプレハブ AdventurePart/chara/<名前 または costume>, 背景は AdventurePart/bg/<name>,
 /// 音は sound/<name>, ボイスは voice/<name>.
@@ -142,8 +142,6 @@ public class MUADManager : MonoBehaviour
 		{ "center", 0f },
 		{ "right", 480f },
 	};
-
-	public MUADUITalkOptions talkOptions { get { return this._talkOptions; } }
 
 	#region 生成・読み込み
 	/// <summary>
@@ -357,7 +355,7 @@ public class MUADManager : MonoBehaviour
 
 	static bool IsCommandLine( string line )
 	{
-		return line[0] == '=' || line[0] == '＝';
+		return line[0] == '=';
 	}
 
 	/// <summary>
@@ -524,10 +522,6 @@ public class MUADManager : MonoBehaviour
 						}
 					}
 				}
-				break;
-
-			case "externalCommand":
-				yield return this.StartCoroutine( MUGameManager.Tutorial.ExecuteExternalCommand( MUADReadNeedBandleData.GetBundleName( data, "name" ), MUADReadNeedBandleData.GetBundleName( data, "prms" ) ) );
 				break;
 
 			case "end":
