@@ -11,7 +11,7 @@ using Xunit;
 /// Asset bundles and persistent files through the game's own classes: MUGameManager asks the server stand-in for
 /// assetbundle/list, MUAssetBundleInfos reads and saves it, UUResources loads with mode Both and falls back from
 /// Resources to the pack downloaded over HTTP; errors reach UUResources.onError with their code.
-public class StorageTests : EngineTest
+public class StorageTests : EngineTest, IDisposable
 {
 	readonly string _serverData;
 	readonly Server _server;
