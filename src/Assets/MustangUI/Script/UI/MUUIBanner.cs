@@ -1,0 +1,3 @@
+// ホームのバナー. ページ送りは MUUIPager のまま.
+public class MUUIBanner : MUUIPager {
+}
