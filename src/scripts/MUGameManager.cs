@@ -555,6 +555,7 @@ public class MUGameManager : MonoBehaviour
         InitSound();
 
         MUGameSetting.UpdateScreenFixed();
+        if (muScene != null) muScene.StartSetupScene();
     }
 
     void OnDestroy()

@@ -436,7 +436,7 @@ public class MUHomeScene : MUScene {
 		_3DController.rotationMode = MUHome3DController2.RotationMode.LookAround;
 		_3DController.canActorSelection = true;
 
-		acon.RotateLocal(_infoBeforeSelection.actorDirection);
+		acon.RotateLocal(_infoBeforeSelection.actorDirection, 0.5f);
 
 		foreach (var b in _balloonButtons)
 			b.Hide();
@@ -695,18 +695,18 @@ public class MUHomeScene : MUScene {
 
 							MUContentDialog
 								.GetContentDialog(
-									closeOnButton: false,
-									addCancelButton: true,
-									onClicked: null
+									false,
+									true,
+									null
 								)
-								.ShowWithButton( title: "お知らせ", content: content,
-												 onPositiveButtonClicked: () => {
+								.ShowWithButton( "お知らせ", content,
+												 () => {
 													MUStorageParam<MUConfigParam>.Write
 																( "InfoOnceADay", content.isCheckedOnceADay );
 												 },
-												 positiveLabel: "閉じる",
-												 negativeLabel: null, onNegativeButtonClicked: null,
-												 onExit: completion );
+												 "閉じる",
+												 null, null,
+												 completion );
 						}
 					}
 				)

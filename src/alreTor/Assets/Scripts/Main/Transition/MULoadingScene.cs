@@ -35,7 +35,7 @@ public class MULoadingScene : MonoBehaviour
 	public virtual void CancelTransition() { }
 
 	protected virtual void Awake () {
-		MUGameManager.instance.UpdateResolution (gameObject);
+		MUGameManager.instance.UpdateResolution (gameObject, true);
 	}
 	/// <summary>
 	/// 初期化してフェードイン

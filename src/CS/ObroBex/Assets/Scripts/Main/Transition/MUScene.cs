@@ -68,7 +68,7 @@ public class MUScene : UUMonoBehaviour
 			(progress) => {});
 	}
 
-	void StartSetupScene () {
+	public void StartSetupScene () {
 		// BGMロード
 		LoadBGM (() => {
 			// ページロード
