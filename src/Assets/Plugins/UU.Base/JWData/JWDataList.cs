@@ -14,6 +14,11 @@ namespace UU {
 			return _list[index];
 		}
 
+		/// 範囲外なら null.
+		public T SafeAt(int index) {
+			return index >= 0 && index < _list.Count ? _list[index] : null;
+		}
+
 		public virtual T AtId(int id) {
 			foreach (var x in _list) {
 				if (x.id == id) {
