@@ -78,13 +78,17 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
 
+		static readonly Dictionary<int, string> s_hashNames = new Dictionary<int, string>();
+		static string ParameterName(int id) { string n; lock (s_hashNames) return s_hashNames.TryGetValue(id, out n) ? n : id.ToString(); }
+
 		public static int StringToHash(string name)
 		{
-			// a stable 32-bit hash of the name (FNV-1a)
+			// a stable 32-bit hash of the name (FNV-1a); remembered so that hashed parameters act as named ones
 			unchecked
 			{
 				uint h = 2166136261;
 				foreach (char c in name ?? "") { h ^= c; h *= 16777619; }
+				lock (s_hashNames) s_hashNames[(int)h] = name ?? "";
 				return (int)h;
 			}
 		}
@@ -155,16 +159,19 @@ namespace UnityEngine
 		}
 
 		public void SetTrigger(string name) { _parameters[name] = true; Lead(name); }
-		public void SetTrigger(int id) { }
+		public void SetTrigger(int id) { SetTrigger(ParameterName(id)); }
 		public void SetBool(string name, bool value) { _parameters[name] = value; if (value) Lead(name); }
-		public void SetBool(int id, bool value) { }
+		public void SetBool(int id, bool value) { SetBool(ParameterName(id), value); }
 		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
 		public void SetInteger(string name, int value) { _parameters[name] = value; if (!Lead(name + "(" + value + ")")) Lead(name); }
-		public void SetInteger(int id, int value) { }
+		public void SetInteger(int id, int value) { SetInteger(ParameterName(id), value); }
+		public int GetInteger(int id) { return GetInteger(ParameterName(id)); }
 		public int GetInteger(string name) { object v; return _parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { _parameters[name] = value; }
 		public float GetFloat(string name) { object v; return _parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
+		public void SetFloat(int id, float value) { SetFloat(ParameterName(id), value); }
+		public float GetFloat(int id) { return GetFloat(ParameterName(id)); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(_state, _stateHash); }
 		public void Update(float deltaTime) { }

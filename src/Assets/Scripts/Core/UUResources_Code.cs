@@ -7,6 +7,7 @@ public partial class UUResources
         {
             public const ResultCode OK = ResultCode.Success;
             public const ResultCode Success = ResultCode.Success;
+            public const ResultCode Ok = ResultCode.Success;
         }
     }
 

@@ -88,6 +88,14 @@ public static class UUExt {
 		}
 	}
 
+	// 子孫全てに action を行う (自身は含まない).
+	public static void ActionForAllChildren(this GameObject self, Action<GameObject> action) {
+		foreach (Transform child in self.transform) {
+			action(child.gameObject);
+			ActionForAllChildren(child.gameObject, action);
+		}
+	}
+
 	public static void SafeDestroy<T>(ref T obj) where T : UnityEngine.Object {
 		T o = obj;
 		obj = null;
@@ -98,6 +106,23 @@ public static class UUExt {
 	#endregion
 
 	#region Transform
+	// 子孫から名前で探す (深さ優先). 無ければ null.
+	public static Transform FindChildren(this Transform self, string name) {
+		foreach (Transform child in self) {
+			if (child.name == name) return child;
+			var found = FindChildren(child, name);
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	// ローカルの位置・回転・スケールを初期値に戻す.
+	public static void ResetLocal(this Transform self) {
+		self.localPosition = Vector3.zero;
+		self.localRotation = Quaternion.identity;
+		self.localScale = Vector3.one;
+	}
+
 	// dst の位置・回転・スケールを src に合わせる.
 	public static void SetTransform(this Transform dst, Transform src) {
 		dst.position = src.position;
@@ -301,6 +326,11 @@ public static class UUExt {
 	// 列挙値を添字に引く (範囲外は例外).
 	public static T Get<T, E>(this T[] self, E index) where E : struct {
 		return self[ToIndex(index)];
+	}
+
+	// 列挙値を添字に設定する (範囲外は例外).
+	public static void Set<T, E>(this T[] self, E index, T value) where E : struct {
+		self[ToIndex(index)] = value;
 	}
 
 	// 範囲内なら設定する.
