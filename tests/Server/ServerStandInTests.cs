@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -107,5 +108,32 @@ public class ServerStandInTests : IDisposable
 		bonus = Post("loginbonus/get", "{}");
 		Assert.Equal(0, Code(bonus));
 		Assert.Equal(5, (int)bonus["data"]["loginBonus"][0]["today"]["day"]);
+	}
+
+	// Character stories: an actor's stories with the user's status (locked while the actor's favor is short); start makes
+	// one playing, finish makes it finished and gives its reward the first time only; a locked one is refused.
+	[Fact]
+	public void StoryIsPlayingThenFinishedWithItsRewardOnceAndLockedOnesAreRefused()
+	{
+		Assert.Equal(0, Code(Post("login", "{\"deviceId\":\"mu-standin-user-1\"}")));
+		int gem = (int)Post("user/generalInfo", "{}")["data"]["freeGem"];
+
+		var list = Post("novel/actor/list", "{\"actorId\":\"1\"}")["data"]["list"].AsArray();
+		Assert.Equal(new[] { "102:yet", "101:yet", "103:locked" }, list.Select(s => (int)s["novelNo"] + ":" + (string)s["status"]));
+		int story = (int)list[1]["userStoryId"];
+
+		Assert.Equal(0, Code(Post("novel/start", "{\"userStoryId\":\"" + story + "\"}")));
+		Assert.Equal("playing", (string)Post("novel/actor/list", "{\"actorId\":\"1\"}")["data"]["list"][1]["status"]);
+		var finish = Post("novel/finish", "{\"userStoryId\":\"" + story + "\"}");
+		Assert.Equal(10, (int)finish["data"]["reward"]["num"]);
+		Assert.Equal(gem + 10, (int)Post("user/generalInfo", "{}")["data"]["freeGem"]);
+		Assert.Equal("finished", (string)Post("novel/actor/list", "{\"actorId\":\"1\"}")["data"]["list"][1]["status"]);
+
+		Assert.Equal(0, Code(Post("novel/start", "{\"userStoryId\":\"" + story + "\"}")));
+		Assert.Null(Post("novel/finish", "{\"userStoryId\":\"" + story + "\"}")["data"]["reward"]);
+		Assert.Equal(gem + 10, (int)Post("user/generalInfo", "{}")["data"]["freeGem"]);
+		Assert.Equal("finished", (string)Post("novel/actor/list", "{\"actorId\":\"1\"}")["data"]["list"][1]["status"]);
+
+		Assert.Equal(400, Code(Post("novel/start", "{\"userStoryId\":\"" + (int)list[2]["userStoryId"] + "\"}")));
 	}
 }
