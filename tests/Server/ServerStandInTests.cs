@@ -136,4 +136,26 @@ public class ServerStandInTests : IDisposable
 
 		Assert.Equal(400, Code(Post("novel/start", "{\"userStoryId\":\"" + (int)list[2]["userStoryId"] + "\"}")));
 	}
+
+	// The cast list: the user's idols unlocked with their unread stories, guests locked, the event flag with the event
+	// stories (a priced one locked); the voices of a purpose.
+	[Fact]
+	public void CastListShowsUnlockedActorsUnreadStoriesEventsAndVoices()
+	{
+		Assert.Equal(0, Code(Post("login", "{\"deviceId\":\"mu-standin-user-1\"}")));
+
+		var cast = Post("actor/list", "{\"list\":\"\"}")["data"];
+		var actors = cast["list"].AsArray();
+		Assert.Equal("1:1:2", string.Join(",", actors.Where(a => (int)a["actorId"] == 1).Select(a => (int)a["actorId"] + ":" + (int)a["unlocked"] + ":" + (int)a["unread"])));
+		Assert.Equal(0, (int)actors.Single(a => (int)a["actorId"] == 11)["unlocked"]);
+		Assert.Equal(1, (int)cast["novel/events"]);
+
+		var events = Post("novel/events", "{\"list\":\"\"}")["data"];
+		Assert.Equal(1, (int)events["unread"]);
+		Assert.Equal(new[] { "yet", "locked" }, events["eventList"][0]["novelList"].AsArray().Select(s => (string)s["status"]));
+
+		var voices = Post("voice/situationList", "{\"purpose\":\"cast\"}")["data"]["result"].AsArray();
+		Assert.Equal(actors.Select(a => (int)a["actorId"]).OrderBy(id => id), voices.Select(v => (int)v["desc"]["actorId"]).Distinct().OrderBy(id => id));
+		Assert.Empty(Post("voice/situationList", "{\"purpose\":\"rank\"}")["data"]["result"].AsArray());
+	}
 }
