@@ -68,7 +68,7 @@ public class MUCastListProfile : MUBaseCanvas
                     characterID,
                     result =>
                     {
-                        if (result.code == ResultCode.Done)
+                        if (result.code == ResultCode.Success)
                         {
                             GameObject obj = Instantiate(
                                 result.asset,
