@@ -31,4 +31,9 @@ public partial class UUResources
     {
         public const ResultCode Ok = ResultCode.Success;
     }
+
+    public static class CommonResult
+    {
+        public const ResultCode Success = ResultCode.Success;
+    }
 }

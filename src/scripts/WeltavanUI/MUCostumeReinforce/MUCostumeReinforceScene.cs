@@ -8,7 +8,6 @@ using static UUServerApi;
 
 using Weltavan.ServerApi;
 using static Weltavan.ServerApi.SApis;
-using WeltavanDialog;
 
 using ExpList = Weltavan.ServerApi.SApis.CostumeReinforce.ExpList;
 using MUApi_CostumeReinforce_ParameterList = Weltavan.ServerApi.SApis.CostumeReinforce.ParameterList;

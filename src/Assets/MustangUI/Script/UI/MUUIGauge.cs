@@ -52,7 +52,7 @@ public class MUUIGauge: MonoBehaviour {
     private bool isAutoText = true;
 
 
-    public void BarSettingUpdate(int min, int max, bool isanimation, bool isautotext)
+    public void BarSettingUpdate(int min, int max, bool isanimation = true, bool isautotext = true)
     {
         _minValue = min;
         _maxValue = max;

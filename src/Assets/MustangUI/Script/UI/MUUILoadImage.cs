@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using MustangUI;
 using UU;
 using UnityEngine.UI;
 using UnityEngine;

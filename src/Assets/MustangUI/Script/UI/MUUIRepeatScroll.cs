@@ -1,5 +1,4 @@
 using UnityEngine;
-using MustangUI;
 
 public class MUUIRepeatScroll : MonoBehaviour {
 

@@ -1,4 +1,3 @@
-using MustangUI;
 using UnityEngine;
 using UnityEngine.UI;
 
