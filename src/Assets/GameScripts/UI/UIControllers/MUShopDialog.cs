@@ -6,7 +6,6 @@ using UnityEngine;
 using Weltavan;
 using UU;
 
-using Tutorial.MUShop;
 using static Weltavan.ServerApi.SApis;
 
 public class MUShopDialog : MUDialogs
