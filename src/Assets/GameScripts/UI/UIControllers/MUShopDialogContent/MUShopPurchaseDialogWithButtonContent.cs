@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tutorial.MUShop;
 using Weltavan;
 using UnityEngine;
 using UnityEngine.UI;
