@@ -627,7 +627,12 @@ public class MUADManager : MonoBehaviour
 	/// </summary>
 	IEnumerator coShowText( string showName, string text, float speed )
 	{
-		this._talkWindow.SetActive( true );
+		if ( !this._talkWindow.gameObject.activeSelf )
+		{
+			// talkWindow で消したウインドウをまた出す
+			this._talkWindow.SetActive( true );
+			uTools.uTweenAlpha.Begin( this._talkWindow.gameObject, 0f, 0f, 1f, 1f );
+		}
 		this._talkWindow.SetActiveName( !string.IsNullOrEmpty( showName ) );
 
 		MUADUITalk talk = new MUADUITalk( showName, text );
