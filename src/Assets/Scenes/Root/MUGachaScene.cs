@@ -339,7 +339,7 @@ public partial class MUGachaScene : MUScene
 		_seriesId = _uiTop.currentSeriesId;
 		MUCostumeGachaDialogs.ShowGacha(title, gachaData, delegate
 		{
-			if (MUCostumeGachaJWData.GachaType.normal == gachaData.gachaType)
+			if (MUCostumeGachaJWData.GachaDataType.COSTUME == gachaData.gachaType)
 			{
 				if (gachaData.itemData != null)
 				{

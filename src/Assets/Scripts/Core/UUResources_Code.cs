@@ -36,4 +36,9 @@ public partial class UUResources
     {
         public const ResultCode Success = ResultCode.Success;
     }
+
+    public static class RequestCode
+    {
+        public const ResultCode Success = ResultCode.Success;
+    }
 }

@@ -325,6 +325,7 @@ public class MUCostumeGachaManager : MUScene
         MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.CostumeGacha.CostumeDrawing((api, responce) => {
             drawCostumeData = responce.data.Create<MUCostumeGachaJWData.DrawCostumeData>();
         }, data.different));    //補充ガチャコストの為検証
+        while (drawCostumeData == null) yield return null;
         MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.User.TacaratInfo((api, responce) => {
             MUCostumeGachaJWData.TacaratData tacaratObj = responce.data.Create<MUCostumeGachaJWData.TacaratData>();
             MUGameManager.instance.ownUserData.freeTacarat = tacaratObj.free;
@@ -337,7 +338,7 @@ public class MUCostumeGachaManager : MUScene
                     cosObj.UpdateMasterData();
                 }
             }
-        }, null));
+        }));
         
 
         List < IRequest > requests = new List<IRequest>();
@@ -407,7 +408,7 @@ public class MUCostumeGachaManager : MUScene
                     }
                     MUCostumeGachaManager.ChangeCanvasAction(MUCostumeGacha_CHANGE_CANVAS.RESULT, () => {
                         _actorCanvas.SetDrawMode(false);
-                        _resultCanvas.SetResultIcon(drawCostumeData.costumeList);
+                        _resultCanvas.SetResultIcon(drawCostumeData.costumeList, drawCostumeData.resultDataList, drawCostumeData.extraBonusList);
                         this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().SetActive(false);
                         _uiCanvas.UpdateSceneLabel("Result");
                         endFlg = true;
@@ -417,7 +418,7 @@ public class MUCostumeGachaManager : MUScene
         } else {
             MUCostumeGachaManager.ChangeCanvasAction(MUCostumeGacha_CHANGE_CANVAS.RESULT, () => {
                 _actorCanvas.SetDrawMode(false);
-                _resultCanvas.SetResultIcon(drawCostumeData.costumeList);
+                _resultCanvas.SetResultIcon(drawCostumeData.costumeList, drawCostumeData.resultDataList, drawCostumeData.extraBonusList);
                 this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().SetActive(false);
                 _uiCanvas.UpdateSceneLabel("Result");
                 endFlg = true;
