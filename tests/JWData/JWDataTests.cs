@@ -14,20 +14,28 @@ public class JWDataTests
 		return ((System.Collections.IDictionary)JsonText.Parse(body))["data"];
 	}
 
-	// MUUserData.UpdateBySApi: user/generalInfo then actor/status read into the same user; the second body's actors
-	// go to their places by actorId and what it lacks (costumes) stays.
+	// MUGameManager.Login: the login body makes the own user, user/generalInfo is read into it; then
+	// MUUserData.UpdateBySApi reads actor/status into the same user: its actors go to their places by actorId and
+	// what a body lacks stays (costumes; the money and stamina MUOwnUserData reads with the held value as default).
 	[Fact]
-	public void UserDataReadsGeneralInfoThenActorStatus()
+	public void OwnUserDataReadsLoginGeneralInfoAndActorStatus()
 	{
-		var user = new MUUserData();
+		var user = JWData.Create<MUOwnUserData>(Data(@"{""code"":0,""data"":{""userId"":1001,""name"":""まゆ""}}"));
 		user.ReadJsonObject(Data(@"{""code"":0,""data"":{""userId"":1001,""name"":""まゆ"",""userRank"":""7"",""favoriteActorId"":3,
-			""costumes"":[{""costumeId"":501,""level"":2},{""costumeId"":502}]}}"), null);
+			""costumes"":[{""costumeId"":501,""level"":2},{""costumeId"":502}],
+			""userExp"":120,""nextExp"":""300"",""freeGem"":3000000000,""paidGem"":5,""money"":25000,""stamina"":8,""staminaMax"":10,
+			""staminaLastRecovery"":""2017-04-01 12:00:00""}}"));
 		user.ReadJsonObject(Data(@"{""code"":0,""data"":{""userId"":1001,""name"":""まゆ"",""userRank"":7,""favoriteActorId"":3,
 			""actors"":[{""actorId"":2,""favor"":15,""costumes"":[502,0]},{""actorId"":3,""favor"":40,""costumes"":[501,0]}]}}"), null);
 
 		Assert.Equal(1001, user.userId);
 		Assert.Equal("まゆ", user.name);
 		Assert.Equal(7, user.rank);
+		Assert.Equal(300, user.nextExp);
+		Assert.Equal(25000, user.enne);
+		Assert.Equal(int.MaxValue, user.freeTacarat);
+		Assert.Equal(8, user.ticket);
+		Assert.Equal(new DateTime(2017, 4, 1, 12, 0, 0), user.ticketLastRecovery);
 		Assert.Equal(MUChara.ID.Nanase, user.favoriteActorId);
 		Assert.Equal(40, user.favoriteActorData.favor);
 		Assert.Equal(15, user.GetActorData(MUChara.ID.Ayari).favor);
