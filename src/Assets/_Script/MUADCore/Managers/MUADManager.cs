@@ -13,7 +13,7 @@ using MUADCommand;
 ///   @名前,キー=値...   話す人(CharData: fakeName, pos, face, color, costume, voice, talkSpeed, isShake, isNext, anim, mode).
 ///                      次の行から空行・@行・=行の前までがせりふ
 ///   =コマンド,キー=値... bgm, se, background, in, fade, move, shake, jump, emotion, balloon, narration, hide, other,
-///                      talkWindow, production, modalWindow(選択肢), root(選択肢の行き先), end
+///                      talkWindow, production, modalWindow(選択肢), root(選択肢の行き先), externalCommand, end
 ///   それ以外の行        話す人のいないせりふ
 /// キャラクターの見た目はプレハブ AdventurePart/chara/<名前 または costume>, 背景は AdventurePart/bg/<name>,
 /// 音は sound/<name>, ボイスは voice/<name>.
@@ -522,6 +522,11 @@ public class MUADManager : MonoBehaviour
 						}
 					}
 				}
+				break;
+
+			case "externalCommand":
+				// チュートリアルが登録したコマンド(スキップの確認など)を実行し, 終わるまで待つ
+				yield return this.StartCoroutine( MUGameManager.Tutorial.ExecuteExternalCommand( MUADReadNeedBandleData.GetBundleName( data, "name" ), MUADReadNeedBandleData.GetBundleName( data, "prms" ) ) );
 				break;
 
 			case "end":
