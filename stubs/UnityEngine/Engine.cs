@@ -163,21 +163,27 @@ namespace UnityEngine
 		/// anchors it at a root): the first in hierarchy order, or with last, the last (the one drawn on top).
 		internal static GameObject FindActive(string nameOrPath, bool last = false)
 		{
-			if (string.IsNullOrEmpty(nameOrPath)) return null;
-			var parts = nameOrPath.Trim('/').Split('/');
 			GameObject found = null;
+			foreach (var go in FindAllActive(nameOrPath))
+			{
+				if (!last) return go;
+				found = go;
+			}
+			return found;
+		}
+
+		/// Every active object by that name or path, in hierarchy order.
+		internal static IEnumerable<GameObject> FindAllActive(string nameOrPath)
+		{
+			if (string.IsNullOrEmpty(nameOrPath)) yield break;
+			var parts = nameOrPath.Trim('/').Split('/');
 			foreach (var root in DrawOrder())
 				foreach (var t in root.GetComponentsInChildren<Transform>(false))
 				{
 					var x = t; int i = parts.Length - 1;
 					while (i >= 0 && x != null && x.name == parts[i]) { x = x._parent; i--; }
-					if (i < 0 && (!nameOrPath.StartsWith("/") || x == null))
-					{
-						if (!last) return t.gameObject;
-						found = t.gameObject;
-					}
+					if (i < 0 && (!nameOrPath.StartsWith("/") || x == null)) yield return t.gameObject;
 				}
-			return found;
 		}
 
 		// ---------------------------------------------------------------- components and messages

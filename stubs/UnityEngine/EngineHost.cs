@@ -36,8 +36,15 @@ namespace UnityEngine
 
 		/// An active GameObject by name, or by a '/' path matched against the end of its hierarchy path
 		/// ("Title/_startButton", "/Title/_startButton" from a root); of several, the last in hierarchy order (the one
-		/// a UI draws on top, e.g. the newest dialog's).
-		public static GameObject Find(string nameOrPath) { return FindActive(nameOrPath, true); }
+		/// a UI draws on top, e.g. the newest dialog's). "NAME#2" is the second of them in hierarchy order (a list's rows).
+		public static GameObject Find(string nameOrPath)
+		{
+			int hash = nameOrPath == null ? -1 : nameOrPath.LastIndexOf('#');
+			int n;
+			if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out n) && n > 0)
+				return FindAllActive(nameOrPath.Substring(0, hash)).ElementAtOrDefault(n - 1);
+			return FindActive(nameOrPath, true);
+		}
 
 		/// Types into an InputField (on the object or below it): sets its text, then fires its end-edit event.
 		public static bool Type(GameObject target, string text)
@@ -72,6 +79,7 @@ namespace UnityEngine
 				else if (c is Toggle) sb.Append(((Toggle)c).isOn ? " [toggle on]" : " [toggle off]");
 				else if (c is Slider) sb.Append(" [slider ").Append(((Slider)c).value.ToString("0.##")).Append(']');
 				else if (c is Button) sb.Append(" [button]");
+				else if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" [image ").Append(((RawImage)c).texture.name).Append(']');
 				else if (c is IPointerClickHandler || c is IPointerDownHandler) { if (!(c is Selectable) && !(c is ScrollRect)) sb.Append(" [clickable]"); }
 				if (c is Selectable && !((Selectable)c).IsInteractable()) sb.Append(" [off]");
 			}

@@ -20,6 +20,8 @@ namespace MUServerStandIn
 	{
 		public const int DefaultPort = 18080;
 		public const string SessionCookie = "MUSESSION";
+		/// <summary>GET /files/&lt;path&gt;: the file data/files/&lt;path&gt; (no auth: the game's WWW downloads it plainly).</summary>
+		public const string FilesPath = "/files/";
 
 		static readonly Dictionary<string, Func<Call, Answer>> s_handlers = FindHandlers();
 
@@ -134,6 +136,10 @@ namespace MUServerStandIn
 				SendFile(response, path, Handlers.AssetBundle.PackFile(_state, path.Substring(Handlers.AssetBundle.FilesPath.Length)));
 				return;
 			}
+			if (request.HttpMethod == "GET" && path.StartsWith(FilesPath, StringComparison.Ordinal)) {
+				SendFile(response, path, DataFile(path.Substring(FilesPath.Length)));
+				return;
+			}
 			if (request.HttpMethod != "POST") {
 				Close(response, 405);
 				return;
@@ -219,6 +225,14 @@ namespace MUServerStandIn
 			response.OutputStream.Write(bytes, 0, bytes.Length);
 			response.Close();
 			Write(path + " -> 200");
+		}
+
+		/// <summary>A file of data/files/ (shop banners, fixed pages), or null.</summary>
+		byte[] DataFile(string relative)
+		{
+			string folder = Path.GetFullPath(Path.Combine(_state.DataDir, "files"));
+			string file = Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(relative)));
+			return file.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(file) ? File.ReadAllBytes(file) : null;
 		}
 
 		static void Close(HttpListenerResponse response, int status)
