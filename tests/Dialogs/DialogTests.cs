@@ -5,18 +5,13 @@ using Xunit;
 /// Dialogs as the game's code shows them (MUDialogs, MUDCRefund, ...) under a dialog root, clicked by their buttons' names.
 public class DialogTests : EngineTest
 {
-	readonly GameObject _root;
-
-	public DialogTests()
+	// the dialogs under MUGameManager's dialog roots (the normal one, then the system one)
+	static MUContentDialog[] Dialogs()
 	{
-		// the dialog root: until MUGameManager is in the build, MUDialog takes the first Canvas
-		_root = new GameObject("DialogRoot");
-		_root.AddComponent<RectTransform>();
-		_root.AddComponent<Canvas>();
-		Frames(1);
+		var manager = MUGameManager.instance;
+		return manager.dialogRoot.GetComponentsInChildren<MUContentDialog>()
+			.Concat(manager.systemDialogRoot.GetComponentsInChildren<MUContentDialog>()).ToArray();
 	}
-
-	MUContentDialog[] Dialogs() { return _root.GetComponentsInChildren<MUContentDialog>(); }
 
 	static string[] Buttons(MUDialog dialog) { return dialog.GetComponentsInChildren<MUDialogButton>().Select(b => b.name).ToArray(); }
 

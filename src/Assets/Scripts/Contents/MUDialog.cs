@@ -84,11 +84,10 @@ public class MUDialog : UUMonoBehaviour {
 		get { return GetRoot(false); }
 	}
 
-	// MUGameManager がビルドに入るまでは、MUProgressView と同じく最初の Canvas をルートにする。
-	// MUGameManager が入ったら systemDialog ? MUGameManager.instance.systemDialogRoot : MUGameManager.instance.dialogRoot。
+	// MUGameManager のダイアログルート(システムダイアログは別のルート)
 	static GameObject GetRoot(bool systemDialog) {
-		var canvas = FindObjectOfType<Canvas>();
-		return canvas != null ? canvas.gameObject : null;
+		var manager = MUGameManager.instance;
+		return systemDialog ? manager.systemDialogRoot : manager.dialogRoot;
 	}
 
 	/// <summary>

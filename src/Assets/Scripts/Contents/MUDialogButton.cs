@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// ダイアログのボタン(プレハブ Dialog/MUDialogButton)。ボタン本体は同じ GameObject の Button。
+/// ダイアログのボタン(プレハブ Dialog/MUDialogButton)。ボタン本体は同じ GameObject の MUUIButton。
 /// </summary>
-[RequireComponent(typeof(Button))]
+[RequireComponent(typeof(MUUIButton))]
 public class MUDialogButton : MonoBehaviour {
 	public enum ColorType {
 		None,
@@ -20,7 +20,6 @@ public class MUDialogButton : MonoBehaviour {
 	[SerializeField]
 	Text _label = null;
 
-	string _buttonId;
 	bool _adjustSizeX = true;
 	bool _buttonActive = true;
 	ColorType _colorType;
@@ -33,8 +32,8 @@ public class MUDialogButton : MonoBehaviour {
 		get { return GetComponent<RectTransform>(); }
 	}
 
-	Button button {
-		get { return GetComponent<Button>(); }
+	MUUIButton button {
+		get { return GetComponent<MUUIButton>(); }
 	}
 
 	public Button.ButtonClickedEvent onClick {
@@ -72,10 +71,10 @@ public class MUDialogButton : MonoBehaviour {
 		}
 	}
 
-	/// <summary>ボタン名(MUUIButton がビルドに入ったら、その buttonId にしてナビゲーションから探せるようにする)</summary>
+	/// <summary>ボタン名(ナビゲーションが MUUIButton.GetButton で探す)</summary>
 	public string buttonId {
-		get { return _buttonId; }
-		set { _buttonId = value; }
+		get { return button.buttonId; }
+		set { button.buttonId = value; }
 	}
 
 	public ColorType colorType {
@@ -111,7 +110,7 @@ public class MUDialogButton : MonoBehaviour {
 	}
 
 	void UpdateColor() {
-		var image = button.targetGraphic;
+		var image = button.image;
 		if(!_buttonActive) {
 			image.color = Color.gray;
 			return;
