@@ -11,7 +11,7 @@ public class WidgetTests : EngineTest
 
 	public WidgetTests()
 	{
-		// the dialog root: until MUGameManager is in the build, MUDialog takes the first Canvas
+		// a canvas for the navigation's target (the dialogs go under MUGameManager's dialog root)
 		_root = new GameObject("DialogRoot");
 		_root.AddComponent<RectTransform>();
 		_root.AddComponent<Canvas>();
@@ -39,10 +39,10 @@ public class WidgetTests : EngineTest
 			var opened = output.ToString().Split('\n').Where(l => l.StartsWith("OpenURL: ")).ToArray();
 			Assert.Equal(new[] { "OpenURL: http://127.0.0.1:18080/api/" + page }, opened.Select(l => l.TrimEnd('\r')));
 
-			var dialog = _root.GetComponentInChildren<MUContentDialog>();
+			var dialog = MUDialog.dialogRoot.GetComponentInChildren<MUContentDialog>();
 			dialog.Hide();
 			Frames(5);
-			Assert.Null(_root.GetComponentInChildren<MUContentDialog>());
+			Assert.Null(MUDialog.dialogRoot.GetComponentInChildren<MUContentDialog>());
 			Assert.Single(output.ToString().Split('\n'), l => l.StartsWith("OpenURL: "));
 		}
 		finally
