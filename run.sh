@@ -1,7 +1,15 @@
 #!/usr/bin/env bash
-# Starts the program: builds it, then runs the player (stubs/player) on the first scene of the scene list, or on the
-# scene named as the first argument. Commands on standard input: show, click NAME, type NAME TEXT, wait SECONDS, quit.
+# Starts the program: builds it, starts the server stand-in (stubs/server) on 127.0.0.1 at the port of
+# src/Assets/Resources/GameSetting.json, then runs the player (stubs/player) on the first scene of the scene list, or
+# on the scene named as the first argument; stops the server when the player ends.
+# Commands on standard input: show, click NAME, type NAME TEXT, wait SECONDS, quit.
 set -euo pipefail
 cd "$(dirname "$0")"
-out=$(dotnet build stubs/player -v q -nologo 2>&1) || { echo "$out" >&2; exit 1; }
-exec dotnet stubs/player/bin/Debug/net10.0/player.dll --data stubs/player/data "$@"
+out=$( (dotnet build stubs/player -v q -nologo && dotnet build stubs/server -v q -nologo) 2>&1) || { echo "$out" >&2; exit 1; }
+mkdir -p stubs/player/data
+port=$(grep -o '127\.0\.0\.1:[0-9]*' src/Assets/Resources/GameSetting.json | head -1 | cut -d: -f2)
+dotnet stubs/server/bin/Debug/net10.0/MUServerStandIn.dll --port "$port" > stubs/player/data/server.log 2>&1 &
+server=$!
+trap 'kill $server 2>/dev/null; wait $server 2>/dev/null || true' EXIT
+for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
+dotnet stubs/player/bin/Debug/net10.0/player.dll --data stubs/player/data "$@"
