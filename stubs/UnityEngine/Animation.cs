@@ -135,6 +135,9 @@ namespace UnityEngine
 			foreach (var b in _behaviours.ToArray()) b.OnStateEnter(this, info, 0);
 			foreach (var method in Events(_transitions, "@" + name))
 				Engine.After(0f, () => { if (this != null && _stateHash == hash) gameObject.SendMessage(method); });
+			// `_animator:State>=Next`: the state's animation (1 s) ends and leads on to Next
+			foreach (var next in Events(_transitions, name + ">"))
+				Engine.After(1f, () => { if (this != null && _stateHash == hash) EnterState(next, StringToHash(next)); });
 		}
 
 		internal static IEnumerable<string> Events(List<string> facts, string key)
