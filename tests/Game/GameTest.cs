@@ -24,14 +24,24 @@ public abstract class GameTest : EngineTest
 		MUGameSetting.instance.serverApiInfo.apiDirections[0].path = url;
 	}
 
-	/// Steps frames until the condition holds (at most the given count).
-	protected static bool StepUntil(Func<bool> condition, int maxFrames = 600, float dt = 0.1f)
+	/// Steps frames until the condition holds (at most the given count). The game hands some work to background
+	/// threads (UUResources' CRC and index parsing), so a frame gives them a turn of the processor.
+	protected static bool StepUntil(Func<bool> condition, int maxFrames = 5000, float dt = 0.1f)
 	{
 		for (int i = 0; i < maxFrames; i++) {
 			if (condition()) return true;
 			Engine.Step(dt);
+			System.Threading.Thread.Yield();
 		}
 		return condition();
+	}
+
+	/// Steps until an active object of that name or path shows, and returns it.
+	protected static GameObject WaitFor(string nameOrPath)
+	{
+		GameObject found = null;
+		StepUntil(() => (found = Engine.Find(nameOrPath)) != null);
+		return found;
 	}
 
 	public override void Dispose()
