@@ -134,10 +134,25 @@ namespace UnityEngine
 			var info = Info(name, hash);
 			foreach (var b in _behaviours.ToArray()) b.OnStateEnter(this, info, 0);
 			foreach (var method in Events(_transitions, "@" + name))
-				Engine.After(0f, () => { if (this != null && _stateHash == hash) gameObject.SendMessage(method); });
+				Engine.After(0f, () => { if (this != null && _stateHash == hash) SendEvent(method); });
 			// `_animator:State>=Next`: the state's animation (1 s) ends and leads on to Next
 			foreach (var next in Events(_transitions, name + ">"))
 				Engine.After(1f, () => { if (this != null && _stateHash == hash) EnterState(next, StringToHash(next)); });
+		}
+
+		/// `_animator:Entry=State`: the state its controller enters first, each time the animator's object becomes active.
+		internal void Activated() { Lead("Entry"); }
+
+		/// An animation event: the method of the animator's object, else of the nearest parent having it.
+		void SendEvent(string method)
+		{
+			for (var t = transform; t != null; t = t.parent)
+				foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
+					if (c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null)
+					{
+						t.gameObject.SendMessage(method);
+						return;
+					}
 		}
 
 		internal static IEnumerable<string> Events(List<string> facts, string key)

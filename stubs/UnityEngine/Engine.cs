@@ -265,6 +265,7 @@ namespace UnityEngine
 			{
 				var mb = c as MonoBehaviour;
 				if (mb != null && !mb._destroyed && t._gameObject.activeInHierarchy) Wake(mb);
+				else if (c is Animator && t._gameObject.activeInHierarchy) ((Animator)c).Activated();
 			}
 			foreach (var child in t._children.ToArray()) Activate(child);
 		}

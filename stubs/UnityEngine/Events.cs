@@ -15,21 +15,31 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		readonly List<KeyValuePair<Object, string>> _persistent = new List<KeyValuePair<Object, string>>();
+		// a persistent call: its target, method and, where the line gives one (`Method(arg)`), its fixed argument
+		sealed class Persistent
+		{
+			public Object target;
+			public string method;
+			public bool hasArg;
+			public object arg;
+		}
+		readonly List<Persistent> _persistent = new List<Persistent>();
 		internal readonly List<Delegate> _calls = new List<Delegate>();
 
 		public int GetPersistentEventCount() { return _persistent.Count; }
-		public string GetPersistentMethodName(int index) { return _persistent[index].Value; }
-		public Object GetPersistentTarget(int index) { return _persistent[index].Key; }
+		public string GetPersistentMethodName(int index) { return _persistent[index].method; }
+		public Object GetPersistentTarget(int index) { return _persistent[index].target; }
 		public void RemoveAllListeners() { _calls.Clear(); }
 
-		internal void AddPersistentCall(Object target, string method) { _persistent.Add(new KeyValuePair<Object, string>(target, method)); }
+		internal void AddPersistentCall(Object target, string method) { _persistent.Add(new Persistent { target = target, method = method }); }
+		internal void AddPersistentCall(Object target, string method, object arg) { _persistent.Add(new Persistent { target = target, method = method, hasArg = true, arg = arg }); }
 		internal void CopyPersistentCalls(UnityEventBase source, Dictionary<Object, Object> map)
 		{
 			foreach (var p in source._persistent)
 			{
-				Object t;
-				_persistent.Add(new KeyValuePair<Object, string>(map.TryGetValue(p.Key, out t) ? t : p.Key, p.Value));
+				Object t, a;
+				var arg = p.arg is Object && map.TryGetValue((Object)p.arg, out a) ? a : p.arg;
+				_persistent.Add(new Persistent { target = map.TryGetValue(p.target, out t) ? t : p.target, method = p.method, hasArg = p.hasArg, arg = arg });
 			}
 		}
 
@@ -45,15 +55,16 @@ namespace UnityEngine.Events
 		{
 			foreach (var p in _persistent.ToArray())
 			{
-				if (p.Key == null) continue;
-				var m = FindMethod(p.Key.GetType(), p.Value, args.Length) ?? FindMethod(p.Key.GetType(), p.Value, 0);
+				if (p.target == null) continue;
+				var m = p.hasArg ? FindMethod(p.target.GetType(), p.method, 1)
+					: FindMethod(p.target.GetType(), p.method, args.Length) ?? FindMethod(p.target.GetType(), p.method, 0);
 				if (m == null) continue;
-				try { m.Invoke(p.Key, m.GetParameters().Length == 0 ? null : args); }
+				try { m.Invoke(p.target, p.hasArg ? new[] { p.arg } : m.GetParameters().Length == 0 ? null : args); }
 				catch (TargetInvocationException e) { throw e.InnerException ?? e; }
 			}
 			foreach (var d in _calls.ToArray()) call(d);
 		}
-		static MethodInfo FindMethod(Type t, string name, int argc)
+		internal static MethodInfo FindMethod(Type t, string name, int argc)
 		{
 			for (; t != null; t = t.BaseType)
 				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -409,7 +409,7 @@ public class MUCostumeGachaManager : MUScene
                     MUCostumeGachaManager.ChangeCanvasAction(MUCostumeGacha_CHANGE_CANVAS.RESULT, () => {
                         _actorCanvas.SetDrawMode(false);
                         _resultCanvas.SetResultIcon(drawCostumeData.costumeList, drawCostumeData.resultDataList, drawCostumeData.extraBonusList);
-                        this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().SetActive(false);
+                        this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
                         _uiCanvas.UpdateSceneLabel("Result");
                         endFlg = true;
                     });
@@ -419,7 +419,7 @@ public class MUCostumeGachaManager : MUScene
             MUCostumeGachaManager.ChangeCanvasAction(MUCostumeGacha_CHANGE_CANVAS.RESULT, () => {
                 _actorCanvas.SetDrawMode(false);
                 _resultCanvas.SetResultIcon(drawCostumeData.costumeList, drawCostumeData.resultDataList, drawCostumeData.extraBonusList);
-                this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().SetActive(false);
+                this._resultCanvas.GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
                 _uiCanvas.UpdateSceneLabel("Result");
                 endFlg = true;
             });

@@ -48,9 +48,9 @@ public class MUCostumeGachaWindow : MonoBehaviour
             var data = buttonData;
             var button = Instantiate(_gachaButtonTemplate, _gachaButtonTemplate.transform.parent, false);
             button.name = "Gacha" + data.different;
+            button.gameObject.SetActive(true);
             button.GetComponentInChildren<Text>().text = data.name + " " + (data.itemData != null ? data.itemData.name + " x" : "タカラット ") + data.mainUseAmount;
             button.onClick.AddListener(() => gachaAction(gachaseries.name + " " + data.name, data));
-            button.gameObject.SetActive(true);
         }
     }
 
@@ -93,11 +93,11 @@ public class MUCostumeGachaWindow : MonoBehaviour
     private void ShowCostume()
     {
         int costumeId = _gachaseriesData.mainCostumeData.costumeIds[_showIndex].costumeIdList[0];
-        _updateMainCostume(costumeId);
         var master = MUCostumeMasterData.cache.AtId(costumeId);
         if (master != null)
         {
             _setInfo(master);
         }
+        _updateMainCostume(costumeId);
     }
 }

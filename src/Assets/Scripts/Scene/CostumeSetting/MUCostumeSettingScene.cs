@@ -25,6 +25,8 @@ public class MUCostumeSettingScene : MUScene
 	private MUUIListViewController _listViewController;
 	[SerializeField]
 	private MUCostumeSortFilter _sortFilter;
+	[SerializeField]
+	private MUUIToggleGroup _costumeTypeTab;
 
 	private CostumeSettingActorInfo _actorInfo;
 	private MUCostumeSettingJWData.CostumeSettingSeriesList _series;
@@ -74,6 +76,7 @@ public class MUCostumeSettingScene : MUScene
 			_statusWindow.AddActorResourcesRequests(loads);
 
 			RequestGroup.LoadGroup(loads.ToArray(), (result) => {
+				_costumeTypeTab.SetUpTab();
 				_comparisonWindow.gameObject.SetActive(false);
 				_parameterWindow.UpdateCostumeInfo(actorId);
 				UpdateList();
