@@ -78,14 +78,19 @@ public class ServerApiTests : GameTest
 	}
 
 	[Fact]
-	public void UnreachableServerReportsATransportFailure()
+	public void UnreachableServerShowsTheNetworkErrorAndRetryGoesOn()
 	{
-		var log = new StringWriter();
-		Engine.Log = log;
-		PointGameAt("http://127.0.0.1:" + Server.FreePort() + "/api/");
+		PointGameAt("http://127.0.0.1:" + MUServerStandIn.Server.FreePort() + "/api/");
 		Invoke(new SApis.Config.Get(Record("config")));
 		Assert.Empty(_calls);
 		Assert.False(_completed);
-		Assert.Contains("config/get", log.ToString());
+		var retry = Engine.Find("リトライ");
+		Assert.NotNull(retry);
+
+		PointGameAt(Server.ApiUrl);
+		Assert.True(Engine.Click(retry));
+		Frames(5);
+		Assert.Equal(new[] { "config:0" }, _calls);
+		Assert.True(_completed);
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -18,5 +19,12 @@ public class MUServerApi : UUServerApi
 			DontDestroyOnLoad(go);
 			s_instance = go.AddComponent<MUServerApi>();
 		}
+	}
+
+	/// <summary>通信失敗はゲームの通信エラーダイアログで知らせ、リトライで続きから再送する。</summary>
+	protected override void OnTransportError(IApi api, string error, Action retry)
+	{
+		base.OnTransportError(api, error, retry);
+		MUDialogs.ShowNetworkError(0, "通信エラーになりました。", retry);
 	}
 }
