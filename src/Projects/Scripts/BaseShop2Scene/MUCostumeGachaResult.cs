@@ -57,11 +57,11 @@ public class MUCostumeGachaResult : MUBaseCanvas
         SetExtraBonusInfo(extraBonus);
     }
 
-    // おまけ. null か空なら隠す
+    // おまけ. null か空なら隠す (おまけが無ければ extraBonusList は null)
     public void SetExtraBonusInfo(List<ExtraBonus> extraBonus)
     {
-        extraBonusList = extraBonus;
         bool show = extraBonus != null && extraBonus.Count != 0;
+        extraBonusList = show ? extraBonus : null;
         _extraBonusInfo.SetActive(show);
         if (show)
         {

@@ -1,0 +1,239 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using MUServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The costume jobs through the game's own code: the program starts at Title, logs in and reaches Home; the job's
+/// scene is entered as Home's handlers enter it (the same scene and data); then the user clicks what the scene shows.</summary>
+public abstract class CostumeJobTest : GameTest
+{
+	protected readonly string Device;
+
+	protected CostumeJobTest(string device) : base(device) { Device = device; }
+
+	protected void Enter(MUSceneID scene, object data)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
+		for (int i = 0; i < 40 && Engine.Find("Home") == null; i++) {
+			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
+			if (next != null) Engine.Click(next);
+			Frames(20);
+		}
+		Assert.NotNull(WaitFor("Home"));
+		// as MUHomeScene.OnCreateCostume / OnStrengthenCostume / the footer's costume button do
+		MUGameManager.instance.ForcedChangeScene(scene, data);
+		StepUntil(() => Engine.Find(scene.ToString()) != null && Engine.Find("Home") == null);
+	}
+
+	protected void Click(string nameOrPath)
+	{
+		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
+		Frames(5);
+	}
+
+	/// A row's child of a list (its content's i-th item).
+	protected static GameObject Row(string content, int i, string child)
+	{
+		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
+		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
+	}
+
+	protected static bool Shows(string text)
+	{
+		return Engine.Dump().Contains("\"" + text + "\"");
+	}
+
+	protected static void WaitShows(string text)
+	{
+		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+	}
+
+	/// Restarts the server on its state with this device's user changed (the game keeps its session).
+	protected void ChangeUser(Action<JsonObject> change)
+	{
+		Server.Stop();
+		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
+		change(state["users"][Device].AsObject());
+		File.WriteAllText(StateFile, state.ToJsonString());
+		Server = Server.Start(Server.FreePort(), StateFile);
+		Server.Clock = () => Now;
+		PointGameAt(Server.ApiUrl);
+	}
+
+	protected JsonObject User()
+	{
+		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
+	}
+
+	protected static JsonNode Costume(JsonObject user, int id)
+	{
+		return user["costumes"].AsArray().FirstOrDefault(c => (int)c["costumeId"] == id);
+	}
+}
+
+public class CostumeMakeJobTests : CostumeJobTest
+{
+	const string Recipes = "_createCostumeCanvas/_listViewController/_listView/m_Content";
+	public CostumeMakeJobTests() : base("mu-standin-user-1") { }
+
+	// J11: idol 1's recipes; the ready one is made: "作製確認" → materials spent → the performance (a tap) → "作製完了";
+	// the one short of material is off.
+	[Fact]
+	public void MakeCostumeFromARecipe()
+	{
+		Enter(MUSceneID.MakeCostume, new MUMakeCostumeManager.SetupData { actorId = 1, showCanvas = MUMakeCostumeManager.MUMAKECOSTUME_CHANGE_CANVAS.CREATE_COSTUME });
+		WaitShows("百の夜桜ドレス");
+		Engine.Click(Row(Recipes, 2, "_button"));
+		Frames(10);
+		Assert.False(Shows("作製確認"));
+		Assert.True(Engine.Click(Row(Recipes, 0, "_button")));
+		WaitShows("作製確認");
+		Click("はい");
+		Click("costumegachacompletionmanager(Clone)");
+		WaitShows("作製完了");
+		Assert.True(Shows("百のステージジャケット"));
+		var user = User();
+		Assert.NotNull(Costume(user, 3003));
+		Assert.Equal(new[] { 3, 2 }, new[] { (int)user["items"]["103"], (int)user["items"]["104"] });
+	}
+}
+
+public class CostumeReinforceJobTests : CostumeJobTest
+{
+	const string Costumes = "_costumelist/_listview/_listView/m_Content";
+	const string Materials = "_materiallist/_listview/_listView/m_Content";
+	public CostumeReinforceJobTests() : base("mu-standin-user-1") { }
+
+	void Choose(int notes)
+	{
+		Enter(MUSceneID.CostumeReinforce, 1);
+		Assert.True(Engine.Click(Row(Costumes, 0, "_button")));
+		WaitFor("_plusbtn");
+		for (int i = 0; i < notes; i++) Assert.True(Engine.Click(Row(Materials, 0, "_plusbtn")));
+	}
+
+	// J12: two notes (2 × 100 EXP) raise 百の制服 from 1 to 2 (status +4/+3/+3/+3) → "強化確認" → "強化結果".
+	[Fact]
+	public void ReinforceRaisesTheLevel()
+	{
+		Choose(2);
+		WaitShows("<size=60><color=cyan>2</color></size>/20");
+		Click("_decidebutton");
+		WaitShows("強化確認");
+		Click("強化する");
+		WaitShows("強化結果");
+		Assert.True(Shows("104(+<color=cyan>4</color>)"));
+		var costume = Costume(User(), 1001);
+		Assert.Equal(new[] { 2, 100 }, new[] { (int)costume["level"], (int)costume["exp"] });
+		Assert.Equal(10, (int)User()["items"]["101"]);
+	}
+
+	// Without material "決定" is off; at the max level (the server's) the refine fails and nothing is spent.
+	[Fact]
+	public void ReinforceWithoutMaterialOrAtTheMaxFails()
+	{
+		Choose(0);
+		Assert.False(Engine.Click(Engine.Find("_decidebutton")));
+		Assert.False(Shows("強化確認"));
+		ChangeUser(user => Costume(user, 1001)["level"] = 20);
+		Assert.True(Engine.Click(Row(Materials, 0, "_plusbtn")));
+		Click("_decidebutton");
+		Click("強化する");
+		WaitShows("強化失敗");
+		Assert.Equal(12, (int)User()["items"]["101"]);
+	}
+}
+
+public class CostumeGachaJobTests : CostumeJobTest
+{
+	public CostumeGachaJobTests() : base("mu-standin-user-1") { }
+
+	// J09: the first series' single draw for 50 Tacarat → "引く" → the result (百の夜桜ドレス, new) → back to the top.
+	[Fact]
+	public void DrawTheCostumeGacha()
+	{
+		Enter(MUSceneID.CreateCostume, null);
+		Click("Gacha101");
+		WaitShows("タカラットを50消費してガチャを引きますか？");
+		Click("引く");
+		WaitShows("百の夜桜ドレス ★★★★");
+		Assert.Equal(200, (int)User()["freeGem"]);
+		Assert.NotNull(MUGameManager.instance.ownUserData.costumes.AtId(2003));
+		Click("TopMenuButton");
+		Assert.True(StepUntil(() => Engine.Find("Gacha101") != null && !Shows("百の夜桜ドレス ★★★★")));
+	}
+
+	// The ten draw's result: costumes held already come back updated with the duplicate material, and the ten draw gives its
+	// bonus: "衣装更新", "素材獲得" and "おまけ" follow one another before the top reloads.
+	[Fact]
+	public void TenDrawShowsUpdatesMaterialsAndTheBonus()
+	{
+		Enter(MUSceneID.CreateCostume, null);
+		ChangeUser(user => user["freeGem"] = 1000);
+		MUGameManager.instance.ownUserData.freeTacarat = 1000;
+		Click("Gacha110");
+		Click("引く");
+		WaitShows("百のステージスカート ★★");
+		Click("TopMenuButton");
+		Assert.Equal(5, CloseEach("衣装更新", "素材獲得"));
+		Assert.Equal(3, CloseEach("素材獲得", "おまけ"));
+		Click("OK");
+		Assert.True(StepUntil(() => Engine.Find("Gacha101") != null && !Shows("おまけ")));
+		Assert.Equal(2, (int)User()["items"]["401"]);
+		Assert.Equal(6 + 3 * 2, (int)User()["items"]["103"]);
+	}
+
+	/// Closes the dialogs titled so one after another until the next title shows; how many.
+	int CloseEach(string title, string next)
+	{
+		int n = 0;
+		WaitShows(title);
+		while (!Shows(next) && n < 20) {
+			Click("OK");
+			n++;
+			StepUntil(() => Shows(title) || Shows(next), 200);
+		}
+		return n;
+	}
+
+	// J10: after a draw (which loads the performance) and back, the mock creates one costume locally: the performance shows it.
+	[Fact]
+	public void MockCreateShowsARandomCostume()
+	{
+		Enter(MUSceneID.CreateCostume, null);
+		Click("Gacha101");
+		Click("引く");
+		WaitShows("百の夜桜ドレス ★★★★");
+		Click("_goBackButton");
+		Click("SingleCreateButton");
+		Click("はい");
+		var performance = WaitFor("costumegachacompletionmanager(Clone)");
+		string name = performance.transform.Find("_nameLabel").GetComponent<Text>().text;
+		Assert.Contains(name, MUCostumeMasterData.cache.Select(m => m.name));
+		Click("costumegachacompletionmanager(Clone)");
+		Assert.True(StepUntil(() => Engine.Find("costumegachacompletionmanager(Clone)") == null, 100));
+	}
+}
+
+public class CostumeGachaShortTests : CostumeJobTest
+{
+	public CostumeGachaShortTests() : base("mu-standin-user-2") { }
+
+	// Mistakes: the ticket draw without a ticket → "チケット不足"; a Tacarat draw beyond what the user holds → "タカラット不足".
+	[Fact]
+	public void DrawShortOfTicketOrTacaratIsRefused()
+	{
+		Enter(MUSceneID.CreateCostume, null);
+		Click("Gacha102");
+		WaitShows("チケット不足");
+		Click("閉じる");
+		Click("Gacha101");
+		WaitShows("タカラット不足");
+		Assert.Equal(40, (int)User()["freeGem"]);
+	}
+}
