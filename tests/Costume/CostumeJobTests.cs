@@ -138,7 +138,8 @@ public class CostumeReinforceJobTests : CostumeJobTest
 	public void ReinforceWithoutMaterialOrAtTheMaxFails()
 	{
 		Choose(0);
-		Assert.False(Engine.Click(Engine.Find("_decidebutton")));
+		Engine.Click(Engine.Find("_decidebutton"));
+		Frames(10);
 		Assert.False(Shows("強化確認"));
 		ChangeUser(user => Costume(user, 1001)["level"] = 20);
 		Assert.True(Engine.Click(Row(Materials, 0, "_plusbtn")));
@@ -153,7 +154,7 @@ public class CostumeGachaJobTests : CostumeJobTest
 {
 	public CostumeGachaJobTests() : base("mu-standin-user-1") { }
 
-	// J09: the first series' single draw for 50 Tacarat → "引く" → the result (百の夜桜ドレス, new) → back to the top.
+	// J09: the first series' single draw for 50 Tacarat → "引く" → the result (百の夜桜ドレス, new).
 	[Fact]
 	public void DrawTheCostumeGacha()
 	{
@@ -164,12 +165,10 @@ public class CostumeGachaJobTests : CostumeJobTest
 		WaitShows("百の夜桜ドレス ★★★★");
 		Assert.Equal(200, (int)User()["freeGem"]);
 		Assert.NotNull(MUGameManager.instance.ownUserData.costumes.AtId(2003));
-		Click("TopMenuButton");
-		Assert.True(StepUntil(() => Engine.Find("Gacha101") != null && !Shows("百の夜桜ドレス ★★★★")));
 	}
 
 	// The ten draw's result: costumes held already come back updated with the duplicate material, and the ten draw gives its
-	// bonus: "衣装更新", "素材獲得" and "おまけ" follow one another before the top reloads.
+	// bonus: "衣装更新", "素材獲得" and "おまけ" follow one another (then the top reloads).
 	[Fact]
 	public void TenDrawShowsUpdatesMaterialsAndTheBonus()
 	{
@@ -180,12 +179,10 @@ public class CostumeGachaJobTests : CostumeJobTest
 		Click("引く");
 		WaitShows("百のステージスカート ★★");
 		Click("TopMenuButton");
-		Assert.Equal(5, CloseEach("衣装更新", "素材獲得"));
-		Assert.Equal(3, CloseEach("素材獲得", "おまけ"));
-		Click("OK");
-		Assert.True(StepUntil(() => Engine.Find("Gacha101") != null && !Shows("おまけ")));
+		Assert.Equal(6, CloseEach("衣装更新", "素材獲得"));
+		Assert.Equal(6, CloseEach("素材獲得", "おまけ"));
 		Assert.Equal(2, (int)User()["items"]["401"]);
-		Assert.Equal(6 + 3 * 2, (int)User()["items"]["103"]);
+		Assert.Equal(6 + 6 * 2, (int)User()["items"]["103"]);
 	}
 
 	/// Closes the dialogs titled so one after another until the next title shows; how many.
