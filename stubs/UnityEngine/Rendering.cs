@@ -112,7 +112,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material[] _materials = new Material[0];
+		// a renderer made in the editor has a material: the default one until the game sets another
+		Material[] _materials = { new Material((Shader)null) { name = "Default-Material" } };
 		bool _enabled = true;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }

@@ -248,14 +248,21 @@ namespace UnityEngine
 				var last = path.Substring(path.LastIndexOf('/') + 1);
 				line = PrefabLines.FirstOrDefault(l => string.Equals(l.name.Substring(l.name.LastIndexOf('/') + 1), last, StringComparison.OrdinalIgnoreCase));
 			}
-			if (line == null) return null;
+			string key = path;
+			if (line == null)
+			{
+				// `folder/prefix*`: every prefab of that folder whose name begins so (e.g. one line for all costume models)
+				line = PrefabLines.FirstOrDefault(l => l.name.EndsWith("*") && path.StartsWith(l.name.Substring(0, l.name.Length - 1), StringComparison.OrdinalIgnoreCase));
+				if (line == null) return null;
+			}
+			else key = line.name;
 			GameObject built;
-			if (s_prefabs.TryGetValue(line, out built) && built != null) return built;
+			if (s_prefabs.TryGetValue(key, out built) && built != null) return built;
 			var type = FindType(line.type);
 			if (type == null) { Debug.LogError("Prefab '" + path + "': its root class " + line.type + " is not in the build"); return null; }
-			return s_prefabs[line] = Serializer.Build(line.name.Substring(line.name.LastIndexOf('/') + 1), type, line.facts);
+			return s_prefabs[key] = Serializer.Build(key.Substring(key.LastIndexOf('/') + 1), type, line.facts);
 		}
-		static readonly Dictionary<ListLine, GameObject> s_prefabs = new Dictionary<ListLine, GameObject>();
+		static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
 		static IEnumerable<string> PrefabPaths(string folder)
 		{
