@@ -22,7 +22,7 @@ public class MUActorFaceController
 	{
 		_actor = actor;
 	}
-	public void PlayOneShot(MonoBehaviour behaviour, MUActor.EyeType eye, MUActor.MouthType mouth, float duration)
+	public void PlayOneShot(MonoBehaviour behaviour, MUActor.EyeType eye, MUActor.MouthType mouth, float duration = 1.0f)
 	{
 		UUUpdate.Stop(_playOneShotInfo.update);
 		_playOneShotInfo.eye = eye;

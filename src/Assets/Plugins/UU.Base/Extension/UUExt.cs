@@ -418,4 +418,11 @@ public static class UUExt {
 		return rad * Mathf.Rad2Deg;
 	}
 	#endregion
+
+	#region カメラ
+	// self で見たワールド座標 position を, 画面上で同じ位置に見える other のワールド座標に.
+	public static Vector3 ToCamera(this Camera self, Vector3 position, Camera other) {
+		return other.ScreenToWorldPoint(self.WorldToScreenPoint(position));
+	}
+	#endregion
 }

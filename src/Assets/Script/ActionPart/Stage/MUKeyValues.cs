@@ -1,25 +1,34 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 追加順に並んだキーと値. キーから位置を引ける (同じキーは最初のもの).
+/// キーごとに値を集めたもの. キーは追加順に並び, 位置 (キーの追加順) から同じキーの値の一覧を引ける.
 /// </summary>
 public class MUKeyValues<K, V> : UUIObject
 {
-    List<KeyValuePair<K, V>> _list = new List<KeyValuePair<K, V>>();
+    List<List<V>> _values = new List<List<V>>();
     Dictionary<K, int> _indices = new Dictionary<K, int>();
 
+    // キーの数
     public int Count
     {
-        get { return _list.Count; }
+        get { return _values.Count; }
+    }
+
+    public List<V> this[int index]
+    {
+        get { return _values[index]; }
     }
 
     public void Add(K key, V value)
     {
-        if (!_indices.ContainsKey(key))
+        int index;
+        if (!_indices.TryGetValue(key, out index))
         {
-            _indices.Add(key, _list.Count);
+            index = _values.Count;
+            _indices.Add(key, index);
+            _values.Add(new List<V>());
         }
-        _list.Add(new KeyValuePair<K, V>(key, value));
+        _values[index].Add(value);
     }
 
     public bool TryGetIndex(K key, out int index)
@@ -29,7 +38,7 @@ public class MUKeyValues<K, V> : UUIObject
 
     public void Cleanup()
     {
-        _list.Clear();
+        _values.Clear();
         _indices.Clear();
     }
 }

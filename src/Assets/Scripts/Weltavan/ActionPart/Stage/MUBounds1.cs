@@ -1,7 +1,7 @@
 /// <summary>
 /// 1次元の範囲 [min, max].
 /// </summary>
-public struct MUBounds1 {
+public class MUBounds1 {
 	public float min;
 	public float max;
 
@@ -19,5 +19,10 @@ public struct MUBounds1 {
 	// margin だけ両側に広げた範囲で判定.
 	public bool Contains(float value, float margin) {
 		return min - margin <= value && value <= max + margin;
+	}
+
+	// offset だけずらした範囲.
+	public static MUBounds1 operator +(MUBounds1 bounds, float offset) {
+		return new MUBounds1(bounds.min + offset, bounds.max + offset);
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Weltavan.ActionPart;
+using Stage = Weltavan.ActionPart.Stage;
 
 public class MUACSOFireRing : MUACStageElement
 {
