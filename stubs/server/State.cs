@@ -161,6 +161,22 @@ namespace MUServerStandIn
 			return List("items").Select(i => i as JsonObject).FirstOrDefault(i => (int)i["itemId"] == itemId);
 		}
 
+		/// <summary>Puts num of itemId into the user's present box (received later with present/recieve).</summary>
+		public void AddPresent(JsonObject user, int itemId, int num, string message)
+		{
+			var presents = user["presents"].AsArray();
+			int id = presents.Select(p => (int)p["presentId"]).DefaultIfEmpty(0).Max() + 1;
+			presents.Add(new JsonObject {
+				["presentId"] = id,
+				["itemId"] = itemId,
+				["num"] = num,
+				["message"] = message,
+				["createdAt"] = Date(Now),
+				["receiveLimit"] = Date(Now.AddDays(30)),
+				["received"] = false,
+			});
+		}
+
 		/// <summary>Gives num of itemId: money, gem (free) and ticket (stamina) to the user's counters, other items to "items".</summary>
 		public void Grant(JsonObject user, int itemId, int num)
 		{

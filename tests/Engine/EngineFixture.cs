@@ -13,6 +13,15 @@ public abstract class EngineTest : IDisposable
 		Engine.Log = TextWriter.Null;
 		if (testLists) Engine.ListFolder = Path.Combine(AppContext.BaseDirectory, "EngineLists");
 		Engine.Start(DataFolder, typeof(MUGesture).Assembly);
+		NewProcess();
+	}
+
+	/// The game keeps some statics for the life of the process (UUResources' asset caches and storage folder); one
+	/// test process runs many games, so each starts as a fresh process would.
+	static void NewProcess()
+	{
+		UUResources.CleanupAssetBundleCaches();
+		typeof(UUResources).GetField("s_assetBundleRootDirectory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	protected static void Frames(int count, float dt = 0.1f)

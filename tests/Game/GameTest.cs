@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using MUServerStandIn;
 using UnityEngine;
+using Xunit;
 
 /// The engine stand-in with the game's assembly and the server stand-in started in-process on a free loopback port
 /// (a fresh state file from the seed data), the game's GameSetting pointed at it. A device id can be chosen.
@@ -42,6 +43,38 @@ public abstract class GameTest : EngineTest
 		GameObject found = null;
 		StepUntil(() => (found = Engine.Find(nameOrPath)) != null);
 		return found;
+	}
+
+	/// Boots the Title scene (as the player does) and presses its start button once the title is ready.
+	protected void StartFromTitle()
+	{
+		if (UnityEngine.SceneManagement.SceneManager.GetSceneByName("Title").isLoaded == false)
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+		var start = WaitFor("_tapToStartButton");
+		StepUntil(() => Engine.Find("_white") == null);
+		Engine.Click(start);
+	}
+
+	/// From the start button to Home as a user does: the login bonus is tapped away once its animation has run, the
+	/// intensive-mission announcement is stepped through with its next button. Returns the scenes passed on the way.
+	protected System.Collections.Generic.List<string> ReachHome()
+	{
+		var passed = new System.Collections.Generic.List<string>();
+		StartFromTitle();
+		StepUntil(() => {
+			var manager = MUGameManager.instance;
+			if (manager.currentScene == MUSceneID.Home && !manager.isTransitioningScene) return true;
+			if (manager.isTransitioningScene) return false;
+			var scene = manager.currentScene.ToString();
+			if (!passed.Contains(scene)) passed.Add(scene);
+			var tap = Engine.Find("TapScreen");
+			if (manager.currentScene == MUSceneID.LoginBonus && tap != null) { Frames(20); Engine.Click(tap); }
+			var next = Engine.Find("_nextButton");
+			if (manager.currentScene == MUSceneID.IntensiveMission && next != null) { Frames(20); Engine.Click(next); }
+			return false;
+		}, 20000);
+		Assert.Equal(MUSceneID.Home, MUGameManager.instance.currentScene);
+		return passed;
 	}
 
 	public override void Dispose()

@@ -87,7 +87,7 @@ namespace MUServerStandIn.Handlers
 				else {
 					int groupId = (int)recipe["gradeMaxContentGroupId"];
 					foreach (var item in Item.ContentGroup(state, groupId)["item"].AsArray()) {
-						AddPresent(user, state, (int)item["itemId"], (int)item["num"], "衣装作製の素材");
+						state.AddPresent(user, (int)item["itemId"], (int)item["num"], "衣装作製の素材");
 					}
 					answer["givedMaterialId"] = groupId;
 				}
@@ -215,21 +215,6 @@ namespace MUServerStandIn.Handlers
 		static IEnumerable<JsonObject> Recipes(State state)
 		{
 			return state.Section("closet")["recipes"].AsArray().Select(r => r.AsObject());
-		}
-
-		static void AddPresent(JsonObject user, State state, int itemId, int num, string message)
-		{
-			var presents = user["presents"].AsArray();
-			int id = presents.Select(p => (int)p["presentId"]).DefaultIfEmpty(0).Max() + 1;
-			presents.Add(new JsonObject {
-				["presentId"] = id,
-				["itemId"] = itemId,
-				["num"] = num,
-				["message"] = message,
-				["createdAt"] = State.Date(state.Now),
-				["receiveLimit"] = State.Date(state.Now.AddDays(30)),
-				["received"] = false,
-			});
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace MUServerStandIn.Handlers
 				int day = last % days.Count + 1;
 				record["days"][id] = day;
 				var gift = days[day - 1];
-				call.State.Grant(user, (int)gift["itemId"], (int)gift["num"]);
+				call.State.AddPresent(user, (int)gift["itemId"], (int)gift["num"], "ログインボーナス");
 
 				var list = new JsonArray();
 				foreach (var d in days) {
