@@ -14,6 +14,8 @@ public abstract class GameTest : EngineTest
 
 	protected GameTest(string deviceId = null) : base()
 	{
+		// assets loaded by an earlier test stay cached in UUResources beyond the engine's reset (destroyed by it)
+		UUResources.CleanupAssetBundleCaches();
 		Server = Server.Start(Server.FreePort(), StateFile);
 		Server.Clock = () => Now;
 		PointGameAt(Server.ApiUrl);

@@ -326,6 +326,9 @@ public class MUADManager : MonoBehaviour
 				continue;
 			}
 
+			// 前の行までのタップは数えない(この行の演出中のタップは, 終わってからの「次へ」になる)
+			this._tapped = false;
+
 			if ( IsCommandLine( line ) )
 			{
 				List<string> data = Split( line );
@@ -349,7 +352,7 @@ public class MUADManager : MonoBehaviour
 
 		if ( !this._isEnd )
 		{
-			this.End( EndEffect.Fadeout, this.NotifyEnd );
+			this.End( EndEffect.Fadeout, null );
 		}
 	}
 
@@ -532,7 +535,7 @@ public class MUADManager : MonoBehaviour
 			case "end":
 				{
 					EndData ed = EndData.Create( data );
-					this.End( ed.effect == "fadeout" ? EndEffect.Fadeout : EndEffect.None, this.NotifyEnd );
+					this.End( ed.effect == "fadeout" ? EndEffect.Fadeout : EndEffect.None, null );
 				}
 				break;
 
@@ -603,7 +606,6 @@ public class MUADManager : MonoBehaviour
 	/// </summary>
 	IEnumerator coWaitNext()
 	{
-		this._tapped = false;
 		float wait = 0f;
 		while ( !this._talkOptions.IsFast() )
 		{
@@ -641,7 +643,6 @@ public class MUADManager : MonoBehaviour
 		this._talkWindow.SetActiveName( !string.IsNullOrEmpty( showName ) );
 
 		MUADUITalk talk = new MUADUITalk( showName, text );
-		this._tapped = false;
 		this.StartCoroutine( talk.coTalkStart( this._talkOptions.IsFast() ? MUADUIOptionSpeed.skipTalkSpeed : speed, this._talkWindow ) );
 		while ( talk.isPlaying )
 		{
@@ -995,7 +996,8 @@ public class MUADManager : MonoBehaviour
 	#region 入力
 	void OnTap()
 	{
-		this._tapped = true;
+		// ログを開いている間のタップは数えない
+		this._tapped = !this._isLogOpen;
 	}
 
 	void OnPushSkipButton()
@@ -1017,7 +1019,7 @@ public class MUADManager : MonoBehaviour
 
 	void OnPushMenuButton()
 	{
-		this.End( EndEffect.Fadeout, this.NotifyEnd );
+		this.End( EndEffect.Fadeout, null );
 	}
 	#endregion
 
@@ -1031,7 +1033,7 @@ public class MUADManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 再生をやめて(effect で消えてから)プレイヤーを消し, completion を呼ぶ
+	/// 再生をやめて(effect で消えてから)プレイヤーを消し, 持ち主と SetupData に終わりを知らせ, completion を呼ぶ
 	/// </summary>
 	public void End( EndEffect effect, Action completion )
 	{
@@ -1054,6 +1056,7 @@ public class MUADManager : MonoBehaviour
 		}
 
 		this.DestroyManager();
+		this.NotifyEnd();
 
 		if ( completion != null )
 		{
@@ -1062,7 +1065,7 @@ public class MUADManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// シナリオの終わり: 持ち主と SetupData に知らせる
+	/// 持ち主と SetupData に終わりを知らせる
 	/// </summary>
 	void NotifyEnd()
 	{
