@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace UU
 {
@@ -27,12 +31,15 @@ namespace UU
 
 		/// <summary>保存領域の空き容量(byte)。</summary>
 		public static ulong availableStorage {
-			get {
-				var path = Application.persistentDataPath;
-				Directory.CreateDirectory(path);
-				return (ulong)new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace;
-			}
+			get { return queryAvailableStorage(); }
 		}
+
+		// 端末への問い合わせ: データ領域のあるドライブの空き(テストは空きの少ない端末に差し替える)
+		internal static Func<ulong> queryAvailableStorage = delegate {
+			var path = Application.persistentDataPath;
+			Directory.CreateDirectory(path);
+			return (ulong)new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace;
+		};
 
 		/// <summary>アセットバンドルの保存先(persistentDataPath からの相対)。</summary>
 		public static string assetBundleDirectory {

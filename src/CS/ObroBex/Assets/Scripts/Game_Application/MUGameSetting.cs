@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// ゲーム全体の設定
 /// </summary>
-public class MUGameSetting : ScriptableObject
+public partial class MUGameSetting : ScriptableObject
 {
 	public const string AssetName = "GameSetting";
 	public const string AssetPath = "Assets/Weltavan/Resources/"+AssetName+".asset";

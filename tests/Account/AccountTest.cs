@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The account and system jobs through the game's own code: the program boots its title scene (Title or
+/// TitleEnd) as the player does, or reaches Home through the start path; the user clicks and types what the game shows.</summary>
+public abstract class AccountTest : GameTest
+{
+	protected string Device;
+
+	protected AccountTest(string device) : base(device) { Device = device; Engine.Log = Console.Error; }
+
+	/// Boots a title scene and waits until its start button is ready (the white cover has faded).
+	protected void Boot(string scene = "Title")
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+		WaitFor("_tapToStartButton");
+		int n = 0; Assert.True(StepUntil(() => { n++; return Engine.Find("_white") == null; }), "frames " + n + Engine.Dump());
+		Console.Error.WriteLine("white frames " + n);
+	}
+
+	/// From Title to Home as a user does (the day's login bonus tapped away, the announcement stepped through), then the
+	/// first-visit slides of Home closed.
+	protected void GoHome()
+	{
+		Boot();
+		Click("_tapToStartButton");
+		StepUntil(() => {
+			var manager = MUGameManager.instance;
+			if (manager.currentScene == MUSceneID.Home && !manager.isTransitioningScene) return true;
+			var tap = Engine.Find("TapScreen");
+			if (manager.currentScene == MUSceneID.LoginBonus && tap != null) { Frames(20); Engine.Click(tap); }
+			var next = Engine.Find("_nextButton");
+			if (manager.currentScene == MUSceneID.IntensiveMission && next != null) { Frames(20); Engine.Click(next); }
+			return false;
+		}, 3000);
+		Assert.Equal(MUSceneID.Home, MUGameManager.instance.currentScene);
+		CloseSlides();
+	}
+
+	/// Steps through a tutorial slide dialog, if one shows, and closes it.
+	protected void CloseSlides()
+	{
+		Frames(5);
+		while (Engine.Find("MUTutorialSlideDialog(Clone)") != null) {
+			var next = Engine.Find("MUTutorialSlideDialog(Clone)/_nextButton");
+			Engine.Click(next != null ? next : Engine.Find("MUTutorialSlideDialog(Clone)/_buttonContainer/閉じる"));
+			Frames(5);
+		}
+	}
+
+	protected void Click(string nameOrPath)
+	{
+		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
+		Frames(3);
+	}
+
+	protected void Type(string nameOrPath, string text)
+	{
+		Assert.True(Engine.Type(WaitFor(nameOrPath), text), nameOrPath);
+	}
+
+	protected static bool Shows(string text)
+	{
+		return Engine.Dump().Contains("\"" + text.Replace("\n", "\\n") + "\"");
+	}
+
+	protected static void WaitShows(string text)
+	{
+		Assert.True(StepUntil(() => Shows(text), 1000), text + "\n" + Engine.Dump());
+	}
+
+	/// Whether the dialog button of that label (or the object of that name) can be pressed.
+	protected static bool IsOn(string nameOrPath)
+	{
+		var found = WaitFor(nameOrPath);
+		return found.GetComponent<UnityEngine.UI.Selectable>().IsInteractable();
+	}
+
+	/// The server's users (its state file; the seed until something changed).
+	protected JsonObject Users()
+	{
+		var state = File.Exists(StateFile) ? JsonNode.Parse(File.ReadAllText(StateFile)) : null;
+		return (state != null && state["users"] != null ? state["users"] : SeedUsers()).AsObject();
+	}
+
+	static JsonNode SeedUsers()
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(MUServerStandIn.Server.RepositoryRoot(), "stubs", "server", "data", "users.json")));
+	}
+
+	/// Restarts the server on its state changed (before the game has talked to it, or between sessions).
+	protected void ChangeState(Action<JsonObject> change)
+	{
+		Server.Stop();
+		var state = File.Exists(StateFile) ? JsonNode.Parse(File.ReadAllText(StateFile)).AsObject() : new JsonObject();
+		if (state["users"] == null) {
+			state["users"] = SeedUsers();
+		}
+		change(state["users"].AsObject());
+		File.WriteAllText(StateFile, state.ToJsonString());
+		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
+		Server.Clock = () => Now;
+		PointGameAt(Server.ApiUrl);
+	}
+}
