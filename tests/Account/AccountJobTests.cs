@@ -37,9 +37,9 @@ public class CreateAccountJobTests : AccountTest
 		Assert.Equal("はじめ", MUGameManager.instance.ownUserData.name);
 	}
 
-	// Not agreeing to the policy leaves the device without a user; in the service-end title a new device is refused.
+	// Not agreeing to the policy leaves the device without a user (and the title as it was).
 	[Fact]
-	public void DisagreeingOrTheServiceEndCreatesNoUser()
+	public void DisagreeingCreatesNoUser()
 	{
 		Boot();
 		Click("_tapToStartButton");
@@ -47,11 +47,18 @@ public class CreateAccountJobTests : AccountTest
 		Click("同意しない");
 		Frames(10);
 		Assert.False(Shows("プレイヤー名登録"));
+		Assert.Null(Users()[Device]);
+	}
 
+	// J45's mistake: the service-end title refuses a new device ("新規アカウント作成は終了しました").
+	[Fact]
+	public void ServiceEndTitleRefusesNewAccounts()
+	{
 		Boot("TitleEnd");
 		Click("_tapToStartButton");
 		WaitShows("新規アカウント作成は\n終了しました。");
 		Assert.True(Shows("サービス終了"));
+		Assert.False(Shows("利用規約"));
 		Assert.Null(Users()[Device]);
 	}
 }
@@ -85,7 +92,7 @@ public class TakeOverJobTests : AccountTest
 		Click("引き継ぎ");
 		WaitShows("引き継ぎ成功");
 		Click("閉じる");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 3000));
+		PassToHome();
 		Assert.Equal(1, MUGameManager.instance.ownUserData.userId);
 
 		var users = Users();

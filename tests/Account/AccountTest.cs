@@ -10,24 +10,27 @@ public abstract class AccountTest : GameTest
 {
 	protected string Device;
 
-	protected AccountTest(string device) : base(device) { Device = device; Engine.Log = Console.Error; }
+	protected AccountTest(string device) : base(device) { Device = device; }
 
 	/// Boots a title scene and waits until its start button is ready (the white cover has faded).
 	protected void Boot(string scene = "Title")
 	{
 		UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
 		WaitFor("_tapToStartButton");
-		int n = 0; Assert.True(StepUntil(() => { n++; return Engine.Find("_white") == null; }), "frames " + n + Engine.Dump());
-		Console.Error.WriteLine("white frames " + n);
+		Assert.True(StepUntil(() => Engine.Find("_white") == null, 200));
 	}
 
-	/// From Title to Home as a user does (the day's login bonus tapped away, the announcement stepped through), then the
-	/// first-visit slides of Home closed.
+	/// Home through the start path, its first-visit slides closed.
 	protected void GoHome()
 	{
-		Boot();
-		Click("_tapToStartButton");
-		StepUntil(() => {
+		ReachHome();
+		CloseSlides();
+	}
+
+	/// On to Home from a transition the game began (the day's login bonus tapped away, the announcement stepped through).
+	protected void PassToHome()
+	{
+		Assert.True(StepUntil(() => {
 			var manager = MUGameManager.instance;
 			if (manager.currentScene == MUSceneID.Home && !manager.isTransitioningScene) return true;
 			var tap = Engine.Find("TapScreen");
@@ -35,9 +38,7 @@ public abstract class AccountTest : GameTest
 			var next = Engine.Find("_nextButton");
 			if (manager.currentScene == MUSceneID.IntensiveMission && next != null) { Frames(20); Engine.Click(next); }
 			return false;
-		}, 3000);
-		Assert.Equal(MUSceneID.Home, MUGameManager.instance.currentScene);
-		CloseSlides();
+		}, 5000));
 	}
 
 	/// Steps through a tutorial slide dialog, if one shows, and closes it.

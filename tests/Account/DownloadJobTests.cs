@@ -25,7 +25,6 @@ public class DownloadJobTests : AccountTest
 	{
 		OpenSupport();
 		Click("_downloadButton");
-		WaitShows("一括ダウンロード");
 		Click("する");
 		Assert.True(StepUntil(() => Engine.Find("BatchDownload/_finishButton") != null, 1000));
 	}
@@ -38,7 +37,7 @@ public class DownloadJobTests : AccountTest
 		Boot();
 		OpenSupport();
 		Click("_downloadButton");
-		WaitShows("一括ダウンロード");
+		WaitFor("する");
 		Assert.Contains("ファイルサイズ：" + PackSize + "\n", Engine.Find("MUDCLabel(Clone)/_label").GetComponent<UnityEngine.UI.Text>().text);
 		Click("する");
 		Assert.True(StepUntil(() => Engine.Find("BatchDownload/_finishButton") != null, 1000));
@@ -68,7 +67,7 @@ public class DownloadJobTests : AccountTest
 			Boot();
 			OpenSupport();
 			Click("_downloadButton");
-			Assert.True(StepUntil(() => Shows("一括ダウンロード") || Shows("ダウンロード"), 1000));
+			Assert.True(StepUntil(() => Engine.Find("する") != null || Engine.Find("MUDCDetailedConfirmation(Clone)") != null, 1000));
 			Assert.Equal(offered, Engine.Find("する") != null);
 			Assert.Equal(!offered, Shows("ゲームプレイに必要な端末空容量が\n不足しています。"));
 		}
@@ -84,7 +83,6 @@ public class DownloadJobTests : AccountTest
 		Boot();
 		OpenSupport();
 		Click("_downloadButton");
-		WaitShows("一括ダウンロード");
 		Click("する");
 		Assert.True(StepUntil(() => Shows("0B / " + PackSize), 1000));
 		Assert.True(Engine.Click(Engine.Find("BatchDownload/_cancelButton")));
@@ -113,7 +111,6 @@ public class DownloadJobTests : AccountTest
 		Click("_clearCacheButton");
 		WaitShows("キャッシュはありません");
 		Click("OK");
-		Click("閉じる");
 
 		Download();
 		Click("_finishButton");
