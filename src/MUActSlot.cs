@@ -8,5 +8,5 @@ public enum MUActSlot : int {
   Left,
   Up,
   Down,
-  All, // どのスロットでも
+  All = Unknown, // どのスロットでも (スロットを決めていないマークはどのスロットでも取れる)
 }

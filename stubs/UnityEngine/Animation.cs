@@ -1,9 +1,11 @@
 // A plain stand-in of Unity (headless): Animator, Animation, AudioSource, ParticleSystem: state only. An Animator goes
 // to the state that Play names, or that a trigger or parameter leads to where its scene/prefab list line says so
-// (`_animator:Trigger=State`, `_animator:Param(2)=State` for an int value); an animation event (a clip calling a method
+// (`_animator:Trigger=State`, `_animator:Param(2)=State` for an int value, `_animator:Param(2)&Flag=State` while the bool
+// parameter Flag is set); a StateMachineBehaviour of the game's type on one state (`_animator:State+Type.field=value`,
+// its field set; it hears that state only, GetBehaviours hands out those); an animation event (a clip calling a method
 // by name when it ends) fires in the next frame after its state is entered where the line names it
 // (`_animator:@State=Method`; for a legacy Animation, `_animation:@Clip=Method`, when the clip's length has passed); its StateMachineBehaviours hear OnStateEnter/OnStateExit; every state reports itself
-// finished (normalizedTime 1). An AudioSource plays until its clip's length has passed; nothing sounds.
+// finished (normalizedTime 1); a state's second (`State>=Next`) does not run on while the speed is 0. An AudioSource plays until its clip's length has passed; nothing sounds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,6 +73,8 @@ namespace UnityEngine
 		[SerializeField] internal List<string> _transitions = new List<string>();
 		readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
 		readonly List<StateMachineBehaviour> _behaviours = new List<StateMachineBehaviour>();
+		// `_animator:State+Type.field=value` from the list line: a behaviour of that type on that state only
+		readonly List<KeyValuePair<string, StateMachineBehaviour>> _stateBehaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
 		string _state;
 		int _stateHash;
 
@@ -101,7 +105,33 @@ namespace UnityEngine
 			_behaviours.Add(made);
 			return made;
 		}
-		public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new[] { GetBehaviour<T>() }; }
+		/// The behaviours of type T that the list line puts on states (`State+Type.field=value`: each hears its own state
+		/// and has its field set), else the one instance that hears every state.
+		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+		{
+			var found = new List<T>();
+			foreach (var t in _transitions)
+			{
+				int plus = t.IndexOf('+'), dot = t.IndexOf('.', plus + 1), eq = t.IndexOf('=', dot + 1);
+				if (plus <= 0 || dot < 0 || eq < 0 || t.Substring(plus + 1, dot - plus - 1) != typeof(T).Name) continue;
+				var state = t.Substring(0, plus);
+				var made = _stateBehaviours.Find(p => p.Key == t).Value as T;
+				if (made == null)
+				{
+					made = ScriptableObject.CreateInstance<T>();
+					var field = typeof(T).GetField(t.Substring(dot + 1, eq - dot - 1));
+					if (field != null) field.SetValue(made, Convert.ChangeType(t.Substring(eq + 1), field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+					_stateBehaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(t, made));
+				}
+				found.Add(made);
+			}
+			return found.Count > 0 ? found.ToArray() : new[] { GetBehaviour<T>() };
+		}
+		IEnumerable<StateMachineBehaviour> Hearing(string state)
+		{
+			foreach (var b in _behaviours.ToArray()) yield return b;
+			foreach (var p in _stateBehaviours.ToArray()) if (p.Key.Substring(0, p.Key.IndexOf('+')) == state) yield return p.Value;
+		}
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -127,17 +157,25 @@ namespace UnityEngine
 			if (_state != null || _stateHash != 0)
 			{
 				var old = Info(_state, _stateHash);
-				foreach (var b in _behaviours.ToArray()) b.OnStateExit(this, old, 0);
+				foreach (var b in Hearing(_state)) b.OnStateExit(this, old, 0);
 			}
 			_state = name;
 			_stateHash = hash;
 			var info = Info(name, hash);
-			foreach (var b in _behaviours.ToArray()) b.OnStateEnter(this, info, 0);
+			foreach (var b in Hearing(name)) b.OnStateEnter(this, info, 0);
 			foreach (var method in Events(_transitions, "@" + name))
 				Engine.After(0f, () => { if (this != null && _stateHash == hash) SendEvent(method); });
 			// `_animator:State>=Next`: the state's animation (1 s) ends and leads on to Next
 			foreach (var next in Events(_transitions, name + ">"))
-				Engine.After(1f, () => { if (this != null && _stateHash == hash) EnterState(next, StringToHash(next)); });
+				Engine.After(1f, () => EndState(hash, next));
+		}
+
+		// the state's animation has played its second; stopped (speed 0) it waits, frame by frame, until it runs again
+		void EndState(int hash, string next)
+		{
+			if (this == null || _stateHash != hash) return;
+			if (speed == 0f) Engine.After(0f, () => EndState(hash, next));
+			else EnterState(next, StringToHash(next));
 		}
 
 		/// `_animator:Entry=State`: the state its controller enters first, each time the animator's object becomes active.
@@ -181,7 +219,14 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { _parameters[name] = value; if (value) Lead(name); }
 		public void SetBool(int id, bool value) { SetBool(ParameterName(id), value); }
 		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public void SetInteger(string name, int value) { _parameters[name] = value; if (!Lead(name + "(" + value + ")")) Lead(name); }
+		public void SetInteger(string name, int value)
+		{
+			_parameters[name] = value;
+			// `Param(2)&Flag=State`: the value leads there while the bool parameter Flag is set
+			foreach (var p in new List<KeyValuePair<string, object>>(_parameters))
+				if (p.Value is bool && (bool)p.Value && Lead(name + "(" + value + ")&" + p.Key)) return;
+			if (!Lead(name + "(" + value + ")")) Lead(name);
+		}
 		public void SetInteger(int id, int value) { SetInteger(ParameterName(id), value); }
 		public int GetInteger(int id) { return GetInteger(ParameterName(id)); }
 		public int GetInteger(string name) { object v; return _parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }

@@ -17,6 +17,7 @@ namespace UnityEngine
 			Input.Reset();
 			Camera.ResetAll();
 			EventSystem.ResetAll();
+			s_held.Clear();
 			Canvas.ResetAll();
 			Graphic.ResetAll();
 			s_eventCamera = null;

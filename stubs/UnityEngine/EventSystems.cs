@@ -131,6 +131,28 @@ namespace UnityEngine
 			return true;
 		}
 
+		static readonly Dictionary<GameObject, PointerEventData> s_held = new Dictionary<GameObject, PointerEventData>();
+
+		/// Presses a GameObject and holds it (pointer down only) until ReleaseHeld: a long press, a hold. False as Click.
+		public static bool PressAndHold(GameObject target)
+		{
+			if (target != null && s_held.ContainsKey(target)) return false;
+			var data = Press(target);
+			if (data == null) return false;
+			s_held[target] = data;
+			return true;
+		}
+
+		/// Lets go of a GameObject that PressAndHold holds: pointer up (no click). False when it is not held.
+		public static bool ReleaseHeld(GameObject target)
+		{
+			PointerEventData data;
+			if (target == null || !s_held.TryGetValue(target, out data)) return false;
+			s_held.Remove(target);
+			Release(data, target, false);
+			return true;
+		}
+
 		/// Drags from a GameObject by a screen-space delta: down, begin drag, drag, end drag, up (no click).
 		public static bool Drag(GameObject target, Vector2 delta)
 		{

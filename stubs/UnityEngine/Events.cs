@@ -60,7 +60,7 @@ namespace UnityEngine.Events
 					: FindMethod(p.target.GetType(), p.method, args.Length) ?? FindMethod(p.target.GetType(), p.method, 0);
 				if (m == null) continue;
 				try { m.Invoke(p.target, p.hasArg ? new[] { p.arg } : m.GetParameters().Length == 0 ? null : args); }
-				catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
 			}
 			foreach (var d in _calls.ToArray()) call(d);
 		}

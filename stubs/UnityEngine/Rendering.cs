@@ -113,7 +113,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		// a renderer made in the editor has a material: the default one until the game sets another
-		Material[] _materials = { new Material((Shader)null) { name = "Default-Material" } };
+		Material[] _materials = { new Material(Shader.Find("Standard")) { name = "Default-Material" } };
 		bool _enabled = true;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }
@@ -145,7 +145,9 @@ namespace UnityEngine
 	{
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Mesh sharedMesh { get; set; }
-		public Transform rootBone { get; set; }
+		// a renderer made in the editor names its root bone (`m_RootBone=/path` on a list line)
+		[SerializeField] internal Transform m_RootBone;
+		public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
 	}
 	public sealed class SpriteRenderer : Renderer
 	{

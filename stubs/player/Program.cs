@@ -3,6 +3,7 @@
 // commands from standard input (the stand-in's screen and touch):
 //   show                      the active hierarchy, indented, with texts and marks for buttons, toggles, input fields
 //   click NAME-or-PATH        a pointer down/up/click on that object
+//   press NAME-or-PATH        a pointer down on that object, held until `release NAME-or-PATH` (a pointer up)
 //   type NAME-or-PATH TEXT    sets an InputField's text and fires its end-edit event
 //   wait SECONDS              lets the frames run that long before the next command
 //   quit                      ends (so does the end of input, or the game calling Application.Quit)
@@ -82,13 +83,21 @@ static class Player
 						if (target == null) Console.WriteLine("No active object " + Join(parts, 1));
 						else Console.WriteLine(Engine.Click(target) ? "Clicked " + target.name : "Cannot click " + target.name + " (inactive or blocked)");
 						break;
+					case "press":
+					case "release":
+						if (parts.Length < 2) { Console.WriteLine(parts[0] + " NAME-or-PATH"); break; }
+						var held = Engine.Find(Join(parts, 1));
+						if (held == null) Console.WriteLine("No active object " + Join(parts, 1));
+						else if (parts[0] == "press") Console.WriteLine(Engine.PressAndHold(held) ? "Pressed " + held.name : "Cannot press " + held.name + " (inactive, blocked or held)");
+						else Console.WriteLine(Engine.ReleaseHeld(held) ? "Released " + held.name : "Not held: " + held.name);
+						break;
 					case "type":
 						if (parts.Length < 3) { Console.WriteLine("type NAME-or-PATH TEXT"); break; }
 						var field = Engine.Find(parts[1]);
 						if (field == null) Console.WriteLine("No active object " + parts[1]);
 						else Console.WriteLine(Engine.Type(field, parts[2]) ? "Typed into " + field.name : "No usable input field on " + field.name);
 						break;
-					default: Console.WriteLine("Commands: show, click NAME, type NAME TEXT, wait SECONDS, quit"); break;
+					default: Console.WriteLine("Commands: show, click NAME, press NAME, release NAME, type NAME TEXT, wait SECONDS, quit"); break;
 				}
 			}
 			int frame = 1000 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);

@@ -10,8 +10,9 @@ namespace UU {
 
 		public int Count { get { return _list.Count; } }
 
+		/// 範囲外なら null (結果画面は次が無くなるまで At で順に読む).
 		public T At(int index) {
-			return _list[index];
+			return SafeAt(index);
 		}
 
 		/// 範囲外なら null.

@@ -286,7 +286,7 @@ namespace Weltavan.ActionPart.Stage
                 {
                     foreach (var le in _elementsList)
                     {
-                        foreach (var oe in le)
+                        foreach (var oe in le.ToArray())
                         {
                             if (oe != null) { oe.Deactive(); }
                         }

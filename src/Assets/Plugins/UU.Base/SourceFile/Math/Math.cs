@@ -15,7 +15,7 @@ namespace UU {
 			return (6 * t2 - 6 * t) * p0 + (3 * t2 - 4 * t + 1) * v0 + (-6 * t2 + 6 * t) * p1 + (3 * t2 - 2 * t) * v1;
 		}
 
-		// 線分 start-end の中点から見た、線分方向に沿った position の位置 (start 側がマイナス).
+		// 線分 start-end の中点から見た position の位置: 線分からの垂直な距離 (start から end へ向かって左がマイナス).
 		public static float Distance(Vector3 position, Vector2 start, Vector2 end) {
 			Vector2 dir = end - start;
 			float length = dir.magnitude;
@@ -24,7 +24,7 @@ namespace UU {
 			if (length <= 0.0f) {
 				return rel.magnitude;
 			}
-			return Vector2.Dot(rel, dir / length);
+			return (rel.x * dir.y - rel.y * dir.x) / length;
 		}
 	}
 }
