@@ -1,32 +1,31 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
+using MUServerStandIn;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The rhythm stage through the game's own code: the program starts at Title, logs in as a seeded user who
-/// has cleared the tutorial and reaches Home; the live is entered as the live preparation screens enter it (the same
-/// scene and MUACStartData, until those screens are in); then the user presses the stage's buttons.</summary>
+/// has cleared the tutorial and reaches Home; the live is entered as the live preparation's "公演スタート" enters it
+/// (the ActionPart scene with its MUACStartData); then the user presses the stage's buttons.</summary>
 public abstract class RhythmTest : GameTest
 {
 	protected const string Device = "mu-standin-user-1";
 
-	protected RhythmTest() : base(Device) { }
-
-	protected void ReachHome()
+	protected RhythmTest() : base(Device)
 	{
-		MUStorageParam<MUConfigParam>.Write("InfoOnceADayReaded", true);	// TEMP until page/info
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
-		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
-		for (int i = 0; i < 40 && Engine.Find("Home") == null; i++) {
-			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
-			if (next != null) Engine.Click(next);
-			Frames(20);
-		}
-		Assert.NotNull(WaitFor("Home"));
-		Assert.True(StepUntil(() => !MUGameManager.instance.isTransitioningScene));
+		// the lives' data (stubs/server/data/lives.json) comes with the live preparation; until it is in, the one live
+		// these tests play is given to the server as that file gives it
+		if (File.Exists(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "lives.json"))) return;
+		Server.Stop();
+		File.WriteAllText(StateFile, "{\"lives\": {\"repertoires\": [{\"repertoireId\": 1, \"kind\": \"regular\", \"musicId\": 1, \"repertoireMissionId\": 1}], "
+			+ "\"music\": [{\"musicId\": 1, \"stages\": [{\"stageId\": 101, \"difficulty\": \"easy\", \"cost\": 5}]}], \"missions\": [], \"events\": []}}");
+		Server = Server.Start(Server.FreePort(), StateFile);
+		Server.Clock = () => Now;
+		PointGameAt(Server.ApiUrl);
 	}
 
-	/// <summary>The start data as the regular live's "公演スタート" builds it (MUStoryRegularManager).</summary>
+	/// <summary>The start data as the regular live's "公演スタート" builds it (MUStoryRegularManager): the first song, easy.</summary>
 	protected static MUACStartData StartData(string stage = "st_001_e_00")
 	{
 		return new MUACStartData {
@@ -44,9 +43,11 @@ public abstract class RhythmTest : GameTest
 		};
 	}
 
+	/// <summary>From Home into the live, until the stage runs (the start's performance has handed over).</summary>
 	protected void EnterLive(MUACStartData data)
 	{
 		MUGameManager.instance.ChangeScene(MUSceneID.ActionPart, data, MUSceneTransitionType.ActionPart);
+		Assert.True(StepUntil(() => MUACScene.instance != null && MUACScene.instance.playData != null && Actor != null, 600), "stage loaded");
 	}
 
 	protected static MUACActorController Actor { get { return MUACScene.instance.actor; } }
@@ -54,7 +55,7 @@ public abstract class RhythmTest : GameTest
 	/// <summary>Steps frames (a fixed 1/50 s) until the performer's rhythm position reaches x.</summary>
 	protected static void RunTo(float x)
 	{
-		Assert.True(StepUntil(() => MUACScene.instance != null && Actor != null && Actor.rhythmPosition >= x, 3000, 0.02f), "run to " + x);
+		Assert.True(StepUntil(() => Actor.rhythmPosition >= x, 3000, 0.02f), "run to " + x);
 	}
 
 	protected static void Tap(string button)
@@ -62,49 +63,53 @@ public abstract class RhythmTest : GameTest
 		Assert.True(Engine.Click(Engine.Find(button)), button);
 	}
 
-	protected static string Counts()
+	protected static int Count(MUNotesHitLevel level)
 	{
-		var pd = MUACScene.instance.playData;
-		return string.Format("P{0} E{1} G{2} M{3} combo{4} score{5}", pd.GetHitLevelCount(MUNotesHitLevel.Perfect), pd.GetHitLevelCount(MUNotesHitLevel.Excellent), pd.GetHitLevelCount(MUNotesHitLevel.Good), pd.GetHitLevelCount(MUNotesHitLevel.Miss), pd.maxCombo, pd.score);
+		return MUACScene.instance.playData.GetHitLevelCount(level);
+	}
+
+	protected JsonObject User()
+	{
+		return (JsonObject)JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device];
 	}
 }
 
-public class RhythmScratchTests : RhythmTest
+public class RhythmStageTests : RhythmTest
 {
+	/// J15: the first song's easy stage (rhythm, red, yellow, a coin, green, a red hold, a box, rhythm) played through
+	/// with every mark hit on time; the finish goes to the server; the result's pages are stepped with OK back to Home.
 	[Fact]
-	public void Scratch()
+	public void LivePlayedFromStartToResult()
 	{
-		var log = new StringWriter();
-		Engine.Log = log;
-		Server.Log = line => { lock (log) log.WriteLine("SERVER " + line); };
-		try {
-			ReachHome();
-			EnterLive(StartData());
-			Assert.True(StepUntil(() => MUACScene.instance != null && MUACScene.instance.playData != null, 600));
-			RunTo(10.2f); Tap("RhythmButton"); log.WriteLine("HIT " + Counts());
-			RunTo(20.4f); Tap("ActionC"); log.WriteLine("HIT " + Counts());
-			RunTo(30.6f); Tap("ActionL"); log.WriteLine("HIT " + Counts());
-			RunTo(40.9f); Tap("ActionR"); log.WriteLine("HIT " + Counts());
-			RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC"))); log.WriteLine("HIT " + Counts());
-			RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC"))); log.WriteLine("HIT " + Counts());
-			RunTo(70f); log.WriteLine("HIT " + Counts());
-			RunTo(76.7f); Tap("RhythmButton"); log.WriteLine("HIT " + Counts());
-			var pd = MUACScene.instance.playData;
-			log.WriteLine("PLAY score=" + pd.score + " combo=" + pd.maxCombo + " enne=" + pd.enne + " json=" + pd.GetFinishJson());
-			Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f));
-			File.WriteAllText("/tmp/rh/dump1.txt", Engine.Dump());
-			for (int i = 0; i < 5 && Engine.Find("ActionPart") != null; i++) {
-				var ok = Engine.Find("OkButton");
-				if (ok != null) { log.WriteLine("OK click " + i); File.WriteAllText("/tmp/rh/dump_ok" + i + ".txt", Engine.Dump()); Engine.Click(ok); }
-				Frames(30);
-			}
-			StepUntil(() => Engine.Find("Home") != null, 600);
-			File.WriteAllText("/tmp/rh/dump2.txt", Engine.Dump());
-			log.WriteLine("STATE " + File.ReadAllText(StateFile));
-		} finally {
-			File.WriteAllText("/tmp/rh/log.txt", log.ToString());
+		ReachHome();
+		var before = User();
+		EnterLive(StartData());
+		RunTo(10.2f); Tap("RhythmButton");
+		RunTo(20.4f); Tap("ActionC");
+		RunTo(30.6f); Tap("ActionL");
+		RunTo(40.9f); Tap("ActionR");
+		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC")));
+		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC")));
+		RunTo(76.7f); Tap("RhythmButton");
+		var pd = MUACScene.instance.playData;
+		Assert.Equal(7, Count(MUNotesHitLevel.Perfect));
+		Assert.Equal(0, Count(MUNotesHitLevel.Miss));
+		Assert.Equal(7, pd.maxCombo);
+		var finish = JsonNode.Parse(pd.GetFinishJson());
+		Assert.Equal("S", (string)finish["rank"]);
+		Assert.Equal(pd.score, (int)finish["score"]);
+		Assert.Equal(1, (int)finish["obtainMoney"]);
+
+		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
+		Assert.Null(User()["play"]);
+		Assert.Equal((int)before["money"] + 1 + 150, (int)User()["money"]);	// the coin + easy's 100 × S's 150%
+		Assert.Equal((int)before["userExp"] + 30, (int)User()["userExp"]);		// easy's 20 × 150%
+		Assert.Equal((int)before["stamina"] - 5, (int)User()["stamina"]);
+		for (int i = 0; i < 10 && MUGameManager.instance.currentScene == MUSceneID.ActionPart; i++) {
+			var ok = Engine.Find("OkButton");
+			if (ok != null) Engine.Click(ok);
+			Frames(30);
 		}
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 600));
 	}
 }
-
-
