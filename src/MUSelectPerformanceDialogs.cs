@@ -16,7 +16,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 			}
 		};
 
-		var d = MUContentDialog.GetContentDialog (false, true).ShowWithButton ("シンガー選択",
+		MUContentDialog.GetContentDialog (false, true).ShowWithButton ("シンガー選択",
 			                 content,
 			                 ok,
 			                 "決定",
@@ -39,7 +39,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 			}
 		};
 
-		var d = MUContentDialog.GetContentDialog (false, true).ShowWithButton ("キャスト選択",
+		MUContentDialog.GetContentDialog (false, true).ShowWithButton ("キャスト選択",
             content,
             ok,
             "選択",

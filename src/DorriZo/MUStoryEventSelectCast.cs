@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UU;
-using MU;
 
 public class MUStoryEventSelectCast : MUBaseCanvas {
 	[Serializable] 
@@ -139,7 +138,7 @@ public class MUStoryEventSelectCast : MUBaseCanvas {
 		List<MUCostumeData> costumeDatas = new List<MUCostumeData>();
 
 		foreach(int costumeId in actorData.costumes) {
-			costumeDatas.Add(MUGameManager.instance.ownUserData.costumes.AtId(costumeId));
+			if (costumeId != 0) costumeDatas.Add(MUGameManager.instance.ownUserData.costumes.AtId(costumeId));
 		}
 
 		foreach(MUCostumeData data1 in costumeDatas) {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using uTools;
 using UnityEngine.EventSystems;
-using MU;
 using UU;
 using static UUResources;
 

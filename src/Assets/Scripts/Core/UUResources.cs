@@ -476,7 +476,7 @@ public partial class UUResources : UUMonoBehaviour
     private static void LoadResourceAsync( UUIAsyncHandle handle, System.Type systemType, string path, OnCompletion<UnityEngine.Object> completion, OnProgress progress = null, string cacheCategory = null)
     {
         AssetCache cache;
-        if (Application.isPlaying && s_assetCaches.TryGetValue(path, out cache))
+        if (Application.isPlaying && s_assetCaches.TryGetValue(path, out cache) && systemType.IsInstanceOfType(cache.asset))
         {
             if (progress != null)
             {

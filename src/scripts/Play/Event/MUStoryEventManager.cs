@@ -625,7 +625,7 @@ public class MUStoryEventManager : MUScene
 		var costumes = new List<MUCostumeData>();
 		foreach(int id in actorData.costumes) 
 		{
-			costumes.Add(ownUser.costumes.AtId(id));
+			if (id != 0) costumes.Add(ownUser.costumes.AtId(id));
 		}
 
 		MUCostumeSettingJWData.CostumeSettingSeriesListInfo info = null;

@@ -25,7 +25,7 @@ public class MUStoryRehearsalSelectCast : MUBaseCanvas
             while (enumerator.MoveNext())
             {
                 int current = enumerator.Current;
-                list.Add(MUGameManager.instance.ownUserData.costumes.AtId(current));
+                if (current != 0) list.Add(MUGameManager.instance.ownUserData.costumes.AtId(current));
             }
         }
         using (List<MUCostumeData>.Enumerator enumerator2 = list.GetEnumerator())

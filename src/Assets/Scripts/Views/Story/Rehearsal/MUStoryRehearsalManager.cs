@@ -376,7 +376,7 @@ public class MUStoryRehearsalManager : MUScene
             List<MUCostumeData> costumeList = new List<MUCostumeData>();
             foreach (int costumeId in actorData.costumes)
             {
-                costumeList.Add(ownUserData.costumes.AtId(costumeId));
+                if (costumeId != 0) costumeList.Add(ownUserData.costumes.AtId(costumeId));
             }
             MUCostumeSettingJWData.CostumeSettingSeriesListInfo seriesListInfo = null;
             if (costumeList.Count == 2 && costumeList[0].seriesid == costumeList[1].seriesid)

@@ -556,7 +556,7 @@ public class MUStoryRegularManager : MUScene
         List<MUCostumeData> costumes = new List<MUCostumeData>();
         foreach (int id in actor.costumes)
         {
-            costumes.Add(own.costumes.AtId(id));
+            if (id != 0) costumes.Add(own.costumes.AtId(id));
         }
         MUCostumeSettingJWData.CostumeSettingSeriesListInfo infoPair = null;
         if ((costumes.Count == 2) && (costumes[0].seriesid == costumes[1].seriesid))

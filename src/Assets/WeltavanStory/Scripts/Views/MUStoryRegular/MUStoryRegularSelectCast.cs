@@ -210,7 +210,7 @@ public class MUStoryRegularSelectCast : MUBaseCanvas
         List<MUCostumeData> costumeData = new List<MUCostumeData>();
         foreach (int id in actorData.costumes)
         {
-            costumeData.Add(MUGameManager.instance.ownUserData.costumes.AtId(id));
+            if (id != 0) costumeData.Add(MUGameManager.instance.ownUserData.costumes.AtId(id));
         }
 
         // アクトスキル情報をセット

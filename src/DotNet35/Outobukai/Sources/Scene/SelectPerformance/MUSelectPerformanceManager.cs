@@ -743,7 +743,7 @@ public class MUSelectPerformanceManager : MUScene
         var difficulty = selectMusicCanvas.GetMusicUnit().currentStage.difficulty;
         MUServerApi.instance.InvokeWWW(new IApi[]
         {
-            new Mission(missionId, difficulty, delegate (IApi api, Response responce) {
+            new Play.Mission(missionId, difficulty, delegate (IApi api, Response responce) {
                 missionData = JWData.Create<MURepertoireMissionData>(responce.data);
             })
         },
@@ -784,7 +784,7 @@ public class MUSelectPerformanceManager : MUScene
         var actorData = ownUserData.GetActorData(_actorCanvas.GetPerformerId());
         List<MUCostumeData> costumes = new List<MUCostumeData>();
         foreach (var id in actorData.costumes) {
-            costumes.Add(ownUserData.costumes.AtId(id));
+            if (id != 0) costumes.Add(ownUserData.costumes.AtId(id));
         }
         CostumeSettingSeriesListInfo seriesListInfo = null;
         if (costumes.Count == 2 && (costumes[0].seriesid == costumes[1].seriesid)) {

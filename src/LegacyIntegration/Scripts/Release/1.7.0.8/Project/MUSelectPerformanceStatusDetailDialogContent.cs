@@ -91,7 +91,7 @@ public class MUSelectPerformanceStatusDetailDialogContent : MUDialogContent
 			List<MUCostumeData> costumeList = new List<MUCostumeData>();
 
 			foreach (var c in cast.costumes) {
-				costumeList.Add( MUGameManager.instance.ownUserData.costumes.AtId(c));
+				if (c != 0) costumeList.Add( MUGameManager.instance.ownUserData.costumes.AtId(c));
 			}
 
 			// セットコスか通常コスかを判定して表示を行う
