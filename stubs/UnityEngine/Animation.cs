@@ -306,7 +306,8 @@ namespace UnityEngine
 		float _startTime, _pausedAt = -1f;
 		bool _playing;
 
-		public AudioClip clip { get; set; }
+		[SerializeField] AudioClip m_audioClip;
+		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public float volume { get; set; } = 1f;

@@ -50,7 +50,7 @@ public class MUDCConfigRhythmTimingStandby : MUDialogContent
 		if(this._count< index)
 		{
 			this._count = index;
-			this._rhythmButton.InvokeTap();
+			this._rhythmButton.InvokeTap(0.1f);
 		}
 
 		return true;

@@ -19,10 +19,10 @@ public class MUUIButton : Button, IBeginDragHandler, IDragHandler, IPointerDownH
 	bool							_syncChildGraphics;
 	[FormerlySerializedAs("onDown")]
 	[SerializeField]
-	protected UnityAction			_onDown;
+	protected UnityAction			_onDown = delegate { };
 	[FormerlySerializedAs("onUp")]
 	[SerializeField]
-	protected UnityAction			_onUp;
+	protected UnityAction			_onUp = delegate { };
 
 	static MUMultiDictionary<string, MUIButton> s_buttons = new MUMultiDictionary<string, MUIButton>();
 	public static event MUButtonAction onAddButton;
