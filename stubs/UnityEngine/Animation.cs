@@ -5,7 +5,7 @@
 // its field set; it hears that state only, GetBehaviours hands out those); an animation event (a clip calling a method
 // by name when it ends) fires in the next frame after its state is entered where the line names it
 // (`_animator:@State=Method`; for a legacy Animation, `_animation:@Clip=Method`, when the clip's length has passed); its StateMachineBehaviours hear OnStateEnter/OnStateExit; every state reports itself
-// finished (normalizedTime 1); a state's second (`State>=Next`) does not run on while the speed is 0. An AudioSource plays until its clip's length has passed; nothing sounds.
+// finished (normalizedTime 1); a state's second (`State>=Next`) does not run on while the speed is 0. An AudioSource plays until its clip's length has passed (a one-shot too); nothing sounds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -303,7 +303,7 @@ namespace UnityEngine
 	/// Plays silently: isPlaying holds until the clip's length has passed (or for ever when looping).
 	public sealed class AudioSource : Behaviour
 	{
-		float _startTime, _pausedAt = -1f;
+		float _startTime, _pausedAt = -1f, _oneShotEnd = -1f;
 		bool _playing;
 
 		[SerializeField] AudioClip m_audioClip;
@@ -317,6 +317,7 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (_oneShotEnd > Time.time && _pausedAt < 0) return true;
 				if (!_playing || _pausedAt >= 0) return false;
 				if (loop || clip == null) return clip != null;
 				return Time.time - _startTime < clip.length;
@@ -338,9 +339,10 @@ namespace UnityEngine
 			set { if (clip != null) time = (float)value / clip.frequency; }
 		}
 		public void Play() { _playing = clip != null; _startTime = Time.time; _pausedAt = -1f; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public void Stop() { _playing = false; _pausedAt = -1f; }
+		/// A one-shot plays for its clip's length beside the clip (isPlaying meanwhile); Stop ends it.
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) _oneShotEnd = Math.Max(_oneShotEnd, Time.time + clip.length); }
+		public void Stop() { _playing = false; _pausedAt = -1f; _oneShotEnd = -1f; }
 		public void Pause() { if (_playing && _pausedAt < 0) _pausedAt = Time.time; }
 		public void UnPause() { if (_pausedAt >= 0) { _startTime += Time.time - _pausedAt; _pausedAt = -1f; } }
 	}

@@ -140,6 +140,12 @@ namespace MUServerStandIn
 				SendFile(response, path, DataFile(path.Substring(FilesPath.Length)));
 				return;
 			}
+			if (request.HttpMethod == "GET" && path.StartsWith(_basePath + "page/", StringComparison.Ordinal)) {
+				// a page by its name, as MUWebPage.GetUrl names it for a web view
+				var file = Handlers.Page.File(_state, path.Substring(_basePath.Length + "page/".Length));
+				SendFile(response, path, file != null ? DataFile(file) : null);
+				return;
+			}
 			if (request.HttpMethod != "POST") {
 				Close(response, 405);
 				return;

@@ -25,6 +25,7 @@ public abstract class CostumeJobTest : GameTest
 			Frames(20);
 		}
 		Assert.NotNull(WaitFor("Home"));
+		CloseDialogs();   // Home's news and friend bonus, shown by themselves
 		// as MUHomeScene.OnCreateCostume / OnStrengthenCostume / the footer's costume button do
 		MUGameManager.instance.ForcedChangeScene(scene, data);
 		StepUntil(() => Engine.Find(scene.ToString()) != null && Engine.Find("Home") == null);

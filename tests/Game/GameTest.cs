@@ -58,8 +58,10 @@ public abstract class GameTest : EngineTest
 	}
 
 	/// From the start button to Home as a user does: the login bonus is tapped away once its animation has run, the
-	/// intensive-mission announcement is stepped through with its next button. Returns the scenes passed on the way.
-	protected System.Collections.Generic.List<string> ReachHome()
+	/// intensive-mission announcement is stepped through with its next button; then (unless asked not to) the dialogs Home
+	/// shows by itself (tutorial slide, the day's news, the friend bonus) are closed as they come. Returns the scenes passed
+	/// on the way.
+	protected System.Collections.Generic.List<string> ReachHome(bool closeDialogs = true)
 	{
 		var passed = new System.Collections.Generic.List<string>();
 		StartFromTitle();
@@ -76,7 +78,32 @@ public abstract class GameTest : EngineTest
 			return false;
 		}, 20000);
 		Assert.Equal(MUSceneID.Home, MUGameManager.instance.currentScene);
+		if (closeDialogs) CloseDialogs();
 		return passed;
+	}
+
+	/// Closes the dialogs of MUGameManager's dialog root as they come, each once it has shown for a second (a slide's next
+	/// page first), until none has come for 30 frames; returns their titles.
+	protected static System.Collections.Generic.List<string> CloseDialogs()
+	{
+		var titles = new System.Collections.Generic.List<string>();
+		for (int idle = 0; idle < 30; idle++) {
+			Engine.Step(0.1f);
+			var button = DialogButton("_nextButton") ?? DialogButton("閉じる") ?? DialogButton("OK");
+			if (button == null) continue;
+			var title = System.Linq.Enumerable.FirstOrDefault(MUDialog.dialogRoot.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.name == "_titleLabel");
+			if (title != null && !titles.Contains(title.text)) titles.Add(title.text);
+			Frames(10);
+			Engine.Click(button.gameObject);
+			idle = 0;
+		}
+		return titles;
+	}
+
+	/// An active button of that name in the dialogs (MUGameManager's dialog root).
+	protected static UnityEngine.UI.Button DialogButton(string name)
+	{
+		return System.Linq.Enumerable.LastOrDefault(MUDialog.dialogRoot.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name == name && b.IsInteractable());
 	}
 
 	public override void Dispose()

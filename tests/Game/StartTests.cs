@@ -32,11 +32,11 @@ public class StartTests : GameTest
 		Assert.Single(_calls, c => c.StartsWith("assetbundle/list"));
 		Assert.Equal(3, MUGameManager.instance.sceneTransitionCount);
 		Assert.Equal(MUSceneID.IntensiveMission, MUGameManager.instance.prevScene);
-		// Home shows the user as the server holds it; the day's bonus waits in the present box (two presents before)
+		// Home shows the user as the server holds it; the day's bonus waits in the present box (five presents before)
 		Assert.Equal("ももファン", TextOf("_userStatus/_userNameText"));
 		Assert.Equal("5", TextOf("_userStatus/_rankNumberText"));
 		Assert.Equal("12,000", TextOf("_userStatus/_enneNumberText"));
-		Assert.Equal("3", TextOf("_presentNumberBadge/_text"));
+		Assert.Equal("6", TextOf("_presentNumberBadge/_text"));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Server stand-in (plain, not the game's server): the home screen's data (SApis.User.HomeData, read by MUHomeData).
-// data/carousel.json: the home banners (carouselId, category, imageUrl, startDate, endDate).
+// data/carousel.json: the home banners (carouselId, category, imageUrl, startDate, endDate; an imageUrl not starting with
+// http is a file of data/files/, answered as its URL on this server).
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -24,7 +25,12 @@ namespace MUServerStandIn.Handlers
 				&& State.ParseDate(p["receiveLimit"], System.DateTime.MaxValue) > state.Now);
 			var carousel = new JsonArray();
 			foreach (var banner in state.List("carousel").Where(b => state.IsOpen(b))) {
-				carousel.Add(banner.DeepClone());
+				var entry = banner.DeepClone();
+				// a file of data/files/ is served by this server: its URL as the game reached it
+				if (!((string)entry["imageUrl"]).StartsWith("http", System.StringComparison.Ordinal)) {
+					entry["imageUrl"] = call.Origin + Server.FilesPath.Substring(1) + (string)entry["imageUrl"];
+				}
+				carousel.Add(entry);
 			}
 			bool newInfo = (bool)user["newInfoFlg"];
 			user["newInfoFlg"] = false;

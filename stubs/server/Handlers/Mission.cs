@@ -1,9 +1,11 @@
-// Server stand-in (plain, not the game's server): mission endpoints (SApis.Mission).
+// Server stand-in (plain, not the game's server): mission endpoints (SApis.Mission): the mission list, claiming rewards
+// (into the present box), the intensive-mission announcement.
 // data/missions.json: the missions (missionId, missionType normal/daily/weekly/limited, title, summary, max, resourceId,
 // jumpFor, optional startDate/endDate, reward {itemId, num}); data/intensive.json: intensive-mission periods (startDate,
 // endDate, actor, voice, message, poster, prevPoster, and their "missions" in the same shape).
 // Per user: "missions": {missionId: {"count", "received"}} and "intensive": {period id: last server day it was shown}.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -64,6 +66,93 @@ namespace MUServerStandIn.Handlers
 				data["nextMissionDate"] = (string)next["startDate"];
 			}
 			return Answer.Ok(data);
+		}
+
+		public const int AcceptFailed = 3001;   // mission/accept(All): a mission not achieved or already claimed, or the box is full
+		static readonly string[] s_types = { "normal", "daily", "weekly", "limited" };
+
+		/// <summary>{displayType: "all" or a type} → {completion, missionList: {type: [MissionData]}} (every type for "all"): the
+		/// open missions not yet claimed, with the user's progress (achievedCount 1 when achieved).</summary>
+		[Api("mission/list")]
+		static Answer List(Call call)
+		{
+			string type = call.Str("displayType");
+			if (type != "all" && !s_types.Contains(type)) {
+				throw new CallError(Codes.BadRequest, "displayType: " + type);
+			}
+			var lists = new JsonObject();
+			foreach (var t in s_types.Where(t => type == "all" || t == type)) {
+				var list = new JsonArray();
+				foreach (var mission in Open(call.State, call.User).Where(m => (string)m["missionType"] == t)) {
+					list.Add(Info(call.State, call.User, mission, null, false));
+				}
+				lists[t] = list;
+			}
+			return Answer.Ok(new JsonObject { ["completion"] = "mission_completion", ["missionList"] = lists });
+		}
+
+		/// <summary>{missionIds: [id]} → 0: each mission (achieved, not claimed) is claimed, its reward put in the present
+		/// box; 3001 (nothing claimed) when one is not achieved or already claimed, or the box has no room for the rewards.</summary>
+		[Api("mission/accept")]
+		static Answer Accept(Call call)
+		{
+			var ids = call.Body["missionIds"] as JsonArray;
+			if (ids == null || ids.Count == 0) {
+				throw new CallError(Codes.BadRequest, "missionIds");
+			}
+			var open = Open(call.State, call.User).ToList();
+			var missions = new List<JsonNode>();
+			foreach (var id in ids) {
+				int missionId;
+				if (!int.TryParse(id.ToJsonString().Trim('"'), NumberStyles.Integer, CultureInfo.InvariantCulture, out missionId)) {
+					throw new CallError(Codes.BadRequest, "missionIds: " + id.ToJsonString());
+				}
+				var mission = open.FirstOrDefault(m => (int)m["missionId"] == missionId);
+				if (mission == null || !Achieved(call.User, mission)) {
+					return Answer.Error(AcceptFailed);
+				}
+				missions.Add(mission);
+			}
+			var claimed = Claim(call, missions);
+			return claimed == null ? Answer.Error(AcceptFailed) : Answer.Ok(new JsonObject { ["count"] = claimed.Count, ["list"] = claimed });
+		}
+
+		/// <summary>→ {count, list: [{missionId, reward}]}: every open achieved mission not claimed is claimed (an empty list
+		/// when none); 3001 (nothing claimed) when the present box has no room for the rewards.</summary>
+		[Api("mission/acceptAll")]
+		static Answer AcceptAll(Call call)
+		{
+			var claimed = Claim(call, Open(call.State, call.User).Where(m => Achieved(call.User, m)).ToList());
+			return claimed == null ? Answer.Error(AcceptFailed) : Answer.Ok(new JsonObject { ["count"] = claimed.Count, ["list"] = claimed });
+		}
+
+		/// <summary>The open missions of data/missions.json that the user has not claimed.</summary>
+		static IEnumerable<JsonNode> Open(State state, JsonObject user)
+		{
+			return state.List("missions").Where(m => state.IsOpen(m) && !(bool)Progress(user, m)["received"]);
+		}
+
+		static bool Achieved(JsonObject user, JsonNode mission)
+		{
+			return (int)Progress(user, mission)["count"] >= (int)mission["max"] && !(bool)Progress(user, mission)["received"];
+		}
+
+		/// <summary>Marks the missions claimed and puts their rewards in the present box; null when the box lacks room.</summary>
+		static JsonArray Claim(Call call, List<JsonNode> missions)
+		{
+			var user = call.User;
+			if (Present.Box(call.State, user).Count() + missions.Count > Present.BoxMax) {
+				return null;
+			}
+			var list = new JsonArray();
+			foreach (var mission in missions) {
+				int itemId = (int)mission["reward"]["itemId"], num = (int)mission["reward"]["num"];
+				Present.Add(call.State, user, itemId, num, "ミッション報酬「" + (string)mission["title"] + "」");
+				Progress(user, mission)["received"] = true;
+				list.Add(new JsonObject { ["missionId"] = (int)mission["missionId"], ["reward"] = call.State.RewardInfo(itemId, num) });
+			}
+			call.Changed();
+			return list;
 		}
 
 		/// <summary>The first intensive-mission period that starts after now, or null.</summary>

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// Home as a user reaches it (GameTest.ReachHome), the server's calls kept ("name -> code").
+public abstract class HomeTest : GameTest
+{
+	protected readonly string Device;
+	protected readonly List<string> Calls = new List<string>();
+
+	protected HomeTest(string device = "mu-standin-user-1") : base(device)
+	{
+		Device = device;
+		Server.Log = line => { lock (Calls) Calls.Add(line); };
+	}
+
+	protected void EnterHome(bool closeDialogs = true)
+	{
+		ReachHome(closeDialogs);
+	}
+
+	/// Pages through a tutorial slide dialog (shown once per device) to its end and closes it.
+	protected static void CloseSlide()
+	{
+		var slide = WaitFor("MUTutorialSlideDialog(Clone)");
+		Assert.NotNull(slide);
+		for (int i = 0; i < 10 && slide != null && slide.activeInHierarchy; i++) {
+			Frames(10);
+			var button = slide.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "_nextButton" || b.name == "閉じる");
+			if (button != null) Engine.Click(button.gameObject);
+		}
+		Frames(5);
+	}
+
+	protected void Click(string nameOrPath)
+	{
+		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath + "\n" + Engine.Dump());
+		Frames(5);
+	}
+
+	protected static bool Shows(string text)
+	{
+		return Engine.Dump().Contains("\"" + text + "\"");
+	}
+
+	protected static void WaitShows(string text)
+	{
+		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+	}
+
+	/// The text of an active object (a Text on it).
+	protected static string TextOf(string nameOrPath)
+	{
+		var go = Engine.Find(nameOrPath);
+		return go == null ? null : go.GetComponent<Text>().text;
+	}
+
+	/// Calls made since the mark (Calls.Count before).
+	protected List<string> CallsSince(int mark)
+	{
+		lock (Calls) return Calls.Skip(mark).ToList();
+	}
+
+	/// Restarts the server on its state (the seed, then what changed) with this device's user changed; the game, started
+	/// or not, keeps its session.
+	protected void ChangeUser(Action<JsonObject> change)
+	{
+		Server.Stop();
+		var state = MUServerStandIn.State.Load(Path.Combine(MUServerStandIn.Server.RepositoryRoot(), "stubs", "server", "data"), StateFile);
+		change(state.Users[Device].AsObject());
+		state.Save();
+		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
+		Server.Clock = () => Now;
+		Server.Log = line => { lock (Calls) Calls.Add(line); };
+		PointGameAt(Server.ApiUrl);
+	}
+
+	/// The game's asset caches are static: those of Home's category outlive the engine's reset (the program would end here).
+	public override void Dispose()
+	{
+		base.Dispose();
+		UUResources.CleanupAssetBundleCaches();
+	}
+
+	/// The user as the server holds it now.
+	protected JsonObject User()
+	{
+		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
+	}
+}
