@@ -730,6 +730,7 @@ public class MUGameManager : MonoBehaviour
                         {
                             switch (response.code)
                             {
+                                case (int)UU.ServerApi.ErrorCode.USER_POLICY_AGREE_NEEDED:
                                 case 204:
                                     switch (code)
                                     {

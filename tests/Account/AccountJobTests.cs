@@ -63,6 +63,28 @@ public class CreateAccountJobTests : AccountTest
 	}
 }
 
+/// J02, new policy only: a user who agreed to an older policy is shown the current one; agreeing (user/policyAgree)
+/// logs in and goes on Home.
+public class PolicyAgreeJobTests : AccountTest
+{
+	public PolicyAgreeJobTests() : base("mu-standin-user-1")
+	{
+		ChangeState(users => users["mu-standin-user-1"]["policyVersion"] = 0);
+	}
+
+	[Fact]
+	public void UserAgreesToTheNewPolicyAndGoesHome()
+	{
+		Boot();
+		Click("_tapToStartButton");
+		WaitShows("利用規約");
+		Click("同意する");
+		PassToHome();
+		Assert.Equal(1, MUGameManager.instance.ownUserData.userId);
+		Assert.Equal(1, (int)Users()[Device]["policyVersion"]);
+	}
+}
+
 /// J31: a new device takes over a user's data with the code and password the user set (J32): a wrong password is
 /// refused and the input asked again; then the user moves to this device, the code is void, and the game goes Home.
 public class TakeOverJobTests : AccountTest

@@ -27,6 +27,7 @@ namespace Weltavan.ServerApi
 					switch(responseData.code)
 					{
 						case 204:
+						case (int)UUServerApi.ErrorCode.USER_POLICY_AGREE_NEEDED:
 						case 9103:
 						_sequenceMode = UUServerApi.InvokeSequenceMode.Uncontinued;
 						break;
