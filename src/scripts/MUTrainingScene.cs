@@ -299,7 +299,7 @@ public class MUTrainingScene : MUScene
 		if (selecttraining.coachid > 10)
 			MUGame.ChangeScene(MUSceneID.CharacterStory, MUCharacterStoryManager.SetupData.New( selecttraining.coachid),MUSceneTransitionType.QuickStar);
 		else
-			MUGame.ChangeScene(MUSceneID.CharacterStory,MUSceneTransitionType.QuickStar);
+			MUGame.ChangeScene(MUSceneID.CharacterStory,MUCharacterStoryManager.SetupData.New(_charaId),MUSceneTransitionType.QuickStar);
 	}
 
 	/// <summary>
