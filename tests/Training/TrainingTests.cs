@@ -20,6 +20,10 @@ public abstract class TrainingTest : GameTest
 	protected TrainingTest() : base(Device)
 	{
 		Server.Log = line => { lock (Calls) Calls.Add(line); };
+		// today's news read with "once a day" ticked, and the game already started today: Home opens no news over the training
+		MUStorageParam<MUConfigParam>.Write("InfoOnceADay", true);
+		MUStorageParam<MUConfigParam>.Write("InfoOnceADayReaded", true);
+		Seed(user => { });
 	}
 
 	/// Before the start: the seeded user changed in the server's state.
@@ -27,6 +31,7 @@ public abstract class TrainingTest : GameTest
 	{
 		Server.Stop();
 		var users = JsonNode.Parse(File.ReadAllText(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "users.json"))).AsObject();
+		users[Device]["conversionDay"] = Now.ToString("yyyy-MM-dd");
 		change(users[Device].AsObject());
 		File.WriteAllText(StateFile, new JsonObject { ["users"] = users }.ToJsonString());
 		Server = Server.Start(Server.FreePort(), StateFile);
@@ -180,5 +185,116 @@ public class TrainingJobTests : TrainingTest
 		Assert.Equal(1, (int)User()["training"]["counts"]["5"]);
 		Assert.Equal(new[] { 20, 20, 20, 20 }, new[] { "rhythm", "technique", "physical", "charisma" }.Select(s => (int)Actor(1)[s]["exp"]));
 		Assert.Equal("あと 30", Gauge(1));
+	}
+}
+
+public class TrainingRuleTests : TrainingTest
+{
+	// The client's checks before a training: the status it raises is full (exp == nextExp), the idol's favor is short of the
+	// training's, Enne is short of its price: "トレーニング実行不可" says which, and nothing is sent.
+	[Theory]
+	[InlineData("full", 1, "これ以上<color=red>リズム</color>のステータスは上がりません。")]
+	[InlineData("favor", 3, "まだこのトレーニングを行うことはできません")]
+	[InlineData("enne", 2, "必要な<color=red>エンヌ</color>が不足しています")]
+	public void ClientChecksStopATraining(string shortOf, int row, string message)
+	{
+		Seed(user => {
+			if (shortOf == "full")
+				user["actors"][0]["rhythm"] = new JsonObject { ["param"] = 60, ["level"] = 10, ["exp"] = 500, ["nextExp"] = 500 };
+			if (shortOf == "enne")
+				user["money"] = 1000;
+		});
+		Enter(1);
+		ClickRow(0);
+		ClickRow(row);
+		WaitShows("トレーニング実行不可");
+		Assert.True(Shows(message));
+		Assert.False(Shows("トレーニング実行確認"));
+		Assert.Equal(0, Count("training/actor/exe"));
+	}
+
+	// The group's count of the day at its max: the server answers 8001, the game says so and neither plays the training
+	// nor shows a result (the API layer skips the batch's completion); nothing is spent. A new server day starts afresh.
+	[Fact]
+	public void CountAtTheMaxIsRefusedUntilTheNextDay()
+	{
+		Seed(user => user["training"] = new JsonObject { ["day"] = "2026-04-01", ["counts"] = new JsonObject { ["5"] = 2 } });
+		Enter(1);
+		ClickRow(4);
+		ClickRow(5);
+		Click("実行");
+		WaitShows("実行可能回数を超えています");
+		Frames(30);
+		Assert.False(Shows("トレーニング結果"));
+		Assert.Equal(12000, MUGameManager.instance.ownUserData.enne);
+		Assert.Equal(12000, (int)User()["money"]);
+
+		Click("閉じる");
+		Now = Now.AddDays(1);
+		ClickRow(5);
+		Click("実行");
+		WaitShows("トレーニング結果");
+		Assert.Equal(1, (int)User()["training"]["counts"]["5"]);
+	}
+
+	[Fact]
+	public void WithoutAnIdolTheLastTrainedShows()
+	{
+		Seed(user => user["training"] = new JsonObject { ["actorId"] = 3 });
+		Enter(null);
+		Assert.Equal(1, Count("training/actor/get"));
+		Assert.Equal("11", StatusValues()[0]);
+	}
+}
+
+/// <summary>The status rule (MUOutputStatus.Status) on the user's own costumes: per costume, in turn, the sum so far plus the
+/// costume's status × its series bonus × 1.3 when its star attribute matches the stage's, rounded up; then the idol's own
+/// status. Followers: the same on their favourite idol; a follower's costumes of one series get its bonus (from
+/// costume/masterSeriesList), others none.</summary>
+public class OutputStatusTests : TrainingTest
+{
+	static List<int> Pair { get { return new List<int> { 3003, 3004 }; } }
+
+	static MUCostumeSettingJWData.CostumeSettingSeriesListInfo Series6()
+	{
+		return UU.JWData.CreateWithJsonString<MUCostumeSettingJWData.CostumeSettingSeriesListInfo>(
+			"{\"costumeSeriesId\":6,\"bonusRhythm\":1.1,\"bonusTechnique\":1.1,\"bonusPhysical\":1.1,\"bonusCharisma\":1.1}");
+	}
+
+	static int[] Of(MUOutputStatus.Status s) { return new[] { s.rhythm, s.technique, s.physical, s.charisma }; }
+
+	[Fact]
+	public void StatusAddsCostumesWithBonusesToTheIdol()
+	{
+		// the series-6 pair (hibiki): 80/70/75/85 and 75/80/70/80
+		Seed(user => {
+			foreach (var c in new[] { new[] { 3003, 80, 70, 75, 85 }, new[] { 3004, 75, 80, 70, 80 } })
+				user["costumes"].AsArray().Add(new JsonObject { ["costumeId"] = c[0], ["level"] = 1, ["maxLevel"] = 30, ["exp"] = 0, ["nextExp"] = 100,
+					["rhythm"] = c[1], ["technique"] = c[2], ["physical"] = c[3], ["charisma"] = c[4] });
+		});
+		ReachHome();
+		var idol = MUGameManager.instance.ownUserData.GetActorData(1);
+
+		var match = new MUOutputStatus.Status(idol, Pair, Series6(), MUStarAttr.Hibiki);
+		Assert.Equal(new[] { 238, 231, 224, 252 }, Of(match));
+		Assert.True(match.isStageMatchBonus);
+		var other = new MUOutputStatus.Status(idol, Pair, Series6(), MUStarAttr.Sora);
+		Assert.Equal(new[] { 186, 180, 175, 197 }, Of(other));
+		Assert.False(other.isStageMatchBonus);
+		Assert.Equal(new[] { 170, 165, 160, 180 }, Of(new MUOutputStatus.Status(idol, Pair)));
+
+		var follower = UU.JWData.CreateWithJsonString<MUFriendJWData.FollowerData.FavoriteActor>(
+			"{\"actorId\":2,\"rhythm\":13,\"technique\":12,\"physical\":11,\"charisma\":10,\"costumes\":[3003,3004]}");
+		Assert.Equal(new[] { 168, 162, 156, 175 }, Of(new MUOutputStatus.Status(follower, follower.costumes)));
+
+		var worn = new MUOutputStatus.FollowerCostumeStatusData { seriesid = 6 };
+		worn.rhythm.AddRange(new[] { 80, 75 }); worn.technique.AddRange(new[] { 70, 80 }); worn.physical.AddRange(new[] { 75, 70 }); worn.charisma.AddRange(new[] { 85, 80 });
+		MUOutputStatus.Status shared = null, apart = null;
+		new MUOutputStatus.Status(13, 12, 11, 10, Pair, worn, s => shared = s);
+		Assert.True(StepUntil(() => shared != null, 100));
+		Assert.Equal(new[] { 184, 177, 171, 192 }, Of(shared));
+		worn.seriesid = 0;
+		new MUOutputStatus.Status(13, 12, 11, 10, Pair, worn, s => apart = s);
+		Assert.Equal(new[] { 168, 162, 156, 175 }, Of(apart));
 	}
 }

@@ -54,7 +54,8 @@ namespace MUServerStandIn.Handlers
 		}
 
 		/// <summary>{costumeSeriesIds: ["all"] or ids} → {list: [series], lastUpdatedActorId} (the idol last dressed, else the
-		/// favourite).</summary>
+		/// favourite), and the same again as "result" (MUCostumeSettingScene reads the former, the other readers the latter:
+		/// MUOutputStatus, MUProfileManager, the story and event scenes).</summary>
 		[Api("costume/masterSeriesList")]
 		static Answer MasterSeriesList(Call call)
 		{
@@ -69,10 +70,12 @@ namespace MUServerStandIn.Handlers
 				}
 			}
 			var user = call.User;
-			return Answer.Ok(new JsonObject {
+			var answer = new JsonObject {
 				["list"] = list,
 				["lastUpdatedActorId"] = user["lastCostumeActorId"] != null ? (int)user["lastCostumeActorId"] : (int)user["favoriteActorId"],
-			});
+			};
+			answer["result"] = answer.DeepClone();
+			return Answer.Ok(answer);
 		}
 	}
 }
