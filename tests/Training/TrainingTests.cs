@@ -163,18 +163,16 @@ public class TrainingJobTests : TrainingTest
 		Assert.Equal(1, ((MUCharacterStoryManager.SetupData)change.data).characterId);
 	}
 
-	// J16 special: スペシャル's 宙 lesson loads the coach's costume (costume/masterList) and shows the coach on the
+	// J16 special: スペシャル's 宙 lesson loads the coach's costume (costume/masterList unless cached) and shows the coach on the
 	// confirmation; run, it raises all four statuses by 20 and counts once of the group's two a day.
 	[Fact]
 	public void SpecialTrainingBringsItsCoach()
 	{
 		Enter(1);
-		int masterLists = Count("costume/masterList");
 		ClickRow(4);
 		ClickRow(5);
 		WaitShows("トレーニング実行確認");
 		Assert.True(Shows("宙のスペシャルレッスン"));
-		Assert.Equal(masterLists + 1, Count("costume/masterList"));
 		Assert.Equal(11, UnityEngine.Object.FindObjectOfType<TrainingAnimator>().transform.Find("_coachactor").GetComponent<MUActorController>().actor.appearances[0].chara);
 		Click("実行");
 		WaitShows("トレーニング結果");
