@@ -12,24 +12,33 @@ public abstract class LivesTest : GameTest
 {
 	protected const string Device = "mu-standin-user-1";
 
-	protected LivesTest() : base(Device) { }
+	/// The server's lines (each call and its code, errors), shown when a step fails.
+	protected readonly System.Collections.Concurrent.ConcurrentQueue<string> ServerLog = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
-	/// Title → Home (the login bonus tapped away, the announcement stepped through) → footer Story → the story top.
+	protected LivesTest() : base(Device) { Server.Log = ServerLog.Enqueue; }
+
+	protected string Explain() { return Engine.Dump() + "\n" + string.Join("\n", ServerLog); }
+
+	/// Title → Home (the shared start path) → footer Story → the story top.
 	protected void ReachStoryTop()
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
-		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
-		Assert.True(StepUntil(() => {
-			if (Engine.Find("Home") != null && !MUGameManager.instance.isTransitioningScene) return true;
-			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
-			if (next != null) { Frames(10); Engine.Click(next); }
-			return false;
-		}, 3000), Engine.Dump());
+		ReachHome();
 		Frames(5);
 		CloseSlides();
 		Click("_storyButton");
 		Assert.True(StepUntil(() => Engine.Find("Story") != null && !MUGameManager.instance.isTransitioningScene, 2000));
 		CloseSlides();
+	}
+
+	/// Home → the event lives, as a mission's jump (jumpFor "StoryEvent") changes the scene.
+	protected void ReachStoryEvent()
+	{
+		ReachHome();
+		Frames(5);
+		CloseSlides();
+		MUGameManager.instance.ChangeScene("StoryEvent", null, MUSceneTransitionType.QuickStar, true);
+		Assert.True(StepUntil(() => Engine.Find("StoryEvent") != null && !MUGameManager.instance.isTransitioningScene && (Engine.Find("MusicCell2") != null || Shows("イベント開催期間外")), 2000), Engine.Dump());
+		Frames(5);
 	}
 
 	/// Steps through a tutorial slide dialog (its next button) until it closes.
@@ -56,10 +65,10 @@ public abstract class LivesTest : GameTest
 		Frames(5);
 	}
 
-	protected static string TextOf(string nameOrPath)
+	protected string TextOf(string nameOrPath)
 	{
 		var go = WaitFor(nameOrPath);
-		Assert.NotNull(go);
+		Assert.True(go != null, nameOrPath + "\n" + Explain());
 		return go.GetComponent<UnityEngine.UI.Text>().text;
 	}
 
@@ -68,9 +77,9 @@ public abstract class LivesTest : GameTest
 		return Engine.Dump().Contains("\"" + text + "\"");
 	}
 
-	protected static void WaitShows(string text)
+	protected void WaitShows(string text)
 	{
-		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Explain());
 	}
 
 	/// The scene the game is changing to and the data it hands that scene (while the transition runs).
@@ -93,12 +102,24 @@ public abstract class LivesTest : GameTest
 	protected void ChangeState(Action<JsonObject> change)
 	{
 		Server.Stop();
-		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
+		var state = File.Exists(StateFile) ? JsonNode.Parse(File.ReadAllText(StateFile)).AsObject() : new JsonObject();
+		// a section not saved yet starts from its seed (a saved section overrides the seed on the next start)
+		foreach (var section in new[] { "users", "lives" }) {
+			if (state[section] == null) state[section] = JsonNode.Parse(File.ReadAllText(Path.Combine(SeedFolder(), section + ".json")));
+		}
 		change(state);
 		File.WriteAllText(StateFile, state.ToJsonString());
 		Server = Server.Start(Server.FreePort(), StateFile);
 		Server.Clock = () => Now;
+		Server.Log = ServerLog.Enqueue;
 		PointGameAt(Server.ApiUrl);
+	}
+
+	protected static string SeedFolder()
+	{
+		var dir = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!Directory.Exists(Path.Combine(dir.FullName, "stubs", "server", "data"))) dir = dir.Parent;
+		return Path.Combine(dir.FullName, "stubs", "server", "data");
 	}
 
 	protected JsonObject User()

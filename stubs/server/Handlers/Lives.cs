@@ -36,7 +36,7 @@ namespace MUServerStandIn.Handlers
 			return Answer.Ok(RepertoireList(call, "regular", r => call.State.IsOpen(r)));
 		}
 
-		/// <summary>The rehearsal lives (no singer: their stages' resources for singer 0).</summary>
+		/// <summary>The rehearsal lives (no singer: their stages' resources for singer 0 only).</summary>
 		[Api("play/rehearsal/list")]
 		static Answer RehearsalList(Call call)
 		{
@@ -115,8 +115,8 @@ namespace MUServerStandIn.Handlers
 			});
 		}
 
-		/// <summary>{actorId}: an event singer's id → that singer (NPC); an idol → the user's own idol, then the followed users'
-		/// and the other users' (friend, other), each with the idol's worn costumes and its singer skill.</summary>
+		/// <summary>{actorId}: an event singer's id → that singer (NPC); 0 (no singer) → the user alone; an idol → the user's own
+		/// idol, then the followed users' and the other users' (friend, other), each with the idol's worn costumes and its singer skill.</summary>
 		[Api("play/singerList")]
 		static Answer SingerList(Call call)
 		{
@@ -130,11 +130,16 @@ namespace MUServerStandIn.Handlers
 				list.Add(singer);
 				return Answer.Ok(new JsonObject { ["list"] = list });
 			}
+			var me = call.User;
+			if (actorId == 0) {
+				// no singer (a rehearsal): the user alone, no costumes, no skill
+				list.Add(Singer(me, 0, "myself", null));
+				return Answer.Ok(new JsonObject { ["list"] = list });
+			}
 			var skill = state.Section("lives")["singerSkills"].AsArray().FirstOrDefault(s => (int)s["actorId"] == actorId);
 			if (skill == null) {
 				throw new CallError(Codes.BadRequest, "no singer " + actorId);
 			}
-			var me = call.User;
 			var following = me["following"] != null ? me["following"].AsArray().Select(f => (int)f).ToList() : new List<int>();
 			list.Add(Singer(me, actorId, "myself", skill));
 			foreach (var user in state.Users.Select(u => u.Value.AsObject()).Where(u => following.Contains((int)u["userId"]) && u["actors"] != null)) {
@@ -266,7 +271,8 @@ namespace MUServerStandIn.Handlers
 				int stageId = (int)s["stageId"];
 				var record = Record(user, stageId);
 				var resources = new JsonArray();
-				foreach (var res in s["resources"].AsArray()) {
+				// a rehearsal has no singer: only its stages for singer 0
+				foreach (var res in s["resources"].AsArray().Where(res => (string)r["kind"] != "rehearsal" || (int)res["singerId"] == 0)) {
 					resources.Add(new JsonObject {
 						["stageResourceId"] = (int)res["stageResourceId"],
 						["stageId"] = stageId,
@@ -319,8 +325,8 @@ namespace MUServerStandIn.Handlers
 					costumes.Add((int)c);
 				}
 			}
-			var s = skill.DeepClone().AsObject();
-			s.Remove("actorId");
+			var s = skill != null ? skill.DeepClone().AsObject() : null;
+			s?.Remove("actorId");
 			return new JsonObject {
 				["singerOwnerId"] = (int)owner["userId"],
 				["singerOwnerRank"] = (int)owner["userRank"],

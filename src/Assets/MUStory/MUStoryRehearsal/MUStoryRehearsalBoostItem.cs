@@ -72,6 +72,7 @@ public class MUEventStoryBoostItemDialogContent : MUDialogContent
 				{
 					_usingItemData = JWData.Create<MUSelectPerformanceJWData.UsingEventBoostItemData>(responce.data);
 				}
+				else if (responce.code == 1014) completion();
 			}
 			),
 			delegate
