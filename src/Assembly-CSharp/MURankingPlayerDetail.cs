@@ -129,7 +129,7 @@ public class MURankingPlayerDetail : MonoBehaviour {
       this.iconList[0].button.onClick.AddListener((UnityAction) (() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[0], true);
-        MUContentDialog.GetContentDialog(false, true, (Action<MUContentDialog>) null).ShowWithButton("衣装詳細", (MUDialogContentBase) content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
       }));
       UUExt.SetActive((MonoBehaviour)this.iconList[1], false);
     } else {
@@ -144,12 +144,12 @@ public class MURankingPlayerDetail : MonoBehaviour {
       this.iconList[0].button.onClick.AddListener((UnityAction) (() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[0], true);
-        MUContentDialog.GetContentDialog(false, true, (Action<MUContentDialog>) null).ShowWithButton("衣装詳細", (MUDialogContentBase) content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
       }));
       this.iconList[1].button.onClick.AddListener((UnityAction) (() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[1], true);
-        MUContentDialog.GetContentDialog(false, true, (Action<MUContentDialog>) null).ShowWithButton("衣装詳細", (MUDialogContentBase) content, (Action) (() => { }), "閉じる", (Action) null, (string) null, (Action) null);
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => { }), "閉じる", (Action) null, (string) null, (Action) null);
       }));
     }
     MUActorData favoriteActorData = MUGameManager.instance.ownUserData.favoriteActorData;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UU;
 using Weltavan.ServerApi;
 using static Weltavan.ServerApi.SApis;
-using MU;
 
 
 public class MUFriendManager: MUScene {
