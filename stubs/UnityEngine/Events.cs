@@ -56,13 +56,21 @@ namespace UnityEngine.Events
 			foreach (var p in _persistent.ToArray())
 			{
 				if (p.target == null) continue;
-				var m = p.hasArg ? FindMethod(p.target.GetType(), p.method, 1)
+				var m = p.hasArg ? FindMethod(p.target.GetType(), p.method, p.arg)
 					: FindMethod(p.target.GetType(), p.method, args.Length) ?? FindMethod(p.target.GetType(), p.method, 0);
 				if (m == null) continue;
 				try { m.Invoke(p.target, p.hasArg ? new[] { p.arg } : m.GetParameters().Length == 0 ? null : args); }
 				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
 			}
 			foreach (var d in _calls.ToArray()) call(d);
+		}
+		/// The one-parameter overload that takes the argument.
+		internal static MethodInfo FindMethod(Type t, string name, object arg)
+		{
+			for (; t != null; t = t.BaseType)
+				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == name && m.GetParameters().Length == 1 && (arg == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) return m;
+			return null;
 		}
 		internal static MethodInfo FindMethod(Type t, string name, int argc)
 		{

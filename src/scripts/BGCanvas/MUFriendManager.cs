@@ -446,6 +446,7 @@ public class MUFriendManager: MUScene {
 	public void OnPushFollowerButton()
 	{
 		ChangeCanvasAction (MUFRIEND_CHANGE_CANVAS.FOLLOWER, ()=>{
+			_followerCanvas.SetIndex(0);
 			var startIndex = _followerCanvas.GetIndex() * 8 + 1;
 			CallFollowerApi(startIndex, _followerCanvas.GetIndex() + 8, ()=>{ 
 				_followerCanvas.SetDrawMode(true);

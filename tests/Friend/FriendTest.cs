@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The friend and ranking jobs through the game's own code: the program starts at Title, logs in and reaches
+/// Home; the menu popup's entry (MUDCMenuDialog) leads into the scene; then the user clicks what the scene shows.</summary>
+public abstract class FriendTest : GameTest
+{
+	protected const string Device = "mu-standin-user-1";
+
+	protected readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+
+	protected FriendTest() : base(Device)
+	{
+		Server.Log = line => { lock (Calls) Calls.Add(line); };
+	}
+
+	/// From Title to Home (the day's bonus and announcement tapped away), then the menu's entry (Friend, Ranking).
+	protected void Enter(string menuEntry, MUSceneID scene)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
+		var manager = MUGameManager.instance;
+		Assert.True(StepUntil(() => {
+			if (manager.isTransitioningScene) return false;
+			if (manager.currentScene == MUSceneID.Home) return true;
+			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
+			if (next != null) { Frames(20); Engine.Click(next); }
+			return false;
+		}, 20000), Engine.Dump());
+		Click("_menuButton");
+		Click(menuEntry);
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == scene && !MUGameManager.instance.isTransitioningScene), string.Join("\n", Calls) + Engine.Dump());
+	}
+
+	protected const string FollowList = "_followCanvas/_listViewController/_listView/m_Content";
+
+	/// Home → menu "Friend"; the scene's how-to slides (shown on the first visit) are paged through.
+	protected void EnterFriend()
+	{
+		Enter("Friend", MUSceneID.Friend);
+		while (StepUntil(() => Engine.Find("MUTutorialSlideDialog(Clone)/_nextButton") != null, 30)) Click("MUTutorialSlideDialog(Clone)/_nextButton");
+	}
+
+	protected static GameObject[] FollowRows()
+	{
+		return Engine.Find(FollowList).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToArray();
+	}
+
+	protected static string TextOf(GameObject row, string child)
+	{
+		return row.transform.Find(child).GetComponent<Text>().text;
+	}
+
+	/// The name over a follower's idol on the follower page (a TextMesh in the 3D view).
+	protected static string FollowerName(string follower)
+	{
+		return Engine.Find(follower + "/_nameText").GetComponent<TextMesh>().text;
+	}
+
+	protected void Click(string nameOrPath)
+	{
+		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
+		Frames(5);
+	}
+
+	/// A row's child of a list (its content's i-th item).
+	protected static GameObject Row(string content, int i, string child)
+	{
+		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
+		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
+	}
+
+	protected static string TextOf(string nameOrPath)
+	{
+		var go = Engine.Find(nameOrPath);
+		return go == null ? null : go.GetComponent<Text>().text;
+	}
+
+	protected static bool Shows(string text)
+	{
+		return Engine.Dump().Contains("\"" + text + "\"");
+	}
+
+	protected static void WaitShows(string text)
+	{
+		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+	}
+
+	protected JsonObject User()
+	{
+		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
+	}
+}
