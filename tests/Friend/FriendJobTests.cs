@@ -34,4 +34,62 @@ public class FriendJobTests : FriendTest
 		Assert.Equal("10/10", TextOf("_showFollowerValue"));
 		Assert.Equal(new[] { "そら", "かえで" }, new[] { "Follower1", "Follower2" }.Select(f => FollowerName(f)).ToArray());
 	}
+
+	// J23: a player found by ID opens the detail; J24: following them (then the top's counts are read again) and
+	// unfollowing one of the follow list.
+	[Fact]
+	public void SearchByIdThenFollowAndUnfollow()
+	{
+		EnterFriend();
+		Search("104");
+		Assert.True(StepUntil(() => TextOf("_userName") == "さくら"));
+		Assert.Equal("フォローする", TextOf("_follow_or_follower_Button/Text"));
+		Click("_follow_or_follower_Button");
+		WaitShows("フォローしました");
+		Click("閉じる");
+		Assert.True(StepUntil(() => TextOf("_followText") == "6/6" && Engine.Find("_topMenuCanvas") != null));
+		Assert.Equal(new[] { 2, 3, 101, 102, 111, 104 }, User()["following"].AsArray().Select(i => (int)i).ToArray());
+
+		Click("FollowButton");
+		Assert.True(Engine.Click(Row(FollowList, 0, "_button")));
+		Assert.True(StepUntil(() => TextOf("_userName") == "あやりん"));
+		Click("_follow_or_follower_Button");
+		WaitShows("フォローを外しました");
+		Click("閉じる");
+		Assert.True(StepUntil(() => TextOf("_followText") == "5/6" && Engine.Find("_topMenuCanvas") != null));
+		Assert.DoesNotContain(2, User()["following"].AsArray().Select(i => (int)i));
+	}
+
+	// J25: a follow row's cheer button: Enne as the server sends it (+100), the button goes off.
+	[Fact]
+	public void CheerOne()
+	{
+		EnterFriend();
+		Click("FollowButton");
+		var cheer = Row(FollowList, 2, "_followButton");
+		int enne = (int)User()["money"];
+		Assert.True(Engine.Click(cheer));
+		Assert.Equal("応援しました。\n100エンヌを獲得しました。\n（応援は1日1回、フォロー中の6人まで）", DialogMessage());
+		Assert.Equal(enne + 100, MUGameManager.instance.ownUserData.enne);
+		Assert.Equal(enne + 100, (int)User()["money"]);
+		Assert.False(cheer.GetComponent<MUUIButton>().interactable);
+	}
+
+	// J26: cheer all: the five followed are cheered, three of them rewarded (the day's cap); then none is left.
+	[Fact]
+	public void CheerAll()
+	{
+		EnterFriend();
+		Click("FollowButton");
+		WaitShows("ことね");
+		int enne = (int)User()["money"];
+		Click("AllGiveItemButton");
+		Assert.Equal("5人を応援しました。\n300エンヌを獲得しました。\n（応援は1日1回、フォロー中の6人まで）", DialogMessage());
+		Assert.Equal(enne + 300, MUGameManager.instance.ownUserData.enne);
+		Click("閉じる");
+		Assert.True(StepUntil(() => FollowRows().All(r => !r.transform.Find("_followButton").GetComponent<MUUIButton>().interactable)));
+
+		Click("AllGiveItemButton");
+		WaitShows("応援できるプレイヤーがいません");
+	}
 }

@@ -17,6 +17,9 @@ public abstract class FriendTest : GameTest
 	protected FriendTest() : base(Device)
 	{
 		Server.Log = line => { lock (Calls) Calls.Add(line); };
+		// assets a test before loaded (the idols' motions of the friend scenes) are not this engine's
+		UUResources.CleanupAssetBundleCaches();
+		Engine.Log = new System.IO.StreamWriter("/tmp/engine-" + GetType().Name + "-" + System.DateTime.Now.Ticks + ".log") { AutoFlush = true }; // DEBUG
 	}
 
 	/// From Title to Home (the day's bonus and announcement tapped away), then the menu's entry (Friend, Ranking).
@@ -44,6 +47,21 @@ public abstract class FriendTest : GameTest
 	{
 		Enter("Friend", MUSceneID.Friend);
 		while (StepUntil(() => Engine.Find("MUTutorialSlideDialog(Clone)/_nextButton") != null, 30)) Click("MUTutorialSlideDialog(Clone)/_nextButton");
+	}
+
+	/// The top's search: the ID typed into the dialog, then its search button.
+	protected void Search(string id)
+	{
+		Click("SearchIDButton");
+		Assert.True(Engine.Type(WaitFor("MUFriendSearchIdDialog(Clone)/_input"), id));
+		Click("検索");
+	}
+
+	/// The message of the dialog that shows (MUDialogs.Show's label), once one shows.
+	protected static string DialogMessage()
+	{
+		Assert.True(StepUntil(() => Engine.Find("_dialogRoot/MUContentDialog(Clone)/_contentContainer/MUDCLabel(Clone)/_label") != null, 500), Engine.Dump());
+		return TextOf("_dialogRoot/MUContentDialog(Clone)/_contentContainer/MUDCLabel(Clone)/_label");
 	}
 
 	protected static GameObject[] FollowRows()
@@ -89,6 +107,19 @@ public abstract class FriendTest : GameTest
 	protected static void WaitShows(string text)
 	{
 		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+	}
+
+	/// Restarts the server on its state with this device's user changed (the game keeps its session).
+	protected void ChangeUser(Action<JsonObject> change)
+	{
+		Server.Stop();
+		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
+		change(state["users"][Device].AsObject());
+		File.WriteAllText(StateFile, state.ToJsonString());
+		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
+		Server.Clock = () => Now;
+		Server.Log = line => { lock (Calls) Calls.Add(line); };
+		PointGameAt(Server.ApiUrl);
 	}
 
 	protected JsonObject User()
