@@ -19,7 +19,6 @@ public abstract class FriendTest : GameTest
 		Server.Log = line => { lock (Calls) Calls.Add(line); };
 		// assets a test before loaded (the idols' motions of the friend scenes) are not this engine's
 		UUResources.CleanupAssetBundleCaches();
-		Engine.Log = new System.IO.StreamWriter("/tmp/engine-" + GetType().Name + "-" + System.DateTime.Now.Ticks + ".log") { AutoFlush = true }; // DEBUG
 	}
 
 	/// From Title to Home (the day's bonus and announcement tapped away), then the menu's entry (Friend, Ranking).
