@@ -24,16 +24,7 @@ public abstract class FriendTest : GameTest
 	/// From Title to Home (the day's bonus and announcement tapped away), then the menu's entry (Friend, Ranking).
 	protected void Enter(string menuEntry, MUSceneID scene)
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
-		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
-		var manager = MUGameManager.instance;
-		Assert.True(StepUntil(() => {
-			if (manager.isTransitioningScene) return false;
-			if (manager.currentScene == MUSceneID.Home) return true;
-			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
-			if (next != null) { Frames(20); Engine.Click(next); }
-			return false;
-		}, 20000), Engine.Dump());
+		ReachHome();
 		Click("_menuButton");
 		Click(menuEntry);
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == scene && !MUGameManager.instance.isTransitioningScene), string.Join("\n", Calls) + Engine.Dump());
