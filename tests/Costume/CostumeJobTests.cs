@@ -235,3 +235,59 @@ public class CostumeGachaShortTests : CostumeJobTest
 		Assert.Equal(40, (int)User()["freeGem"]);
 	}
 }
+
+public class CostumeEditJobTests : CostumeJobTest
+{
+	const string List = "_listViewController/_listView/m_Content";
+	public CostumeEditJobTests() : base("mu-standin-user-1") { }
+
+	void EnterEdit()
+	{
+		Enter(MUSceneID.EditCostume, 1);
+		StepUntil(() => Engine.Find(List) != null && Engine.Find(List).transform.childCount > 0);
+		// the scene's how-to slides on the first visit
+		for (int i = 0; i < 4 && Engine.Find("MUTutorialSlideDialog(Clone)") != null; i++) {
+			Engine.Click(Engine.Find("_nextButton"));
+			Frames(30);
+		}
+	}
+
+	static MUCostumeWindowInfo.CostumeWindowInfo[] Listed()
+	{
+		var content = Engine.Find(List).transform;
+		return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<MUCostumeSettingListItemView>())
+			.Where(v => v.gameObject.activeSelf).Select(v => v.itemInfo).ToArray();
+	}
+
+	// J13: 百 wears her uniform (a set); the lesson T-shirt (tops) goes on with her default bottoms, compared first, saved.
+	[Fact]
+	public void ChangeCostumeSavesTheActorsCostumes()
+	{
+		EnterEdit();
+		var row = Array.FindIndex(Listed(), c => c.id == 3001);
+		Assert.True(Engine.Click(Row(List, row, "_button")));
+		Frames(5);
+		Assert.True(Engine.Find("_comparisonWindow").activeInHierarchy);
+		Click("_comparisonWindow/_button");
+		Assert.True(StepUntil(() => User()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString() == "[3001,3002]"));
+		Assert.True(StepUntil(() => Engine.Find("_comparisonWindow") == null));
+		Assert.Equal(new[] { 3001, 3002 }, Listed().Where(c => c.isSelect).Select(c => c.id).OrderBy(id => id));
+	}
+
+	// J54: sort by rhythm, ascending → the list follows it (ties keep their order) and the choice is kept for the next visit.
+	[Fact]
+	public void SortDialogOrdersTheListAndKeepsTheChoice()
+	{
+		EnterEdit();
+		Click("SortButton");
+		Click("_sorttypetg/SortRhythm/_button");
+		Click("_sorttg/SortLow/_button");
+		Click("決定");
+		var rhythms = Listed().Select(c => c.basedata.rhythm).ToArray();
+		Assert.Equal(rhythms.OrderBy(r => r), rhythms);
+		Assert.NotEqual(rhythms.OrderByDescending(r => r), rhythms);
+		var order = Listed().Select(c => c.id).ToArray();
+		EnterEdit();
+		Assert.Equal(order, Listed().Select(c => c.id));
+	}
+}
