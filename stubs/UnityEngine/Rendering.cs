@@ -118,12 +118,14 @@ namespace UnityEngine
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }
 		public Material[] sharedMaterials { get { return _materials; } set { _materials = value ?? new Material[0]; } }
-		/// The renderer's own copy of its first material, made on first use as Unity does.
+		/// The renderer's own copy of its first material, made on first use as Unity does; an empty slot gets its own copy of
+		/// the default material (an idol's second body renderer, emptied for a one-piece costume, is still given a texture).
 		public Material material
 		{
 			get
 			{
-				if (_materials.Length == 0 || _materials[0] == null) return null;
+				if (_materials.Length == 0) _materials = new Material[1];
+				if (_materials[0] == null) { _materials[0] = new Material(Shader.Find("Standard")) { name = "Default-Material (Instance)" }; _instanced[0] = true; }
 				if (!_instanced[0]) { _materials[0] = new Material(_materials[0]); _instanced[0] = true; }
 				return _materials[0];
 			}

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Training (J16) through the game's own code: the program starts at Title and reaches Home, the idol's training
-/// is opened as Home's OnTraining opens it, then the user clicks what MUTrainingScene shows. The list's rows: the groups
+/// is opened from Home (the idol, then her Training balloon), then the user clicks what MUTrainingScene shows. The list's rows: the groups
 /// リズム, テクニック, フィジカル, カリスマ, スペシャル; a group's trainings open under it.</summary>
 public abstract class TrainingTest : GameTest
 {
@@ -20,10 +20,6 @@ public abstract class TrainingTest : GameTest
 	protected TrainingTest() : base(Device)
 	{
 		Server.Log = line => { lock (Calls) Calls.Add(line); };
-		// today's news read with "once a day" ticked, and the game already started today: Home opens no news over the training
-		MUStorageParam<MUConfigParam>.Write("InfoOnceADay", true);
-		MUStorageParam<MUConfigParam>.Write("InfoOnceADayReaded", true);
-		Seed(user => { });
 	}
 
 	/// Before the start: the seeded user changed in the server's state.
@@ -31,7 +27,6 @@ public abstract class TrainingTest : GameTest
 	{
 		Server.Stop();
 		var users = JsonNode.Parse(File.ReadAllText(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "users.json"))).AsObject();
-		users[Device]["conversionDay"] = Now.ToString("yyyy-MM-dd");
 		change(users[Device].AsObject());
 		File.WriteAllText(StateFile, new JsonObject { ["users"] = users }.ToJsonString());
 		Server = Server.Start(Server.FreePort(), StateFile);
@@ -40,12 +35,18 @@ public abstract class TrainingTest : GameTest
 		PointGameAt(Server.ApiUrl);
 	}
 
-	/// Home, then the idol's training as Home's OnTraining opens it (null: as a mission's jump opens it, without an idol);
-	/// the first visit's tutorial slide is closed.
-	protected void Enter(object idol)
+	/// Home, then momo's training as the user opens it (her footer figure, then her Training balloon), or (false) as a
+	/// mission's jump opens it, without an idol; the first visit's tutorial slide is closed.
+	protected void Enter(bool fromHome = true)
 	{
 		ReachHome();
-		MUGame.ChangeScene(MUSceneID.Training, idol);
+		if (fromHome) {
+			Click("momo");
+			Assert.True(StepUntil(() => Engine.Find("Training/_button") != null && Engine.Find("_lockUICover") == null, 100), Engine.Dump());
+			Click("Training/_button");
+		}
+		else
+			MUGame.ChangeScene(MUSceneID.Training, null);
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Training && !MUGameManager.instance.isTransitioningScene));
 		WaitFor("MUTutorialSlideDialog(Clone)");
 		while (Engine.Find("MUTutorialSlideDialog(Clone)") != null) {
@@ -133,7 +134,7 @@ public class TrainingJobTests : TrainingTest
 	[Fact]
 	public void TrainingRaisesAStatusAndUnlocksAStory()
 	{
-		Enter(1);
+		Enter();
 		Assert.Equal(new[] { "15", "15", "15", "15" }, StatusValues());
 		ClickRow(0);
 		ClickRow(2);
@@ -168,7 +169,7 @@ public class TrainingJobTests : TrainingTest
 	[Fact]
 	public void SpecialTrainingBringsItsCoach()
 	{
-		Enter(1);
+		Enter();
 		ClickRow(4);
 		ClickRow(5);
 		WaitShows("トレーニング実行確認");
@@ -202,7 +203,7 @@ public class TrainingRuleTests : TrainingTest
 			if (shortOf == "enne")
 				user["money"] = 1000;
 		});
-		Enter(1);
+		Enter();
 		ClickRow(0);
 		ClickRow(row);
 		WaitShows("トレーニング実行不可");
@@ -217,7 +218,7 @@ public class TrainingRuleTests : TrainingTest
 	public void CountAtTheMaxIsRefusedUntilTheNextDay()
 	{
 		Seed(user => user["training"] = new JsonObject { ["day"] = "2026-04-01", ["counts"] = new JsonObject { ["5"] = 2 } });
-		Enter(1);
+		Enter();
 		ClickRow(4);
 		ClickRow(5);
 		Click("実行");
@@ -235,11 +236,35 @@ public class TrainingRuleTests : TrainingTest
 		Assert.Equal(1, (int)User()["training"]["counts"]["5"]);
 	}
 
+	// The cast button opens the actor selector; turned one idol on and chosen, the scene shows her (name, status) and her
+	// list; her training is remembered: opened without an idol (a mission's jump), the scene asks training/actor/get and
+	// shows her again.
+	[Fact]
+	public void CastButtonSwitchesTheIdol()
+	{
+		Enter();
+		int lists = Count("training/actor/list");
+		Click("_selectCastButton");
+		WaitShows("キャスト選択");
+		Click("_leftButton");
+		Frames(20);
+		Assert.True(Shows("紗曲 なな瀬"));
+		Click("選択");
+		Assert.True(StepUntil(() => StatusValues()[0] == "11", 100));
+		Assert.Equal(lists + 1, Count("training/actor/list"));
+		ClickRow(0);
+		ClickRow(1);
+		Click("実行");
+		WaitShows("トレーニング結果");
+		Assert.Equal(30, (int)Actor(3)["rhythm"]["exp"]);
+		Assert.Equal(3, (int)User()["training"]["actorId"]);
+	}
+
 	[Fact]
 	public void WithoutAnIdolTheLastTrainedShows()
 	{
 		Seed(user => user["training"] = new JsonObject { ["actorId"] = 3 });
-		Enter(null);
+		Enter(false);
 		Assert.Equal(1, Count("training/actor/get"));
 		Assert.Equal("11", StatusValues()[0]);
 	}
