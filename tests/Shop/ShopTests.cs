@@ -19,19 +19,7 @@ public class ShopTests : GameTest
 	void StartAs(string deviceId)
 	{
 		File.WriteAllText(Path.Combine(DataFolder, "device-id"), deviceId);
-		SceneManager.LoadScene("Title");
-		var start = WaitFor("_tapToStartButton");
-		StepUntil(() => Engine.Find("_white") == null);
-		Engine.Click(start);
-		// the day's login bonus is tapped away and the intensive mission's announcement stepped through
-		Assert.True(StepUntil(() => {
-			var manager = MUGameManager.instance;
-			if (manager.isTransitioningScene) return false;
-			if (manager.currentScene == MUSceneID.Home) return true;
-			var next = manager.currentScene == MUSceneID.LoginBonus ? Engine.Find("TapScreen") : manager.currentScene == MUSceneID.IntensiveMission ? Engine.Find("_nextButton") : null;
-			if (next != null) { Frames(20); Engine.Click(next); }
-			return false;
-		}, 20000), "reached Home: " + MUGameManager.instance.currentScene + "\n" + Engine.Dump());
+		ReachHome();
 	}
 
 	void ToShop(string deviceId)
@@ -45,7 +33,7 @@ public class ShopTests : GameTest
 	static void Click(string nameOrPath)
 	{
 		var target = WaitFor(nameOrPath);
-		Assert.True(target != null && Engine.Click(target), "click " + nameOrPath);
+		Assert.True(target != null && Engine.Click(target), "click " + nameOrPath + "\n" + Engine.Dump());
 		Frames(3);
 	}
 
@@ -83,6 +71,18 @@ public class ShopTests : GameTest
 		}
 		change(copy);
 		Server = Server.Start(Server.FreePort(), StateFile, copy);
+		Server.Clock = () => Now;
+		PointGameAt(Server.ApiUrl);
+	}
+
+	/// Restarts the server on its state with a user changed (the game keeps its session).
+	void ChangeUser(string deviceId, Action<JsonObject> change)
+	{
+		Server.Stop();
+		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
+		change(state["users"][deviceId].AsObject());
+		File.WriteAllText(StateFile, state.ToJsonString());
+		Server = Server.Start(Server.FreePort(), StateFile);
 		Server.Clock = () => Now;
 		PointGameAt(Server.ApiUrl);
 	}
@@ -144,7 +144,8 @@ public class ShopTests : GameTest
 			Click("VariousList");
 			Click(button);
 			Sees("\"" + title + "\"");
-			Assert.Contains("OpenURL: http://127.0.0.1:" + Server.Port + "/files/" + page, opened.ToString());
+			string url = "OpenURL: http://127.0.0.1:" + Server.Port + "/files/" + page;
+			Assert.True(StepUntil(() => opened.ToString().Contains(url), 50), opened.ToString());
 			Click("閉じる");
 			Sees("\"各種表記\"");
 			Assert.NotNull(Engine.Find(button));
@@ -224,8 +225,8 @@ public class ShopTests : GameTest
 		Click(Rows + "/_button#1");
 		Click("回復する");
 		Sees("\"購入完了\"");
+		Assert.Equal(10 + 38, Own.ticket);  // the server's tickets after a recovery of a full set
 		Click("OK");
-		Click("閉じる");
 
 		OpenBanner(3);
 		Assert.Equal(new[] { "shop_ticket" }, Pictures(Rows));
@@ -261,19 +262,14 @@ public class ShopTests : GameTest
 	[Fact]
 	public void GoodsSoldOutOrClosedSinceTheListWasShownCannotBeBought()
 	{
-		WithTicketsToRecover();
-		ToShop("mu-standin-user-2");
+		ToShop("mu-standin-user-1");
 		OpenBanner(3);
-		Click(Rows + "/_button#1");
-		Click("回復する");
-		Sees("\"購入完了\"");
-		Click("OK");
-		// the open list still offers the once-only recovery: the server says it is sold out (2003)
+		// the once-only recovery is bought on another device while this list is open: the server says sold out (2003)
+		ChangeUser("mu-standin-user-1", user => user["shopBuys"]["302"] = 1);
 		Click(Rows + "/_button#1");
 		Click("回復する");
 		Sees("\"購入失敗\"");
 		Sees("\"商品を購入できませんでした\"");
-		Click("閉じる");
 		Click("閉じる");
 
 		OpenBanner(1);
