@@ -10,7 +10,8 @@ namespace MUServerStandIn.Handlers
 	static class Item
 	{
 		/// <summary>{itemIds: "all"} → every item that is not a counter (money, gem, ticket), with the user's count (0 when none);
-		/// {itemIds: "1,2"} → those items; as {result: [MUItemData]}.</summary>
+		/// {itemIds: "1,2"} → those items; as {result: [MUItemData]}. firstHadFlg: the user has had the item (it is among the
+		/// user's "items", even at 0).</summary>
 		[Api("item/list")]
 		static Answer List(Call call)
 		{
@@ -23,7 +24,9 @@ namespace MUServerStandIn.Handlers
 				if (call.State.Item(id) == null) {
 					throw new CallError(Codes.BadRequest, "no item " + id);
 				}
-				result.Add(call.State.ItemInfo(id, Have(call.User, call.State, id)));
+				var info = call.State.ItemInfo(id, Have(call.User, call.State, id));
+				info["firstHadFlg"] = call.User["items"][id.ToString(CultureInfo.InvariantCulture)] != null;
+				result.Add(info);
 			}
 			return Answer.Ok(new JsonObject { ["result"] = result });
 		}

@@ -1,3 +1,4 @@
+using UU;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
