@@ -53,4 +53,20 @@ public class ProfileJobTests : ProfileTest
 		Assert.Equal("よろしくね", WaitFor("_cmt").GetComponent<UnityEngine.UI.InputField>().text);
 		Assert.Equal("よろしくね", (string)User()["comment"]);
 	}
+
+	[Fact]
+	public void ChooseAnotherFavourite()
+	{
+		FromMenu("Profile", "Profile");
+		Click("SelectCastButton");
+		WaitShows("お気に入り選択");
+		Assert.True(Shows("建神 百"));
+		Click("_leftButton");
+		Frames(20);
+		Assert.False(Shows("建神 百"));
+		Click("設定");
+		Assert.True(StepUntil(() => User()["favoriteActorId"] != null && (int)User()["favoriteActorId"] != 1, 300));
+		int chosen = (int)User()["favoriteActorId"];
+		Assert.True(StepUntil(() => (int)MUGameManager.instance.ownUserData.favoriteActorId == chosen && TextOf("_rhythm") != "115", 300));
+	}
 }
