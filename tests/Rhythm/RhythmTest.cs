@@ -84,14 +84,18 @@ public class RhythmStageTests : RhythmTest
 		ReachHome();
 		var before = User();
 		EnterLive(StartData());
-		RunTo(10.2f); Tap("RhythmButton");
-		RunTo(20.4f); Tap("ActionC");
-		RunTo(30.6f); Tap("ActionL");
-		RunTo(40.9f); Tap("ActionR");
-		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC")));
-		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC")));
-		RunTo(76.7f); Tap("RhythmButton");
 		var pd = MUACScene.instance.playData;
+		var scores = new System.Collections.Generic.List<int>();
+		RunTo(10.2f); Tap("RhythmButton"); scores.Add(pd.score);
+		RunTo(20.4f); Tap("ActionC"); scores.Add(pd.score);
+		RunTo(30.6f); Tap("ActionL"); scores.Add(pd.score);
+		RunTo(40.9f); Tap("ActionR"); scores.Add(pd.score);
+		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC"))); scores.Add(pd.score);
+		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC"))); scores.Add(pd.score);
+		RunTo(76.7f); Tap("RhythmButton"); scores.Add(pd.score);
+		// each note: its attribute (rhythm 400, red physical 200, yellow technique 300, green charisma 100) × the combo's
+		// coefficient (combo / 7 notes: 1.2, 1.3, 1.4, 1.6, 1.6, 1.8, 2.0), rounded up (in floats: 400 × 1.2 makes 481)
+		Assert.Equal(new[] { 481, 741, 1161, 1321, 1641, 2001, 2801 }, scores);
 		Assert.Equal(7, Count(MUNotesHitLevel.Perfect));
 		Assert.Equal(0, Count(MUNotesHitLevel.Miss));
 		Assert.Equal(7, pd.maxCombo);
@@ -111,5 +115,58 @@ public class RhythmStageTests : RhythmTest
 			Frames(30);
 		}
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 600));
+	}
+
+	/// J15 with mistakes: the red mark tapped with the yellow button (nothing hits it; it passes: a miss that breaks the
+	/// combo), the yellow mark tapped early (excellent), the green one let pass (a miss); the finish counts them.
+	[Fact]
+	public void LiveWithMissesAndWrongColours()
+	{
+		ReachHome();
+		EnterLive(StartData());
+		RunTo(10.2f); Tap("RhythmButton");
+		RunTo(20.4f); Tap("ActionL");
+		Assert.Equal(0, Count(MUNotesHitLevel.Miss));
+		RunTo(25f);	// out of the target scope (4.096 past it)
+		Assert.Equal(1, Count(MUNotesHitLevel.Miss));
+		RunTo(29.4f); Tap("ActionL");
+		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC")));
+		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC")));
+		RunTo(76.7f); Tap("RhythmButton");
+		var pd = MUACScene.instance.playData;
+		var finish = JsonNode.Parse(pd.GetFinishJson());
+		Assert.Equal("{\"perfect\":4,\"excellent\":1,\"good\":0,\"miss\":2}", finish["notes"].ToJsonString());
+		Assert.Equal(3, (int)finish["combo"]);
+		// rhythm 481, red missed, yellow excellent at combo 1 (300 × .75 × 1.2), green missed, the hold from combo 1 again
+		Assert.Equal(481 + 270 + 241 + 260 + 560, (int)finish["score"]);
+		Assert.Equal("S", (string)finish["rank"]);
+		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
+		Assert.Null(User()["play"]);
+	}
+
+	/// Pause: the stage stops; "ゲームを続ける" resumes it after the count; "リタイア" goes back to the previous screen with
+	/// no finish (the play stays open, its tickets spent).
+	[Fact]
+	public void PauseContinuesOrRetires()
+	{
+		ReachHome();
+		var before = User();
+		EnterLive(StartData());
+		RunTo(15f);
+		Tap("PauseButton");
+		Frames(10, 0.02f);
+		float at = Actor.rhythmPosition;
+		Frames(50, 0.02f);
+		Assert.Equal(at, Actor.rhythmPosition);
+		Tap("ゲームを続ける");
+		RunTo(22f);
+
+		Tap("PauseButton");
+		Frames(10, 0.02f);
+		Tap("リタイア");
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 600));
+		Assert.NotNull(User()["play"]);
+		Assert.Equal((int)before["stamina"] - 5, (int)User()["stamina"]);
+		Assert.Equal((int)before["money"], (int)User()["money"]);
 	}
 }

@@ -1,0 +1,49 @@
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// The rules the stage's play rests on, played on the first song's easy stage (marks at rhythm 10.24, red 20.48,
+/// yellow 30.72, a coin, green 40.96, a red hold 51.2–61.44, a box, rhythm 76.8; the stage's scale 10.24, so the
+/// normalized distance d = (mark − performer) / 4.096).
+public class RhythmPlayTests : RhythmTest
+{
+	/// The hit level of a tap: v = 1 − |d| ≥ 0.8 perfect, ≥ 0.6 excellent, ≥ 0.3 good, else a miss; later than
+	/// d = −0.7 the mark is missed (level 1's thresholds, no easing).
+	[Theory]
+	[InlineData(0.1f, 3)]		// d ≈ .02
+	[InlineData(1.3f, 2)]		// early, d ≈ .3
+	[InlineData(2.3f, 1)]		// early, d ≈ .55
+	[InlineData(3.4f, 0)]		// early, d ≈ .82: tapped but v < .3
+	[InlineData(-2.2f, 1)]		// late, d ≈ −.53
+	[InlineData(-3.2f, 0)]		// late, d ≈ −.78 < −.7
+	public void HitLevelByTiming(float early, int level)
+	{
+		ReachHome();
+		EnterLive(StartData());
+		RunTo(10.24f - early);
+		Tap("RhythmButton");
+		Frames(3, 0.02f);
+		Assert.Equal(1, Count(new MUNotesHitLevel(level)));
+		Assert.Equal(level > 0 ? 1 : 0, MUACScene.instance.playData.maxCombo);
+	}
+
+	/// The rank is the number of the play's borders (easy: B 400, A 800, S 1100) the score reaches; the finish sends it and
+	/// the server takes it (it closes the play only for the rank the score reaches).
+	[Theory]
+	[InlineData("", "C")]
+	[InlineData("R", "B")]			// 481
+	[InlineData("RY", "A")]			// 481 + 390
+	[InlineData("RCY", "S")]		// 481 + 260 + 420
+	public void RankIsTheBordersReached(string taps, string rank)
+	{
+		ReachHome();
+		EnterLive(StartData());
+		if (taps.Contains("R")) { RunTo(10.2f); Tap("RhythmButton"); }
+		if (taps.Contains("C")) { RunTo(20.4f); Tap("ActionC"); }
+		if (taps.Contains("Y")) { RunTo(30.6f); Tap("ActionL"); }
+		RunTo(80f);
+		Assert.Equal(rank, (string)JsonNode.Parse(MUACScene.instance.playData.GetFinishJson())["rank"]);
+		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
+		Assert.Null(User()["play"]);
+	}
+}
