@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// The rules the stage's play rests on, played on the first song's easy stage (marks at rhythm 10.24, red 20.48,
-/// yellow 30.72, a coin, green 40.96, a red hold 51.2–61.44, a box, rhythm 76.8; the stage's scale 10.24, so the
+/// a box, yellow 30.72, a coin, green 40.96, a red hold 51.2–61.44, rhythm 76.8; the stage's scale 10.24, so the
 /// normalized distance d = (mark − performer) / 4.096).
 public class RhythmPlayTests : RhythmTest
 {

@@ -68,6 +68,11 @@ public abstract class RhythmTest : GameTest
 		return MUACScene.instance.playData.GetHitLevelCount(level);
 	}
 
+	protected static int Items(JsonNode user, string itemId)
+	{
+		return (int?)user["items"][itemId] ?? 0;
+	}
+
 	protected JsonObject User()
 	{
 		return (JsonObject)JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device];
@@ -76,7 +81,7 @@ public abstract class RhythmTest : GameTest
 
 public class RhythmStageTests : RhythmTest
 {
-	/// J15: the first song's easy stage (rhythm, red, yellow, a coin, green, a red hold, a box, rhythm) played through
+	/// J15: the first song's easy stage (rhythm, red, a box, yellow, a coin, green, a red hold, rhythm) played through
 	/// with every mark hit on time; the finish goes to the server; the result's pages are stepped with OK back to Home.
 	[Fact]
 	public void LivePlayedFromStartToResult()
@@ -103,12 +108,17 @@ public class RhythmStageTests : RhythmTest
 		Assert.Equal("S", (string)finish["rank"]);
 		Assert.Equal(pd.score, (int)finish["score"]);
 		Assert.Equal(1, (int)finish["obtainMoney"]);
+		Assert.Equal("[\"gold\"]", finish["happyBox"].ToJsonString());
 
 		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
 		Assert.Null(User()["play"]);
 		Assert.Equal((int)before["money"] + 1 + 150, (int)User()["money"]);	// the coin + easy's 100 × S's 150%
 		Assert.Equal((int)before["userExp"] + 30, (int)User()["userExp"]);		// easy's 20 × 150%
 		Assert.Equal((int)before["stamina"] - 5, (int)User()["stamina"]);
+		Assert.Equal(Items(before, "104") + 3, Items(User(), "104"));	// the gold box of play 1 (rhythm.json)
+		Assert.Equal(Items(before, "101") + 3, Items(User(), "101"));	// easy's drop, once per rank above C
+		Frames(20, 0.05f);
+		Assert.Contains("_enneAddText \"(+151)\"", Engine.Dump());
 		for (int i = 0; i < 10 && MUGameManager.instance.currentScene == MUSceneID.ActionPart; i++) {
 			var ok = Engine.Find("OkButton");
 			if (ok != null) Engine.Click(ok);
