@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Text.Json.Nodes;
+using Weltavan.ActionPart.Stage;
 using UnityEngine;
 using Xunit;
 
@@ -45,5 +47,56 @@ public class RhythmPlayTests : RhythmTest
 		Assert.Equal(rank, (string)JsonNode.Parse(MUACScene.instance.playData.GetFinishJson())["rank"]);
 		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
 		Assert.Null(User()["play"]);
+	}
+
+	/// MUACSOMark.Hit: a hit of another type than the mark takes is a miss; of another colour, one level down.
+	[Theory]
+	[InlineData(ElementType.Action, MUActAttr.Red, 3)]
+	[InlineData(ElementType.Action, MUActAttr.Yellow, 2)]
+	[InlineData(ElementType.Rhythm, MUActAttr.Red, 0)]
+	public void MarkHitByTypeAndColour(ElementType type, MUActAttr colour, int level)
+	{
+		ReachHome();
+		EnterLive(StartData());
+		RunTo(20f);
+		var red = Object.FindObjectsOfType<MUACSOStar>().Single(m => Mathf.Abs(m.transform.position.x - 20.48f) < 0.1f);
+		int counted = Count(new MUNotesHitLevel(level));	// the rhythm mark before it passed untapped: a miss
+		Assert.Equal(new MUNotesHitLevel(level), red.Hit(type, MUActSlot.Up, colour, MUNotesHitLevel.Perfect));
+		Assert.Equal(counted + 1, Count(new MUNotesHitLevel(level)));
+	}
+
+	/// The performer's attributes at the start: × the stage's difficulty coefficient (easy 1.0, normal 1.2), rounded up.
+	[Theory]
+	[InlineData("st_001_e_00", MUStageDifficulty.Type.Easy, 401, 301, 201, 101)]
+	[InlineData("st_001_n_00", MUStageDifficulty.Type.Normal, 482, 362, 242, 122)]
+	public void AttributesTimesTheStageCoefficient(string stage, MUStageDifficulty.Type difficulty, int rhythm, int technique, int physical, int charisma)
+	{
+		ReachHome();
+		var data = StartData(stage);
+		data.difficulty = difficulty;
+		data.actStatus = new MUActStatus { rhythm = 401, technique = 301, physical = 201, charisma = 101 };
+		EnterLive(data);
+		var status = MUACScene.instance.playData.actStatus;
+		Assert.Equal(new[] { rhythm, technique, physical, charisma }, new[] { status.rhythm, status.technique, status.physical, status.charisma });
+	}
+
+	/// Caps: combo 999, coins 9,999, boxes 999 of a rarity (as the HUD shows them); the score has none.
+	[Fact]
+	public void CountsAreCappedButNotTheScore()
+	{
+		ReachHome();
+		var data = StartData();
+		data.actStatus = new MUActStatus { rhythm = 400, technique = 300, physical = 10000, charisma = 100 };
+		EnterLive(data);
+		var pd = MUACScene.instance.playData;
+		for (int i = 0; i < 10000; i++) pd.GetCoin();
+		for (int i = 0; i < 1000; i++) pd.GetMagicalBox(MagicalBoxRareLevel.Gold);
+		for (int i = 0; i < 1000; i++) pd.HitNotes(MUActAttr.Red, MUNotesHitLevel.Perfect);
+		Assert.Equal(9999, pd.enne);
+		Assert.Equal(999, pd.maxCombo);
+		Assert.True(pd.score > Weltavan.ActionPart.MUACPlayData.MaxScore);
+		var hud = Engine.Dump();
+		Assert.Contains("goldCount \"999\"", hud);
+		Assert.Contains("_textCoinCount \"9999\"", hud);
 	}
 }

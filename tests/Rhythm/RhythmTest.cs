@@ -19,7 +19,7 @@ public abstract class RhythmTest : GameTest
 		if (File.Exists(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "lives.json"))) return;
 		Server.Stop();
 		File.WriteAllText(StateFile, "{\"lives\": {\"repertoires\": [{\"repertoireId\": 1, \"kind\": \"regular\", \"musicId\": 1, \"repertoireMissionId\": 1}], "
-			+ "\"music\": [{\"musicId\": 1, \"stages\": [{\"stageId\": 101, \"difficulty\": \"easy\", \"cost\": 5}]}], \"missions\": [], \"events\": []}}");
+			+ "\"music\": [{\"musicId\": 1, \"stages\": [{\"stageId\": 101, \"difficulty\": \"easy\", \"cost\": 5}, {\"stageId\": 102, \"difficulty\": \"normal\", \"cost\": 10}]}], \"missions\": [], \"events\": []}}");
 		Server = Server.Start(Server.FreePort(), StateFile);
 		Server.Clock = () => Now;
 		PointGameAt(Server.ApiUrl);
