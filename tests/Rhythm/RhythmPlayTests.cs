@@ -99,4 +99,31 @@ public class RhythmPlayTests : RhythmTest
 		Assert.Contains("goldCount \"999\"", hud);
 		Assert.Contains("_textCoinCount \"9999\"", hud);
 	}
+
+	/// The singer's skills (the live's MUACStartData.singerSkills): one always on sets its effect for the whole play.
+	/// Played: rhythm on time (combo 1), red let pass (a miss), yellow on time.
+	[Theory]
+	[InlineData(null, 481 + 360, 1, 1)]
+	[InlineData("Always|All|AmpScore|10", 530 + 396, 1, 1)]				// + ceil(add × 10%)
+	[InlineData("Always|All|AddScore|100", 581 + 100 + 460, 1, 1)]		// + 100 a note, the miss too
+	[InlineData("Always|All|AmpStatus|technique:50", 481 + 540, 1, 1)]	// technique 300 + 150 for yellow
+	[InlineData("Always|All|AmpAttribute|50", 720 + 540, 1, 1)]			// every attribute × 1.5 at the start
+	[InlineData("Always|All|ContinueCombo|", 481 + 390, 2, 0)]			// the miss counts nothing: yellow at combo 2
+	[InlineData("Always|Actor:2|AmpScore|10", 481 + 360, 1, 1)]			// for another idol: off
+	public void SingerSkills(string skill, int score, int maxCombo, int misses)
+	{
+		ReachHome();
+		var data = StartData();
+		if (skill != null) {
+			var p = skill.Split('|');
+			string Param(string typeAndParam) { var i = typeAndParam.IndexOf(':'); return i < 0 ? "\"type\":\"" + typeAndParam + "\",\"param\":\"1\"" : "\"type\":\"" + typeAndParam.Substring(0, i) + "\",\"param\":\"" + typeAndParam.Substring(i + 1) + "\""; }
+			data.singerSkills = new System.Collections.Generic.List<MUSkillData> { UU.JWData.CreateWithJsonString<MUSkillData>(
+				"{\"name\":\"s\",\"trigger\":{" + Param(p[0]) + "},\"range\":{" + Param(p[1]) + "},\"efficacy\":{\"type\":\"" + p[2] + "\",\"param\":\"" + p[3] + "\"}}") };
+		}
+		EnterLive(data);
+		RunTo(10.2f); Tap("RhythmButton");
+		RunTo(30.6f); Tap("ActionL");
+		var pd = MUACScene.instance.playData;
+		Assert.Equal(new[] { score, maxCombo, misses }, new[] { pd.score, pd.maxCombo, Count(MUNotesHitLevel.Miss) });
+	}
 }
