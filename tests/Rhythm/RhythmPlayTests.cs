@@ -126,4 +126,25 @@ public class RhythmPlayTests : RhythmTest
 		var pd = MUACScene.instance.playData;
 		Assert.Equal(new[] { score, maxCombo, misses }, new[] { pd.score, pd.maxCombo, Count(MUNotesHitLevel.Miss) });
 	}
+
+	/// A note's score: its attribute (rhythm 400, red physical 200, yellow technique 300, green charisma 100) × its level's
+	/// share (perfect 1) × the combo's coefficient (combo / 7 notes: 1.2, 1.3, 1.4, 1.6, 1.6, 1.8, 2.0), counted first,
+	/// rounded up (in floats: 400 × 1.2 makes 481); the finish sends the sum.
+	[Fact]
+	public void NoteScoreIsAttributeTimesComboCoefficient()
+	{
+		ReachHome();
+		EnterLive(StartData());
+		var pd = MUACScene.instance.playData;
+		var scores = new System.Collections.Generic.List<int>();
+		RunTo(10.2f); Tap("RhythmButton"); scores.Add(pd.score);
+		RunTo(20.4f); Tap("ActionC"); scores.Add(pd.score);
+		RunTo(30.6f); Tap("ActionL"); scores.Add(pd.score);
+		RunTo(40.9f); Tap("ActionR"); scores.Add(pd.score);
+		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC"))); scores.Add(pd.score);
+		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC"))); scores.Add(pd.score);
+		RunTo(76.7f); Tap("RhythmButton"); scores.Add(pd.score);
+		Assert.Equal(new[] { 481, 741, 1161, 1321, 1641, 2001, 2801 }, scores);
+		Assert.Equal(2801, (int)JsonNode.Parse(pd.GetFinishJson())["score"]);
+	}
 }

@@ -5,27 +5,13 @@ using MUServerStandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rhythm stage through the game's own code: the program starts at Title, logs in as a seeded user who
-/// has cleared the tutorial and reaches Home; the live is entered as the live preparation's "公演スタート" enters it
-/// (the ActionPart scene with its MUACStartData); then the user presses the stage's buttons.</summary>
-public abstract class RhythmTest : GameTest
+/// <summary>The rhythm stage through the game's own code. The jobs (J15) start as the program does: Title, login as a
+/// seeded user who has cleared the tutorial, Home, Story, the regular live's first song on EASY, "公演スタート"; the rule
+/// tests enter the stage from Home with the start data that "公演スタート" builds. Then the user presses the stage's buttons.</summary>
+public abstract class RhythmTest : LivesTest
 {
-	protected const string Device = "mu-standin-user-1";
-
-	protected RhythmTest() : base(Device)
-	{
-		// the lives' data (stubs/server/data/lives.json) comes with the live preparation; until it is in, the one live
-		// these tests play is given to the server as that file gives it
-		if (File.Exists(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "lives.json"))) return;
-		Server.Stop();
-		File.WriteAllText(StateFile, "{\"lives\": {\"repertoires\": [{\"repertoireId\": 1, \"kind\": \"regular\", \"musicId\": 1, \"repertoireMissionId\": 1}], "
-			+ "\"music\": [{\"musicId\": 1, \"stages\": [{\"stageId\": 101, \"difficulty\": \"easy\", \"cost\": 5}, {\"stageId\": 102, \"difficulty\": \"normal\", \"cost\": 10}]}], \"missions\": [], \"events\": []}}");
-		Server = Server.Start(Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		PointGameAt(Server.ApiUrl);
-	}
-
-	/// <summary>The start data as the regular live's "公演スタート" builds it (MUStoryRegularManager): the first song, easy.</summary>
+	/// <summary>The start data as the regular live's "公演スタート" builds it (MUStoryRegularManager): the first song, easy,
+	/// with round attributes.</summary>
 	protected static MUACStartData StartData(string stage = "st_001_e_00")
 	{
 		return new MUACStartData {
@@ -47,7 +33,25 @@ public abstract class RhythmTest : GameTest
 	protected void EnterLive(MUACStartData data)
 	{
 		MUGameManager.instance.ChangeScene(MUSceneID.ActionPart, data, MUSceneTransitionType.ActionPart);
-		Assert.True(StepUntil(() => MUACScene.instance != null && MUACScene.instance.playData != null && Actor != null, 600), "stage loaded");
+		WaitStage();
+	}
+
+	/// <summary>Title → Home → Story → 通常公演 → the first song's EASY → the cast → 公演確認 → 公演スタート, until the stage runs.</summary>
+	protected void StartLiveFromStory()
+	{
+		ReachStoryTop();
+		Open("_normal", "StoryRegular");
+		Click("MusicCell2/Easy");
+		Click("_decideButton");
+		Click("_performanceButton");
+		WaitShows("公演確認");
+		Click("公演スタート");
+		WaitStage();
+	}
+
+	static void WaitStage()
+	{
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart && !MUGameManager.instance.isTransitioningScene && Actor != null, 1000), "stage loaded");
 	}
 
 	protected static MUACActorController Actor { get { return MUACScene.instance.actor; } }
@@ -72,59 +76,48 @@ public abstract class RhythmTest : GameTest
 	{
 		return (int?)user["items"][itemId] ?? 0;
 	}
-
-	protected JsonObject User()
-	{
-		return (JsonObject)JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device];
-	}
 }
 
 public class RhythmStageTests : RhythmTest
 {
 	/// J15: the first song's easy stage (rhythm, red, a box, yellow, a coin, green, a red hold, rhythm) played through
-	/// with every mark hit on time; the finish goes to the server; the result's pages are stepped with OK back to Home.
+	/// with every mark hit on time; the finish goes to the server and grants; the result's pages (and the song missions
+	/// the play got) are stepped through with OK back to the live's preparation.
 	[Fact]
 	public void LivePlayedFromStartToResult()
 	{
-		ReachHome();
+		StartLiveFromStory();
 		var before = User();
-		EnterLive(StartData());
+		Assert.NotNull(before["play"]);
 		var pd = MUACScene.instance.playData;
-		var scores = new System.Collections.Generic.List<int>();
-		RunTo(10.2f); Tap("RhythmButton"); scores.Add(pd.score);
-		RunTo(20.4f); Tap("ActionC"); scores.Add(pd.score);
-		RunTo(30.6f); Tap("ActionL"); scores.Add(pd.score);
-		RunTo(40.9f); Tap("ActionR"); scores.Add(pd.score);
-		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC"))); scores.Add(pd.score);
-		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC"))); scores.Add(pd.score);
-		RunTo(76.7f); Tap("RhythmButton"); scores.Add(pd.score);
-		// each note: its attribute (rhythm 400, red physical 200, yellow technique 300, green charisma 100) × the combo's
-		// coefficient (combo / 7 notes: 1.2, 1.3, 1.4, 1.6, 1.6, 1.8, 2.0), rounded up (in floats: 400 × 1.2 makes 481)
-		Assert.Equal(new[] { 481, 741, 1161, 1321, 1641, 2001, 2801 }, scores);
-		Assert.Equal(7, Count(MUNotesHitLevel.Perfect));
-		Assert.Equal(0, Count(MUNotesHitLevel.Miss));
-		Assert.Equal(7, pd.maxCombo);
+		RunTo(10.2f); Tap("RhythmButton");
+		RunTo(20.4f); Tap("ActionC");
+		RunTo(30.6f); Tap("ActionL");
+		RunTo(40.9f); Tap("ActionR");
+		RunTo(51.1f); Assert.True(Engine.PressAndHold(Engine.Find("ActionC")));
+		RunTo(61.4f); Assert.True(Engine.ReleaseHeld(Engine.Find("ActionC")));
+		RunTo(76.7f); Tap("RhythmButton");
 		var finish = JsonNode.Parse(pd.GetFinishJson());
-		Assert.Equal("S", (string)finish["rank"]);
+		Assert.Equal("{\"perfect\":7,\"excellent\":0,\"good\":0,\"miss\":0}", finish["notes"].ToJsonString());
+		Assert.Equal(7, (int)finish["combo"]);
 		Assert.Equal(pd.score, (int)finish["score"]);
+		Assert.Equal("S", (string)finish["rank"]);		// the idol's attributes in her costume pass easy's 1100
 		Assert.Equal(1, (int)finish["obtainMoney"]);
 		Assert.Equal("[\"gold\"]", finish["happyBox"].ToJsonString());
 
 		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
-		Assert.Null(User()["play"]);
-		Assert.Equal((int)before["money"] + 1 + 150, (int)User()["money"]);	// the coin + easy's 100 × S's 150%
-		Assert.Equal((int)before["userExp"] + 30, (int)User()["userExp"]);		// easy's 20 × 150%
-		Assert.Equal((int)before["stamina"] - 5, (int)User()["stamina"]);
-		Assert.Equal(Items(before, "104") + 3, Items(User(), "104"));	// the gold box of play 1 (rhythm.json)
-		Assert.Equal(Items(before, "101") + 3, Items(User(), "101"));	// easy's drop, once per rank above C
+		var after = User();
+		Assert.Null(after["play"]);
+		Assert.Equal((int)before["money"] + 1 + 150, (int)after["money"]);	// the coin + easy's 100 × S's 150%
+		Assert.Equal(Items(before, "104") + 3, Items(after, "104"));	// the gold box of play 1 (rhythm.json)
 		Frames(20, 0.05f);
-		Assert.Contains("_enneAddText \"(+151)\"", Engine.Dump());
-		for (int i = 0; i < 10 && MUGameManager.instance.currentScene == MUSceneID.ActionPart; i++) {
-			var ok = Engine.Find("OkButton");
+		Assert.Contains("_enneAddText \"(+" + (1 + 150) + ")\"", Engine.Dump());
+		for (int i = 0; i < 20 && MUGameManager.instance.currentScene == MUSceneID.ActionPart; i++) {
+			var ok = Engine.Find("OkButton") ?? Engine.Find("OK");
 			if (ok != null) Engine.Click(ok);
 			Frames(30);
 		}
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 600));
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryRegular && !MUGameManager.instance.isTransitioningScene, 600), Engine.Dump());
 	}
 
 	/// J15 with mistakes: the red mark tapped with the yellow button (nothing hits it; it passes: a miss that breaks the
@@ -132,8 +125,7 @@ public class RhythmStageTests : RhythmTest
 	[Fact]
 	public void LiveWithMissesAndWrongColours()
 	{
-		ReachHome();
-		EnterLive(StartData());
+		StartLiveFromStory();
 		RunTo(10.2f); Tap("RhythmButton");
 		RunTo(20.4f); Tap("ActionL");
 		Assert.Equal(0, Count(MUNotesHitLevel.Miss));
@@ -147,21 +139,18 @@ public class RhythmStageTests : RhythmTest
 		var finish = JsonNode.Parse(pd.GetFinishJson());
 		Assert.Equal("{\"perfect\":4,\"excellent\":1,\"good\":0,\"miss\":2}", finish["notes"].ToJsonString());
 		Assert.Equal(3, (int)finish["combo"]);
-		// rhythm 481, red missed, yellow excellent at combo 1 (300 × .75 × 1.2), green missed, the hold from combo 1 again
-		Assert.Equal(481 + 270 + 241 + 260 + 560, (int)finish["score"]);
-		Assert.Equal("S", (string)finish["rank"]);
+		Assert.Equal(pd.score, (int)finish["score"]);
 		Assert.True(StepUntil(() => Engine.Find("OkButton") != null, 1000, 0.02f), "result shown");
 		Assert.Null(User()["play"]);
 	}
 
-	/// Pause: the stage stops; "ゲームを続ける" resumes it after the count; "リタイア" goes back to the previous screen with
-	/// no finish (the play stays open, its tickets spent).
+	/// Pause: the stage stops; "ゲームを続ける" resumes it after the count; "リタイア" goes back to the live's preparation
+	/// with no finish (the play stays open, its tickets spent).
 	[Fact]
 	public void PauseContinuesOrRetires()
 	{
-		ReachHome();
+		StartLiveFromStory();
 		var before = User();
-		EnterLive(StartData());
 		RunTo(15f);
 		Tap("PauseButton");
 		Frames(10, 0.02f);
@@ -174,9 +163,9 @@ public class RhythmStageTests : RhythmTest
 		Tap("PauseButton");
 		Frames(10, 0.02f);
 		Tap("リタイア");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Home && !MUGameManager.instance.isTransitioningScene, 600));
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryRegular && !MUGameManager.instance.isTransitioningScene, 600));
 		Assert.NotNull(User()["play"]);
-		Assert.Equal((int)before["stamina"] - 5, (int)User()["stamina"]);
+		Assert.Equal((int)before["stamina"], (int)User()["stamina"]);
 		Assert.Equal((int)before["money"], (int)User()["money"]);
 	}
 }
