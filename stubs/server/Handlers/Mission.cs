@@ -147,7 +147,7 @@ namespace MUServerStandIn.Handlers
 			var list = new JsonArray();
 			foreach (var mission in missions) {
 				int itemId = (int)mission["reward"]["itemId"], num = (int)mission["reward"]["num"];
-				Present.Add(call.State, user, itemId, num, "ミッション報酬「" + (string)mission["title"] + "」");
+				call.State.AddPresent(user, itemId, num, "ミッション報酬「" + (string)mission["title"] + "」");
 				Progress(user, mission)["received"] = true;
 				list.Add(new JsonObject { ["missionId"] = (int)mission["missionId"], ["reward"] = call.State.RewardInfo(itemId, num) });
 			}

@@ -109,22 +109,6 @@ namespace MUServerStandIn.Handlers
 				.OrderByDescending(p => State.ParseDate(p["createdAt"], DateTime.MinValue)).ThenByDescending(p => (int)p["presentId"]);
 		}
 
-		/// <summary>Puts num of itemId into the user's present box (received later with present/recieve).</summary>
-		public static void Add(State state, JsonObject user, int itemId, int num, string message)
-		{
-			var presents = user["presents"].AsArray();
-			int id = presents.Select(p => (int)p["presentId"]).DefaultIfEmpty(0).Max() + 1;
-			presents.Add(new JsonObject {
-				["presentId"] = id,
-				["itemId"] = itemId,
-				["num"] = num,
-				["message"] = message,
-				["createdAt"] = State.Date(state.Now),
-				["receiveLimit"] = State.Date(state.Now.AddDays(30)),
-				["received"] = false,
-			});
-		}
-
 		/// <summary>Whether the user can take the present: an item within its limit, a costume not held yet.</summary>
 		static bool Fits(State state, JsonObject user, JsonObject present)
 		{
