@@ -5,8 +5,9 @@ using Xunit;
 
 public class RegularLiveTests : LivesTest
 {
-	// J14a: footer Story → 通常公演 → the second song (a click on the right cell), NORMAL → the cast canvas → 公演確認 →
-	// 公演スタート: ActionPart gets the start data built from the song, its stage for the chosen singer and the performer.
+	// J14a: footer Story → 通常公演 → the second song (a click on the right cell), NORMAL, its other singer → the cast
+	// canvas → 公演確認 → 公演スタート: ActionPart gets the start data built from the song, its stage for the chosen singer
+	// and the performer.
 	[Fact]
 	public void PrepareAndStartARegularLive()
 	{
@@ -17,6 +18,10 @@ public class RegularLiveTests : LivesTest
 		Assert.True(StepUntil(() => TextOf("_musicName") == "星屑のミラージュ", 200));
 		Click("MusicCell2/Normal");
 		Assert.Equal("x10", TextOf("_cost"));
+		// the song's singers (4, 5): the other one
+		Click("_selectSingerButton");
+		Click("yura");
+		Click("決定");
 		Click("_decideButton");
 		// idol 1 (her base 15) in 百の制服 (rhythm 100)
 		Assert.True(StepUntil(() => TextOf("_selectCastCanvas/_rhythm") == "115", 300));
@@ -27,8 +32,8 @@ public class RegularLiveTests : LivesTest
 		var start = WaitStartData();
 		Assert.Equal(2, start.repertoireId);
 		Assert.Equal(MUStageDifficulty.Type.Normal, start.difficulty);
-		Assert.Equal(4, start.singerId);
-		Assert.Equal("st_002_n_04", start.stageName);
+		Assert.Equal(5, start.singerId);
+		Assert.Equal("st_002_n_05", start.stageName);
 		Assert.Equal("星屑のミラージュ", start.stageDisplayName);
 		Assert.Equal(MUChara.ID.Momo, start.performerId);
 		Assert.Equal(115, start.actStatus.rhythm);
