@@ -138,7 +138,10 @@ public class IdolTests : GameTest
 		var voices = (MUVoiceJWData.VoicePlayData.STDataList)typeof(MUCastSceneProfile)
 			.GetField("_voicePlayData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 			.GetValue(profile.GetComponent<MUCastSceneProfile>());
+		var voice = Object.FindObjectOfType<MUAudioVoice>();
+		Assert.True(StepUntil(() => !voice.isPlaying, 300));
 		Click("VoiceButton");
+		Assert.True(voice.isPlaying, "a voice");
 		var played = voices.GetPlayVSDataForSituationType(MUVoiceJWData.SituationType.Random);
 		Assert.Equal(1, played.actorId);
 		Assert.Contains(played.clip.name, new[] { "v_momo_001", "v_momo_002" });
