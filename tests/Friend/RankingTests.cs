@@ -24,6 +24,13 @@ public class RankingTests : FriendTest
 			.Select(r => r.transform.Find("_playernname").GetComponent<UnityEngine.UI.Text>().text + " " + r.transform.Find("_points").GetComponent<UnityEngine.UI.Text>().text).ToArray();
 	}
 
+	/// The place text of the rows shown (hidden for the first three, whose medals show).
+	static GameObject[] Places()
+	{
+		return Engine.Find(List).transform.Cast<Transform>().Select(t => t.GetComponent<MURankingPointListItem>())
+			.Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.transform.Find("_rankobj/_ranktextobject").gameObject).ToArray();
+	}
+
 	// J21: this month's ranking of all idols: the first ten, the user's own place, the period; a row's player detail
 	// (profile/get) and following them from it (J24 through the ranking).
 	[Fact]
@@ -34,6 +41,7 @@ public class RankingTests : FriendTest
 		Assert.Equal("820pt", TextOf("_self/_usergetpoint"));
 		Assert.Equal("2026/04/01 00:00\n〜 2026/04/30 23:59", TextOf("_periodtext"));
 		Assert.Equal(new[] { "トップスター 3000pt", "あおい 2400pt", "かえで 2100pt", "ひなた 1800pt", "みお 1500pt", "さくら 1200pt" }, Rows());
+		Assert.Equal(new[] { false, false, false, true, true, true }, Places().Select(p => p.activeInHierarchy));
 
 		Assert.True(Engine.Click(Row(List, 5, "_button")));
 		Assert.True(StepUntil(() => TextOf("_playerDetail/_userName") == "さくら"), string.Join("\n", Calls));
