@@ -29,6 +29,7 @@ public abstract class CostumeJobTest : GameTest
 		// as MUHomeScene.OnCreateCostume / OnStrengthenCostume / the footer's costume button do
 		MUGameManager.instance.ForcedChangeScene(scene, data);
 		StepUntil(() => Engine.Find(scene.ToString()) != null && Engine.Find("Home") == null);
+		Assert.True(StepUntil(() => !MUGameManager.instance.isTransitioningScene), "the scene change ends");
 	}
 
 	protected void Click(string nameOrPath)
