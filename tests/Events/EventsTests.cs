@@ -61,4 +61,53 @@ public class EventsTests : HomeTest
 		Click("閉じる");
 		Assert.True(StepUntil(() => TextOf("_havemedal") == "120" && Rows().Length == 2 && RowText(Rows()[0], "_itemcount") == "あと 2回"), Engine.Dump());
 	}
+
+	static GameObject[] StoryRows()
+	{
+		return Object.FindObjectsOfType<MUEventStorySelectListItem>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.gameObject).ToArray();
+	}
+
+	static MUCastListJWData.StoryData.BUTTON_STATE[] StoryStates()
+	{
+		return Object.FindObjectsOfType<MUEventStorySelectListItem>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.sdInfo.storydata.status).ToArray();
+	}
+
+	// J51: the cast list's event row → the event's stories (user 1: 1 key; 9002 costs 1 after 9001, 9003 costs 3 after
+	// 9002): 9003 first says the story before is locked; 9002 opens for its key; then 9003 lacks keys and leads to the
+	// exchange's "other" kind.
+	[Fact]
+	public void EventStoryUnlocksForKeysAfterThePreviousOne()
+	{
+		EnterHome();
+		Click("_charaButton");
+		MUCastListActorListItemView row = null;
+		Assert.True(StepUntil(() => (row = Object.FindObjectsOfType<MUCastListActorListItemView>().FirstOrDefault(r => r.gameObject.activeInHierarchy && ((MUCastListActorListItemView.ItemInfo)r.info).actorId == 8800)) != null && !MUGameManager.instance.isTransitioningScene));
+		Frames(10);
+		Assert.True(Engine.Click(row.transform.Find("_button").gameObject));
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.EventStory && !MUGameManager.instance.isTransitioningScene), MUGameManager.instance.currentScene + " " + string.Join("\n", Calls) + Engine.Dump());
+		Assert.True(StepUntil(() => Object.FindObjectsOfType<MUEventStoryListItem>().Any(r => r.gameObject.activeInHierarchy)), Engine.Dump());
+		Assert.Equal("1", TextOf("_keycountText"));
+		Assert.True(Engine.Click(Object.FindObjectsOfType<MUEventStoryListItem>().First(r => r.gameObject.activeInHierarchy).transform.Find("_button").gameObject));
+		Assert.True(StepUntil(() => StoryRows().Length == 3), Engine.Dump());
+		var U = MUCastListJWData.StoryData.BUTTON_STATE.UNLOCK;
+		var Y = MUCastListJWData.StoryData.BUTTON_STATE.YET;
+		Assert.Equal(new[] { Y, U, U }, StoryStates());
+
+		Assert.True(Engine.Click(StoryRows()[2].transform.Find("_button").gameObject));
+		Assert.True(StepUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text.Contains("解放条件のストーリーが"))), Engine.Dump());
+		Click("閉じる");
+
+		Assert.True(Engine.Click(StoryRows()[1].transform.Find("_button").gameObject));
+		WaitShows("イベントストーリー解放");
+		Click("はい");
+		Assert.True(StepUntil(() => StoryStates().SequenceEqual(new[] { Y, Y, U }) && TextOf("_keycountText") == "0"), Engine.Dump());
+		Assert.Equal("yet", (string)User()["novels"]["9002"]);
+		Assert.Equal(0, (int)User()["items"]["5"]);
+
+		Assert.True(Engine.Click(StoryRows()[2].transform.Find("_button").gameObject));
+		WaitShows("交換所へ");
+		Click("交換所へ");
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Trade && !MUGameManager.instance.isTransitioningScene));
+		Assert.True(StepUntil(() => Rows().Length == 2 && RowText(Rows()[0], "_itemname") == "レッスンノート"), Engine.Dump());
+	}
 }

@@ -3,6 +3,7 @@
 // description, titleResourceId, exchangeSendItemId (the item paid, 4 = medals), exchangeSendItemCount (its cost),
 // saleCount (stock per user, 0 = no limit), startDate, endDate ("" = no end), reward {contentKind, contentId, resourceId,
 // name, summary, num}. Per user: "exchangeBuys" {shopExchangeId: count bought}.
+// Event stories (data/novels.json "events", read by Handlers/Cast.cs): novel/unlock opens a locked one for its keys.
 using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -11,7 +12,7 @@ namespace MUServerStandIn.Handlers
 {
 	static class Events
 	{
-		public const int ExchangeShort = 1301;   // exchange/buy: too few of the paid item, or the stock is gone
+		public const int ExchangeShort = 1301;   // exchange/buy, novel/unlock: too few of the paid item (keys), or the stock is gone
 
 		/// <summary>{displayType, actorId} → {list: [exchange + buyCount, userEexchangeTargetItemCount]}: the open exchanges
 		/// of that type (of that idol, when actorId is not 0), with the user's buys and held count of the paid item.</summary>
@@ -63,6 +64,34 @@ namespace MUServerStandIn.Handlers
 				user["exchangeBuys"] = new JsonObject();
 			}
 			user["exchangeBuys"][id.ToString(CultureInfo.InvariantCulture)] = bought + count;
+			call.Changed();
+			return Answer.Ok(new JsonObject());
+		}
+
+		/// <summary>{novelId} → {}: a locked event story whose previous story (unlockNovelId) is open is opened for
+		/// unlockValue story keys (itemType novelkey); refused when it is not locked, the previous one is, or keys are short.</summary>
+		[Api("novel/unlock")]
+		static Answer NovelUnlock(Call call)
+		{
+			int novelId = call.Int("novelId");
+			var user = call.User;
+			var stories = Cast.Events(call.State).SelectMany(e => e["stories"].AsArray()).Select(s => s.AsObject()).ToList();
+			var story = stories.FirstOrDefault(s => (int)s["novelNo"] == novelId);
+			if (story == null || (string)Novel.Info(call.State, user, story)["status"] != "locked") {
+				throw new CallError(Codes.BadRequest, "story " + novelId + " is not locked");
+			}
+			var previous = stories.FirstOrDefault(s => (int)s["novelNo"] == (int)story["unlockNovelId"]);
+			if (previous != null && (string)Novel.Info(call.State, user, previous)["status"] == "locked") {
+				throw new CallError(Codes.BadRequest, "story " + novelId + ": the story before is locked");
+			}
+			var key = call.State.List("items").First(i => (string)i["itemType"] == "novelkey");
+			if (!Item.Spend(user, call.State, (int)key["itemId"], (int)story["unlockValue"])) {
+				return Answer.Error(ExchangeShort);
+			}
+			if (user["novels"] == null) {
+				user["novels"] = new JsonObject();
+			}
+			user["novels"][novelId.ToString(CultureInfo.InvariantCulture)] = "yet";
 			call.Changed();
 			return Answer.Ok(new JsonObject());
 		}
