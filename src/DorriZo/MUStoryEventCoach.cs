@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using uTools;
-using MU;
 using UU;
 using static UUResources;
 

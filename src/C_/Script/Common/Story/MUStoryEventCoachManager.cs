@@ -119,7 +119,7 @@ public class MUStoryEventCoachManager : MUScene
                 {
                     // 楽曲選択 上部の画面を準備
                     _topMenuCanvas.Init(_stageIconList);
-                    _topMenuCanvas.FinishMoveAction(closeOnComplete: true, onFinish: () =>
+                    _topMenuCanvas.FinishMoveAction(true, () =>
                     {
                         // 初期化してから閉じる
                         _topMenuCanvas.Init(_stageIconList);
