@@ -126,6 +126,17 @@ namespace MUServerStandIn
 			return n;
 		}
 
+		/// <summary>A "from-to" field (1-based, inclusive, e.g. "1-10"); not of that form, or from below 1 → BadRequest.</summary>
+		public void Range(string key, out int from, out int to)
+		{
+			string range = Str(key);
+			var parts = range.Split('-');
+			if (parts.Length != 2 || !int.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out from)
+				|| !int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out to) || from < 1) {
+				throw new CallError(Codes.BadRequest, key + ": " + range);
+			}
+		}
+
 		/// <summary>"os" as UU.DeviceInfo.Platform sends it (lower case).</summary>
 		public string Os()
 		{

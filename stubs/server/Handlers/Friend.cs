@@ -7,7 +7,6 @@
 // A user's cheers of the day: "hello" {day, done: [userId], rewarded}.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -214,13 +213,8 @@ namespace MUServerStandIn.Handlers
 		/// <summary>The players of ids from–to of the call's "range" ("1-8", 1-based, inclusive), as the viewer sees them.</summary>
 		static JsonArray Page(Call call, JsonObject viewer, IEnumerable<int> ids)
 		{
-			string range = call.Str("range");
-			var parts = range.Split('-');
 			int from, to;
-			if (parts.Length != 2 || !int.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out from)
-				|| !int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out to) || from < 1) {
-				throw new CallError(Codes.BadRequest, "range: " + range);
-			}
+			call.Range("range", out from, out to);
 			var list = new JsonArray();
 			foreach (int id in ids.Skip(from - 1).Take(Math.Max(0, to - from + 1))) {
 				list.Add(Profile(call.State, viewer, Player(call.State, id)));

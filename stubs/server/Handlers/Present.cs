@@ -20,9 +20,9 @@ namespace MUServerStandIn.Handlers
 		[Api("present/list")]
 		static Answer List(Call call)
 		{
-			var parts = call.Str("range").Split('-');
 			int from, to;
-			if (parts.Length != 2 || !int.TryParse(parts[0], out from) || !int.TryParse(parts[1], out to) || from < 1 || to < from) {
+			call.Range("range", out from, out to);
+			if (to < from) {
 				throw new CallError(Codes.BadRequest, "range: " + call.Str("range"));
 			}
 			var result = new JsonArray();

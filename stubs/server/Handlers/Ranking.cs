@@ -33,13 +33,8 @@ namespace MUServerStandIn.Handlers
 		{
 			var user = call.User;
 			int actorId = call.Int("actorId");
-			string range = call.Str("range");
-			var parts = range.Split('-');
 			int from, to;
-			if (parts.Length != 2 || !int.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out from)
-				|| !int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out to) || from < 1) {
-				throw new CallError(Codes.BadRequest, "range: " + range);
-			}
+			call.Range("range", out from, out to);
 			var fans = Fans(call);
 			var ranked = fans.Select(f => new { userId = int.Parse(f.Key, CultureInfo.InvariantCulture), points = Points(f.Value[period].AsObject(), actorId) })
 				.Where(r => r.points > 0).OrderByDescending(r => r.points).ThenBy(r => r.userId).ToList();
