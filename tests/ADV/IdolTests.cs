@@ -44,10 +44,6 @@ public class IdolTests : GameTest
 		return Object.FindObjectsOfType<MUCharacterStoryListItemView>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).ToArray();
 	}
 
-	JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 
 	/// Reads the story from its row to its end (the skip button runs up to its choice); answers whether the first-reward
 	/// dialog came and closes it.

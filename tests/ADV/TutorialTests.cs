@@ -36,11 +36,6 @@ public class TutorialTests : GameTest
 		}, 3000), "said " + line + "\n" + Engine.Dump());
 	}
 
-	JsonObject User()
-	{
-		var users = JsonNode.Parse(File.ReadAllText(StateFile))["users"].AsObject();
-		return users[Device].AsObject();
-	}
 
 	[Theory]
 	[InlineData("する", false)]

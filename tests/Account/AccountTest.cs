@@ -63,12 +63,12 @@ public abstract class AccountTest : GameTest
 		Assert.True(Engine.Type(WaitFor(nameOrPath), text), nameOrPath);
 	}
 
-	protected static bool Shows(string text)
+	protected new static bool Shows(string text)
 	{
 		return Engine.Dump().Contains("\"" + text.Replace("\n", "\\n") + "\"");
 	}
 
-	protected static void WaitShows(string text)
+	protected new static void WaitShows(string text)
 	{
 		Assert.True(StepUntil(() => Shows(text), 1000), text + "\n" + Engine.Dump());
 	}
@@ -102,8 +102,6 @@ public abstract class AccountTest : GameTest
 		}
 		change(state["users"].AsObject());
 		File.WriteAllText(StateFile, state.ToJsonString());
-		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		PointGameAt(Server.ApiUrl);
+		RestartServer();
 	}
 }

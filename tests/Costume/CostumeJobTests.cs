@@ -11,9 +11,7 @@ using Xunit;
 /// scene is entered as Home's handlers enter it (the same scene and data); then the user clicks what the scene shows.</summary>
 public abstract class CostumeJobTest : GameTest
 {
-	protected readonly string Device;
-
-	protected CostumeJobTest(string device) : base(device) { Device = device; }
+	protected CostumeJobTest(string device) : base(device) { }
 
 	protected void Enter(MUSceneID scene, object data)
 	{
@@ -43,33 +41,6 @@ public abstract class CostumeJobTest : GameTest
 	{
 		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
 		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
-	}
-
-	protected static bool Shows(string text)
-	{
-		return Engine.Dump().Contains("\"" + text + "\"");
-	}
-
-	protected static void WaitShows(string text)
-	{
-		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
-	}
-
-	/// Restarts the server on its state with this device's user changed (the game keeps its session).
-	protected void ChangeUser(Action<JsonObject> change)
-	{
-		Server.Stop();
-		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
-		change(state["users"][Device].AsObject());
-		File.WriteAllText(StateFile, state.ToJsonString());
-		Server = Server.Start(Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		PointGameAt(Server.ApiUrl);
-	}
-
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
 	}
 
 	protected static JsonNode Costume(JsonObject user, int id)

@@ -83,37 +83,4 @@ public abstract class FriendTest : GameTest
 		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
 	}
 
-	protected static string TextOf(string nameOrPath)
-	{
-		var go = Engine.Find(nameOrPath);
-		return go == null ? null : go.GetComponent<Text>().text;
-	}
-
-	protected static bool Shows(string text)
-	{
-		return Engine.Dump().Contains("\"" + text + "\"");
-	}
-
-	protected static void WaitShows(string text)
-	{
-		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
-	}
-
-	/// Restarts the server on its state with this device's user changed (the game keeps its session).
-	protected void ChangeUser(Action<JsonObject> change)
-	{
-		Server.Stop();
-		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
-		change(state["users"][Device].AsObject());
-		File.WriteAllText(StateFile, state.ToJsonString());
-		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		Server.Log = line => { lock (Calls) Calls.Add(line); };
-		PointGameAt(Server.ApiUrl);
-	}
-
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 }

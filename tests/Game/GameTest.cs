@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using MUServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,8 @@ public abstract class GameTest : EngineTest
 	protected readonly string StateFile = Path.Combine(Path.GetTempPath(), "mu-state-" + Guid.NewGuid().ToString("N") + ".json");
 	protected Server Server;
 	protected DateTime Now = new DateTime(2026, 4, 1, 10, 0, 0);
+	/// The device the test starts the game as (null: a new device).
+	protected readonly string DeviceId;
 
 	protected GameTest(string deviceId = null) : base()
 	{
@@ -20,6 +23,53 @@ public abstract class GameTest : EngineTest
 		Server.Clock = () => Now;
 		PointGameAt(Server.ApiUrl);
 		if (deviceId != null) File.WriteAllText(Path.Combine(DataFolder, "device-id"), deviceId);
+		DeviceId = deviceId;
+	}
+
+	/// Starts the stopped server again on its state file (and on a seed data folder, if given), its clock and log kept,
+	/// and points the game at it (the game keeps its session).
+	protected void RestartServer(string dataDir = null)
+	{
+		var log = Server.Log;
+		Server = Server.Start(Server.FreePort(), StateFile, dataDir);
+		Server.Clock = () => Now;
+		Server.Log = log;
+		PointGameAt(Server.ApiUrl);
+	}
+
+	/// Restarts the server on its state (the seed, then what changed) with a device's user (this test's, unless named)
+	/// changed; the game, started or not, keeps its session.
+	protected void ChangeUser(Action<JsonObject> change, string deviceId = null)
+	{
+		Server.Stop();
+		var state = State.Load(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data"), StateFile);
+		change(state.Users[deviceId ?? DeviceId].AsObject());
+		state.Save();
+		RestartServer();
+	}
+
+	/// This test's user as the server holds it now.
+	protected JsonObject User()
+	{
+		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][DeviceId].AsObject();
+	}
+
+	/// Whether a Text shows that text (in quotes, as the player's show prints it).
+	protected static bool Shows(string text)
+	{
+		return Engine.Dump().Contains("\"" + text + "\"");
+	}
+
+	protected static void WaitShows(string text)
+	{
+		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
+	}
+
+	/// The text of an active object (a Text on it).
+	protected static string TextOf(string nameOrPath)
+	{
+		var go = Engine.Find(nameOrPath);
+		return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
 	}
 
 	protected static void PointGameAt(string url)

@@ -10,12 +10,10 @@ using Xunit;
 /// Home as a user reaches it (GameTest.ReachHome), the server's calls kept ("name -> code").
 public abstract class HomeTest : GameTest
 {
-	protected readonly string Device;
 	protected readonly List<string> Calls = new List<string>();
 
 	protected HomeTest(string device = "mu-standin-user-1") : base(device)
 	{
-		Device = device;
 		Server.Log = line => { lock (Calls) Calls.Add(line); };
 	}
 
@@ -43,22 +41,6 @@ public abstract class HomeTest : GameTest
 		Frames(5);
 	}
 
-	protected static bool Shows(string text)
-	{
-		return Engine.Dump().Contains("\"" + text + "\"");
-	}
-
-	protected static void WaitShows(string text)
-	{
-		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Engine.Dump());
-	}
-
-	/// The text of an active object (a Text on it).
-	protected static string TextOf(string nameOrPath)
-	{
-		var go = Engine.Find(nameOrPath);
-		return go == null ? null : go.GetComponent<Text>().text;
-	}
 
 	/// Calls made since the mark (Calls.Count before).
 	protected List<string> CallsSince(int mark)
@@ -66,19 +48,6 @@ public abstract class HomeTest : GameTest
 		lock (Calls) return Calls.Skip(mark).ToList();
 	}
 
-	/// Restarts the server on its state (the seed, then what changed) with this device's user changed; the game, started
-	/// or not, keeps its session.
-	protected void ChangeUser(Action<JsonObject> change)
-	{
-		Server.Stop();
-		var state = MUServerStandIn.State.Load(Path.Combine(MUServerStandIn.Server.RepositoryRoot(), "stubs", "server", "data"), StateFile);
-		change(state.Users[Device].AsObject());
-		state.Save();
-		Server = MUServerStandIn.Server.Start(MUServerStandIn.Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		Server.Log = line => { lock (Calls) Calls.Add(line); };
-		PointGameAt(Server.ApiUrl);
-	}
 
 	/// The game's asset caches are static: those of Home's category outlive the engine's reset (the program would end here).
 	public override void Dispose()
@@ -87,9 +56,4 @@ public abstract class HomeTest : GameTest
 		UUResources.CleanupAssetBundleCaches();
 	}
 
-	/// The user as the server holds it now.
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 }

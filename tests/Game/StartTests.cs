@@ -15,11 +15,6 @@ public class StartTests : GameTest
 		Server.Log = line => { lock (_calls) _calls.Add(line); };
 	}
 
-	static string TextOf(string nameOrPath)
-	{
-		var go = Engine.Find(nameOrPath);
-		return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
-	}
 
 	[Fact]
 	public void FirstStartOfTheDayPassesTheBonusAndTheAnnouncementThenHomeShowsTheUser()

@@ -65,19 +65,14 @@ public abstract class LivesTest : GameTest
 		Frames(5);
 	}
 
-	protected string TextOf(string nameOrPath)
+	protected new string TextOf(string nameOrPath)
 	{
 		var go = WaitFor(nameOrPath);
 		Assert.True(go != null, nameOrPath + "\n" + Explain());
 		return go.GetComponent<UnityEngine.UI.Text>().text;
 	}
 
-	protected static bool Shows(string text)
-	{
-		return Engine.Dump().Contains("\"" + text + "\"");
-	}
-
-	protected void WaitShows(string text)
+	protected new void WaitShows(string text)
 	{
 		Assert.True(StepUntil(() => Shows(text), 1500), text + "\n" + Explain());
 	}
@@ -109,10 +104,7 @@ public abstract class LivesTest : GameTest
 		}
 		change(state);
 		File.WriteAllText(StateFile, state.ToJsonString());
-		Server = Server.Start(Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		Server.Log = ServerLog.Enqueue;
-		PointGameAt(Server.ApiUrl);
+		RestartServer();
 	}
 
 	protected static string SeedFolder()
@@ -122,8 +114,4 @@ public abstract class LivesTest : GameTest
 		return Path.Combine(dir.FullName, "stubs", "server", "data");
 	}
 
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 }

@@ -58,24 +58,19 @@ public abstract class ProfileTest : GameTest
 		Frames(2);
 	}
 
-	protected static bool Shows(string text)
+	protected new static bool Shows(string text)
 	{
 		return Engine.Dump().Contains("\"" + text.Replace("\n", "\\n") + "\"");
 	}
 
-	protected static void WaitShows(string text)
+	protected new static void WaitShows(string text)
 	{
 		Assert.True(StepUntil(() => Shows(text), 1000), text + "\n" + Engine.Dump());
 	}
 
-	protected static string TextOf(string nameOrPath)
+	protected new static string TextOf(string nameOrPath)
 	{
 		return WaitFor(nameOrPath).GetComponent<UnityEngine.UI.Text>().text;
 	}
 
-	/// The seeded user as the server stand-in keeps it.
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 }

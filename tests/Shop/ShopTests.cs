@@ -70,21 +70,7 @@ public class ShopTests : GameTest
 			File.Copy(file, to);
 		}
 		change(copy);
-		Server = Server.Start(Server.FreePort(), StateFile, copy);
-		Server.Clock = () => Now;
-		PointGameAt(Server.ApiUrl);
-	}
-
-	/// Restarts the server on its state with a user changed (the game keeps its session).
-	void ChangeUser(string deviceId, Action<JsonObject> change)
-	{
-		Server.Stop();
-		var state = JsonNode.Parse(File.ReadAllText(StateFile)).AsObject();
-		change(state["users"][deviceId].AsObject());
-		File.WriteAllText(StateFile, state.ToJsonString());
-		Server = Server.Start(Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		PointGameAt(Server.ApiUrl);
+		RestartServer(copy);
 	}
 
 	/// Seed user 2 with 10 of 38 tickets, so that a recovery is possible.
@@ -265,7 +251,7 @@ public class ShopTests : GameTest
 		ToShop("mu-standin-user-1");
 		OpenBanner(3);
 		// the once-only recovery is bought on another device while this list is open: the server says sold out (2003)
-		ChangeUser("mu-standin-user-1", user => user["shopBuys"]["302"] = 1);
+		ChangeUser(user => user["shopBuys"]["302"] = 1, "mu-standin-user-1");
 		Click(Rows + "/_button#1");
 		Click("回復する");
 		Sees("\"購入失敗\"");

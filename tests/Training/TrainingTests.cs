@@ -29,10 +29,7 @@ public abstract class TrainingTest : GameTest
 		var users = JsonNode.Parse(File.ReadAllText(Path.Combine(Server.RepositoryRoot(), "stubs", "server", "data", "users.json"))).AsObject();
 		change(users[Device].AsObject());
 		File.WriteAllText(StateFile, new JsonObject { ["users"] = users }.ToJsonString());
-		Server = Server.Start(Server.FreePort(), StateFile);
-		Server.Clock = () => Now;
-		Server.Log = line => { lock (Calls) Calls.Add(line); };
-		PointGameAt(Server.ApiUrl);
+		RestartServer();
 	}
 
 	/// Home, then momo's training as the user opens it (her footer figure, then her Training balloon), or (false) as a
@@ -76,12 +73,7 @@ public abstract class TrainingTest : GameTest
 		Frames(5);
 	}
 
-	protected static bool Shows(string text)
-	{
-		return Engine.Dump().Contains("\"" + text + "\"");
-	}
-
-	protected static void WaitShows(string text)
+	protected new static void WaitShows(string text)
 	{
 		Assert.True(StepUntil(() => Shows(text), 300), text + "\n" + Engine.Dump());
 	}
@@ -97,10 +89,6 @@ public abstract class TrainingTest : GameTest
 		return UnityEngine.Object.FindObjectOfType<MUTrainingCharactorStatusWindow>().GetComponentsInChildren<Text>().Where(t => t.name == "_valuetext").ElementAt(i).text;
 	}
 
-	protected JsonObject User()
-	{
-		return JsonNode.Parse(File.ReadAllText(StateFile))["users"][Device].AsObject();
-	}
 
 	protected JsonObject Actor(int actorId)
 	{
