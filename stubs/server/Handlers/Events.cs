@@ -4,6 +4,12 @@
 // saleCount (stock per user, 0 = no limit), startDate, endDate ("" = no end), reward {contentKind, contentId, resourceId,
 // name, summary, num}. Per user: "exchangeBuys" {shopExchangeId: count bought}.
 // Event stories (data/novels.json "events", read by Handlers/Cast.cs): novel/unlock opens a locked one for its keys.
+// The open event (data/lives.json "events", see Handlers/Lives.cs) also has: giftItemId (the item given in a donation event,
+// itemType donation), donationRewards [{point: gifts given, itemId, num}], features [{rewardType point|ranking, summary, tops,
+// bottoms, outfits}] (the reward costumes shown), rankRewards [{rankFrom, rankTo, color, rewards [{itemId, num}]}]; its items
+// are those of itemType event and donation. Per user: "donations" {eventRenditionId: gifts given}.
+using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -14,7 +20,7 @@ namespace MUServerStandIn.Handlers
 	{
 		public const int ExchangeShort = 1301;   // exchange/buy, novel/unlock: too few of the paid item (keys), or the stock is gone
 
-		/// <summary>{displayType, actorId} → {list: [exchange + buyCount, userEexchangeTargetItemCount]}: the open exchanges
+		/// <summary>{displayType, actorId} → {list: [exchange + buyCount, userEexchangeTargetItemCount, sendItemResourceId]}: the open exchanges
 		/// of that type (of that idol, when actorId is not 0), with the user's buys and held count of the paid item.</summary>
 		[Api("exchange/list")]
 		static Answer ExchangeList(Call call)
@@ -30,6 +36,7 @@ namespace MUServerStandIn.Handlers
 				var row = (JsonObject)exchange.DeepClone();
 				row["buyCount"] = Bought(user, (int)exchange["shopExchangeId"]);
 				row["userEexchangeTargetItemCount"] = Item.Have(user, call.State, (int)exchange["exchangeSendItemId"]);
+				row["sendItemResourceId"] = (string)call.State.Item((int)exchange["exchangeSendItemId"])["resourceId"];
 				list.Add(row);
 			}
 			return Answer.Ok(new JsonObject { ["list"] = list });
@@ -94,6 +101,194 @@ namespace MUServerStandIn.Handlers
 			user["novels"][novelId.ToString(CultureInfo.InvariantCulture)] = "yet";
 			call.Changed();
 			return Answer.Ok(new JsonObject());
+		}
+
+		/// <summary>{eventRenditionId} → the event's rewards (EventRewardData): feature (the reward costumes with their
+		/// status), point (event pt rewards), rank (rewards by rank range), donation {user} (rewards by gifts given) and
+		/// allDonationCnt {itemId, cnt} (the gifts all players gave).</summary>
+		[Api("play/event/reward")]
+		static Answer Reward(Call call)
+		{
+			int id = call.Int("eventRenditionId");
+			var state = call.State;
+			var ev = state.Section("lives")["events"].AsArray().FirstOrDefault(e => (int)e["eventRenditionId"] == id);
+			if (ev == null) {
+				throw new CallError(Codes.BadRequest, "no event " + id);
+			}
+			var features = new JsonArray();
+			foreach (var f in ev["features"].AsArray()) {
+				var feature = f.DeepClone().AsObject();
+				foreach (string part in new[] { "tops", "bottoms", "outfits" }) {
+					int costumeId = (int?)f[part] ?? 0;
+					feature[part] = costumeId;
+					if (costumeId != 0) {
+						var costume = state.CostumeMaster(costumeId);
+						feature[part + "Parameters"] = new JsonObject {
+							["costumeId"] = costumeId,
+							["maxLevel"] = (int)costume["maxLevel"],
+							["rhythm"] = (int)costume["rhythm"],
+							["technique"] = (int)costume["technique"],
+							["physical"] = (int)costume["physical"],
+							["charisma"] = (int)costume["charisma"],
+							["resourceId"] = (string)costume["resourceId"],
+						};
+						feature["actorResourceId"] = (int)costume["actorId"];
+					}
+				}
+				features.Add(feature);
+			}
+			var rank = new JsonArray();
+			foreach (var r in ev["rankRewards"].AsArray()) {
+				rank.Add(new JsonObject {
+					["rankFrom"] = (int)r["rankFrom"],
+					["rankTo"] = (int)r["rankTo"],
+					["color"] = (string)r["color"],
+					["reward"] = new JsonArray(r["rewards"].AsArray().Select(i => (JsonNode)state.RewardInfo((int)i["itemId"], (int)i["num"])).ToArray()),
+				});
+			}
+			string key = id.ToString(CultureInfo.InvariantCulture);
+			return Answer.Ok(new JsonObject {
+				["feature"] = features,
+				["point"] = PointRewards(state, ev["pointRewards"]),
+				["rank"] = rank,
+				["donation"] = new JsonObject { ["user"] = PointRewards(state, ev["donationRewards"]) },
+				["allDonationCnt"] = new JsonObject {
+					["itemId"] = (string)state.Item((int)ev["giftItemId"])["resourceId"],
+					["cnt"] = Friend.Players(state).Sum(p => (int?)p["donations"]?[key] ?? 0),
+				},
+			});
+		}
+
+		/// <summary>{itemType: "event"} → {itemList}: the open event's items (its event items and its gift) with the user's
+		/// count; the gift's value1 is the event's id.</summary>
+		[Api("item/itemTypeList")]
+		static Answer ItemTypeList(Call call)
+		{
+			if (call.Str("itemType") != "event") {
+				throw new CallError(Codes.BadRequest, "itemType " + call.Str("itemType"));
+			}
+			var ev = Lives.OpenEvent(call.State);
+			var list = new JsonArray();
+			foreach (var item in call.State.List("items").Where(i => (string)i["itemType"] == "event" || (string)i["itemType"] == "donation")) {
+				int itemId = (int)item["itemId"];
+				if ((string)item["itemType"] == "donation" && (ev == null || itemId != (int)ev["giftItemId"])) {
+					continue;
+				}
+				var info = call.State.ItemInfo(itemId, Item.Have(call.User, call.State, itemId));
+				if ((string)item["itemType"] == "donation") {
+					info["value1"] = (int)ev["eventRenditionId"];
+				}
+				list.Add(info);
+			}
+			return Answer.Ok(new JsonObject { ["itemList"] = list });
+		}
+
+		/// <summary>{eventRenditionId} → {list}: the event's stories with the user's status (as novel/events).</summary>
+		[Api("novel/event/list")]
+		static Answer NovelEventList(Call call)
+		{
+			return Answer.Ok(new JsonObject { ["list"] = new JsonArray(Stories(call, call.Int("eventRenditionId")).Select(s => (JsonNode)s).ToArray()) });
+		}
+
+		/// <summary>{giveCount} → {num, now, reward}: gives that many gifts to the open donation event; num the gifts left,
+		/// now the gifts the user has given, reward the donation rewards now reached (granted). Refused when the user holds fewer.</summary>
+		[Api("play/event/donation")]
+		static Answer Donation(Call call)
+		{
+			int count = call.Int("giveCount");
+			var ev = Lives.OpenEvent(call.State);
+			if (ev == null || (string)ev["eventType"] != "donation" || call.Now > State.ParseDate(ev["endDate"], DateTime.MaxValue) || count < 0) {
+				throw new CallError(Codes.BadRequest, "no donation event open, or giveCount " + count);
+			}
+			var user = call.User;
+			int gift = (int)ev["giftItemId"];
+			if (!Item.Spend(user, call.State, gift, count)) {
+				return Answer.Error(ExchangeShort);
+			}
+			string key = ((int)ev["eventRenditionId"]).ToString(CultureInfo.InvariantCulture);
+			if (user["donations"] == null) {
+				user["donations"] = new JsonObject();
+			}
+			int before = (int?)user["donations"][key] ?? 0;
+			int now = before + count;
+			user["donations"][key] = now;
+			var reached = new JsonArray();
+			foreach (var r in ev["donationRewards"].AsArray()) {
+				if (before < (int)r["point"] && (int)r["point"] <= now) {
+					call.State.Grant(user, (int)r["itemId"], (int)r["num"]);
+					var reward = call.State.RewardInfo((int)r["itemId"], (int)r["num"]);
+					reward["point"] = (int)r["point"];
+					reached.Add(reward);
+				}
+			}
+			call.Changed();
+			return Answer.Ok(new JsonObject { ["num"] = Item.Have(user, call.State, gift), ["now"] = now, ["reward"] = reached });
+		}
+
+		/// <summary>{range} → {myRank {point, rank}, list [{idx, userId, rank, point, nickename, level, favoriteActor}]}: the
+		/// open event's players by event pt, most first, equal points sharing a rank (0: no points).</summary>
+		[Api("play/event/ranking")]
+		static Answer EventRanking(Call call)
+		{
+			var ev = Lives.OpenEvent(call.State);
+			if (ev == null) {
+				throw new CallError(Codes.BadRequest, "no event open");
+			}
+			int id = (int)ev["eventRenditionId"];
+			return Answer.Ok(Ranking.Rows(call, Friend.Players(call.State).Select(p => new KeyValuePair<int, int>((int)p["userId"], Lives.Points(p, id)))));
+		}
+
+		/// <summary>The donation part of play/event/info: point {num: gifts held, now: given, next: the next reward's
+		/// gifts (0: none left), reward, total: all players' gifts}; null when the event takes no gifts.</summary>
+		internal static JsonObject Donation(Call call, JsonNode ev)
+		{
+			if ((string)ev["eventType"] != "donation") {
+				return null;
+			}
+			string key = ((int)ev["eventRenditionId"]).ToString(CultureInfo.InvariantCulture);
+			int now = (int?)call.User["donations"]?[key] ?? 0;
+			var next = ev["donationRewards"].AsArray().FirstOrDefault(r => (int)r["point"] > now);
+			JsonObject reward = null;
+			if (next != null) {
+				reward = call.State.RewardInfo((int)next["itemId"], (int)next["num"]);
+				reward["point"] = (int)next["point"];
+			}
+			return new JsonObject { ["point"] = new JsonObject {
+				["num"] = Item.Have(call.User, call.State, (int)ev["giftItemId"]),
+				["now"] = now,
+				["next"] = next != null ? (int)next["point"] : 0,
+				["reward"] = reward,
+				["total"] = Friend.Players(call.State).Sum(p => (int?)p["donations"]?[key] ?? 0),
+			} };
+		}
+
+		/// <summary>The eventNovel part of play/event/info: {"1": status of the event's first story, "2": ...}.</summary>
+		internal static JsonObject NovelStatus(Call call, int eventRenditionId)
+		{
+			var status = new JsonObject();
+			int n = 1;
+			foreach (var story in Stories(call, eventRenditionId)) {
+				status[(n++).ToString(CultureInfo.InvariantCulture)] = (string)story["status"];
+			}
+			return status;
+		}
+
+		static List<JsonObject> Stories(Call call, int eventRenditionId)
+		{
+			var ev = Cast.Events(call.State).FirstOrDefault(e => (int)e["eventRenditionId"] == eventRenditionId);
+			return ev == null ? new List<JsonObject>()
+				: ev["stories"].AsArray().Select(s => Novel.Info(call.State, call.User, s.AsObject())).ToList();
+		}
+
+		static JsonArray PointRewards(State state, JsonNode rewards)
+		{
+			var list = new JsonArray();
+			foreach (var r in rewards.AsArray()) {
+				var reward = state.RewardInfo((int)r["itemId"], (int)r["num"]);
+				reward["point"] = (int)r["point"];
+				list.Add(reward);
+			}
+			return list;
 		}
 
 		static bool Open(Call call, JsonObject exchange)

@@ -160,7 +160,7 @@ namespace MUServerStandIn.Handlers
 
 		static int Id(JsonObject player) { return (int)player["userId"]; }
 
-		static IEnumerable<JsonObject> Players(State state)
+		internal static IEnumerable<JsonObject> Players(State state)
 		{
 			return state.Users.Select(u => u.Value as JsonObject).Concat(Limits(state)["players"].AsArray().Select(p => p as JsonObject));
 		}

@@ -6,7 +6,8 @@
 //   "repertoires": {repertoireId, kind regular/rehearsal/event, musicId, repertoireMissionId, eventRenditionId (events),
 //            costumeType, singerList, performerList, announceVoiceId, optional startDate/endDate};
 //   "missions": song missions {repertoireMissionId, difficulty, score/combo/count [{value, itemId, num}]};
-//   "events": {eventRenditionId, name, eventType, gachaId, isRanking, startDate, endDate, closeDate, rule, images,
+//   "events": {eventRenditionId, name, eventType (marathon, donation), gachaId, isRanking, startDate, endDate, closeDate, rule
+//            (its rules' slide images), images,
 //            pointRewards [{point, itemId, num}], eventSpecial [{costumeId, coefficient, spText}]};
 //   "npcSingers": the event's singers {singerId, singerOwnerId, singerOwnerRank, singerOwnerName, costumes, skill};
 //   "singerSkills": an idol's skill as a singer {actorId, name, summary, trigger, range, efficacy};
@@ -103,15 +104,17 @@ namespace MUServerStandIn.Handlers
 				["startDate"] = (string)ev["startDate"],
 				["endDate"] = (string)ev["endDate"],
 				["closeDate"] = (string)ev["closeDate"],
-				["rule"] = (string)ev["rule"],
+				["rule"] = ev["rule"].DeepClone(),
 				["eventType"] = (string)ev["eventType"],
 				["images"] = ev["images"].DeepClone(),
 				["point"] = new JsonObject {
 					["now"] = points,
-					["next"] = next != null ? (int)next["point"] - points : 0,
+					["next"] = next != null ? (int)next["point"] : 0,
 					["reward"] = next != null ? call.State.RewardInfo((int)next["itemId"], (int)next["num"]) : null,
 				},
 				["eventSpecial"] = special,
+				["donation"] = Events.Donation(call, ev),
+				["eventNovel"] = Events.NovelStatus(call, id),
 			});
 		}
 
@@ -362,13 +365,13 @@ namespace MUServerStandIn.Handlers
 			return user["stageRecords"]?[stageId.ToString(CultureInfo.InvariantCulture)] as JsonObject ?? new JsonObject();
 		}
 
-		static JsonNode OpenEvent(State state)
+		internal static JsonNode OpenEvent(State state)
 		{
 			return state.Section("lives")["events"].AsArray().FirstOrDefault(e =>
 				State.ParseDate(e["startDate"], DateTime.MinValue) <= state.Now && state.Now <= State.ParseDate(e["closeDate"], DateTime.MaxValue));
 		}
 
-		static int Points(JsonObject user, int eventRenditionId)
+		internal static int Points(JsonObject user, int eventRenditionId)
 		{
 			return (int?)user["eventPoints"]?[eventRenditionId.ToString(CultureInfo.InvariantCulture)] ?? 0;
 		}

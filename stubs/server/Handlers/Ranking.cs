@@ -3,6 +3,7 @@
 // thisMonth belongs to; it is set to the current month at the first call, and when the month has changed thisMonth
 // becomes lastMonth (or both start empty after a longer gap). The section is kept in the state file.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -31,51 +32,54 @@ namespace MUServerStandIn.Handlers
 		/// with points, most first, equal points sharing a rank.</summary>
 		static JsonObject Board(Call call, string period, int monthOffset)
 		{
-			var user = call.User;
 			int actorId = call.Int("actorId");
+			var fans = Fans(call);
+			var board = Rows(call, fans.Select(f => new KeyValuePair<int, int>(int.Parse(f.Key, CultureInfo.InvariantCulture), Points(f.Value[period].AsObject(), actorId))));
+
+			var now = call.Now;
+			var start = new DateTime(now.Year, now.Month, 1).AddMonths(monthOffset);
+			board["rankingInfo"] = new JsonObject {
+				["rankingMonthlyId"] = start.Year * 100 + start.Month,
+				["title"] = start.Month + "月のファン数ランキング",
+				["byActor"] = actorId != 0,
+				["startDate"] = State.Date(start),
+				["endDate"] = State.Date(start.AddMonths(1).AddSeconds(-1)),
+				["resultDate"] = State.Date(start.AddMonths(1)),
+				["actorId"] = actorId,
+			};
+			return board;
+		}
+
+		/// <summary>{myRank {point, rank} (0 when unranked), list [{idx, userId, rank, point, nickename, level, favoriteActor
+		/// {actorId}}]} of the call's range ("1-10": the first ten; idx counts from 0): the players (user id, points) with
+		/// points, most first, equal points sharing a rank.</summary>
+		internal static JsonObject Rows(Call call, IEnumerable<KeyValuePair<int, int>> points)
+		{
 			int from, to;
 			call.Range("range", out from, out to);
-			var fans = Fans(call);
-			var ranked = fans.Select(f => new { userId = int.Parse(f.Key, CultureInfo.InvariantCulture), points = Points(f.Value[period].AsObject(), actorId) })
-				.Where(r => r.points > 0).OrderByDescending(r => r.points).ThenBy(r => r.userId).ToList();
-
+			var ranked = points.Where(r => r.Value > 0).OrderByDescending(r => r.Value).ThenBy(r => r.Key).ToList();
 			var list = new JsonArray();
 			var myRank = new JsonObject { ["point"] = 0, ["rank"] = 0 };
 			for (int i = 0; i < ranked.Count; i++) {
-				int rank = ranked.FindIndex(r => r.points == ranked[i].points) + 1;
-				if (ranked[i].userId == (int)user["userId"]) {
-					myRank = new JsonObject { ["point"] = ranked[i].points, ["rank"] = rank };
+				int rank = ranked.FindIndex(r => r.Value == ranked[i].Value) + 1;
+				if (ranked[i].Key == (int)call.User["userId"]) {
+					myRank = new JsonObject { ["point"] = ranked[i].Value, ["rank"] = rank };
 				}
 				if (i + 1 < from || i + 1 > to) {
 					continue;
 				}
-				var player = Friend.Player(call.State, ranked[i].userId);
+				var player = Friend.Player(call.State, ranked[i].Key);
 				list.Add(new JsonObject {
 					["idx"] = i,
-					["userId"] = ranked[i].userId,
+					["userId"] = ranked[i].Key,
 					["rank"] = rank,
-					["point"] = ranked[i].points,
+					["point"] = ranked[i].Value,
 					["nickename"] = (string)player["name"],
 					["level"] = (int)player["userRank"],
 					["favoriteActor"] = new JsonObject { ["actorId"] = (int)player["favoriteActorId"] },
 				});
 			}
-
-			var now = call.Now;
-			var start = new DateTime(now.Year, now.Month, 1).AddMonths(monthOffset);
-			return new JsonObject {
-				["rankingInfo"] = new JsonObject {
-					["rankingMonthlyId"] = start.Year * 100 + start.Month,
-					["title"] = start.Month + "月のファン数ランキング",
-					["byActor"] = actorId != 0,
-					["startDate"] = State.Date(start),
-					["endDate"] = State.Date(start.AddMonths(1).AddSeconds(-1)),
-					["resultDate"] = State.Date(start.AddMonths(1)),
-					["actorId"] = actorId,
-				},
-				["myRank"] = myRank,
-				["list"] = list,
-			};
+			return new JsonObject { ["myRank"] = myRank, ["list"] = list };
 		}
 
 		static int Points(JsonObject byActor, int actorId)
