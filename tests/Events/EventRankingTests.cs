@@ -4,16 +4,15 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The event ranking (J49) and giving gifts from it (J20) as user 1 of the seed (1200 event pt: 10th of the players
-/// with pt; 12 gifts, item 303), entered by the event exchange's ranking button (the exchange entered from Home as the event
-/// top's trade button does).</summary>
-public class EventRankingTests : HomeTest
+/// with pt; 12 gifts, item 303), entered by the event exchange's ranking button (the exchange by the event top's).</summary>
+public class EventRankingTests : EventTest
 {
 	const string List = "_topMenuCanvas/_lvc/_listView/m_Content";
 
 	void EnterRanking()
 	{
-		EnterHome();
-		MUGameManager.instance.ChangeScene(MUSceneID.StoryEventTrade, new MUStoryEvent.SetupData(string.Empty), MUSceneTransitionType.QuickStar);
+		EnterEventTop();
+		Click("TradeButton");
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTrade && !MUGameManager.instance.isTransitioningScene), string.Join("\n", Calls) + Engine.Dump());
 		Click("EventRankingButton");
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventRanking && !MUGameManager.instance.isTransitioningScene && Rows().Length > 0), string.Join("\n", Calls) + Engine.Dump());

@@ -3,15 +3,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The event exchange (J50) as user 1 of the seed (event items 301 ×20, 302 ×5; data/events.json: exchange 6 for
-/// 10 of 301, stock 5; 7 for 30 of 301; 8 for 10 of 302), entered from Home as the event top's trade button does.</summary>
-public class EventTradeTests : HomeTest
+/// 10 of 301, stock 5; 7 for 30 of 301; 8 for 10 of 302), entered by the event top's trade button.</summary>
+public class EventTradeTests : EventTest
 {
 	const string TradeList = "_topMenuCanvas/_lvc/_listView/m_Content";
 
 	void EnterEventTrade()
 	{
-		EnterHome();
-		MUGameManager.instance.ChangeScene(MUSceneID.StoryEventTrade, new MUStoryEvent.SetupData(string.Empty), MUSceneTransitionType.QuickStar);
+		EnterEventTop();
+		Click("TradeButton");
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTrade && !MUGameManager.instance.isTransitioningScene && Rows().Length == 3), string.Join("\n", Calls) + Engine.Dump());
 	}
 

@@ -144,7 +144,7 @@ public class EventLiveTests : LivesTest
 	public void AnEndedEventSendsBackToTheStoryTop()
 	{
 		ChangeState(state => state["lives"]["events"][0]["endDate"] = "2026-06-01 00:00:00");
-		ReachStoryEvent();
+		ReachStoryEvent(byMissionJump: true);
 		WaitShows("イベント開催期間外");
 		Click("閉じる");
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryTop && !MUGameManager.instance.isTransitioningScene, 1000));

@@ -30,13 +30,21 @@ public abstract class LivesTest : GameTest
 		CloseSlides();
 	}
 
-	/// Home → the event lives, as a mission's jump (jumpFor "StoryEvent") changes the scene.
-	protected void ReachStoryEvent()
+	/// The story top → the event banner → the event top's standby button: the event lives; or Home → the event lives, as a
+	/// mission's jump (jumpFor "StoryEvent") changes the scene (the event top hides its standby once the lives are over).
+	protected void ReachStoryEvent(bool byMissionJump = false)
 	{
-		ReachHome();
-		Frames(5);
-		CloseSlides();
-		MUGameManager.instance.ChangeScene("StoryEvent", null, MUSceneTransitionType.QuickStar, true);
+		if (byMissionJump) {
+			ReachHome();
+			Frames(5);
+			CloseSlides();
+			MUGameManager.instance.ChangeScene("StoryEvent", null, MUSceneTransitionType.QuickStar, true);
+		} else {
+			ReachStoryTop();
+			Click("_event");
+			Assert.True(StepUntil(() => Engine.Find("StoryEventTop") != null && !MUGameManager.instance.isTransitioningScene, 2000), Explain());
+			Click("_standbyButton");
+		}
 		Assert.True(StepUntil(() => Engine.Find("StoryEvent") != null && !MUGameManager.instance.isTransitioningScene && (Engine.Find("MusicCell2") != null || Shows("イベント開催期間外")), 2000), Engine.Dump());
 		Frames(5);
 	}
