@@ -154,7 +154,7 @@ namespace MUServerStandIn.Handlers
 				["donation"] = new JsonObject { ["user"] = PointRewards(state, ev["donationRewards"]) },
 				["allDonationCnt"] = new JsonObject {
 					["itemId"] = (string)state.Item((int)ev["giftItemId"])["resourceId"],
-					["cnt"] = Friend.Players(state).Sum(p => (int?)p["donations"]?[key] ?? 0),
+					["cnt"] = Given(state, key),
 				},
 			});
 		}
@@ -212,15 +212,7 @@ namespace MUServerStandIn.Handlers
 			int before = (int?)user["donations"][key] ?? 0;
 			int now = before + count;
 			user["donations"][key] = now;
-			var reached = new JsonArray();
-			foreach (var r in ev["donationRewards"].AsArray()) {
-				if (before < (int)r["point"] && (int)r["point"] <= now) {
-					call.State.Grant(user, (int)r["itemId"], (int)r["num"]);
-					var reward = call.State.RewardInfo((int)r["itemId"], (int)r["num"]);
-					reward["point"] = (int)r["point"];
-					reached.Add(reward);
-				}
-			}
+			var reached = GrantReached(call.State, user, ev["donationRewards"], before, now);
 			call.Changed();
 			return Answer.Ok(new JsonObject { ["num"] = Item.Have(user, call.State, gift), ["now"] = now, ["reward"] = reached });
 		}
@@ -248,17 +240,12 @@ namespace MUServerStandIn.Handlers
 			string key = ((int)ev["eventRenditionId"]).ToString(CultureInfo.InvariantCulture);
 			int now = (int?)call.User["donations"]?[key] ?? 0;
 			var next = ev["donationRewards"].AsArray().FirstOrDefault(r => (int)r["point"] > now);
-			JsonObject reward = null;
-			if (next != null) {
-				reward = call.State.RewardInfo((int)next["itemId"], (int)next["num"]);
-				reward["point"] = (int)next["point"];
-			}
 			return new JsonObject { ["point"] = new JsonObject {
 				["num"] = Item.Have(call.User, call.State, (int)ev["giftItemId"]),
 				["now"] = now,
 				["next"] = next != null ? (int)next["point"] : 0,
-				["reward"] = reward,
-				["total"] = Friend.Players(call.State).Sum(p => (int?)p["donations"]?[key] ?? 0),
+				["reward"] = next != null ? PointReward(call.State, next) : null,
+				["total"] = Given(call.State, key),
 			} };
 		}
 
@@ -282,13 +269,35 @@ namespace MUServerStandIn.Handlers
 
 		static JsonArray PointRewards(State state, JsonNode rewards)
 		{
-			var list = new JsonArray();
+			return new JsonArray(rewards.AsArray().Select(r => (JsonNode)PointReward(state, r)).ToArray());
+		}
+
+		/// <summary>A reward at a point (event pt, gifts given) {point, itemId, num}: the item as State.RewardInfo gives it,
+		/// with its point.</summary>
+		internal static JsonObject PointReward(State state, JsonNode r)
+		{
+			var reward = state.RewardInfo((int)r["itemId"], (int)r["num"]);
+			reward["point"] = (int)r["point"];
+			return reward;
+		}
+
+		/// <summary>Grants the rewards whose point the user has passed, from before (not included) to after, and lists them.</summary>
+		internal static JsonArray GrantReached(State state, JsonObject user, JsonNode rewards, int before, int after)
+		{
+			var reached = new JsonArray();
 			foreach (var r in rewards.AsArray()) {
-				var reward = state.RewardInfo((int)r["itemId"], (int)r["num"]);
-				reward["point"] = (int)r["point"];
-				list.Add(reward);
+				if (before < (int)r["point"] && (int)r["point"] <= after) {
+					state.Grant(user, (int)r["itemId"], (int)r["num"]);
+					reached.Add(PointReward(state, r));
+				}
 			}
-			return list;
+			return reached;
+		}
+
+		/// <summary>The gifts all players gave to the event (its id as a key).</summary>
+		static int Given(State state, string key)
+		{
+			return Friend.Players(state).Sum(p => (int?)p["donations"]?[key] ?? 0);
 		}
 
 		static bool Open(Call call, JsonObject exchange)

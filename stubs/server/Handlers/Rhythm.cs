@@ -328,24 +328,8 @@ namespace MUServerStandIn.Handlers
 			int after = before + get + extra;
 			user["eventPoints"][key] = after;
 
-			var passed = new JsonArray();
-			JsonNode next = null;
-			foreach (var r in ev["pointRewards"].AsArray()) {
-				int point = (int)r["point"];
-				if (before < point && point <= after) {
-					state.Grant(user, (int)r["itemId"], (int)r["num"]);
-					var reward = state.RewardInfo((int)r["itemId"], (int)r["num"]);
-					reward["point"] = point;
-					passed.Add(reward);
-				} else if (point > after && next == null) {
-					next = r;
-				}
-			}
-			JsonObject nextReward = null;
-			if (next != null) {
-				nextReward = state.RewardInfo((int)next["itemId"], (int)next["num"]);
-				nextReward["point"] = (int)next["point"];
-			}
+			var passed = Events.GrantReached(state, user, ev["pointRewards"], before, after);
+			var next = ev["pointRewards"].AsArray().FirstOrDefault(r => (int)r["point"] > after);
 			int ranking = (int)ev["isRanking"] != 0
 				? 1 + state.Users.Count(u => ((int?)u.Value["eventPoints"]?[key] ?? 0) > after)
 				: 0;
@@ -358,7 +342,7 @@ namespace MUServerStandIn.Handlers
 					["coefficient"] = coefficient / 100.0,
 					["next"] = next != null ? (int)next["point"] : 0,
 					["reward"] = passed,
-					["nextReward"] = nextReward,
+					["nextReward"] = next != null ? Events.PointReward(state, next) : null,
 				},
 			};
 		}
