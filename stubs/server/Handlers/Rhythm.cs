@@ -331,7 +331,7 @@ namespace MUServerStandIn.Handlers
 			var passed = Events.GrantReached(state, user, ev["pointRewards"], before, after);
 			var next = ev["pointRewards"].AsArray().FirstOrDefault(r => (int)r["point"] > after);
 			int ranking = (int)ev["isRanking"] != 0
-				? 1 + state.Users.Count(u => ((int?)u.Value["eventPoints"]?[key] ?? 0) > after)
+				? 1 + Friend.Players(state).Count(p => Lives.Points(p, eventRenditionId) > after)
 				: 0;
 			return new JsonObject {
 				["ranking"] = ranking,
