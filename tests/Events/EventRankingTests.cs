@@ -12,10 +12,9 @@ public class EventRankingTests : EventTest
 	void EnterRanking()
 	{
 		EnterEventTop();
-		Click("TradeButton");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTrade && !MUGameManager.instance.isTransitioningScene), string.Join("\n", Calls) + Engine.Dump());
-		Click("EventRankingButton");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventRanking && !MUGameManager.instance.isTransitioningScene && Rows().Length > 0), string.Join("\n", Calls) + Engine.Dump());
+		ClickTo("TradeButton", MUSceneID.StoryEventTrade);
+		ClickTo("EventRankingButton", MUSceneID.StoryEventRanking);
+		Assert.True(StepUntil(() => Rows().Length > 0), string.Join("\n", Calls) + Engine.Dump());
 	}
 
 	static MUStoryEventRankingListitem[] Rows()
@@ -70,8 +69,7 @@ public class EventRankingTests : EventTest
 
 		Click("_goBackButton");
 		Assert.True(StepUntil(() => Engine.Find("_topMenuCanvas") != null && Engine.Find("_rewardCanvas") == null), Engine.Dump());
-		Click("_goBackButton");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTrade && !MUGameManager.instance.isTransitioningScene), Engine.Dump());
+		ClickTo("_goBackButton", MUSceneID.StoryEventTrade);
 	}
 
 	// J20 from the ranking: the gift button gives all 12 held gifts (play/event/donation {giveCount: 12}); the gift dialog

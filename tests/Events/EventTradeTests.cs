@@ -11,8 +11,8 @@ public class EventTradeTests : EventTest
 	void EnterEventTrade()
 	{
 		EnterEventTop();
-		Click("TradeButton");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTrade && !MUGameManager.instance.isTransitioningScene && Rows().Length == 3), string.Join("\n", Calls) + Engine.Dump());
+		ClickTo("TradeButton", MUSceneID.StoryEventTrade);
+		Assert.True(StepUntil(() => Rows().Length == 3), string.Join("\n", Calls) + Engine.Dump());
 	}
 
 	static GameObject[] Rows()

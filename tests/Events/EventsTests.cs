@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>The exchange (J19) from the program's start: Title → Home → menu "Trade", as user 1 of the seed (150 medals;
 /// data/events.json: Momo's voices at 30 and 500 medals, Ayari's at 30; "other": lesson notes ×2 at 10, stock 5).</summary>
-public class EventsTests : HomeTest
+public class EventsTests : EventTest
 {
 	const string TradeList = "_listviewcontroller/_listView/m_Content";
 
@@ -12,8 +12,7 @@ public class EventsTests : HomeTest
 	{
 		EnterHome();
 		Click("_menuButton");
-		Click("Trade");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Trade && !MUGameManager.instance.isTransitioningScene), string.Join("\n", Calls) + Engine.Dump());
+		ClickTo("Trade", MUSceneID.Trade);
 	}
 
 	static GameObject[] Rows()
@@ -106,8 +105,7 @@ public class EventsTests : HomeTest
 
 		Assert.True(Engine.Click(StoryRows()[2].transform.Find("_button").gameObject));
 		WaitShows("交換所へ");
-		Click("交換所へ");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Trade && !MUGameManager.instance.isTransitioningScene));
+		ClickTo("交換所へ", MUSceneID.Trade);
 		Assert.True(StepUntil(() => Rows().Length == 2 && RowText(Rows()[0], "_itemname") == "レッスンノート"), Engine.Dump());
 	}
 }
