@@ -30,18 +30,7 @@ public abstract class CostumeJobTest : GameTest
 		Assert.True(StepUntil(() => !MUGameManager.instance.isTransitioningScene), "the scene change ends");
 	}
 
-	protected void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
-		Frames(5);
-	}
 
-	/// A row's child of a list (its content's i-th item).
-	protected static GameObject Row(string content, int i, string child)
-	{
-		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
-		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
-	}
 
 	protected static JsonNode Costume(JsonObject user, int id)
 	{

@@ -70,17 +70,6 @@ public abstract class FriendTest : GameTest
 		return Engine.Find(follower + "/_nameText").GetComponent<TextMesh>().text;
 	}
 
-	protected void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
-		Frames(5);
-	}
 
-	/// A row's child of a list (its content's i-th item).
-	protected static GameObject Row(string content, int i, string child)
-	{
-		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
-		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
-	}
 
 }

@@ -89,6 +89,20 @@ public abstract class GameTest : EngineTest
 		return condition();
 	}
 
+	/// Clicks an object (waiting until it shows), then lets frames pass.
+	protected static void Click(string nameOrPath, int frames = 5)
+	{
+		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath + "\n" + Engine.Dump());
+		Frames(frames);
+	}
+
+	/// A row's child of a list (its content's i-th item).
+	protected static GameObject Row(string content, int i, string child)
+	{
+		StepUntil(() => Engine.Find(content) != null && Engine.Find(content).transform.childCount > i);
+		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
+	}
+
 	/// Steps until an active object of that name or path shows, and returns it.
 	protected static GameObject WaitFor(string nameOrPath)
 	{

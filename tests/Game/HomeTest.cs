@@ -35,11 +35,6 @@ public abstract class HomeTest : GameTest
 		Frames(5);
 	}
 
-	protected void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath + "\n" + Engine.Dump());
-		Frames(5);
-	}
 
 
 	/// Calls made since the mark (Calls.Count before).

@@ -67,11 +67,6 @@ public abstract class LivesTest : GameTest
 		Frames(5);
 	}
 
-	protected static void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
-		Frames(5);
-	}
 
 	protected new string TextOf(string nameOrPath)
 	{

@@ -46,11 +46,6 @@ public abstract class ProfileTest : GameTest
 		}
 	}
 
-	protected static void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath);
-		Frames(5);
-	}
 
 	protected static void Type(string nameOrPath, string text)
 	{

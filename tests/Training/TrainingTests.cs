@@ -67,11 +67,6 @@ public abstract class TrainingTest : GameTest
 		Frames(5);
 	}
 
-	protected static void Click(string nameOrPath)
-	{
-		Assert.True(Engine.Click(WaitFor(nameOrPath)), nameOrPath + "\n" + Engine.Dump());
-		Frames(5);
-	}
 
 	protected new static void WaitShows(string text)
 	{
