@@ -220,19 +220,32 @@ public class CostumeEditJobTests : CostumeJobTest
 			.Where(v => v.gameObject.activeSelf).Select(v => v.itemInfo).ToArray();
 	}
 
-	// J13: 百 wears her uniform (a set); the lesson T-shirt (tops) goes on with her default bottoms, compared first, saved.
+	// J13: 百 wears her uniform (a set); the lesson T-shirt (tops) goes on with her default bottoms, compared first, saved;
+	// then the stage jacket, whose skirt she holds (the skirt's row then blinks its set bonus), goes on with those bottoms.
 	[Fact]
 	public void ChangeCostumeSavesTheActorsCostumes()
 	{
+		ChangeUser(user => {
+			foreach (var id in new[] { 3003, 3004 })
+				user["costumes"].AsArray().Add(new JsonObject { ["costumeId"] = id, ["level"] = 1, ["maxLevel"] = 30, ["exp"] = 0, ["nextExp"] = 100 });
+		});
 		EnterEdit();
-		var row = Array.FindIndex(Listed(), c => c.id == 3001);
+		Change(3001, "[3001,3002]");
+		Assert.Equal(new[] { 3001, 3002 }, Listed().Where(c => c.isSelect).Select(c => c.id).OrderBy(id => id));
+		Change(3003, "[3003,3002]");
+		Assert.True(Listed().First(c => c.id == 3004).isSetBonus);
+	}
+
+	/// Taps the costume's row, then the comparison window's change button: saved so, the window closes.
+	void Change(int costumeId, string saved)
+	{
+		var row = Array.FindIndex(Listed(), c => c.id == costumeId);
 		Assert.True(Engine.Click(Row(List, row, "_button")));
 		Frames(5);
 		Assert.True(Engine.Find("_comparisonWindow").activeInHierarchy);
 		Click("_comparisonWindow/_button");
-		Assert.True(StepUntil(() => User()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString() == "[3001,3002]"));
-		Assert.True(StepUntil(() => Engine.Find("_comparisonWindow") == null));
-		Assert.Equal(new[] { 3001, 3002 }, Listed().Where(c => c.isSelect).Select(c => c.id).OrderBy(id => id));
+		Assert.True(StepUntil(() => User()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString() == saved));
+		Assert.True(StepUntil(() => Engine.Find("_comparisonWindow") == null), Engine.Dump());
 	}
 
 	// J54: sort by rhythm, ascending → the list follows it (ties keep their order) and the choice is kept for the next visit.

@@ -129,7 +129,8 @@ public class iTween : MonoBehaviour
 			return;
 		foreach (var mb in GetComponents<MonoBehaviour>())
 		{
-			var method = mb.GetType().GetMethod(_onUpdate, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			// the overload that takes the value (as SendMessage picks it; a base class may have one of that name for another type)
+			var method = mb.GetType().GetMethod(_onUpdate, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(float) }, null);
 			if (method != null)
 				method.Invoke(mb, new object[] { value });
 		}
