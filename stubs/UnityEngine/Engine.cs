@@ -172,8 +172,9 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// Every active object by that name or path, in hierarchy order.
-		internal static IEnumerable<GameObject> FindAllActive(string nameOrPath)
+		/// Every active object by that name or path, in hierarchy order; with trimmed, names are matched without the spaces
+		/// round them.
+		internal static IEnumerable<GameObject> FindAllActive(string nameOrPath, bool trimmed = false)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) yield break;
 			var parts = nameOrPath.Trim('/').Split('/');
@@ -181,7 +182,7 @@ namespace UnityEngine
 				foreach (var t in root.GetComponentsInChildren<Transform>(false))
 				{
 					var x = t; int i = parts.Length - 1;
-					while (i >= 0 && x != null && x.name == parts[i]) { x = x._parent; i--; }
+					while (i >= 0 && x != null && (trimmed ? x.name.Trim() == parts[i].Trim() : x.name == parts[i])) { x = x._parent; i--; }
 					if (i < 0 && (!nameOrPath.StartsWith("/") || x == null)) yield return t.gameObject;
 				}
 		}

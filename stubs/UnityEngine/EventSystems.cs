@@ -1,6 +1,7 @@
 // A plain stand-in of Unity (headless): UIBehaviour, the EventSystem, pointer event data and the handler interfaces.
 // Engine.Click delivers pointer down, up and click as Unity's input module does (each to the nearest object up the
-// hierarchy that handles it), to objects active in the hierarchy and not under a CanvasGroup that blocks raycasts.
+// hierarchy that handles it), to objects active in the hierarchy, not under a CanvasGroup that blocks raycasts and drawn
+// (on a layer that the active cameras of their scene draw).
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -121,8 +122,8 @@ namespace UnityEngine
 	{
 		/// Taps a GameObject: pointer down, up and click to the handlers on it or up its parents (Button.onClick, the
 		/// game's IPointer*Handler), as Unity's input module; Input shows the button down in the next frame, up in the one
-		/// after. False (and nothing delivered) when the object is not active in the hierarchy or a CanvasGroup above it
-		/// blocks raycasts.
+		/// after. False (and nothing delivered) when the object is not active in the hierarchy, a CanvasGroup above it
+		/// blocks raycasts or its scene's cameras don't draw its layer.
 		public static bool Click(GameObject target)
 		{
 			var data = Press(target);
@@ -186,6 +187,11 @@ namespace UnityEngine
 				Debug.LogWarning("Click: " + target.name + " is under a CanvasGroup that blocks raycasts");
 				return null;
 			}
+			if (Undrawn(target))
+			{
+				Debug.LogWarning("Click: " + target.name + " is on a layer that the scene's cameras don't draw");
+				return null;
+			}
 			var es = EventSystem.current;
 			Vector2 pos = ScreenPoint(target);
 			Input.s_mousePosition = pos;
@@ -234,6 +240,15 @@ namespace UnityEngine
 					if (g.ignoreParentGroups) return false;
 				}
 			}
+			return false;
+		}
+
+		// the object or one above it is on a layer that the active cameras of its scene leave out of their culling masks
+		static bool Undrawn(GameObject go)
+		{
+			int drawn = Camera.DrawnLayers(go.scene);
+			for (var t = go.transform; t != null; t = t._parent)
+				if ((drawn & 1 << t._gameObject.layer) == 0) return true;
 			return false;
 		}
 

@@ -180,6 +180,7 @@ namespace UnityEngine
 		internal bool _activeSelf = true;
 		internal bool _asset;         // a prefab or a loaded asset: outside the scene, no life cycle
 		internal Scene _scene;        // the scene a root belongs to
+		internal int m_Layer;         // as Unity serializes it (`_a.gameObject.m_Layer=9` on a list line)
 		string _tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
@@ -199,7 +200,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
-		public int layer { get; set; }
+		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 		public string tag { get { return _tag; } set { _tag = value; } }
 		public bool CompareTag(string tag) { return _tag == tag; }
 		public Scene scene { get { return _transform.root.gameObject._scene; } }

@@ -2,6 +2,7 @@
 // nothing is drawn.
 using System;
 using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -181,7 +182,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
 		public RenderTexture targetTexture { get; set; }
-		public int cullingMask { get; set; } = -1;
+		[SerializeField] int m_CullingMask = -1;
+		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 		public float depth { get; set; }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
@@ -191,6 +193,15 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, transform.position.z), transform.forward); }
 		internal static void ResetAll() { s_cameras.Clear(); }
+		/// The layers that the scene's active cameras draw (every layer when it has none).
+		internal static int DrawnLayers(Scene scene)
+		{
+			int mask = 0;
+			bool any = false;
+			foreach (var c in s_cameras)
+				if (c != null && c.isActiveAndEnabled && !c.gameObject._asset && c.gameObject.scene == scene) { any = true; mask |= c.cullingMask; }
+			return any ? mask : -1;
+		}
 	}
 
 	public sealed class Skybox : Behaviour

@@ -4,6 +4,7 @@
 //   show                      the active hierarchy, indented, with texts and marks for buttons, toggles, input fields
 //   click NAME-or-PATH        a pointer down/up/click on that object
 //   press NAME-or-PATH        a pointer down on that object, held until `release NAME-or-PATH` (a pointer up)
+//   drag NAME-or-PATH DX DY   drags from that object by DX, DY screen points (a list by its content: DY > 0 scrolls on down)
 //   type NAME-or-PATH TEXT    sets an InputField's text and fires its end-edit event
 //   wait SECONDS              lets the frames run that long before the next command
 //   quit                      ends (so does the end of input, or the game calling Application.Quit)
@@ -37,7 +38,7 @@ static class Player
 			string problem;
 			if (scene == null) { Console.WriteLine("The scene list (scenes.txt) names no scene."); return 1; }
 			if (!Engine.CanLoadScene(scene, out problem)) { Console.WriteLine("Cannot start: " + problem + "."); return 1; }
-			Console.WriteLine("Loading scene " + scene + " (log: " + logPath + "). Commands: show, click NAME, type NAME TEXT, wait SECONDS, quit.");
+			Console.WriteLine("Loading scene " + scene + " (log: " + logPath + "). Commands: show, click NAME, drag NAME DX DY, type NAME TEXT, wait SECONDS, quit.");
 			SceneManager.LoadScene(scene);
 			return Run();
 		}
@@ -72,8 +73,8 @@ static class Player
 					case "quit": return 0;
 					case "show": Console.Write(Engine.Dump()); break;
 					case "wait":
-						double s;
-						if (parts.Length > 1 && double.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out s))
+						float s;
+						if (parts.Length > 1 && Number(parts[1], out s))
 							waitUntil = clock.Elapsed.TotalSeconds + s;
 						else Console.WriteLine("wait SECONDS");
 						break;
@@ -91,13 +92,21 @@ static class Player
 						else if (parts[0] == "press") Console.WriteLine(Engine.PressAndHold(held) ? "Pressed " + held.name : "Cannot press " + held.name + " (inactive, blocked or held)");
 						else Console.WriteLine(Engine.ReleaseHeld(held) ? "Released " + held.name : "Not held: " + held.name);
 						break;
+					case "drag":
+						var words = cmd.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+						float dx = 0, dy = 0;
+						if (words.Length < 4 || !Number(words[words.Length - 2], out dx) || !Number(words[words.Length - 1], out dy)) { Console.WriteLine("drag NAME-or-PATH DX DY"); break; }
+						var from = Engine.Find(string.Join(" ", words, 1, words.Length - 3));
+						if (from == null) Console.WriteLine("No active object " + string.Join(" ", words, 1, words.Length - 3));
+						else Console.WriteLine(Engine.Drag(from, new Vector2(dx, dy)) ? "Dragged " + from.name : "Cannot drag " + from.name + " (inactive or blocked)");
+						break;
 					case "type":
 						if (parts.Length < 3) { Console.WriteLine("type NAME-or-PATH TEXT"); break; }
 						var field = Engine.Find(parts[1]);
 						if (field == null) Console.WriteLine("No active object " + parts[1]);
 						else Console.WriteLine(Engine.Type(field, parts[2]) ? "Typed into " + field.name : "No usable input field on " + field.name);
 						break;
-					default: Console.WriteLine("Commands: show, click NAME, press NAME, release NAME, type NAME TEXT, wait SECONDS, quit"); break;
+					default: Console.WriteLine("Commands: show, click NAME, press NAME, release NAME, drag NAME DX DY, type NAME TEXT, wait SECONDS, quit"); break;
 				}
 			}
 			int frame = 1000 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
@@ -107,6 +116,7 @@ static class Player
 	}
 
 	static string Join(string[] parts, int from) { return string.Join(" ", parts, from, parts.Length - from); }
+	static bool Number(string text, out float value) { return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value); }
 
 	/// The log file gets everything; errors, exceptions and warnings also go to standard error.
 	sealed class ProblemsToConsole : TextWriter

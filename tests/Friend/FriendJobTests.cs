@@ -33,6 +33,12 @@ public class FriendJobTests : FriendTest
 		Assert.True(StepUntil(() => TextOf("_pageIndex") == "2/2", 200));
 		Assert.Equal("10/10", TextOf("_showFollowerValue"));
 		Assert.Equal(new[] { "そら", "かえで" }, new[] { "Follower1", "Follower2" }.Select(f => FollowerName(f)).ToArray());
+		// the page's two show (with their names), the six slots it leaves are on a layer that the view's cameras don't draw
+		Assert.True(Shows("そら") && Shows("かえで"));
+		Assert.DoesNotContain("Follower3", Engine.Dump());
+		Assert.False(Engine.Click(Engine.Find("Follower3")));
+		Click("Follower2");
+		Assert.True(StepUntil(() => TextOf("_userName") == "かえで"));
 	}
 
 	// J23: a player found by ID opens the detail; J24: following them (then the top's counts are read again) and

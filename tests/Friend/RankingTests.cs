@@ -52,22 +52,26 @@ public class RankingTests : FriendTest
 		Assert.Contains(104, User()["following"].AsArray().Select(i => (int)i));
 	}
 
-	// The list reads ten at a time: scrolled to its end, the last row shown asks for the next ten (here the four left);
-	// equal fans share a place.
+	// The list reads ten at a time: dragged to its end, the last row shown asks for the next ten (here the four left);
+	// equal fans share a place; the 11th row opens its player's detail.
 	[Fact]
 	public void TheLastRowShownLoadsTheNextTen()
 	{
 		EnterRanking();
-		var view = Object.FindObjectOfType<MUUIListView>();
-		Assert.Equal(10, Object.FindObjectOfType<MUUIListViewController>().itemInfosCount);
-		view.verticalNormalizedPosition = 0f;
-		Assert.True(StepUntil(() => Object.FindObjectOfType<MUUIListViewController>().itemInfosCount == 14, 200), string.Join("\n", Calls));
-		view.verticalNormalizedPosition = 0f;
+		var list = Object.FindObjectOfType<MUUIListViewController>();
+		Assert.Equal(10, list.itemInfosCount);
+		Assert.True(Engine.Drag(Engine.Find(List), new Vector2(0, 600)));
+		Assert.True(StepUntil(() => list.itemInfosCount == 14, 200), string.Join("\n", Calls));
+		Assert.True(Engine.Drag(Engine.Find(List), new Vector2(0, 600)));
 		Frames(5);
 		Assert.Equal(new[] { "ももファン 820pt", "あやりん 740pt", "つばさ 700pt", "ことね 450pt", "れん 300pt", "そら 120pt" }, Rows());
-		var ranks = Object.FindObjectOfType<MUUIListViewController>().itemInfos.Cast<MURankingJWData.RankingListItemInfo>().Select(i => i.info.rank).ToArray();
+		var ranks = list.itemInfos.Cast<MURankingJWData.RankingListItemInfo>().Select(i => i.info.rank).ToArray();
 		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 7, 9, 10, 11, 12, 13, 14 }, ranks);
 		Assert.Equal(2, Calls.Count(c => c.StartsWith("rankingMonthly/thisMonth")));
+
+		var eleventh = Engine.Find(List).transform.Cast<Transform>().Select(t => t.GetComponent<MURankingPointListItem>()).First(r => r.gameObject.activeInHierarchy && r.index == 10);
+		Assert.True(Engine.Click(eleventh.transform.Find("_button").gameObject));
+		Assert.True(StepUntil(() => TextOf("_playerDetail/_userName") == "つばさ"), string.Join("\n", Calls));
 	}
 
 	// The idol tabs: last month's ranking of the chosen idol; an idol nobody was ranked for shows the empty text and
