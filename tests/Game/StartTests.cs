@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using MUServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -64,7 +65,7 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void DateChangeSeenOnTheWayToAnotherSceneLeadsBackToTitle()
+	public void DateChangeSeenOnTheWayToAnotherSceneLeadsBackToTitleThenToTheNewDaysAnnouncement()
 	{
 		ReachHome();
 		Now = Now.AddDays(1);
@@ -76,5 +77,10 @@ public class StartTests : GameTest
 		Engine.Click(ok);
 		StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Title && !MUGameManager.instance.isTransitioningScene);
 		Assert.NotNull(Engine.Find("_tapToStartButton"));
+
+		// the new day's announcement stamps 強化レッスン, completed (5/5) since yesterday's, and goes on to Home
+		ChangeUser(user => user["missions"]["12"] = new JsonObject { ["count"] = 5, ["received"] = false });
+		Assert.Contains("IntensiveMission", ReachHome());
+		Assert.True((bool)User()["missions"]["12"]["received"]);
 	}
 }
