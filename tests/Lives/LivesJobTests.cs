@@ -176,10 +176,12 @@ public class EventLiveTests : LivesTest
 
 public class SongMissionTests : LivesTest
 {
-	// J17: the first song's missions (NORMAL): play/mission → 楽曲マイソロジー with the score, combo and play targets.
+	// J17: the first song's missions (NORMAL): play/mission → 楽曲マイソロジー with the score, combo and play targets; the
+	// stage's record (best score 250,000, one play) stamps the missions it reached, and those only.
 	[Fact]
 	public void ShowTheSongMissions()
 	{
+		ChangeState(state => state["users"][Device]["stageRecords"] = new JsonObject { ["102"] = new JsonObject { ["maxScore"] = 250000, ["playCount"] = 1 } });
 		ReachStoryTop();
 		Open("_normal", "StoryRegular");
 		Click("MusicCell2/Normal");
@@ -187,5 +189,9 @@ public class SongMissionTests : LivesTest
 		WaitShows("楽曲マイソロジー");
 		Assert.Equal("600,000", TextOf("Score2/_target"));
 		Assert.Equal("400", TextOf("Combo3/_target"));
+		Assert.NotNull(Engine.Find("Score1/_achi"));
+		Assert.NotNull(Engine.Find("Count1/_achiBase"));
+		Assert.Null(Engine.Find("Score2/_achi"));
+		Assert.Null(Engine.Find("Combo1/_achi"));
 	}
 }

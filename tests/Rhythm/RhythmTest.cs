@@ -81,8 +81,9 @@ public abstract class RhythmTest : LivesTest
 public class RhythmStageTests : RhythmTest
 {
 	/// J15: the first song's easy stage (rhythm, red, a box, yellow, a coin, green, a red hold, rhythm) played through
-	/// with every mark hit on time; the finish goes to the server and grants; the result's pages (and the song missions
-	/// the play got) are stepped through with OK back to the live's preparation.
+	/// with every mark hit on time; the finish goes to the server and grants; the result's OK shows the song missions
+	/// (J17): the first play's count mission is stamped, then its reward; the rest is stepped through with OK back to
+	/// the live's preparation.
 	[Fact]
 	public void LivePlayedFromStartToResult()
 	{
@@ -112,6 +113,11 @@ public class RhythmStageTests : RhythmTest
 		Assert.Equal(Items(before, "104") + 3, Items(after, "104"));	// the gold box of play 1 (rhythm.json)
 		Frames(20, 0.05f);
 		Assert.Contains("_enneAddText \"(+" + (1 + 150) + ")\"", Engine.Dump());
+		Click("OkButton");
+		WaitShows("報酬獲得");
+		Assert.NotNull(Engine.Find("Count1/_achi"));
+		Assert.Null(Engine.Find("Count2/_achi"));
+		CloseDialogs();
 		for (int i = 0; i < 20 && MUGameManager.instance.currentScene == MUSceneID.ActionPart; i++) {
 			var ok = Engine.Find("OkButton") ?? Engine.Find("OK");
 			if (ok != null) Engine.Click(ok);
