@@ -1,9 +1,10 @@
 // Server stand-in (plain, not the game's server): mission endpoints (SApis.Mission): the mission list, claiming rewards
 // (into the present box), the intensive-mission announcement.
 // data/missions.json: the missions (missionId, missionType normal/daily/weekly/limited, title, summary, max, resourceId,
-// jumpFor, optional startDate/endDate, reward {itemId, num}); data/intensive.json: intensive-mission periods (startDate,
+// jumpFor: the scene where it is worked on, optional countedBy "login": counted by the day's first login, optional
+// startDate/endDate, reward {itemId, num}); data/intensive.json: intensive-mission periods (startDate,
 // endDate, actor, voice, message, poster, prevPoster, and their "missions" in the same shape).
-// Per user: "missions": {missionId: {"count", "received"}} and "intensive": {period id: last server day it was shown}.
+// Per user: "missions": {missionId: {"count", "received", "day" (of the last login counted)}} and "intensive": {period id: last server day it was shown}.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -153,6 +154,23 @@ namespace MUServerStandIn.Handlers
 			}
 			call.Changed();
 			return list;
+		}
+
+		/// <summary>The day's first login counts one for each open mission counted by login; a daily one starts afresh.</summary>
+		public static void CountLogin(State state, JsonObject user)
+		{
+			foreach (var mission in state.List("missions").Where(m => state.IsOpen(m) && (string)m["countedBy"] == "login")) {
+				var progress = Progress(user, mission);
+				if ((string)progress["day"] == state.Today) {
+					continue;
+				}
+				if ((string)mission["missionType"] == "daily") {
+					progress["count"] = 0;
+					progress["received"] = false;
+				}
+				progress["count"] = (int)progress["count"] + 1;
+				progress["day"] = state.Today;
+			}
 		}
 
 		/// <summary>The first intensive-mission period that starts after now, or null.</summary>

@@ -22,7 +22,7 @@ namespace MUServerStandIn.Handlers
 			return Answer.Ok(new JsonObject { ["exists"] = user != null });
 		}
 
-		/// <summary>{deviceId} → 0 with the user (MUOwnUserData) and a session; 204 unknown device, 205 policy not agreed (both with policyVersion), 9103 banned.</summary>
+		/// <summary>{deviceId} → 0 with the user (MUOwnUserData) and a session, the day's login counted for missions; 204 unknown device, 205 policy not agreed (both with policyVersion), 9103 banned.</summary>
 		[Api("login")]
 		static Answer Login(Call call)
 		{
@@ -39,6 +39,7 @@ namespace MUServerStandIn.Handlers
 			}
 			call.State.RecoverStamina(user);
 			user["lastLogin"] = State.Date(call.Now);
+			Mission.CountLogin(call.State, user);
 			call.StartSession(user);
 			return Answer.Ok(call.State.UserInfo(user));
 		}

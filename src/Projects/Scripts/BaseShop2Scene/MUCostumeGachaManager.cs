@@ -162,6 +162,7 @@ public class MUCostumeGachaManager : MUScene
     {
         this._bgCanvas.AddResourcesRequests(requests);
         this._uiCanvas.AddResourcesRequests(requests);
+        requests.Add(new Request<GameObject>(System.IO.Path.Combine("gachacutin","costumegachacompletionmanager"), result => _showObj = result.asset));
         
         this._resourceBannerDic = new Dictionary<string,Sprite>();
         this._resourceDetailDic = new Dictionary<string, Sprite>();
