@@ -45,23 +45,19 @@ public class IdolTests : GameTest
 	}
 
 
-	/// Reads the story from its row to its end (the skip button runs up to its choice); answers whether the first-reward
-	/// dialog came and closes it.
+	/// Reads the story from its row to its end (the skip button runs up to its choice, if it has one); answers whether the
+	/// first-reward dialog came and closes it.
 	bool ReadStory(string title)
 	{
 		var row = StoryRows().First(r => TextOf(r.gameObject, "_label") == title);
 		Assert.True(Engine.Click(row.transform.Find("_button").gameObject));
 		WaitForScene("AdventurePart");
 		Click("Options/_skipButton");
-		// the skip stops at the choice, whose buttons take taps once they have come in
-		WaitFor("励ます");
-		Assert.True(StepUntil(() => {
-			var choice = Engine.Find("励ます");
-			if (choice != null) Engine.Click(choice);
-			return choice == null;
-		}, 200), "the choice");
 		bool rewarded = false;
 		Assert.True(StepUntil(() => {
+			// the skip stops at the choice, whose buttons take taps once they have come in
+			var choice = Engine.Find("励ます");
+			if (choice != null) Engine.Click(choice);
 			var close = Engine.Find("閉じる");
 			if (close != null) {
 				rewarded |= Engine.Dump().Contains("\"初回報酬\"");
@@ -73,7 +69,8 @@ public class IdolTests : GameTest
 	}
 
 	// J52: the stories by index; the one above 百's favor is locked (as is the training's special one) and its row can't be
-	// tapped; a story read to its end is finished, its reward given the first time only.
+	// tapped; a story read to its end is finished, its reward given the first time only; the special one, once the training
+	// has unlocked it, reads to its end with its reward too.
 	[Fact]
 	public void CharacterStoryListsByIndexAndAStoryReadGivesItsRewardOnce()
 	{
@@ -93,9 +90,15 @@ public class IdolTests : GameTest
 		Assert.Equal("finished", (string)User()["novels"]["101"]);
 		Assert.Equal(gems + 10, (int)User()["freeGem"]);
 
+		ChangeUser(user => user["novels"]["104"] = "yet");
 		Assert.True(StepUntil(() => StoryRows().Length == 4));
 		Assert.False(ReadStory("はじめてのレッスン"), "a reward again");
 		Assert.Equal(gems + 10, (int)User()["freeGem"]);
+
+		Assert.True(StepUntil(() => StoryRows().Length == 4 && TextOf(StoryRows()[3].gameObject, "_label") == "百のリズム"));
+		Assert.True(ReadStory("百のリズム"), "the first reward of 百のリズム");
+		Assert.Equal("finished", (string)User()["novels"]["104"]);
+		Assert.Equal(gems + 20, (int)User()["freeGem"]);
 	}
 
 	// J53: the footer's Chara button: the event stories first, then the unlocked idols by idx, then the locked ones, which

@@ -160,22 +160,24 @@ public class CostumeGachaJobTests : CostumeJobTest
 		return n;
 	}
 
-	// J10: after a draw (which loads the performance) and back, the mock creates one costume locally: the performance shows it.
+	// J10: on a fresh screen (no draw before), the mock creates one costume, then ten, locally: each performance shows a
+	// costume of the masters, goes at a tap, and back returns to the top.
 	[Fact]
 	public void MockCreateShowsARandomCostume()
 	{
 		Enter(MUSceneID.CreateCostume, null);
-		Click("Gacha101");
-		Click("引く");
-		WaitShows("百の夜桜ドレス ★★★★");
-		Click("_goBackButton");
-		Click("SingleCreateButton");
-		Click("はい");
-		var performance = WaitFor("costumegachacompletionmanager(Clone)");
-		string name = performance.transform.Find("_nameLabel").GetComponent<Text>().text;
-		Assert.Contains(name, MUCostumeMasterData.cache.Select(m => m.name));
-		Click("costumegachacompletionmanager(Clone)");
-		Assert.True(StepUntil(() => Engine.Find("costumegachacompletionmanager(Clone)") == null, 100));
+		foreach (var button in new[] { "SingleCreateButton", "MultiCreateButton" }) {
+			Click(button);
+			Click("はい");
+			var performance = WaitFor("costumegachacompletionmanager(Clone)");
+			Assert.NotNull(performance);
+			string name = performance.transform.Find("_nameLabel").GetComponent<Text>().text;
+			Assert.Contains(name, MUCostumeMasterData.cache.Select(m => m.name));
+			Click("costumegachacompletionmanager(Clone)");
+			Assert.True(StepUntil(() => Engine.Find("costumegachacompletionmanager(Clone)") == null, 100));
+			Click("_goBackButton");
+			Assert.NotNull(WaitFor("_topMenuCanvas/" + button));
+		}
 	}
 }
 

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The missions (J07, J08) from Home's mission button: the seeded user has achieved はじめてのライブ and ランク5に到達
-/// (normal) and 衣装を強化しよう (weekly); not 衣装を作ろう (normal), 今週のライブ (weekly, 4/10) nor the limited イベントに挑戦.</summary>
+/// (normal), 衣装を強化しよう (weekly) and, by logging in, 毎日ログイン (daily); not 衣装を作ろう (normal), 今週のライブ (weekly,
+/// 4/10) nor the limited イベントに挑戦.</summary>
 public class MissionJobTests : HomeTest
 {
 	const string Rows = "_topMenuCanvas/_lvc/_listView/m_Content";
@@ -30,6 +31,16 @@ public class MissionJobTests : HomeTest
 		Frames(5);
 	}
 
+	/// Each unfinished row's jumpFor names a scene of the scene list (an empty one leaves the user on the loading screen).
+	static void AssertUnfinishedRowsLead()
+	{
+		foreach (var row in Engine.Find(Rows).GetComponentsInChildren<MUMissionInSceneListItem>()) {
+			var data = ((MUMissionInSceneListItem.MissionInfo)row.info).missionData;
+			string problem = null;
+			Assert.True(data.count == data.max || Engine.CanLoadScene(data.jumpFor.Split(':')[0], out problem), data.title + ": " + problem);
+		}
+	}
+
 	static string Badge(string tab)
 	{
 		return TextOf("_topMenuCanvas/" + tab + "/Badge/_text");
@@ -41,20 +52,32 @@ public class MissionJobTests : HomeTest
 	}
 
 	// J07: the limited tab opens first while one is open; each tab lists its finished missions first (受け取り) and the
-	// badge is the highest achievedCount; a finished row claims its reward (mission/accept: "課題達成", the reward goes to
-	// the present box) and leaves the list; an unfinished row jumps to its jumpFor scene and claims nothing.
+	// badge is the highest achievedCount; the login has achieved 毎日ログイン; a finished row claims its reward
+	// (mission/accept: "課題達成", the reward goes to the present box) and leaves the list; an unfinished row (ランク5に到達,
+	// as for a new account) jumps to its jumpFor scene, claims nothing, and go-back returns; no unfinished row of a tab
+	// leads nowhere.
 	[Fact]
 	public void MissionRowsClaimWhenFinishedAndJumpOtherwise()
 	{
+		ChangeUser(user => user["missions"]["5"]["count"] = 0);
 		OpenMissions();
 		Assert.True(Engine.Find("_topMenuCanvas/limited").GetComponent<Toggle>().isOn);
 		Assert.Equal(new[] { "イベントに挑戦" }, Titles());
-		Assert.Equal(new[] { "1", null, "1" }, new[] { Badge("normal"), Badge("daily"), Badge("weekly") });
+		AssertUnfinishedRowsLead();
+		Assert.Equal(new[] { "1", "1", "1" }, new[] { Badge("normal"), Badge("daily"), Badge("weekly") });
+
+		Click("_topMenuCanvas/weekly");
+		Assert.True(StepUntil(() => Titles().Length == 2, 100));
+		AssertUnfinishedRowsLead();
+		Click("_topMenuCanvas/daily");
+		Assert.True(StepUntil(() => Titles().SequenceEqual(new[] { "毎日ログイン" }), 100));
+		Assert.Equal("受け取り", Engine.Find(Rows + "/_itemViewPrefab(Clone)/_label").GetComponent<Text>().text);
 
 		Click("_topMenuCanvas/normal");
 		Assert.True(StepUntil(() => Titles().Length == 3, 100));
-		Assert.Equal(new[] { "はじめてのライブ", "ランク5に到達", "衣装を作ろう" }, Titles());
-		Assert.Equal(new[] { "受け取り", "受け取り", "チャレンジ" }, Engine.Find(Rows).GetComponentsInChildren<MUMissionInSceneListItem>().Select(r => r.transform.Find("_label").GetComponent<Text>().text));
+		Assert.Equal(new[] { "はじめてのライブ", "衣装を作ろう", "ランク5に到達" }, Titles());
+		Assert.Equal(new[] { "受け取り", "チャレンジ", "チャレンジ" }, Engine.Find(Rows).GetComponentsInChildren<MUMissionInSceneListItem>().Select(r => r.transform.Find("_label").GetComponent<Text>().text));
+		AssertUnfinishedRowsLead();
 
 		ClickRow("はじめてのライブ");
 		WaitShows("課題達成");
@@ -65,14 +88,17 @@ public class MissionJobTests : HomeTest
 		Assert.True(StepUntil(() => Titles().Length == 2, 100));
 
 		int mark = Calls.Count;
-		ClickRow("衣装を作ろう");
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.MakeCostume && !MUGameManager.instance.isTransitioningScene, 500));
+		ClickRow("ランク5に到達");
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Story && !MUGameManager.instance.isTransitioningScene, 500));
 		Assert.DoesNotContain(CallsSince(mark), c => c.StartsWith("mission/accept"));
 		Assert.False((bool)User()["missions"]["5"]["received"]);
+		CloseDialogs();
+		Click("_goBackButton");
+		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Mission && !MUGameManager.instance.isTransitioningScene, 500));
 	}
 
-	// J08: claim all sums the rewards per name (エンヌ 1000; タカラット 10 + 20 once 今週のライブ is done too; shoes 2), the
-	// badges clear; a second claim finds nothing.
+	// J08: claim all sums the rewards per name (エンヌ 500 + 1000; タカラット 10 + 20 once 今週のライブ is done too; shoes 2),
+	// the badges clear; a second claim finds nothing.
 	[Fact]
 	public void ClaimAllSumsPerNameThenFindsNothing()
 	{
@@ -80,12 +106,12 @@ public class MissionJobTests : HomeTest
 		OpenMissions();
 		Click("AllGetRewardButton");
 		WaitShows("課題報酬受け取り");
-		Assert.Equal("\nタカラット × <color=orange>30</color>\nエンヌ × <color=orange>1000</color>\nステージシューズ × <color=orange>2</color>\n\n報酬はプレゼントボックスに送られます",
+		Assert.Equal("\nタカラット × <color=orange>30</color>\nエンヌ × <color=orange>1500</color>\nステージシューズ × <color=orange>2</color>\n\n報酬はプレゼントボックスに送られます",
 			TextOf("_getItemText"));
 		Assert.Contains("mission/acceptAll -> 0", Calls);
-		Assert.Equal(4, User()["presents"].AsArray().Count(p => ((string)p["message"]).StartsWith("ミッション報酬")));
+		Assert.Equal(5, User()["presents"].AsArray().Count(p => ((string)p["message"]).StartsWith("ミッション報酬")));
 		Click("閉じる");
-		Assert.True(StepUntil(() => Badge("normal") == null && Badge("weekly") == null, 100));
+		Assert.True(StepUntil(() => Badge("normal") == null && Badge("daily") == null && Badge("weekly") == null, 100));
 
 		Click("AllGetRewardButton");
 		WaitShows("達成したミッションがありません");
