@@ -73,7 +73,7 @@ public class EventsTests : EventTest
 
 	// J51: the cast list's event row → the event's stories (user 1: 1 key; 9002 costs 1 after 9001, 9003 costs 3 after
 	// 9002): 9003 first says the story before is locked; 9002 opens for its key; then 9003 lacks keys and leads to the
-	// exchange's "other" kind; back with 3 keys (got meanwhile), 9003 opens and is read to its end (J52).
+	// exchange's "other" kind; back with 3 keys (got meanwhile), 9003 opens and is read to its end with its first reward (J52).
 	[Fact]
 	public void EventStoryUnlocksForKeysAfterThePreviousOne()
 	{
@@ -118,6 +118,8 @@ public class EventsTests : EventTest
 		Assert.True(Engine.Click(StoryRows()[2].transform.Find("_button").gameObject));
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart && !MUGameManager.instance.isTransitioningScene), Engine.Dump());
 		Click("Options/_skipButton");
+		WaitShows("初回報酬");
+		Click("閉じる");
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.EventStory && !MUGameManager.instance.isTransitioningScene), Engine.Dump());
 		Assert.Equal("finished", (string)User()["novels"]["9003"]);
 	}
