@@ -49,6 +49,7 @@ public class EventRankingTests : EventTest
 
 		Assert.True(Engine.Click(Rows()[1].transform.Find("_button").gameObject));
 		Assert.True(StepUntil(() => TextOf("_playerDetail/_userName") == "あおい"), string.Join("\n", Calls));
+		Assert.Equal("chm011003202", CostumeOf(Engine.Find("_playerDetail")));
 		Assert.Equal("百ちゃん推しです！", TextOf("_playerDetail/_comment"));
 		Assert.Contains("profile/get -> 0", Calls);
 		Frames(20);

@@ -18,10 +18,12 @@ public class FriendJobTests : FriendTest
 		Click("FollowButton");
 		WaitShows("ことね");
 		Assert.Equal(new[] { "あやりん", "ななせP", "あおい", "ひなた", "ことね" }, FollowRows().Select(r => TextOf(r, "_label")).ToArray());
+		Assert.Equal(new[] { "chm000012101", "chm000013101", "chm011003202", "chm000012101", "chm020111101" }, FollowRows().Select(CostumeOf).ToArray());
 		Assert.True(Engine.Click(Row(FollowList, 2, "_button")));
 		Assert.True(StepUntil(() => TextOf("_userName") == "あおい" && TextOf("_charisma") != ""));
 		Assert.Equal(new[] { "201", "194", "191", "210" }, new[] { "_rhythm", "_technique", "_physical", "_charisma" }.Select(TextOf).ToArray());
 		Assert.Equal("フォローを外す", TextOf("_follow_or_follower_Button/Text"));
+		Assert.Equal("chm011003202", CostumeOf(Engine.Find("_playerDetailCanvas")));
 		Click("_goBackButton");
 		Click("_goBackButton");
 
@@ -29,6 +31,7 @@ public class FriendJobTests : FriendTest
 		Assert.True(StepUntil(() => TextOf("_pageIndex") == "1/2"));
 		Assert.Equal("8/10", TextOf("_showFollowerValue"));
 		Assert.True(StepUntil(() => FollowerName("Follower8") == "みお", 50));
+		Assert.Equal(new[] { "chm000012101", "chm000016101" }, new[] { "Follower1", "Follower8" }.Select(f => CostumeOf(Engine.Find(f))).ToArray());
 		Click("NextButton");
 		Assert.True(StepUntil(() => TextOf("_pageIndex") == "2/2", 200));
 		Assert.Equal("10/10", TextOf("_showFollowerValue"));

@@ -45,6 +45,7 @@ public class RankingTests : FriendTest
 
 		Assert.True(Engine.Click(Row(List, 5, "_button")));
 		Assert.True(StepUntil(() => TextOf("_playerDetail/_userName") == "さくら"), string.Join("\n", Calls));
+		Assert.Equal("chm000014101", CostumeOf(Engine.Find("_playerDetail")));
 		Assert.Equal("フォローする", TextOf("_playerDetail/ftext"));
 		Click("_playerDetail/button");
 		WaitShows("フォローしました");

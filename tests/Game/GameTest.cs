@@ -103,6 +103,15 @@ public abstract class GameTest : EngineTest
 		return Engine.Find(content).transform.GetChild(i).Find(child).gameObject;
 	}
 
+	/// The costume an idol figure under that object wears once loaded: its model's body texture, named after the costume's
+	/// model and colour (null while it wears none).
+	protected static string CostumeOf(GameObject figure)
+	{
+		MUActorModel model = null;
+		StepUntil(() => (model = figure.GetComponentInChildren<MUActorModel>()) != null && model.GetBodyTexture(0) != null, 100);
+		return model == null || model.GetBodyTexture(0) == null ? null : model.GetBodyTexture(0).name;
+	}
+
 	/// Steps until an active object of that name or path shows, and returns it.
 	protected static GameObject WaitFor(string nameOrPath)
 	{

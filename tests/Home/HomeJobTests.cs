@@ -44,7 +44,7 @@ public class HomeJobTests : HomeTest
 	}
 
 	// J47: an idol of the footer is selected: the layout's animator reaches its Select state, the camera moves to her, the
-	// balloons come up and she says one of her home voices (voice/situationList "home"); go-back returns to the room.
+	// balloons come up, she wears her costume and says one of her home voices (voice/situationList "home"); go-back returns to the room.
 	[Fact]
 	public void SelectingAnIdolShowsHerBalloonsAndPlaysHerVoice()
 	{
@@ -53,6 +53,7 @@ public class HomeJobTests : HomeTest
 		Click("ayari");
 		Assert.True(StepUntil(() => Engine.Find("ChangeCostume/_button") != null && Engine.Find("_lockUICover") == null, 100), Engine.Dump());
 		Assert.True(UnityEngine.Object.FindObjectOfType<MUAudioVoice>().isPlaying);
+		Assert.Equal("chm000012101", CostumeOf(UnityEngine.Object.FindObjectsOfType<MUHomeActor>().Single(a => a.charaId == 2).gameObject));
 		Assert.Null(Engine.Find("_uiRight"));
 		Assert.Null(Engine.Find("_homeButton"));
 
