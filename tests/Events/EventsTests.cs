@@ -71,20 +71,26 @@ public class EventsTests : EventTest
 		return Object.FindObjectsOfType<MUEventStorySelectListItem>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.sdInfo.storydata.status).ToArray();
 	}
 
-	// J51: the cast list's event row → the event's stories (user 1: 1 key; 9002 costs 1 after 9001, 9003 costs 3 after
-	// 9002): 9003 first says the story before is locked; 9002 opens for its key; then 9003 lacks keys and leads to the
-	// exchange's "other" kind.
+	// J51: the cast list's event row → the event's banners (one back press returns) → the event's stories (user 1: 1 key;
+	// 9002 costs 1 after 9001, 9003 costs 3 after 9002): 9003 first says the story before is locked; 9002 opens for its
+	// key; then 9003 lacks keys and leads to the exchange's "other" kind.
 	[Fact]
 	public void EventStoryUnlocksForKeysAfterThePreviousOne()
 	{
 		EnterHome();
 		Click("_charaButton");
-		MUCastListActorListItemView row = null;
-		Assert.True(StepUntil(() => (row = Object.FindObjectsOfType<MUCastListActorListItemView>().FirstOrDefault(r => r.gameObject.activeInHierarchy && ((MUCastListActorListItemView.ItemInfo)r.info).actorId == 8800)) != null && !MUGameManager.instance.isTransitioningScene));
-		Frames(10);
-		Assert.True(Engine.Click(row.transform.Find("_button").gameObject));
-		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.EventStory && !MUGameManager.instance.isTransitioningScene), MUGameManager.instance.currentScene + " " + string.Join("\n", Calls) + Engine.Dump());
-		Assert.True(StepUntil(() => Object.FindObjectsOfType<MUEventStoryListItem>().Any(r => r.gameObject.activeInHierarchy)), Engine.Dump());
+		void OpenEventStories()
+		{
+			MUCastListActorListItemView row = null;
+			Assert.True(StepUntil(() => (row = Object.FindObjectsOfType<MUCastListActorListItemView>().FirstOrDefault(r => r.gameObject.activeInHierarchy && ((MUCastListActorListItemView.ItemInfo)r.info).actorId == 8800)) != null && !MUGameManager.instance.isTransitioningScene));
+			Frames(10);
+			Assert.True(Engine.Click(row.transform.Find("_button").gameObject));
+			Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.EventStory && !MUGameManager.instance.isTransitioningScene), MUGameManager.instance.currentScene + " " + string.Join("\n", Calls) + Engine.Dump());
+			Assert.True(StepUntil(() => Object.FindObjectsOfType<MUEventStoryListItem>().Any(r => r.gameObject.activeInHierarchy)), Engine.Dump());
+		}
+		OpenEventStories();
+		ClickTo("_goBackButton", MUSceneID.CastSetting);
+		OpenEventStories();
 		Assert.Equal("1", TextOf("_keycountText"));
 		Assert.True(Engine.Click(Object.FindObjectsOfType<MUEventStoryListItem>().First(r => r.gameObject.activeInHierarchy).transform.Find("_button").gameObject));
 		Assert.True(StepUntil(() => StoryRows().Length == 3), Engine.Dump());

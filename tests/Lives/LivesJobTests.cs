@@ -150,17 +150,26 @@ public class EventLiveTests : LivesTest
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryTop && !MUGameManager.instance.isTransitioningScene, 1000));
 	}
 
-	// J18: a donation event's cast canvas: ブーストアイテム → item/useList (the user's 2 of item 501) → 使う → はい →
-	// item/itemUse spends one and starts its effect; the scene asks item/itemInUse again.
+	// J18: a donation event's cast canvas (no boost window while none runs): ブーストアイテム → item/useList (the user's 2 of
+	// item 501; none of 502, whose buy button opens the event goods' shop list) → 使う → はい → item/itemUse spends one and
+	// starts its effect; the scene asks item/itemInUse again.
 	[Fact]
 	public void UseABoostItem()
 	{
 		ChangeState(state => state["lives"]["events"][0]["eventType"] = "donation");
 		ReachStoryEvent();
 		Click("_selectSingerButton");
+		Assert.Null(Engine.Find("_boostitemwindow"));
 		Click("_boostItemButton");
 		WaitShows("ブーストアイテム確認");
 		Assert.Equal("2個", TextOf("_have#1"));
+		Assert.Equal("0個", TextOf("_have#2"));
+		Assert.Null(Engine.Find("_mask"));
+		Assert.True(Engine.Click(Row("_lvc/_listView/m_Content", 1, "_buyButton")));
+		WaitShows("イベント限定アイテム購入");
+		Click("閉じる");
+		Click("_boostItemButton");
+		WaitShows("ブーストアイテム確認");
 		Click("_itemViewPrefab(Clone)/_button");
 		WaitShows("ブーストアイテム使用確認");
 		Click("はい");
