@@ -118,13 +118,14 @@ public class RehearsalLiveTests : LivesTest
 public class EventLiveTests : LivesTest
 {
 	// J14c: the event's lives (a mission's jump): play/event/info, play/event/list, its NPC singer, the boost in use (none:
-	// 1014); 公演スタート hands over the event, its NPC and the song's first stage.
+	// 1014); the cast screen shows the performer's status; 公演スタート hands over the event, its NPC and the song's first stage.
 	[Fact]
 	public void PrepareAndStartAnEventLive()
 	{
 		ReachStoryEvent();
 		Assert.Equal("桜色メロディ", TextOf("MusicCell2/_title"));
 		Click("_selectSingerButton");
+		Assert.True(StepUntil(() => TextOf("_selectCastCanvas/_rhythm") == "115", 300), Engine.Dump());
 		Click("_performanceButton");
 		WaitShows("公演確認");
 		Click("公演スタート");
