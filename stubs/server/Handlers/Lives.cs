@@ -11,7 +11,8 @@
 //            pointRewards [{point, itemId, num}], eventSpecial [{costumeId, coefficient, spText}]};
 //   "npcSingers": the event's singers {singerId, singerOwnerId, singerOwnerRank, singerOwnerName, costumes, skill};
 //   "singerSkills": an idol's skill as a singer {actorId, name, summary, trigger, range, efficacy};
-//   "boostItems": the items that start an effect {itemId, effectType, minutes} (the items themselves in data/items.json).
+//   "boostItems": the items that start an effect {itemId, effectType, minutes, rate (percent of the event pt while it runs)}
+//            (the items themselves in data/items.json).
 // Per user (written by the live's finish, read here): "stageRecords" {stageId: {maxScore, maxCombo, maxRank, playCount}},
 // "lastPlay" {regular|rehearsal|event: {repertoireId, singerId, performerId, difficulty}}, "eventPoints" {eventRenditionId:
 // points}; and, written here, "itemsInUse" {effectType: {itemId, effectStart, effectEnd}}.
@@ -376,13 +377,13 @@ namespace MUServerStandIn.Handlers
 			return (int?)user["eventPoints"]?[eventRenditionId.ToString(CultureInfo.InvariantCulture)] ?? 0;
 		}
 
-		static IEnumerable<JsonNode> BoostItems(State state)
+		internal static IEnumerable<JsonNode> BoostItems(State state)
 		{
 			return state.Section("lives")["boostItems"].AsArray();
 		}
 
 		/// <summary>The boost of that effect running now (null when none, or it has ended).</summary>
-		static JsonNode Running(Call call, string effectType)
+		internal static JsonNode Running(Call call, string effectType)
 		{
 			var inUse = call.User["itemsInUse"]?[effectType];
 			if (inUse == null || State.ParseDate(inUse["effectEnd"], DateTime.MinValue) <= call.Now) {

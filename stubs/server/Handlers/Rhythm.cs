@@ -8,7 +8,8 @@
 //   "happyBox": {bronze|silver|gold: [{itemId, num}]}  a box's content: the one at (play id + box index) mod count;
 //   "drop": {difficulty: {itemId, num, rate}}  dropped once per rank reached above C, rate times;
 //   "eventPoint": {perScore, rank {C, B, A, S}}  an event live's points: score / perScore + the rank's; a running "fever"
-//     boost doubles them; a costume of the event's specials worn by the performer adds (coefficient - 100)% (special).
+//     boost makes them its rate (percent, lives.json's boostItems); a costume of the event's specials worn by the performer
+//     adds (coefficient - 100)% (special).
 // Per user: "play" (the open play: play/start opens it, play/finish closes it), "lastPlayId"; the finish writes
 // "stageRecords", "lastPlay" and "eventPoints" (as Lives.cs reads them) and grants exp, favour, Enne and items.
 using System;
@@ -311,9 +312,9 @@ namespace MUServerStandIn.Handlers
 			}
 			var config = state.Section("rhythm")["eventPoint"];
 			int get = score / (int)config["perScore"] + (int)config["rank"][rank];
-			var fever = user["itemsInUse"]?["fever"];
-			if (fever != null && State.ParseDate(fever["effectEnd"], DateTime.MinValue) > call.Now) {
-				get *= 2;
+			var fever = Lives.Running(call, "fever");
+			if (fever != null) {
+				get = get * (int)Lives.BoostItems(state).First(b => (int)b["itemId"] == (int)fever["itemId"])["rate"] / 100;
 			}
 			var worn = FindActor(user, performerId)["costumes"].AsArray().Select(c => (int)c).ToList();
 			var special = ev["eventSpecial"].AsArray().FirstOrDefault(s => worn.Contains((int)s["costumeId"]));
