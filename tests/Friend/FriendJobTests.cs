@@ -36,6 +36,7 @@ public class FriendJobTests : FriendTest
 		Assert.True(StepUntil(() => TextOf("_pageIndex") == "2/2", 200));
 		Assert.Equal("10/10", TextOf("_showFollowerValue"));
 		Assert.Equal(new[] { "そら", "かえで" }, new[] { "Follower1", "Follower2" }.Select(f => FollowerName(f)).ToArray());
+		Assert.Equal(new[] { "chm000017101", "chm000018101" }, new[] { "Follower1", "Follower2" }.Select(f => CostumeOf(Engine.Find(f))).ToArray());
 		// the page's two show (with their names), the six slots it leaves are on a layer that the view's cameras don't draw
 		Assert.True(Shows("そら") && Shows("かえで"));
 		Assert.DoesNotContain("Follower3", Engine.Dump());

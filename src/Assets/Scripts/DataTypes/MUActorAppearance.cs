@@ -85,9 +85,10 @@ public class MUActorAppearances {
 		_ids[0] = elements;
 	}
 
+	/// 設定は値の複写 (呼び出し側は ids = other.ids で中身を移す; 同じ配列を共有すると見た目の変化が判らない).
 	public MUActorAppearance[] ids {
 		get { return _ids; }
-		set { _ids = value; }
+		set { _ids = (MUActorAppearance[])value.Clone(); }
 	}
 
 	public MUActorAppearance this[int index] {
