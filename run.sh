@@ -2,7 +2,7 @@
 # Starts the program: builds it, starts the server stand-in (stubs/server) on 127.0.0.1 at the port of
 # src/Assets/Resources/GameSetting.json, then runs the player (stubs/player) on the first scene of the scene list, or
 # on the scene named as the first argument; stops the server when the player ends.
-# Commands on standard input: show, click NAME, type NAME TEXT, wait SECONDS, quit.
+# Commands on standard input: show, click NAME, press/release NAME, drag NAME DX DY, type NAME TEXT, wait SECONDS, quit.
 set -euo pipefail
 cd "$(dirname "$0")"
 out=$( (dotnet build stubs/player -v q -nologo && dotnet build stubs/server -v q -nologo) 2>&1) || { echo "$out" >&2; exit 1; }
