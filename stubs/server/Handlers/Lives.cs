@@ -224,7 +224,7 @@ namespace MUServerStandIn.Handlers
 		static Answer ItemUse(Call call)
 		{
 			int itemId = call.Int("itemId");
-			var boost = BoostItems(call.State).FirstOrDefault(b => (int)b["itemId"] == itemId);
+			var boost = BoostItem(call.State, itemId);
 			if (boost == null) {
 				throw new CallError(Codes.BadRequest, "item " + itemId + " starts no effect");
 			}
@@ -377,9 +377,15 @@ namespace MUServerStandIn.Handlers
 			return (int?)user["eventPoints"]?[eventRenditionId.ToString(CultureInfo.InvariantCulture)] ?? 0;
 		}
 
-		internal static IEnumerable<JsonNode> BoostItems(State state)
+		static IEnumerable<JsonNode> BoostItems(State state)
 		{
 			return state.Section("lives")["boostItems"].AsArray();
+		}
+
+		/// <summary>The boost item of that id (null when the item starts no effect).</summary>
+		internal static JsonNode BoostItem(State state, int itemId)
+		{
+			return BoostItems(state).FirstOrDefault(b => (int)b["itemId"] == itemId);
 		}
 
 		/// <summary>The boost of that effect running now (null when none, or it has ended).</summary>

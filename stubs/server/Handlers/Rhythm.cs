@@ -314,7 +314,7 @@ namespace MUServerStandIn.Handlers
 			int get = score / (int)config["perScore"] + (int)config["rank"][rank];
 			var fever = Lives.Running(call, "fever");
 			if (fever != null) {
-				get = get * (int)Lives.BoostItems(state).First(b => (int)b["itemId"] == (int)fever["itemId"])["rate"] / 100;
+				get = get * (int)Lives.BoostItem(state, (int)fever["itemId"])["rate"] / 100;
 			}
 			var worn = FindActor(user, performerId)["costumes"].AsArray().Select(c => (int)c).ToList();
 			var special = ev["eventSpecial"].AsArray().FirstOrDefault(s => worn.Contains((int)s["costumeId"]));
