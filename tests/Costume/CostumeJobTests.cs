@@ -7,23 +7,16 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The costume jobs through the game's own code: the program starts at Title, logs in and reaches Home; the job's
-/// scene is entered as Home's handlers enter it (the same scene and data); then the user clicks what the scene shows.</summary>
+/// <summary>The costume jobs through the game's own code: the program starts at Title, logs in and reaches Home; once Home's
+/// transition has ended, the job's scene is entered as Home's handlers enter it (the same scene and data); then the user
+/// clicks what the scene shows.</summary>
 public abstract class CostumeJobTest : GameTest
 {
 	protected CostumeJobTest(string device) : base(device) { }
 
 	protected void Enter(MUSceneID scene, object data)
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
-		Assert.True(Engine.Click(WaitFor("_tapToStartButton")));
-		for (int i = 0; i < 40 && Engine.Find("Home") == null; i++) {
-			var next = Engine.Find("TapScreen") ?? Engine.Find("_nextButton");
-			if (next != null) Engine.Click(next);
-			Frames(20);
-		}
-		Assert.NotNull(WaitFor("Home"));
-		CloseDialogs();   // Home's news and friend bonus, shown by themselves
+		ReachHome();   // Home's transition ended, its news and friend bonus closed
 		// as MUHomeScene.OnCreateCostume / OnStrengthenCostume / the footer's costume button do
 		MUGameManager.instance.ForcedChangeScene(scene, data);
 		StepUntil(() => Engine.Find(scene.ToString()) != null && Engine.Find("Home") == null);
