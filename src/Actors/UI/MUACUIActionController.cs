@@ -153,6 +153,7 @@ public class MUACUIActionController : MonoBehaviour {
 	void Awake()
 	{
 		_rhythmButton.onDown += OnRhythm;
+		_rhythmButton.onUp += OnRhythmRelease;
 		_actButtonL.onDown += OnActionL;
 		_actButtonC.onDown += OnActionC;
 		_actButtonR.onDown += OnActionR;
@@ -230,6 +231,12 @@ public class MUACUIActionController : MonoBehaviour {
 	{
 		if(onRhythm != null) {
 			onRhythm(MUActSlot.Left, _rhythmButton.colorType);
+		}
+	}
+	void OnRhythmRelease()
+	{
+		if(onRhythmRelease != null) {
+			onRhythmRelease(MUActSlot.Left, _rhythmButton.colorType);
 		}
 	}
 	void OnActionL()
