@@ -43,7 +43,7 @@ public class MUUIButtonNavigatorWithCover : UUMonoBehaviour,MUIUIButtonNavigator
 
 	public MUUINavigateMarker AddNavi(MUUINavigateMarkers.NaviType naviType,Camera targetCamera,Transform targetTransform,Action<bool> completion = null)
 	{
-		return _markers.AddMarker(naviType,transform,_camera,targetCamera,targetTransform,0.5f,null);
+		return _markers.AddMarker(naviType,transform,_camera,targetCamera,targetTransform,0.5f,completion);
 	}
 
 	public MUUINavigateMarker StartNavigation(Camera camera,RectTransform target,MUUINavigateMarkers.NaviType naviType,bool dim = true,bool outsideButton = false,Action<bool> completion = null)
