@@ -27,7 +27,7 @@ public class MUUINavigateMarkers : MonoBehaviour
 		Vector3 position = target.position;
 		if (outsideButton)
 		{
-			position.y += target.rect.height;
+			position.y += target.rect.height * target.lossyScale.y;
 		}
 		marker.transform.position = position;
 		marker.Fade(1, duration, completion);
