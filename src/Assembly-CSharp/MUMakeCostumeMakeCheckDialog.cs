@@ -68,6 +68,7 @@ public class MUMakeCostumeMakeCheckDialog : MUDialog {
 				}
 			}
 
+			Array.Resize(ref _buttons, p);
 			var margin = 75f;
 			var totalWidth = (_buttons.Length - 1) * margin;
 			foreach(var b in _buttons) {
