@@ -68,7 +68,10 @@ public class MUInventoryScene : MUScene
             _uiMenuRef.AddResourcesRequests(loads);
             _actor2d.AddResourcesRequests(loads);
             _costumeview.AddResourcesRequests(loads);
-            voicePlayData.AddResourcesRequests(loads);
+            if (voicePlayData != null)
+            {
+                voicePlayData.AddResourcesRequests(loads);
+            }
             RequestGroup.LoadGroup(loads.ToArray(),
                 (result) =>
                 {
