@@ -7,7 +7,7 @@ public class MUProfileDialogs : MUDialogs
 		contentDialog.SetContent ();
 		
 		System.Action okTouchedAction = () =>{
-			okAction(contentDialog.comment.textComponent.text);
+			okAction(contentDialog.comment.text);
 		};
 		var dialog = MUContentDialog.GetContentDialog();	
 		dialog.ShowWithButton(
