@@ -83,20 +83,22 @@ public class MUSkillEfficacy
 						{
 							string[] paramCharaIds = range.paramArray;
 							// スキル特定キャラと編成中キャラを比較.
+							isFailed = paramCharaIds.Length > 0;
 							foreach (string paramCharaId in paramCharaIds)
 							{
-								if (charaId != (MUChara.ID)UUExt.SafeParseInt(paramCharaId))
-								{ isFailed = true; break; }
+								if (charaId == (MUChara.ID)UUExt.SafeParseInt(paramCharaId))
+								{ isFailed = false; break; }
 							}
 						}
 						break;
 					case MUSkill.RangeType.Attribute:	// 指定属性と一致させる.
 						string[] paramAttributes = range.paramArray;
 						// スキルと編成中キャラの属性が一致するかどうか.
+						isFailed = paramAttributes.Length > 0;
 						foreach (string att in paramAttributes)
 						{
-							if (stageStarAttr != MUStarAttrUtil.AtKey(att))
-							{ isFailed = true; break; }
+							if (stageStarAttr == MUStarAttrUtil.AtKey(att))
+							{ isFailed = false; break; }
 						}
 						break;
 						
