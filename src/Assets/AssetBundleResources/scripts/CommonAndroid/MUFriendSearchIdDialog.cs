@@ -20,7 +20,9 @@ public class MUFriendSearchIdDialog : MUDialog
 	{
 		get
 		{
-			return int.Parse(_input.text);
+			int result;
+			int.TryParse(_input.text, out result);
+			return result;
 		}
 	}
 
