@@ -9,6 +9,7 @@ public class UUAlphaAnimation : UUMonoBehaviour, UUIShowHide {
 		get { return _isShown; }
 		set {
 			if (_isShown != value) {
+				UUUpdate.Stop(ref _animation);
 				_isShown			= value;
 				gameObject.SetActive(_isShown);
 				this.alpha			= _isShown ? 1 : 0;
