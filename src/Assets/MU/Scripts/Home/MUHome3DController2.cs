@@ -79,7 +79,7 @@ public class MUHome3DController2 : MonoBehaviour, IBeginDragHandler, IEndDragHan
     }
 
     private void OnChangedEventSystemEnabled() {
-        _pointers.Clear();
+        OnCancel(null);
     }
 
     public void OnPointerClick(PointerEventData eventData) {
