@@ -31,6 +31,7 @@ public class MUWaitingRoomChangeCastDialogContent : MUDialogContent
 		GetResourcesAction (() => {
 			List<MUUIListItemView.Info> itemInfoList = new List<MUUIListItemView.Info> ();
 			int tmpIndex = 0;
+			bool costumeRequested = false;
 
 			List<CastStatus> tmpList = new List<MUWaitingRoomChangeCastDialogContent.CastStatus>();
 			foreach (CastStatus cs in _castStatusList) {
@@ -41,7 +42,7 @@ public class MUWaitingRoomChangeCastDialogContent : MUDialogContent
 						  tmpList.Add(cs);
 						}
 
-						if (cs.actorInfo.actorId == 15 && cs.actorInfo.unlocked == 1) {
+						if (!costumeRequested && cs.actorInfo.actorId == 15 && cs.actorInfo.unlocked == 1) {
 							CallCostumeMasterDataApi (() => {
 								tmpList.Sort ((a, b) => {
 									return a.actorInfo.idx - b.actorInfo.idx;
@@ -59,10 +60,13 @@ public class MUWaitingRoomChangeCastDialogContent : MUDialogContent
 								_lvc.selectedIndex = tmpIndex;
 								_selectedId	= charaId;
 							});
-							return;
+							costumeRequested = true;
 						}
 					}
 				}
+			}
+			if (costumeRequested) {
+				return;
 			}
 			tmpList.Sort ((a, b) => {
 				return a.actorInfo.idx - b.actorInfo.idx;
