@@ -267,9 +267,6 @@ public class MUWaitingRoomListItemView : MUUIListItemView {
 				} else {
 					MUGameManager.instance.audioBGM.Play (soundData.musicData.clip);
 				}
-				MUGameManager.instance.audioBGM.FadeOutAndStop (0.2f, (isBool) => {
-					MUGameManager.instance.audioBGM.Play (soundData.musicData.clip);
-				});
 			}
 		}
 	}
