@@ -133,6 +133,8 @@ public class MUUIGauge: MonoBehaviour {
 
         float value = (_minValue + current) / (float)_maxValue;
 
+        _currentvalue = current;
+
         if (forceanimation)
         {
             BarAnimationFix(value);
