@@ -37,11 +37,14 @@ public class MUUIRenderImage : MonoBehaviour {
 	private void OnDestroy()
 	{
 		Canvas.willRenderCanvases -= OnWillRenderCanvases;
+		if (_renderTexture) {
+			Destroy(_renderTexture);
+		}
 	}
 	
 	private void OnWillRenderCanvases()
 	{
-		if (!enabled || !_image.enabled) {
+		if (!enabled || !_image.enabled || _renderCamera == null) {
 			return;
 		}
 
