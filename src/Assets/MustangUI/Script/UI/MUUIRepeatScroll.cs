@@ -20,7 +20,7 @@ public class MUUIRepeatScroll : MonoBehaviour {
             {
                 progressWidth += Time.deltaTime * _widthPerSeconds;
 
-                while (progressWidth > _scrollWidth)
+                while (_scrollWidth > 0 && progressWidth > _scrollWidth)
                 {
                     progressWidth -= _scrollWidth;
                 }
@@ -36,7 +36,7 @@ public class MUUIRepeatScroll : MonoBehaviour {
             {
                 progressWidth += Time.deltaTime * _widthPerSeconds;
 
-                while (progressWidth < _scrollWidth)
+                while (_scrollWidth > 0 && progressWidth < -_scrollWidth)
                 {
                     progressWidth += _scrollWidth;
                 }
