@@ -21,6 +21,8 @@ public class MUUISimpleRenderImage : MonoBehaviour {
 		set { 
 			_renderCamera = value;
 			if (_renderCamera != null) {
+				_renderCamera.enabled = false;
+				_renderCamera.targetTexture = _renderTexture;
 				_renderCamera.Render();
 			}
 		}
@@ -69,6 +71,14 @@ public class MUUISimpleRenderImage : MonoBehaviour {
 
 			_oldTextureSize = _textureSize;
 			_image.texture = _renderTexture;
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (_renderTexture) {
+			Destroy(_renderTexture);
+			_renderTexture = null;
 		}
 	}
 }
