@@ -143,8 +143,10 @@ public class MUConfigRhythmTimingScene : MUScene
 	}
 
 	private float _baseVolumeCoefBackup;
+	private bool _sampling;
 	private void StartSampling()
 	{
+		this._sampling = true;
 		this._baseVolumeCoefBackup = MUCRIAudioBGM.BaseVolumeCoef;
 		MUCRIAudioBGM.BaseVolumeCoef = 1.0f;
 
@@ -158,6 +160,10 @@ public class MUConfigRhythmTimingScene : MUScene
 	}
 	private bool UpdateStandby()
 	{
+		if (!this._sampling)
+		{
+			return false;
+		}
 		if (this._audio.time > 0.0f)
 		{
 			this._startTime = Time.time - this._audio.time;
@@ -168,6 +174,10 @@ public class MUConfigRhythmTimingScene : MUScene
 	}
 	private bool UpdateRhythm()
 	{
+		if (!this._sampling)
+		{
+			return false;
+		}
 		if (this._tapList.Count >= 5)
 		{
 			UUExtEventDelegator.DelayActionWithSeconds(this, () =>
@@ -198,6 +208,11 @@ public class MUConfigRhythmTimingScene : MUScene
 	}
 	private void FinishSampling()
 	{
+		if (!this._sampling)
+		{
+			return;
+		}
+		this._sampling = false;
 		this._rhythmButton.enabled = false;
 
 		this._audio.Stop();
@@ -258,6 +273,13 @@ public class MUConfigRhythmTimingScene : MUScene
 	{
 		MUDialogs.Show("確認", "調整中の内容を破棄して\n設定画面へ戻りますか？", () =>
 			{
+				if (this._sampling)
+				{
+					this._sampling = false;
+					this._rhythmButton.enabled = false;
+					this._audio.Stop();
+					MUCRIAudioBGM.BaseVolumeCoef = this._baseVolumeCoefBackup;
+				}
 				this.GoBack();
 			}, "はい", null, "いいえ", null);
 	}
