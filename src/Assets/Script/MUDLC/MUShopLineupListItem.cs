@@ -20,9 +20,6 @@ public class MUShopLineupListItem : MUUIListItemView
 			topiteminfo.action();
 		});
 
-		if (topiteminfo.issale)
-		{
-			_saleicon.enabled = true;
-		}
+		_saleicon.enabled = topiteminfo.issale;
 	}
 }
