@@ -611,7 +611,7 @@ namespace MUSelectPerformanceJWData {
                 _novelList = new List<string>();
                 foreach(string novel in novelList)
                 {
-                    if(novel != null)
+                    if(!string.IsNullOrEmpty(novel))
                     {
                         _novelList.Add(novel);
                     }
