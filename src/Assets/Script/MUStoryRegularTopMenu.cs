@@ -304,7 +304,7 @@ public class MUStoryRegularTopMenu : MUBaseCanvas
         activeList.Sort((MUSelectPerformanceMusicCell a, MUSelectPerformanceMusicCell b) => { return (int)(b.GetDistance() * 10) - (int)(a.GetDistance() * 10); });
         _currentcell = activeList[0];
         UpdateDetailWindowInfo();
-        if (_npcName != string.Empty)
+        if (!string.IsNullOrEmpty(_npcName))
         {
             SetSingerName(_npcName);
         }
