@@ -261,7 +261,9 @@ public class MUACSORope : MUACStageElement
         if (_getOnAvatar != null)
         {
             _getOnAvatar.onJumped -= OnJumped;
-            MUACScene.instance.playData.onGetMark -= OnGetMark;
+            Weltavan.ActionPart.MUACPlayData data = MUACScene.instance.playData;
+            if (data != null)
+                data.onGetMark -= OnGetMark;
 
             MUACScene.instance.actor.EndRopeRun(this);
             if (trueOff)
