@@ -118,12 +118,14 @@ public class MUUIMainMenuCharactersContainer : MonoBehaviour {
         yield return new WaitForSeconds(MOVE_TIME);
         
         Sprite sp = null;
+        bool loaded = false;
         MUADResources.LoadChara(sdc.charID + "/" + sdc.charID + "_normal", (result) => {
             if(result.code == UUResources.Code.Success) {
                 sp = result.asset;
             }
+            loaded = true;
         });
-        while (sp == null) {
+        while (!loaded) {
             yield return null;
         }
 
