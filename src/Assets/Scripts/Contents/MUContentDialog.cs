@@ -125,6 +125,8 @@ public class MUContentDialog : MUDialog {
 				}
 			}
 
+			Array.Resize(ref _buttons, buttonCount);
+
 			// ボタンのサイズを合わせる場合
 			if(_adjustButtons) {
 				float buttonWidth = 0.0f;
