@@ -576,7 +576,7 @@ public partial class UUResources : UUMonoBehaviour
                     {
                         if (www != null)
                         {
-                            if (typeof(T) == typeof(Texture))
+                            if (typeof(T) == typeof(Texture) || typeof(T) == typeof(Texture2D))
                             {
                                 completion(Result<T>.NewWithAsset(path, code, www.texture as T));
                             }
@@ -1199,7 +1199,10 @@ public partial class UUResources : UUMonoBehaviour
                                 {
                                     LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, (pv) =>
                                     {
-                                        progress(0.9f + (pv * 0.1f));
+                                        if (progress != null)
+                                        {
+                                            progress(0.9f + (pv * 0.1f));
+                                        }
 
                                     }, cacheCategory, retryCount);
 
@@ -1247,7 +1250,10 @@ public partial class UUResources : UUMonoBehaviour
                                                 {
                                                     LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, (pv) =>
                                                     {
-                                                        progress(0.9f + (pv * 0.1f));
+                                                        if (progress != null)
+                                                        {
+                                                            progress(0.9f + (pv * 0.1f));
+                                                        }
                                                         
                                                     }, cacheCategory, retryCount);
 
@@ -1276,7 +1282,10 @@ public partial class UUResources : UUMonoBehaviour
                             }, (pv) =>
                             {
                                 cache.progress = pv;
-                                progress(pv * 0.9f);
+                                if (progress != null)
+                                {
+                                    progress(pv * 0.9f);
+                                }
 
                             }, false, 0);
 
@@ -1365,7 +1374,10 @@ public partial class UUResources : UUMonoBehaviour
             }, (pv) =>
             {
                 cache.progress = pv;
-                progress( pv );
+                if ( progress != null )
+                {
+                    progress( pv );
+                }
 
             }, false, 0);
         }
@@ -1767,7 +1779,10 @@ public partial class UUResources : UUMonoBehaviour
         }, (pv) =>
         {
             cache.progress = pv;
-            progress(pv);
+            if (progress != null)
+            {
+                progress(pv);
+            }
 
         });
     }
@@ -1999,7 +2014,7 @@ public partial class UUResources : UUMonoBehaviour
             {
                 case ResultCode.Success:
                     {
-                        completion(code, new SimpleAssetBundleInfo(path, System.Convert.ToString(bytes)));
+                        completion(code, new SimpleAssetBundleInfo(path, System.Convert.ToBase64String(bytes.bytes)));
                         break;
                     }
                 case UUResources.ResultCode.Cancel:
