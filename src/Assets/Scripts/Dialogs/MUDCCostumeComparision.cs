@@ -26,6 +26,7 @@ public class MUDCCostumeComparision : MUDialogContent
 		System.Action completion = null)
 	{
 		var dlg = GetContent();
+		dlg.SetInfo(infob, info, info_, type, series);
 		
 		if (title == null)
 		{
