@@ -718,6 +718,8 @@ public class LayerData : Data {
     public bool runtimeDisabled { get { return _runtimeDisabled; } set { _runtimeDisabled = value; } }
 
     protected override void PropertyProcess(PropertyProcessor proc, JWData parent) {
+        proc.Property("disabled", ref disabled, false);
+        proc.Property("name", ref name);
         proc.DataProperty<RowData>("rows", ref rows, this);
     }
 
