@@ -147,6 +147,8 @@ public class MUTrainingListView : MonoBehaviour {
 				List<MUUIListItemView.Info> inneritems = GetInnerItem(info,requests);
 
 				infos.Add(info);
+				innerindex = infos.Count;
+				innercount = inneritems.Count;
 				infos.AddRange(inneritems);
 
 				this._isopeninneritem = true;
