@@ -1041,7 +1041,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject {
 				if (meshTex.mesh != null) {
 					var body = GameObject.Instantiate(meshTex.mesh).GetComponent<MUPuppetBody>();
 					if (body.physics != null) {
-						_bodyPhysics = new List<BodyPhysicsHandle>();
+						_bodyPhysics = _bodyPhysics ?? new List<BodyPhysicsHandle>();
 						foreach (var info in body.physics.infos) {
 							if (JointPhysics(info.jointNode, info.bonesNodeInfo)) {
 								var handle = new BodyPhysicsHandle(new MUPuppet.BonePhysics.JointInfo(info.jointNode, info.bonesNodeInfo));
@@ -1657,7 +1657,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject {
 		var omd = om.GetOverrideDictionary();
 		
 		// .clips にセットするクリップを取得して値をConvert
-		foreach (var pair in omd) {
+		foreach (var pair in new List<KeyValuePair<MotionID, MotionClips>>(omd)) {
 			var clips = new List<AnimationClip>();
 			OverrideMotionProc(motionInfos.Get(pair.Key), omd[pair.Key].clips, (name, clip) => clips.Add(aoc[name]));
 			omd[pair.Key] = new MotionClips(clips);
