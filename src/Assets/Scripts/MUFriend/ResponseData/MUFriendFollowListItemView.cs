@@ -107,7 +107,7 @@ public class MUFriendFollowListItemView : MUUIListItemView
             appearance.chara = costumeDatas[0].actorid;
             this._actor.appearance = appearance;
         }
-        else {
+        else if( costumeDatas.Count > 1 ) {
             MUActorAppearances appearances = new MUActorAppearances();
             MUActorAppearance.Elements appearance = new MUActorAppearance.Elements(costumeDatas[0].appearanceId);
             MUActorAppearance.Elements appearance_2 = new MUActorAppearance.Elements(costumeDatas[1].appearanceId);
