@@ -63,6 +63,7 @@ public class MUMakeCostumeLackDialog : MUDialog
                 }
             }
 
+            Array.Resize(ref _buttons, i);
             float space = 75;
             float totalWidth = (_buttons.Length-1) * space;
 
