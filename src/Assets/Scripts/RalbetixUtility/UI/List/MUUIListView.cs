@@ -332,6 +332,14 @@ public class MUUIListView : ScrollRect
 	/// </summary>
 	private void UpdateContentSize()
 	{
+		if (_cellRows == null) {
+			_currentSettings = new Settings();
+			if (_isInitialized) {
+				UpdateSettings();
+			}
+			return;
+		}
+
 		int rowCount;
 		if (_multiColumn && _columnCount > 1) {
 			rowCount = Mathf.CeilToInt((float)_itemInfos.Count / (float)_columnCount);
