@@ -762,6 +762,10 @@ public class MUCostumeWindowInfo : MonoBehaviour
 			{
 				_rhythmValue.text = info_.rhythm + "(<color=red>" + (info_.rhythm - before.rhythm) + "</color>)";
 			}
+			else
+			{
+				_rhythmValue.text = info_.rhythm.ToString();
+			}
 
 			if (info_.technique - before.technique > 0)
 			{
@@ -770,6 +774,10 @@ public class MUCostumeWindowInfo : MonoBehaviour
 			else if (info_.technique - before.technique < 0)
 			{
 				_techniqueValue.text = info_.technique + "(<color=red>" + (info_.technique - before.technique) + "</color>)";
+			}
+			else
+			{
+				_techniqueValue.text = info_.technique.ToString();
 			}
 
 			if (info_.physical - before.physical > 0)
@@ -780,6 +788,10 @@ public class MUCostumeWindowInfo : MonoBehaviour
 			{
 				_physicalValue.text = info_.physical + "(<color=red>" + (info_.physical - before.physical) + "</color>)";
 			}
+			else
+			{
+				_physicalValue.text = info_.physical.ToString();
+			}
 
 			if (info_.charisma - before.charisma > 0)
 			{
@@ -788,6 +800,10 @@ public class MUCostumeWindowInfo : MonoBehaviour
 			else if (info_.charisma - before.charisma < 0)
 			{
 				_charismaValue.text = info_.charisma + "(<color=red>" + (info_.charisma - before.charisma) + "</color>)";
+			}
+			else
+			{
+				_charismaValue.text = info_.charisma.ToString();
 			}
 
 			for (int i = 0; i < info_.skills.Length; i++)
