@@ -294,7 +294,18 @@ public partial class UUResources
             IRequest request = _children[_requestCount++];
             if (request == null)
             {
-                return false;
+                _loadedResults[index] = Result<UnityEngine.Object>.NewWithAsset(basePath_, ResultCode.Error, null);
+                ++_loadedCount;
+                _resultCode = ResultCode.Error;
+                if (_loadedCount == count)
+                {
+                    if (onCompletion_ != null)
+                    {
+                        onCompletion_(Result<UnityEngine.Object>.NewWithAssets(basePath_, _resultCode, _loadedResults, true));
+                    }
+                    return false;
+                }
+                return true;
             }
 
             float ppv = 0;
@@ -391,7 +402,7 @@ public partial class UUResources
         {
             for (int i = 0; i < _children.Length; ++i)
             {
-                if (_loadedResults[i] == null)
+                if (_children[i] != null && (_loadedResults == null || _loadedResults[i] == null))
                 {
                     _children[i].Cancel();
                 }
