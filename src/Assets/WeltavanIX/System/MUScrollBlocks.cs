@@ -105,8 +105,8 @@ public abstract class MUScrollBlocks
         }
         else
         {
-            int addStart = _blockPos - blockCount / 2;
-            int addEnd = blockPos - blockCount / 2;
+            int addStart = _blockPos + blockCount / 2 - blockCount - 1;
+            int addEnd = blockPos + blockCount / 2 - blockCount - 1;
             for (int fl = 0; fl < floorCount; fl++)
             {
                 BlockFloor floor = _blocks[fl];
