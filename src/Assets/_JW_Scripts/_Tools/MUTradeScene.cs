@@ -78,8 +78,15 @@ public class MUTradeScene : MUScene {
 			GettemData(selecttype);
 			var havemdl = MUGameManager.instance.ownUserData.items.FirstOrDefault(t => t.itemType == MUItemData.ItemType.Medal);
 
-			_havemedal.text = havemdl.have.ToString();
-			havemedal = havemdl.have;
+			if(havemdl == null)
+			{
+				_havemedal.text = havemedal.ToString();
+			}
+			else
+			{
+				_havemedal.text = havemdl.have.ToString();
+				havemedal = havemdl.have;
+			}
 
 			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
 			_background.AddResourcesRequests(requests);
