@@ -130,6 +130,7 @@ public class MUADBackGround : MonoBehaviour
 		if ( fadeSpeed == 0f )
 		{
 			this.ChangeImage();
+			this._main.gameObject.SetActive( sp != null );
 			yield break;
 		}
 
