@@ -129,6 +129,7 @@ public class MUADManager : MonoBehaviour
 	bool _tapped;
 	bool _isLogOpen;
 	bool _isEnd;
+	Coroutine _voiceCoroutine;
 	readonly MUADUITalkOptions _talkOptions = new MUADUITalkOptions();
 
 	readonly Dictionary<string, GameObject> _charaPrefabs = new Dictionary<string, GameObject>();
@@ -693,7 +694,11 @@ public class MUADManager : MonoBehaviour
 			this.StartCoroutine( this.coShake( chara.transform, "width", 10f, 0.5f ) );
 		}
 
-		this.StartCoroutine( this.coPlayVoice( cd.voiceList ) );
+		if ( this._voiceCoroutine != null )
+		{
+			this.StopCoroutine( this._voiceCoroutine );
+		}
+		this._voiceCoroutine = this.StartCoroutine( this.coPlayVoice( cd.voiceList ) );
 
 		string showName = name;
 		if ( !string.IsNullOrEmpty( cd.fakeName ) )
