@@ -33,6 +33,7 @@ public class DrawLines : MonoBehaviour {
         }
 
         GL.wireframe = false;
+        GL.invertCulling = false;
     }
 
     void OnPostRender()
