@@ -43,6 +43,7 @@ public class MUStoryEventCountTime : MonoBehaviour
         if (tmpdt < MUGameTime.time)
         {
             SetTime(!_isguerrilla, tmpdt);
+            issettime = false;
         }
         else
         {
