@@ -12,6 +12,7 @@ public class MUStoryEventMarqueeText : MonoBehaviour
     float _time;
 
     private UUUpdate _anim;
+    private int _animgen;
     public void InitMarquee(string value)
     {
         posx = _targettext.fontSize * value.Length + 150;
@@ -36,12 +37,14 @@ public class MUStoryEventMarqueeText : MonoBehaviour
     {
         if (_isscroll)
         {
+            _animgen++;
             Aniation();
         }
     }
 
     public void StopMarquee()
     {
+        _animgen++;
         _targettext.rectTransform.anchoredPosition = new Vector2(posx, _targettext.rectTransform.localPosition.y);
     }
 
@@ -51,15 +54,18 @@ public class MUStoryEventMarqueeText : MonoBehaviour
 
     void Aniation()
     {
+        int gen = _animgen;
         this.Loop(
             UUAnimation.NewLinear(_time, 3, (d) =>
             {
+                if (gen != _animgen) return;
                 int movepos = Mathf.FloorToInt(Mathf.Lerp(posx, 0, d));
                 _targettext.rectTransform.anchoredPosition = new Vector2(movepos, _targettext.rectTransform.localPosition.y);
             }, finished =>
             {
                 this.DelayActionWithFrameCount(() =>
                 {
+                    if (gen != _animgen) return;
                     _targettext.rectTransform.anchoredPosition = new Vector2(posx, _targettext.rectTransform.localPosition.y);
                     Aniation();
                 }, 1);
