@@ -376,6 +376,7 @@ namespace UnityEngine
 		internal Color _startColor = Color.white;
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get { return _startTime >= 0 && !_paused && (loop || Time.time - _startTime < duration); } }
+		public bool isPaused { get { return _paused; } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{

@@ -83,8 +83,8 @@ public class MUPuppetEffect : MUMonoBehaviourWithTimeObject
         }
         else
         {
-            foreach (var p in _moveParticles) { p.Play(); }
-            foreach (var p in _footDustParticles) { p.Play(); }
+            if (_moveEffect) { foreach (var p in _moveParticles) { p.Play(); } }
+            if (_footDust) { foreach (var p in _footDustParticles) { p.Play(); } }
         }
         UpdateMoveTrail();
     }
@@ -105,7 +105,7 @@ public class MUPuppetEffect : MUMonoBehaviourWithTimeObject
 
     private void PlayParticleSystems(ParticleSystem[] array, bool play)
     {
-        if (array.Length > 0 && array[0].isPlaying != play)
+        if (array.Length > 0 && (array[0].isPlaying || array[0].isPaused) != play)
         {
             if (play)
             {
