@@ -36,7 +36,7 @@ public class MUCRIMusicFull : MUMusicBase
 	{
 		base.Cleanup();
 
-		if( _criAcbData != null && CriAtom.CueSheetsAreLoading ) {
+		if( _criAcbData != null && !CriAtom.CueSheetsAreLoading ) {
 			CriAtom.RemoveCueSheet( _criAcbData.name );
 		}
 
@@ -151,7 +151,7 @@ public class MUCRIMusicFull : MUMusicBase
 	{
 		get {
 			var section = Sections.SafeGet( _sectionIndex+1 );
-			return section != null ? section.StartTimeSamples : 0;
+			return section != null ? section.StartTimeSamples : CurrentSectionSourceSamples;
 		}
 	}
 
