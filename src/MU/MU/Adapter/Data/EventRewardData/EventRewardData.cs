@@ -103,6 +103,7 @@ namespace MUSelectPerformanceJWData
             _topsData,
             _bottomsData,
           };
+          _eventCostumeDataList.RemoveAll(d => d == null);
         }
         else
         {
