@@ -965,6 +965,8 @@ public class MUSkillRuntime {
 	private List<Efficacy> _efficacies;
 
 	private bool _isEnabled = true;
+
+	private MUSkillEfficacy _skef;
 	#endregion
 
 	#region イベント
@@ -979,7 +981,12 @@ public class MUSkillRuntime {
 		set {
 			if(_isEnabled != value) {
 				_isEnabled = value;
-				if(!_isEnabled) { activeEfficacy = MUSkill.EfficacyType.Invalid; }
+				if(!_isEnabled) {
+					if(isActive && _skef != null) {
+						foreach(Efficacy row in _efficacies) { row.End(_skef); }
+					}
+					activeEfficacy = MUSkill.EfficacyType.Invalid;
+				}
 			}
 		}
 	}
@@ -1138,6 +1145,7 @@ public class MUSkillRuntime {
 						workEfficacyType = effect.efficacyType;
 					}
 
+					_skef = sc.activeSkillEfficacy;
 					// 一応、ヒット時点のカウントを有効とする
 					if(isContinueFire) {
 						foreach(Range range in _ranges) {
@@ -1217,6 +1225,7 @@ public class MUSkillRuntime {
 						workEfficacyType = effect.efficacyType;
 					}
 
+					_skef = sc.activeSkillEfficacy;
 					// 時間トリガの場合はカウントを有効としない
 					if(isContinueFire) {
 					} else {
@@ -1265,6 +1274,7 @@ public class MUSkillRuntime {
 						workEfficacyType = effect.efficacyType;
 					}
 
+					_skef = sc.activeSkillEfficacy;
 					if(!isContinueFire) {
 						foreach(Range range in _ranges) {
 							range.End();
