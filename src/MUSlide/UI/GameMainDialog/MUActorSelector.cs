@@ -315,7 +315,7 @@ public class MUActorSelector : MonoBehaviour {
 
     private int ClampPosition(int p) {
         if (p < 0) {
-            p += _activeActors.Count * (-p / _activeActors.Count + 1);
+            p += _activeActors.Count * ((-p - 1) / _activeActors.Count + 1);
         } else {
             p %= _activeActors.Count;
         }
