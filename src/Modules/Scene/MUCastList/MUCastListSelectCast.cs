@@ -305,6 +305,17 @@ public class MUCastListSelectCast : MUBaseCanvas {
 
     List<AudioClip> spineData = new List<AudioClip>();
     if (_voiceDic.TryGetValue(_currentid,out spineData)) {
+      UpDateNameText(id);
+      UpdateColor(id);
+
+      _actor2dImage.sprite = GetActorSprite(id);
+      _actor2dImage.SetNativeSize();
+
+      _actor2dBackImage.sprite = GetActorBackSprite(id);
+
+      if(completion != null){
+        completion();
+      }
       return;
     }
 
