@@ -124,6 +124,8 @@ public class MUCastListManager : MUScene {
             _actorCanvas.ShowActor(false,setupData.characterId);
             _selectCastCanvas.SetActorImageActive(true);
             _selectCastCanvas.CreateSpineData(setupData.characterId, completion);
+          } else {
+            completion();
           }
   
           ShowCanvas(GetCanvas(_currentCanvas));
