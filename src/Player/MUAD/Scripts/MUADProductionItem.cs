@@ -288,16 +288,18 @@ public class MUADProductionItem : MonoBehaviour
 
                     bool isFinished = false;
 
-                    while (isFinished)
+                    while (!isFinished)
                     {
+                        isFinished = true;
                         foreach (var kv in imageAndStrLength)
                         {
                             if (!kv.Value.isFinish)
                             {
+                                isFinished = false;
                                 break;
                             }
-                            isFinished = true;
                         }
+                        yield return null;
                     }
 
                     break;
