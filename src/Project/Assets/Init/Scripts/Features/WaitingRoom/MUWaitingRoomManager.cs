@@ -112,7 +112,7 @@ public class MUWaitingRoomManager : MUScene
             {
                 foreach (MUWaitingRoomJWData.MusicData d in _soundData.musicList)
                 {
-                    if (d.resourceId == result.asset.name)
+                    if (result.asset != null && d.resourceId == result.asset.name)
                     {
                         d.clip = result.asset;
                     }
@@ -126,7 +126,7 @@ public class MUWaitingRoomManager : MUScene
             {
                 foreach (MUWaitingRoomJWData.VoiceData d in _soundData.voiceList)
                 {
-                    if (d.resourceId == result.asset.name)
+                    if (result.asset != null && d.resourceId == result.asset.name)
                     {
                         d.clip = result.asset;
                     }
