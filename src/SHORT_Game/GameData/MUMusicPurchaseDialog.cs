@@ -52,6 +52,7 @@ public class MUMusicPurchaseDialog : MUDialog
 				}
 			}
 
+		Array.Resize(ref _buttons, bi);
 		//arrange buttons
 		float butonMargin = 75f;
 		float totalWidth = (_buttons.Length - 1) * butonMargin;
