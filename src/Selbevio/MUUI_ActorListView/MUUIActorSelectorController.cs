@@ -16,11 +16,15 @@ public class MUUIActorSelectorController : MonoBehaviour, IBeginDragHandler, IEv
         if (this._beginPosition.x > position1.x)
         {
             if (Vector3.Distance(this._beginPosition, position1) > _moveRange && this.onMove != null)
+            {
                 this.onMove(-1);
+                this._beginPosition = position1;
+            }
         }
         else if (Vector3.Distance(this._beginPosition, position1) > _moveRange && this.onMove != null)
         {
             this.onMove(1);
+            this._beginPosition = position1;
         }
     }
     public virtual  void OnEndDrag(PointerEventData eventData)
