@@ -111,6 +111,7 @@ public class MUPresentBoxContentDialog : MUDialog
 				}
 			}
 
+			Array.Resize(ref _buttons, buttonIndex);
 			var interval = 20f;
 			var totalWidth = (_buttons.Length - 1) * interval;
 			foreach (var dialogButton in _buttons)
