@@ -441,6 +441,7 @@ namespace MUSelectPerformanceJWData
 			proc.Property("repertoireRewardId", ref _repertorireRewardId, 0);
 			proc.Property("moneyReward", ref _moneyReward, 0);
 			proc.Property("difficulty", ref _difficulty, string.Empty);
+			proc.DataProperty<RepertoireRewardData>("reward", ref _reward, this);
 		}
 		public RepertoireRewardData reward
 		{
