@@ -36,16 +36,7 @@ public class MUDataTakeOverTopDialog : MUDialog {
 				MUGameManager.instance.EndWWWProgress();
 
 				MUTutorialSlide.Show(slide, () => {
-					GetContentDialog().ShowWithButton(()=>{
-						MUDataTakeOverPWInputDialog.GetContentDialog().ShowWithButton(()=>{
-							MUDialogs.Show("エラー", "\n\n      存在しないIDです      \n\n", () => {
-							}, "閉じる");
-						}, "設定", ()=>{
-							
-						}, "閉じる");
-					}, "引き継ぎ入力", ()=>{
-						MUDataTakeOverPWConfigDialog.GetContentDialog().ShowWithButton(null, null, null, null,null);
-					}, "引き継ぎ設定");
+					Show (infos, completion);
 				});	
 			});
 		} else {
