@@ -81,6 +81,11 @@ public class MUInheritingDataDialog : MUDialogs {
 				content.OnOk();
 				content.Decide();
 
+				if (okAction != null) 
+				{
+					okAction();
+				}
+
 			});
 
 		okButtonInfo.SetActive (false);
@@ -216,6 +221,11 @@ public class MUInheritingDataDialog : MUDialogs {
 			{
 				content.OnOk();
 				content.TestCall();
+
+				if (okAction != null) 
+				{
+					okAction();
+				}
 
 			});
 
