@@ -136,6 +136,8 @@ public class MUMessageDialog : MUDialog {
 				}
 			}
 
+			Array.Resize(ref _buttons, buttonIndex);
+
 			// Set layout
 
 			const float kMargin = 75.0f;
