@@ -53,10 +53,18 @@ public class MUBatchDownload
 				case ResultCode.Success:
 					setProgress(1.0f);
 					progressDialog.Hide();
+					if(completion != null) completion();
 					break;
 
 				case ResultCode.Cancel:
 					MUDialogs.Show(title, "キャンセルされました", delegate() {});
+					break;
+
+				default:
+					progressDialog.Hide();
+					MUDialogs.Show(title, "ダウンロードに失敗しました", delegate() {
+						if(completion != null) completion();
+					});
 					break;
 				}
 			}, delegate (float pv) {
