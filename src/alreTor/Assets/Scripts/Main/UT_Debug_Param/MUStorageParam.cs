@@ -110,7 +110,12 @@ public class MUStorageParam<T> where T : MUStorageParam<T>
 		}
 
 		public void Apply () {
-			Write (_name, _value ?? _defaultValue);
+			VT v = _value ?? _defaultValue;
+			if (v is bool) {
+				Write (_name, (bool)(object)v);
+				return;
+			}
+			Write (_name, v);
 		}
 	}
 
