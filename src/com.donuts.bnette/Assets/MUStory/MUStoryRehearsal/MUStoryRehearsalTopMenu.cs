@@ -230,7 +230,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
         list.Sort((MUSelectPerformanceMusicCell a, MUSelectPerformanceMusicCell b) => (int)(b.GetDistance() * 10f) - (int)(a.GetDistance() * 10f));
         _currentcell = list[0];
         UpdateDetailWindowInfo();
-        if (this._npcName != string.Empty)
+        if (!string.IsNullOrEmpty(this._npcName))
         {
             SetSingerName(this._npcName);
         }
