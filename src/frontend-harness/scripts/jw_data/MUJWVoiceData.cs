@@ -392,6 +392,9 @@ namespace MUVoiceJWData {
                     var requests = new List<UUResources.IRequest>();
                     
                     foreach(var kvp in _voiceDic) {
+                        if(kvp.Key.voiceData == null) {
+                            continue;
+                        }
                         requests.Add( new UUResources.Request<AudioClip>( kvp.Key.voiceData.resourceId.ToLower(),
                            (UUResources.Result<AudioClip> result) => {
                                if (result.code == UUResources.ResultCode.Success) {
@@ -399,7 +402,7 @@ namespace MUVoiceJWData {
                                    foreach (var temp in vsList2 )
                                    {
 
-                                       if (result.asset.name == temp.voiceData.resourceId.ToLower())
+                                       if (temp.voiceData != null && result.asset.name == temp.voiceData.resourceId.ToLower())
                                        {
                                            _voiceDic[temp] = result.asset;
                                        }
