@@ -52,7 +52,7 @@ public class MUFriendManager: MUScene {
 		_isApiConnecting = false;
 		CallFriendTopApi (() => {
 			progress (0.1f);
-			_followerCanvas.SetUp (_friendTopData.followerCount, OnPushPlayerDetailButton, _uiCanvas.UpdateSceneLabel);
+			_followerCanvas.SetUp ((_friendTopData != null) ? _friendTopData.followerCount : 0, OnPushPlayerDetailButton, _uiCanvas.UpdateSceneLabel);
 
 			_isChangeAction = false;
 			_currentCanvas = MUFRIEND_CHANGE_CANVAS.TOP_MENU;
@@ -63,9 +63,9 @@ public class MUFriendManager: MUScene {
 			MUServerApi.instance.InvokeWWW (new Weltavan.ServerApi.SApis.Voice.SituationList ("friend", (api, responce) => {
 				{
 					progress(0.2f);
-					if (responce.code == 0) {
+					{
 						_isApiConnecting = false;
-						var dataList = MUVoiceJWData.VoiceSituationDataList.CreateWithResponseData (responce.data);
+						var dataList = (responce.code == 0) ? MUVoiceJWData.VoiceSituationDataList.CreateWithResponseData (responce.data) : null;
 						if (dataList != null) {
 							this._voicePlayData = MUVoiceJWData.VoicePlayData.GetPlayData (dataList);
 							if (this._voicePlayData != null) {
@@ -77,7 +77,7 @@ public class MUFriendManager: MUScene {
 						_background.AddResourcesRequests (requests);
 						_uiCanvas.AddResourcesRequests (requests);
 						_actor2d.AddResourcesRequests (requests);
-						_voicePlayData.AddResourcesRequests (requests);
+						if (_voicePlayData != null) _voicePlayData.AddResourcesRequests (requests);
 						var tutorialSlide = MUTutorialSlide.AddResourcesRequestsNotDisplayed (MUTutorialSlide.SlideType.Friend, requests);
 
 						UUResources.RequestGroup.LoadGroup (requests.ToArray (), result => {
