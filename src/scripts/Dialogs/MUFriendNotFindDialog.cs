@@ -52,6 +52,7 @@ public class MUFriendNotFindDialog : MUDialog
 				}
 			}
 
+			Array.Resize (ref _buttons, buttonIndex);
 			float spacing = 75f;
 			float totalWidth = (_buttons.Length - 1) * spacing;
 			foreach (var buttonView in _buttons)
