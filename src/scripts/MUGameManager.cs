@@ -1109,6 +1109,7 @@ public class MUGameManager : MonoBehaviour
             if (_loadingSceneName == null)
             {
                 SceneManager.LoadScene(info.scene);
+                if (completion != null) completion();
                 return false;
             }
 
