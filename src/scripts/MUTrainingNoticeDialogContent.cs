@@ -63,7 +63,7 @@ public class MUTrainingNoticeDialogContent : MUDialogContent
 				
 			}
 		}
-		switch (d.effectfintype)
+		else switch (d.effectfintype)
 		{
 			case 1:
 				name += "_easy";
