@@ -230,15 +230,19 @@ public class MUTrainingScene : MUScene
 		}
 		else
 		{
+			int loadCharaId = _charaId;
 			UUResources.RequestGroup.LoadGroup(new UUResources.IRequest[]
 			{
-				new UUResources.Request<GameObject>(Getcharaidtopath(_charaId), result =>
+				new UUResources.Request<GameObject>(Getcharaidtopath(loadCharaId), result =>
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{ 
-						chara2ds.SafeAdd(_charaId, result.asset);
+						chara2ds.SafeAdd(loadCharaId, result.asset);
 
-						_charawindow.SetInfo(actordata,result.asset);
+						if (loadCharaId == _charaId)
+						{
+							_charawindow.SetInfo(actordata,result.asset);
+						}
 					}
 				})
 			}, "actor2d");
