@@ -78,7 +78,7 @@ public class MUStoryEventManager : MUScene
 		CallEventInfoApi(() =>
 		{
 			//実装期間外対応
-			if(DateTime.Now > _rendition.endDate)
+			if(_rendition == null || DateTime.Now > _rendition.endDate)
 			{
 				progress(1.0f);
 				_hideImage.SetActive(true);
