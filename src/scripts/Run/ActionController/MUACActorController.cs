@@ -875,7 +875,7 @@ public class MUACActorController : UUMonoBehaviour
     /// </summary>
     public void PlayActiveSkill(MUSkillRuntime skill)
     {
-        _audioVoice.PlayOneShot(_voice.passiveSkill);
+        _audioVoice.PlayOneShot(_voice.activeSkill);
 
         Color orig = _skillFx != null ? _skillFx.mainColor : Color.black;
         if (_skillFx != null) {
