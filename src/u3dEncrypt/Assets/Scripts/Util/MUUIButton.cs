@@ -72,7 +72,7 @@ public class MUUIButton : Button, IBeginDragHandler, IDragHandler, IPointerDownH
 		remove { _onUp -= value; }
 	}
 
-	protected UnityEvent		_onPreClick;
+	protected UnityEvent		_onPreClick = new UnityEvent();
 
 	Graphic[]	_graphics;
 	protected Graphic[] graphics {
