@@ -1,8 +1,9 @@
 using UnityEngine;
 
 public class MUUICharMotion : MUUIChar {
-	Vector3 _frequency = new Vector3(Random.value + 1.0f, Random.value + 1.0f, Random.value + 1.0f);
-	Vector3 _amplitude = new Vector3(Random.value + 1.0f, Random.value + 1.0f, Random.value + 1.0f);
+	Vector3 _frequency = Vector3.zero;
+	Vector3 _amplitude = Vector3.zero;
+	bool _randomized = false;
 	Vector3 _angle = Vector3.zero;
 	Vector3 _position = Vector3.zero;
 
@@ -16,6 +17,11 @@ public class MUUICharMotion : MUUIChar {
 	}
 
 	void Update() {
+		if (!_randomized) {
+			_frequency = new Vector3(Random.value + 1.0f, Random.value + 1.0f, Random.value + 1.0f);
+			_amplitude = new Vector3(Random.value + 1.0f, Random.value + 1.0f, Random.value + 1.0f);
+			_randomized = true;
+		}
 		var look = Time.deltaTime * 20.0f;
 		var amp = _amplitude * 5.0f;
 		_angle += _frequency * look;
