@@ -69,6 +69,8 @@ public class MUDataTakeOverPWInputDialog : MUDialog {
                 }
 			}
 
+			Array.Resize(ref _buttons, buttonIndex);
+
 			// Set layout
 
 			const float kMargin = 75.0f;

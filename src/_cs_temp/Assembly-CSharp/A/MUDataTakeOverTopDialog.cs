@@ -86,6 +86,8 @@ public class MUDataTakeOverTopDialog : MUDialog {
                 }
 			}
 
+			Array.Resize(ref _buttons, buttonIndex);
+
 			// Set layout
 
 			const float kMargin = 75.0f;

@@ -70,6 +70,7 @@ public class MUFriendSearchIdDialog : MUDialog
 					flag = true;
 				}
 			}
+			Array.Resize(ref _buttons, num);
 			float num2 = 75f;
 			float num3 = (float)(_buttons.Length - 1) * num2;
 			MUDialogButton[] buttons = _buttons;

@@ -263,6 +263,8 @@ public class MUTutorialSlideDialog : MUDialog
 				}
 			}
 
+			System.Array.Resize(ref _buttons, buttonIndex);
+
 			//横幅計算
 			const float spacing = 75;
 			float virWidth = (_buttons.Length - 1) * spacing;
