@@ -69,7 +69,7 @@ public class MUFriendTouchActor : MUTouchActor {
       MUActorAppearance.Elements elements = new MUActorAppearance.Elements(list[0].appearanceId);
       elements.chara = list[0].actorid;
       this.actor.appearance = (MUActorAppearance)elements;
-    } else {
+    } else if(list.Count > 1) {
       MUActorAppearances muActorAppearances = new MUActorAppearances();
       MUActorAppearance.Elements elements1 = new MUActorAppearance.Elements(list[0].appearanceId);
       MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[1].appearanceId);

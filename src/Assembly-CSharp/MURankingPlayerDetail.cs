@@ -182,7 +182,7 @@ public class MURankingPlayerDetail : MonoBehaviour {
       elements.chara = list[0].actorid;
       muActorAppearances[0] = (MUActorAppearance)elements;
       ActorSetUp(muActorAppearances);
-    } else {
+    } else if(list.Count > 1) {
       MUActorAppearances muActorAppearances = new MUActorAppearances();
       MUActorAppearance.Elements elements1 = new MUActorAppearance.Elements(list[0].appearanceId);
       MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[1].appearanceId);

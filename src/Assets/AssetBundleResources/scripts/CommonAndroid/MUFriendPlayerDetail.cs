@@ -509,7 +509,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			elements.chara = list[0].actorid;
 			_actor.appearance = elements;
 		}
-		else
+		else if (list.Count > 1)
 		{
 			MUActorAppearances mUActorAppearances = new MUActorAppearances();
 			MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[0].appearanceId);
@@ -561,7 +561,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			elements.chara = list[0].actorid;
 			_actor.appearance = elements;
 		}
-		else
+		else if (list.Count > 1)
 		{
 			MUActorAppearances mUActorAppearances = new MUActorAppearances();
 			MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[0].appearanceId);
