@@ -282,7 +282,8 @@ public class MUCastSceneProfile : MonoBehaviour
 
 		var actorId = this._actorProfile.actorId;
 
-		this._voicePlayData.AddResourcesRequests(rl);
+		if (this._voicePlayData != null)
+			this._voicePlayData.AddResourcesRequests(rl);
 
 		var resData = _profileResourceDataList.SafeGet(actorId - 1);
 		rl.Add(new UUResources.Request<Texture2D>(Path.Combine("charaimage", resData.mainImage), res =>
@@ -375,6 +376,7 @@ public class MUCastSceneProfile : MonoBehaviour
 
 	public void OnPushVoiceButton()
 	{
-		this._voicePlayData.PlayForSituationType(MUVoiceJWData.SituationType.Random);
+		if (this._voicePlayData != null)
+			this._voicePlayData.PlayForSituationType(MUVoiceJWData.SituationType.Random);
 	}
 }
