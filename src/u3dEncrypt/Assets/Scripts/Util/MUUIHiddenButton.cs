@@ -40,6 +40,7 @@ public class MUUIHiddenButton : MUUIButton {
 					ExitAnimation(_showPosition + _hideOffset, completion);
 				}
 			} else {
+				UULoopHandle.Remove(ref _showAnimation);
 				if (_isShown) {
 					transform.localPosition = _showPosition;
 					gameObject.SetActive(true);
