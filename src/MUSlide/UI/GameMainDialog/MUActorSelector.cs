@@ -335,7 +335,7 @@ public class MUActorSelector : MonoBehaviour {
     //  指定した値IDの値が値H以上にならないように補正する.
     private int CirculationClamp(int p, int h) {
         if (p < 0) {
-            p += h * (-p / h + 1);
+            p += h * ((-p - 1) / h + 1);
         } else {
             p %= h;
         }
