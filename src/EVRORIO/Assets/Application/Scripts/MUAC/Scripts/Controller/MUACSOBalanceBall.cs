@@ -43,7 +43,11 @@ public class MUACSOBalanceBall : MUACStageElement
 
 		actor.onJumped -= OnJumped;
 		actor.onChangedPosition -= OnChangedPosition;
-		MUACScene.instance.playData.onGetMark -= OnGetMark;
+		var PlayData = MUACScene.instance.playData;
+		if (PlayData != null)
+		{
+			PlayData.onGetMark -= OnGetMark;
+		}
 	}
 
 	public override void Deactive()
@@ -137,7 +141,11 @@ public class MUACSOBalanceBall : MUACStageElement
 
 		_getOnAvatar.onJumped -= OnJumped;
 		_getOnAvatar.onChangedPosition -= OnChangedPosition;
-		MUACScene.instance.playData.onGetMark -= OnGetMark;
+		var PlayData = MUACScene.instance.playData;
+		if (PlayData != null)
+		{
+			PlayData.onGetMark -= OnGetMark;
+		}
 		MUACScene.instance.actor.EndBallRun(this);
 		if (!trueOff)
 		{
