@@ -43,10 +43,12 @@ public class FriendRulesTests : FriendTest
 		Assert.Equal(following, User()["following"].ToJsonString());
 	}
 
-	// The search's mistakes: the user's own ID is refused before asking; an ID of no player shows the not-found dialog.
+	// The search's mistakes: the user's own ID is refused before asking; an ID of no player (or an empty field, read
+	// as 0) shows the not-found dialog.
 	[Theory]
 	[InlineData("1", "自分のIDです")]
 	[InlineData("999", null)]
+	[InlineData("", null)]
 	public void SearchMistakes(string id, string message)
 	{
 		EnterFriend();

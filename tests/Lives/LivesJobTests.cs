@@ -139,12 +139,14 @@ public class EventLiveTests : LivesTest
 		Assert.Equal(MUChara.ID.Momo, start.performerId);
 	}
 
-	// Mistake: the event's live period has ended by the device's clock (the server still shows it until its close)
-	// → イベント開催期間外, and its close button goes back to the story top.
-	[Fact]
-	public void AnEndedEventSendsBackToTheStoryTop()
+	// Mistake: the event's live period has ended by the device's clock (the server still shows it until its close), or
+	// no event is open at all (play/event/info: 1011) → イベント開催期間外, and its close button goes back to the story top.
+	[Theory]
+	[InlineData("endDate", "2026-06-01 00:00:00")]
+	[InlineData("startDate", "2099-01-01 00:00:00")]
+	public void AnEndedEventSendsBackToTheStoryTop(string date, string value)
 	{
-		ChangeState(state => state["lives"]["events"][0]["endDate"] = "2026-06-01 00:00:00");
+		ChangeState(state => state["lives"]["events"][0][date] = value);
 		ReachStoryEvent(byMissionJump: true);
 		WaitShows("イベント開催期間外");
 		Click("閉じる");

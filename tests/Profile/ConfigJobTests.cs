@@ -93,12 +93,13 @@ public class ConfigJobTests : ProfileTest
 		Assert.Equal(expected.ToString(), TextOf("_rhythmOffsetText"));
 	}
 
-	// Pausing the timing asks, then goes back to Config without changing the offset.
+	// Pausing the timing asks, then goes back to Config without changing the offset or the music's volume.
 	[Fact]
 	public void PauseGoesBackUnchanged()
 	{
 		FromMenu("Config", "Config");
 		float offset = MUACConfig.RhythmOffset.value;
+		float volume = MUCRIAudioBGM.BaseVolumeCoef;
 		Click("RhythmTimingButton");
 		WaitScene("ConfigRhythmTiming");
 		Click("はじめる");
@@ -108,5 +109,6 @@ public class ConfigJobTests : ProfileTest
 		Click("はい");
 		WaitScene("Config");
 		Assert.Equal(offset, MUACConfig.RhythmOffset.value, 4);
+		Assert.Equal(volume, MUCRIAudioBGM.BaseVolumeCoef, 4);
 	}
 }

@@ -54,6 +54,18 @@ public class ProfileJobTests : ProfileTest
 		Assert.Equal("よろしくね", (string)User()["comment"]);
 	}
 
+	// A comment with quotes is saved as typed: the request's JSON escapes them.
+	[Fact]
+	public void EditCommentKeepsQuotes()
+	{
+		FromMenu("Profile", "Profile");
+		Click("EditCommentButton");
+		Type("MUProfileEditCommentDialogContent(Clone)/_comment", "\"もも\"推しです");
+		Click("変更する");
+		WaitShows("　　　編集完了しました　　　");
+		Assert.Equal("\"もも\"推しです", (string)User()["comment"]);
+	}
+
 	[Fact]
 	public void ChooseAnotherFavourite()
 	{

@@ -110,6 +110,7 @@ public class RhythmPlayTests : RhythmTest
 	[InlineData("Always|All|AmpAttribute|50", 720 + 540, 1, 1)]			// every attribute × 1.5 at the start
 	[InlineData("Always|All|ContinueCombo|", 481 + 390, 2, 0)]			// the miss counts nothing: yellow at combo 2
 	[InlineData("Always|Actor:2|AmpScore|10", 481 + 360, 1, 1)]			// for another idol: off
+	[InlineData("Always|Actor:2:1|AmpScore|10", 530 + 396, 1, 1)]		// for two idols, this one among them: on
 	public void SingerSkills(string skill, int score, int maxCombo, int misses)
 	{
 		ReachHome();
