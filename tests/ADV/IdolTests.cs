@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// J52 and J53 as the seeded user (tutorial cleared; 百's favor 50, idols 1-8 unlocked) from Home reached through the start
+/// An idol's stories and the idols as the seeded user (tutorial cleared; 百's favor 50, idols 1-8 unlocked) from Home reached through the start
 /// path: an idol picked in the footer shows her balloons (story, profile); the footer's Chara button lists the idols.
 public class IdolTests : GameTest
 {
@@ -68,7 +68,7 @@ public class IdolTests : GameTest
 		return rewarded;
 	}
 
-	// J52: the stories by index; the one above 百's favor is locked (as is the training's special one) and its row can't be
+	// The stories by index; the one above 百's favor is locked (as is the training's special one) and its row can't be
 	// tapped; a story read to its end is finished, its reward given the first time only; the special one, once the training
 	// has unlocked it, reads to its end with its reward too.
 	[Fact]
@@ -101,7 +101,7 @@ public class IdolTests : GameTest
 		Assert.Equal(gems + 20, (int)User()["freeGem"]);
 	}
 
-	// J53: the footer's Chara button: the event stories first, then the unlocked idols by idx, then the locked ones, which
+	// The footer's Chara button: the event stories first, then the unlocked idols by idx, then the locked ones, which
 	// can't be tapped; an idol goes to her stories.
 	[Fact]
 	public void CastListOrdersTheIdolsAndAnIdolGoesToHerStories()
@@ -123,7 +123,7 @@ public class IdolTests : GameTest
 		Assert.True(StepUntil(() => StoryRows().Length == 4));
 	}
 
-	// J53: Home's profile balloon: 百's profile as the server gives it (birthday as month and day, her favor); the voice
+	// Home's profile balloon: 百's profile as the server gives it (birthday as month and day, her favor); the voice
 	// button plays one of her cast voices.
 	[Fact]
 	public void ProfileShowsTheIdolAndHerVoice()

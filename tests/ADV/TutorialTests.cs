@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// J03: a new player's tutorial from the title, as the server stand-in's steps give it: the batch download declined,
+/// A new player's tutorial from the title, as the server stand-in's steps give it: the batch download declined,
 /// the opening movie tapped away, the first scenario in the AdventurePart scene, then the one over Home, whose skip
 /// question ends the tutorial ("する") or goes on ("しない"); either way it is cleared and its reward shown.
 public class TutorialTests : GameTest

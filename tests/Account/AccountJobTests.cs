@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// J02: a new device agrees to the policy and registers a name (an unfit one is refused and asked again); the game
+/// A new device agrees to the policy and registers a name (an unfit one is refused and asked again); the game
 /// then logs in as the new user and starts the tutorial (its first step offers the batch download).
 public class CreateAccountJobTests : AccountTest
 {
@@ -50,7 +50,7 @@ public class CreateAccountJobTests : AccountTest
 		Assert.Null(Users()[Device]);
 	}
 
-	// J45's mistake: the service-end title refuses a new device ("新規アカウント作成は終了しました").
+	// Mistake: the service-end title refuses a new device ("新規アカウント作成は終了しました").
 	[Fact]
 	public void ServiceEndTitleRefusesNewAccounts()
 	{
@@ -63,7 +63,7 @@ public class CreateAccountJobTests : AccountTest
 	}
 }
 
-/// J02, new policy only: a user who agreed to an older policy is shown the current one; agreeing (user/policyAgree)
+/// New policy only: a user who agreed to an older policy is shown the current one; agreeing (user/policyAgree)
 /// logs in and goes on Home.
 public class PolicyAgreeJobTests : AccountTest
 {
@@ -85,7 +85,7 @@ public class PolicyAgreeJobTests : AccountTest
 	}
 }
 
-/// J31: a new device takes over a user's data with the code and password the user set (J32): a wrong password is
+/// A new device takes over a user's data with the code and password the user set: a wrong password is
 /// refused and the input asked again; then the user moves to this device, the code is void, and the game goes Home.
 public class TakeOverJobTests : AccountTest
 {
@@ -138,12 +138,12 @@ public class TakeOverJobTests : AccountTest
 	}
 }
 
-/// J32 and J33: from Home's menu.
+/// Issuing a take-over code and going back to the title, from Home's menu.
 public class MenuAccountJobTests : AccountTest
 {
 	public MenuAccountJobTests() : base("mu-standin-user-1") { }
 
-	// J32: "コード発行" issues a code (user/createId); two equal passwords of 8 characters set it; both are shown.
+	// "コード発行" issues a code (user/createId); two equal passwords of 8 characters set it; both are shown.
 	[Fact]
 	public void IssueATakeOverCode()
 	{
@@ -165,7 +165,7 @@ public class MenuAccountJobTests : AccountTest
 		Assert.Equal("momo1234", (string)Users()[Device]["takeover"]["password"]);
 	}
 
-	// J33: "タイトルへ" → "はい": the title the setting names, logged out (it shows the previous user's id).
+	// "タイトルへ" → "はい": the title the setting names, logged out (it shows the previous user's id).
 	[Theory]
 	[InlineData(MUSceneID.Title)]
 	[InlineData(MUSceneID.TitleEnd)]
@@ -190,7 +190,7 @@ public class MenuAccountJobTests : AccountTest
 	}
 }
 
-/// J45: the service-end title: after login the refund form (user id, paid Tacarat; name, mail, phone) → the bank → the
+/// The service-end title: after login the refund form (user id, paid Tacarat; name, mail, phone) → the bank → the
 /// check → a mail to support with all of it.
 public class RefundJobTests : AccountTest
 {

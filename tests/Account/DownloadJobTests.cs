@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// J34 and J35: the title's support menu (its download and cache-clear buttons).
+/// The title's support menu (its download and cache-clear buttons).
 public class DownloadJobTests : AccountTest
 {
 	const string PackSize = "196B";	// the two packs of stubs/server/data/assetbundles.json
@@ -29,7 +29,7 @@ public class DownloadJobTests : AccountTest
 		Assert.True(StepUntil(() => Engine.Find("BatchDownload/_finishButton") != null, 1000));
 	}
 
-	// J34: the packs not stored yet (both), their size against the free storage → the download scene with the
+	// The packs not stored yet (both), their size against the free storage → the download scene with the
 	// "fulldownload" slides, 100 % and the size, "finish" → the title; again: nothing left to download.
 	[Fact]
 	public void BatchDownloadEveryPack()
@@ -102,7 +102,7 @@ public class DownloadJobTests : AccountTest
 		Assert.True(IsOn("_clearCacheButton"));
 	}
 
-	// J35: no stored data → "キャッシュはありません"; after a download the cache is deleted ("キャッシュが削除されました").
+	// No stored data → "キャッシュはありません"; after a download the cache is deleted ("キャッシュが削除されました").
 	[Fact]
 	public void ClearTheCache()
 	{

@@ -7,7 +7,7 @@ public class InputRulesTests : AccountTest
 {
 	public InputRulesTests() : base("new-device-" + Guid.NewGuid().ToString("N")) { }
 
-	// J31's "引き継ぎ": a code of 16 characters or more and a password of 8 or more.
+	// The take-over's "引き継ぎ": a code of 16 characters or more and a password of 8 or more.
 	[Theory]
 	[InlineData("ABCDEFGHJKLMNPQ", "momo1234", false)]
 	[InlineData("ABCDEFGHJKLMNPQR", "momo123", false)]
@@ -21,7 +21,7 @@ public class InputRulesTests : AccountTest
 		Assert.Equal(on, IsOn("引き継ぎ"));
 	}
 
-	// J32's "設定": a password of 8 characters or more, repeated the same; the help line says what is missing.
+	// The issued code's "設定": a password of 8 characters or more, repeated the same; the help line says what is missing.
 	[Theory]
 	[InlineData("", "", "パスワードを入力してください", false)]
 	[InlineData("momo123", "momo123", "パスワードの文字数を８文字以上にしてください", false)]
@@ -40,7 +40,7 @@ public class InputRulesTests : AccountTest
 		Assert.Equal(on, IsOn("設定"));
 	}
 
-	// J45's "次へ" (button 1): only with every field filled; "戻る" from the bank page keeps the first page's entries.
+	// The refund form's "次へ" (button 1): only with every field filled; "戻る" from the bank page keeps the first page's entries.
 	[Theory]
 	[InlineData("", "hanako@mail.example", "090-0000-0000", false)]
 	[InlineData("山田花子", "", "090-0000-0000", false)]

@@ -36,7 +36,7 @@ public class CostumeMakeJobTests : CostumeJobTest
 	const string Recipes = "_createCostumeCanvas/_listViewController/_listView/m_Content";
 	public CostumeMakeJobTests() : base("mu-standin-user-1") { }
 
-	// J11: idol 1's recipes; the ready one is made: "作製確認" → materials spent → the performance (a tap) → "作製完了";
+	// Idol 1's recipes; the ready one is made: "作製確認" → materials spent → the performance (a tap) → "作製完了";
 	// the one short of material is off.
 	[Fact]
 	public void MakeCostumeFromARecipe()
@@ -72,7 +72,7 @@ public class CostumeReinforceJobTests : CostumeJobTest
 		for (int i = 0; i < notes; i++) Assert.True(Engine.Click(Row(Materials, 0, "_plusbtn")));
 	}
 
-	// J12: two notes (2 × 100 EXP) raise 百の制服 from 1 to 2 (status +4/+3/+3/+3) → "強化確認" → "強化結果".
+	// Two notes (2 × 100 EXP) raise 百の制服 from 1 to 2 (status +4/+3/+3/+3) → "強化確認" → "強化結果".
 	[Fact]
 	public void ReinforceRaisesTheLevel()
 	{
@@ -109,7 +109,7 @@ public class CostumeGachaJobTests : CostumeJobTest
 {
 	public CostumeGachaJobTests() : base("mu-standin-user-1") { }
 
-	// J09: the first series' single draw for 50 Tacarat → "引く" → the result (百の夜桜ドレス, new).
+	// The first series' single draw for 50 Tacarat → "引く" → the result (百の夜桜ドレス, new).
 	[Fact]
 	public void DrawTheCostumeGacha()
 	{
@@ -153,7 +153,7 @@ public class CostumeGachaJobTests : CostumeJobTest
 		return n;
 	}
 
-	// J10: on a fresh screen (no draw before), the mock creates one costume, then ten, locally: each performance shows a
+	// On a fresh screen (no draw before), the mock creates one costume, then ten, locally: each performance shows a
 	// costume of the masters, goes at a tap, and back returns to the top.
 	[Fact]
 	public void MockCreateShowsARandomCostume()
@@ -215,7 +215,7 @@ public class CostumeEditJobTests : CostumeJobTest
 			.Where(v => v.gameObject.activeSelf).Select(v => v.itemInfo).ToArray();
 	}
 
-	// J13: 百 wears her uniform (a set); the lesson T-shirt (tops) goes on with her default bottoms, compared first, saved;
+	// 百 wears her uniform (a set); the lesson T-shirt (tops) goes on with her default bottoms, compared first, saved;
 	// then the stage jacket, whose skirt she holds (the skirt's row then blinks its set bonus), goes on with those bottoms.
 	[Fact]
 	public void ChangeCostumeSavesTheActorsCostumes()
@@ -243,7 +243,7 @@ public class CostumeEditJobTests : CostumeJobTest
 		Assert.True(StepUntil(() => Engine.Find("_comparisonWindow") == null), Engine.Dump());
 	}
 
-	// J54: sort by rhythm, ascending → the list follows it (ties keep their order) and the choice is kept for the next visit.
+	// Sort by rhythm, ascending → the list follows it (ties keep their order) and the choice is kept for the next visit.
 	[Fact]
 	public void SortDialogOrdersTheListAndKeepsTheChoice()
 	{

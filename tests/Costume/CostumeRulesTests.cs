@@ -4,8 +4,8 @@ using UnityEngine;
 using UU;
 using Xunit;
 
-/// <summary>The game's own costume rules the jobs rest on: sort and filter (J54), the reinforce EXP steps (J12), changing
-/// clothes (J13).</summary>
+/// <summary>The game's own costume rules the jobs rest on: sort and filter, the reinforce EXP steps, changing
+/// clothes.</summary>
 public class CostumeRulesTests : EngineTest
 {
 	public CostumeRulesTests()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The event ranking (J49) and giving gifts from it (J20) as user 1 of the seed (1200 event pt: 10th of the players
+/// <summary>The event ranking and giving gifts from it as user 1 of the seed (1200 event pt: 10th of the players
 /// with pt; 12 gifts, item 303), entered by the event exchange's ranking button (the exchange by the event top's).</summary>
 public class EventRankingTests : EventTest
 {
@@ -34,7 +34,7 @@ public class EventRankingTests : EventTest
 		return MUDialog.dialogRoot.GetComponentsInChildren<MUContentDialog>().Any();
 	}
 
-	// J49: the own place, pt and gifts; the first ten in order (the first three by their medals, equal pt sharing a place,
+	// The own place, pt and gifts; the first ten in order (the first three by their medals, equal pt sharing a place,
 	// the own row marked); a row → the player's detail (profile/get), closed by back; the reward view: the rank ranges with
 	// their rewards, the own place, the ranking costume's detail; back to the top, back to the exchange.
 	[Fact]
@@ -73,7 +73,7 @@ public class EventRankingTests : EventTest
 		ClickTo("_goBackButton", MUSceneID.StoryEventTrade);
 	}
 
-	// J20 from the ranking: the gift button gives all 12 held gifts (play/event/donation {giveCount: 12}); the gift dialog
+	// Gifts from the ranking: the gift button gives all 12 held gifts (play/event/donation {giveCount: 12}); the gift dialog
 	// shows them; after it the held count reads 0 and the button is off. (The rewards the gifts reach, here those at 5 and
 	// 10, are granted by the server; this scene shows no dialog of them: it reads only the answer's code.)
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// Home (HomeTest) → footer Story → the event banner: the event top (J48), the way to the event's exchange and ranking;
+/// Home (HomeTest) → footer Story → the event banner: the event top, the way to the event's exchange and ranking;
 /// the event area's scene changes by a button (ClickTo).
 public abstract class EventTest : HomeTest
 {

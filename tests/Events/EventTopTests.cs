@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The event top (J48) and a gift given there (J20) from the program's start: Title → Home → Story → the event
+/// <summary>The event top and a gift given there from the program's start: Title → Home → Story → the event
 /// banner, as user 1 of the seed (1200 event pt; 12 gifts given 3 so far; data/lives.json: pt rewards at 1000, 5000,
 /// 20000, gift rewards at 5, 10 and 30; the event's three stories, the first open).</summary>
 public class EventTopTests : EventTest
@@ -13,7 +13,7 @@ public class EventTopTests : EventTest
 			.OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "_point").text).ToArray();
 	}
 
-	// J48: pt and the next reward (5000 − 1200), the pt rewards unachieved first, the event's stories: the first plays in
+	// Pt and the next reward (5000 − 1200), the pt rewards unachieved first, the event's stories: the first plays in
 	// AdventurePart.
 	[Fact]
 	public void EventTopShowsPointsRewardsAndStories()
@@ -28,7 +28,7 @@ public class EventTopTests : EventTest
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart), string.Join("\n", Calls) + Engine.Dump());
 	}
 
-	// J20: the gift view → all 12 gifts given (play/event/donation): given 3 → 15 passes the rewards at 5 and 10, each shown
+	// The gift view → all 12 gifts given (play/event/donation): given 3 → 15 passes the rewards at 5 and 10, each shown
 	// in turn; the view's counts follow, its rewards re-sorted unachieved first (30, then 5 and 10); none left: "贈り物がありません".
 	[Fact]
 	public void GiftsGivenAtTheTopReachTheirRewards()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The event exchange (J50) as user 1 of the seed (event items 301 ×20, 302 ×5; data/events.json: exchange 6 for
+/// <summary>The event exchange as user 1 of the seed (event items 301 ×20, 302 ×5; data/events.json: exchange 6 for
 /// 10 of 301, stock 5; 7 for 30 of 301; 8 for 10 of 302), entered by the event top's trade button.</summary>
 public class EventTradeTests : EventTest
 {
@@ -31,7 +31,7 @@ public class EventTradeTests : EventTest
 		return row.GetComponentInChildren<MUUIButton>().interactable;
 	}
 
-	// J50: the held event items in the window (not the gift); the rows dearer than held are off with their cost red; two of
+	// The held event items in the window (not the gift); the rows dearer than held are off with their cost red; two of
 	// exchange 6 (the plus button stops at held/cost) for 20 of item 301, which the window then shows gone, the stock 3 left.
 	[Fact]
 	public void ExchangeEventItems()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The exchange (J19) from the program's start: Title → Home → menu "Trade", as user 1 of the seed (150 medals;
+/// <summary>The exchange from the program's start: Title → Home → menu "Trade", as user 1 of the seed (150 medals;
 /// data/events.json: Momo's voices at 30 and 500 medals, Ayari's at 30; "other": lesson notes ×2 at 10, stock 5).</summary>
 public class EventsTests : EventTest
 {
@@ -26,7 +26,7 @@ public class EventsTests : EventTest
 		return row.transform.Find(child).GetComponent<UnityEngine.UI.Text>().text;
 	}
 
-	// J19: Momo's voices (the one at 500 medals off, its cost red: too few medals), Ayari's by her tab; "other": 3 lesson
+	// Momo's voices (the one at 500 medals off, its cost red: too few medals), Ayari's by her tab; "other": 3 lesson
 	// note exchanges bought with the plus button (not past the stock left), medals −30, notes +6, the stock shown again.
 	[Fact]
 	public void ExchangeMedalsForItems()
@@ -71,10 +71,10 @@ public class EventsTests : EventTest
 		return Object.FindObjectsOfType<MUEventStorySelectListItem>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.sdInfo.storydata.status).ToArray();
 	}
 
-	// J51: the cast list's event row → the event's banners (one back press returns) → the event's stories (user 1: 1 key;
+	// The cast list's event row → the event's banners (one back press returns) → the event's stories (user 1: 1 key;
 	// 9002 costs 1 after 9001, 9003 costs 3 after 9002): 9003 first says the story before is locked; 9002 opens for its
 	// key; then 9003 lacks keys and leads to the exchange's "other" kind; back with 3 keys (got meanwhile), 9003 opens and
-	// is read to its end with its first reward (J52).
+	// is read to its end with its first reward.
 	[Fact]
 	public void EventStoryUnlocksForKeysAfterThePreviousOne()
 	{

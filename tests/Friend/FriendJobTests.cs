@@ -2,11 +2,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The friend jobs (J22–J26) from the program's start: Title → Home → menu "Friend" → the Friend scene, as user 1
+/// <summary>The friend jobs from the program's start: Title → Home → menu "Friend" → the Friend scene, as user 1
 /// of the seed (follows 5 of 6: あやりん, ななせP, あおい, ひなた, ことね; 10 of 10 followers; 3 rewarded cheers a day).</summary>
 public class FriendJobTests : FriendTest
 {
-	// J22: the top shows the counts; the follow list its rows; the followers 8 a page; a row's detail the status that
+	// The top shows the counts; the follow list its rows; the followers 8 a page; a row's detail the status that
 	// MUOutputStatus computes (あおい: idol base 30/29/31/28 + her two stage costumes (series 6, ×1.1), rounded up).
 	[Fact]
 	public void FollowAndFollowerListsAndADetail()
@@ -45,7 +45,7 @@ public class FriendJobTests : FriendTest
 		Assert.True(StepUntil(() => TextOf("_userName") == "かえで"));
 	}
 
-	// J23: a player found by ID opens the detail; J24: following them (then the top's counts are read again) and
+	// A player found by ID opens the detail; following them (then the top's counts are read again) and
 	// unfollowing one of the follow list.
 	[Fact]
 	public void SearchByIdThenFollowAndUnfollow()
@@ -70,7 +70,7 @@ public class FriendJobTests : FriendTest
 		Assert.DoesNotContain(2, User()["following"].AsArray().Select(i => (int)i));
 	}
 
-	// J25: a follow row's cheer button: Enne as the server sends it (+100), the button goes off.
+	// A follow row's cheer button: Enne as the server sends it (+100), the button goes off.
 	[Fact]
 	public void CheerOne()
 	{
@@ -85,7 +85,7 @@ public class FriendJobTests : FriendTest
 		Assert.False(cheer.GetComponent<MUUIButton>().interactable);
 	}
 
-	// J26: cheer all: the five followed are cheered, three of them rewarded (the day's cap); then none is left.
+	// Cheer all: the five followed are cheered, three of them rewarded (the day's cap); then none is left.
 	[Fact]
 	public void CheerAll()
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The monthly fan ranking (J21) from the program's start: Title → Home → menu "Ranking", as user 1 of the seed
+/// <summary>The monthly fan ranking from the program's start: Title → Home → menu "Ranking", as user 1 of the seed
 /// (ももファン, 820 fans this month: 9th of 14; 200 last month: 7th of 7).</summary>
 public class RankingTests : FriendTest
 {
@@ -31,8 +31,8 @@ public class RankingTests : FriendTest
 			.Where(r => r.gameObject.activeInHierarchy).OrderBy(r => r.index).Select(r => r.transform.Find("_rankobj/_ranktextobject").gameObject).ToArray();
 	}
 
-	// J21: this month's ranking of all idols: the first ten, the user's own place, the period; a row's player detail
-	// (profile/get) and following them from it (J24 through the ranking).
+	// This month's ranking of all idols: the first ten, the user's own place, the period; a row's player detail
+	// (profile/get) and following them from it.
 	[Fact]
 	public void ThisMonthsRankingAndAPlayersDetail()
 	{

@@ -5,7 +5,7 @@ using MUServerStandIn;
 using UnityEngine;
 using Xunit;
 
-/// The program's start (issue 11): Title → login → login bonus → intensive mission → Home, through the game's own
+/// The program's start: Title → login → login bonus → intensive mission → Home, through the game's own
 /// MUTitleScene and MUGameManager against the server stand-in.
 public class StartTests : GameTest
 {

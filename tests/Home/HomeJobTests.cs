@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Home's own jobs (J47) and the menu's pages (J36), through MUHomeScene as the start path reaches it: the news,
+/// <summary>Home's own jobs and the menu's pages, through MUHomeScene as the start path reaches it: the news,
 /// the how-to list, an idol's selection and voice, the view mode, help and the legal pages.</summary>
 public class HomeJobTests : HomeTest
 {
@@ -25,7 +25,7 @@ public class HomeJobTests : HomeTest
 		return _output.ToString().Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9).TrimEnd('\r')).ToArray();
 	}
 
-	// J47: the first Home of the device shows the tutorial slide, then the news (page/info's page in a web view, with the
+	// The first Home of the device shows the tutorial slide, then the news (page/info's page in a web view, with the
 	// once-a-day box), then the friend bonus of the login bonus; the news button shows the news again, without the box.
 	[Fact]
 	public void NewsShowsOnTheFirstHomeAndFromItsButton()
@@ -43,7 +43,7 @@ public class HomeJobTests : HomeTest
 		Assert.Contains("<h1>お知らせ</h1>", new System.Net.Http.HttpClient().GetStringAsync(Opened()[1]).Result);
 	}
 
-	// J47: an idol of the footer is selected: the layout's animator reaches its Select state, the camera moves to her, the
+	// An idol of the footer is selected: the layout's animator reaches its Select state, the camera moves to her, the
 	// balloons come up, she wears her costume and says one of her home voices (voice/situationList "home"); go-back returns to the room.
 	[Fact]
 	public void SelectingAnIdolShowsHerBalloonsAndPlaysHerVoice()
@@ -63,7 +63,7 @@ public class HomeJobTests : HomeTest
 		Assert.Null(Engine.Find("ChangeCostume"));
 	}
 
-	// J47: the view mode hides Home's UI and the footer, the hide button hides its own menu (a tap on the room brings it
+	// The view mode hides Home's UI and the footer, the hide button hides its own menu (a tap on the room brings it
 	// back), and its end brings everything back.
 	[Fact]
 	public void ViewModeHidesTheUiUntilItEnds()
@@ -81,7 +81,7 @@ public class HomeJobTests : HomeTest
 		Assert.Null(Engine.Find("ViewMenu"));
 	}
 
-	// J47 how-to (tips/list): a row naming a slide type shows that slide; a movie row opens its URL; a row whose tips name no
+	// The how-to (tips/list): a row naming a slide type shows that slide; a movie row opens its URL; a row whose tips name no
 	// slide type does nothing.
 	[Fact]
 	public void HowtoRowsShowTheirSlideOrMovie()
@@ -105,7 +105,7 @@ public class HomeJobTests : HomeTest
 		Assert.NotNull(WaitFor("MUTutorialSlideDialog(Clone)"));
 	}
 
-	// J36: the menu's help opens the server's help page in a web view; the legal list opens each page (the two laws'
+	// The menu's help opens the server's help page in a web view; the legal list opens each page (the two laws'
 	// pages through page/fixed/*); contact opens a mail to support with the player's id and name.
 	[Fact]
 	public void MenuOpensHelpLegalPagesAndContact()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The missions (J07, J08) from Home's mission button: the seeded user has achieved はじめてのライブ and ランク5に到達
+/// <summary>The missions from Home's mission button: the seeded user has achieved はじめてのライブ and ランク5に到達
 /// (normal), 衣装を強化しよう (weekly) and, by logging in, 毎日ログイン (daily); not 衣装を作ろう (normal), 今週のライブ (weekly,
 /// 4/10) nor the limited イベントに挑戦.</summary>
 public class MissionJobTests : HomeTest
@@ -51,7 +51,7 @@ public class MissionJobTests : HomeTest
 		return TextOf("MUContentDialog(Clone)/_titleLabel") ?? TextOf("MUDCLabel(Clone)/_title");
 	}
 
-	// J07: the limited tab opens first while one is open; each tab lists its finished missions first (受け取り) and the
+	// The limited tab opens first while one is open; each tab lists its finished missions first (受け取り) and the
 	// badge is the highest achievedCount; the login has achieved 毎日ログイン; a finished row claims its reward
 	// (mission/accept: "課題達成", the reward goes to the present box) and leaves the list; an unfinished row (ランク5に到達,
 	// as for a new account) jumps to its jumpFor scene, claims nothing, and go-back returns; no unfinished row of a tab
@@ -97,7 +97,7 @@ public class MissionJobTests : HomeTest
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.Mission && !MUGameManager.instance.isTransitioningScene, 500));
 	}
 
-	// J08: claim all sums the rewards per name (エンヌ 500 + 1000; タカラット 10 + 20 once 今週のライブ is done too; shoes 2),
+	// Claim all sums the rewards per name (エンヌ 500 + 1000; タカラット 10 + 20 once 今週のライブ is done too; shoes 2),
 	// the badges clear; a second claim finds nothing.
 	[Fact]
 	public void ClaimAllSumsPerNameThenFindsNothing()

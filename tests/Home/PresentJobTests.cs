@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The present box (J06) from Home's present button: the seeded user's box holds 100 Tacarat, 5 lesson notes,
+/// <summary>The present box from Home's present button: the seeded user's box holds 100 Tacarat, 5 lesson notes,
 /// 3000 Enne, a costume (百の夜桜ドレス) and 99 costume gacha tickets that would pass the limit (99, one held); the day's
 /// login bonus (2000 Enne) comes on top.</summary>
 public class PresentJobTests : HomeTest
@@ -36,7 +36,7 @@ public class PresentJobTests : HomeTest
 		Assert.True(Engine.Click(row.transform.Find("_button").gameObject));
 	}
 
-	// J06: a row is received (present/recieve of its id): the dialog names it, the status bar adds the Enne the game
+	// A row is received (present/recieve of its id): the dialog names it, the status bar adds the Enne the game
 	// counts itself, Home's badge takes the server's count, the box shows again without it; a costume is added to the
 	// user's costumes (costume/userList).
 	[Fact]
@@ -77,7 +77,7 @@ public class PresentJobTests : HomeTest
 		Assert.Equal(6, Titles().Length);
 	}
 
-	// J06 "一括受取": every present that fits is received, summed per kind (Enne, Tacarat, items, costumes), the one over
+	// "一括受取": every present that fits is received, summed per kind (Enne, Tacarat, items, costumes), the one over
 	// the limit stays (the note says so) and the badge counts it; a second bulk receipt finds nothing to take (501).
 	[Fact]
 	public void BulkReceiptSumsPerKindAndLeavesWhatDoesNotFit()

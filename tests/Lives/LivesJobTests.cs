@@ -5,7 +5,7 @@ using Xunit;
 
 public class RegularLiveTests : LivesTest
 {
-	// J14a: footer Story → 通常公演 → the second song (a click on the right cell), NORMAL, its other singer → the cast
+	// Footer Story → 通常公演 → the second song (a click on the right cell), NORMAL, its other singer → the cast
 	// canvas → 公演確認 → 公演スタート: ActionPart gets the start data built from the song, its stage for the chosen singer
 	// and the performer.
 	[Fact]
@@ -94,7 +94,7 @@ public class RegularLiveTests : LivesTest
 
 public class RehearsalLiveTests : LivesTest
 {
-	// J14b: リハーサル公演: play/rehearsal/list, no singer (0), the chosen difficulty's first stage resource.
+	// リハーサル公演: play/rehearsal/list, no singer (0), the chosen difficulty's first stage resource.
 	[Fact]
 	public void PrepareAndStartARehearsal()
 	{
@@ -117,7 +117,7 @@ public class RehearsalLiveTests : LivesTest
 
 public class EventLiveTests : LivesTest
 {
-	// J14c: the event's lives (a mission's jump): play/event/info, play/event/list, its NPC singer, the boost in use (none:
+	// The event's lives (a mission's jump): play/event/info, play/event/list, its NPC singer, the boost in use (none:
 	// 1014); the cast screen shows the performer's status; 公演スタート hands over the event, its NPC and the song's first stage.
 	[Fact]
 	public void PrepareAndStartAnEventLive()
@@ -153,7 +153,7 @@ public class EventLiveTests : LivesTest
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryTop && !MUGameManager.instance.isTransitioningScene, 1000));
 	}
 
-	// J18: a donation event's cast canvas (no boost window while none runs): ブーストアイテム → item/useList (the user's 2 of
+	// A donation event's cast canvas (no boost window while none runs): ブーストアイテム → item/useList (the user's 2 of
 	// item 501; none of 502, whose buy button opens the event goods' shop list) → 使う → はい → item/itemUse spends one and
 	// starts its effect; the scene asks item/itemInUse again.
 	[Fact]
@@ -188,7 +188,7 @@ public class EventLiveTests : LivesTest
 
 public class SongMissionTests : LivesTest
 {
-	// J17: the first song's missions (NORMAL): play/mission → 楽曲マイソロジー with the score, combo and play targets; the
+	// The first song's missions (NORMAL): play/mission → 楽曲マイソロジー with the score, combo and play targets; the
 	// stage's record (best score 250,000, one play) stamps the missions it reached, and those only.
 	[Fact]
 	public void ShowTheSongMissions()

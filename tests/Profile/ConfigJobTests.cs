@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// J41 config options (OK saves them to the device's storage, cancel restores them) and J42 rhythm timing (five taps
+/// The config options (OK saves them to the device's storage, cancel restores them) and the rhythm timing (five taps
 /// against the beat give the offset the user can apply).
 public class ConfigJobTests : ProfileTest
 {

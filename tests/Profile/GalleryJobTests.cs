@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// J44 gallery: Home's gallery button; the idol and her costume (cast, then costume dialog), the background, stamps (up to
+/// The gallery: Home's gallery button; the idol and her costume (cast, then costume dialog), the background, stamps (up to
 /// ten, dragged, deleted) and the portrait mode; nothing is saved.
 public class GalleryJobTests : ProfileTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// J40 inventory: the materials with the user's counts ("×n"; "×0" for one the user has had and used up; blank for one
+/// The inventory: the materials with the user's counts ("×n"; "×0" for one the user has had and used up; blank for one
 /// never had), a row's detail, and the costume tab (the user's own costumes of the chosen idol).
 public class InventoryJobTests : ProfileTest
 {

@@ -2,7 +2,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// J37–J39 profile: the user's name, rank, ID, comment and favourite idol's parameters (profile/get); a new name and
+/// The profile: the user's name, rank, ID, comment and favourite idol's parameters (profile/get); a new name and
 /// comment (an unfit one is refused with "不適切な表現が含まれています。"), a new favourite idol.
 public class ProfileJobTests : ProfileTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// J43 waiting room: the favourite idol's voices and songs (actor/roomList) play from their lists; another idol chosen in
+/// The waiting room: the favourite idol's voices and songs (actor/roomList) play from their lists; another idol chosen in
 /// the cast dialog brings its own.
 public class WaitingRoomJobTests : ProfileTest
 {

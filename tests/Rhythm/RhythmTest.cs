@@ -5,7 +5,7 @@ using MUServerStandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rhythm stage through the game's own code. The jobs (J15) start as the program does: Title, login as a
+/// <summary>The rhythm stage through the game's own code. The jobs start as the program does: Title, login as a
 /// seeded user who has cleared the tutorial, Home, Story, the regular live's first song on EASY, "公演スタート"; the rule
 /// tests enter the stage from Home with the start data that "公演スタート" builds. Then the user presses the stage's buttons.</summary>
 public abstract class RhythmTest : LivesTest
@@ -80,9 +80,9 @@ public abstract class RhythmTest : LivesTest
 
 public class RhythmStageTests : RhythmTest
 {
-	/// J15: the first song's easy stage (rhythm, red, a box, yellow, a coin, green, a red hold, rhythm) played through
-	/// with every mark hit on time; the finish goes to the server and grants; the result's OK shows the song missions
-	/// (J17): the first play's count mission is stamped, then its reward; the rest is stepped through with OK back to
+	/// The first song's easy stage (rhythm, red, a box, yellow, a coin, green, a red hold, rhythm) played through
+	/// with every mark hit on time; the finish goes to the server and grants; the result's OK shows the song missions:
+	/// the first play's count mission is stamped, then its reward; the rest is stepped through with OK back to
 	/// the live's preparation.
 	[Fact]
 	public void LivePlayedFromStartToResult()
@@ -126,7 +126,7 @@ public class RhythmStageTests : RhythmTest
 		Assert.True(StepUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryRegular && !MUGameManager.instance.isTransitioningScene, 600), Engine.Dump());
 	}
 
-	/// J15 with mistakes: the red mark tapped with the yellow button (nothing hits it; it passes: a miss that breaks the
+	/// With mistakes: the red mark tapped with the yellow button (nothing hits it; it passes: a miss that breaks the
 	/// combo), the yellow mark tapped early (excellent), the green one let pass (a miss); the finish counts them.
 	[Fact]
 	public void LiveWithMissesAndWrongColours()

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Training (J16) through the game's own code: the program starts at Title and reaches Home, the idol's training
+/// <summary>Training through the game's own code: the program starts at Title and reaches Home, the idol's training
 /// is opened from Home (the idol, then her Training balloon), then the user clicks what MUTrainingScene shows. The list's rows: the groups
 /// リズム, テクニック, フィジカル, カリスマ, スペシャル; a group's trainings open under it.</summary>
 public abstract class TrainingTest : GameTest
@@ -111,7 +111,7 @@ public abstract class TrainingTest : GameTest
 
 public class TrainingJobTests : TrainingTest
 {
-	// J16: idol 1's リズム 中級 (1500 Enne, +60 rhythm exp) is confirmed and run: the animation's end shows the result, the
+	// Idol 1's リズム 中級 (1500 Enne, +60 rhythm exp) is confirmed and run: the animation's end shows the result, the
 	// gauges fill, the status-up dialog shows rhythm from 15 to 20 (level 2) and the story that waits for rhythm Lv2 is unlocked; "ストーリーへ"
 	// opens idol 1's character stories. Enne is what the server answered.
 	[Fact]
@@ -147,7 +147,7 @@ public class TrainingJobTests : TrainingTest
 		Assert.Equal(1, ((MUCharacterStoryManager.SetupData)change.data).characterId);
 	}
 
-	// J16 special: スペシャル's 宙 lesson loads the coach's costume (costume/masterList unless cached) and shows the coach on the
+	// Special: スペシャル's 宙 lesson loads the coach's costume (costume/masterList unless cached) and shows the coach on the
 	// confirmation; run, it raises all four statuses by 20 and counts once of the group's two a day.
 	[Fact]
 	public void SpecialTrainingBringsItsCoach()
