@@ -39,8 +39,8 @@ public class MUFriendSearchIdDialog : MUDialog
 			changeAction(inputUserId);
 		};
 		ButtonInfo okButtonInfo = new ButtonInfo(ButtonInfo.Type.Ok, (changeText != null) ? changeText : "検索", MUDialogButton.ColorType.Green, closeFromButtonTap);
-		ButtonInfo okButtonInfo2 = new ButtonInfo(ButtonInfo.Type.Cancel, (closeText != null) ? closeText : " 閉じる", MUDialogButton.ColorType.Red, closeAction);
-		ButtonInfo[] buttonInfos = new ButtonInfo[2] { okButtonInfo2, okButtonInfo };
+		ButtonInfo closeButtonInfo = new ButtonInfo(ButtonInfo.Type.Cancel, (closeText != null) ? closeText : " 閉じる", MUDialogButton.ColorType.Red, closeAction);
+		ButtonInfo[] buttonInfos = new ButtonInfo[2] { closeButtonInfo, okButtonInfo };
 		Show(buttonInfos, completion);
 	}
 
@@ -48,8 +48,8 @@ public class MUFriendSearchIdDialog : MUDialog
 	{
 		Reset();
 		_completion = completion;
-		int num = 0;
-		bool flag = false;
+		int buttonCount = 0;
+		bool hasClose = false;
 		if (buttonInfos != null)
 		{
 			_buttons = new MUDialogButton[buttonInfos.Length];
@@ -57,38 +57,36 @@ public class MUFriendSearchIdDialog : MUDialog
 			{
 				if (buttonInfo.type == ButtonInfo.Type.Close)
 				{
-					flag = true;
+					hasClose = true;
 					continue;
 				}
-				MUDialogButton mUDialogButton = _buttonContainer.AddChild<MUDialogButton>("Dialog/MUDialogButton");
-				_buttons[num] = mUDialogButton;
-				num++;
-				SetupButton(mUDialogButton, buttonInfo);
-				mUDialogButton.buttonId = ((!isSystemDialog) ? ("dialogButton" + num) : string.Empty);
+				MUDialogButton button = _buttonContainer.AddChild<MUDialogButton>("Dialog/MUDialogButton");
+				_buttons[buttonCount] = button;
+				buttonCount++;
+				SetupButton(button, buttonInfo);
+				button.buttonId = ((!isSystemDialog) ? ("dialogButton" + buttonCount) : string.Empty);
 				if (buttonInfo.type == ButtonInfo.Type.Cancel)
 				{
-					flag = true;
+					hasClose = true;
 				}
 			}
-			Array.Resize(ref _buttons, num);
-			float num2 = 75f;
-			float num3 = (float)(_buttons.Length - 1) * num2;
-			MUDialogButton[] buttons = _buttons;
-			foreach (MUDialogButton mUDialogButton2 in buttons)
+			Array.Resize(ref _buttons, buttonCount);
+			float margin = 75f;
+			float totalWidth = (_buttons.Length - 1) * margin;
+			foreach (MUDialogButton button in _buttons)
 			{
-				num3 += mUDialogButton2.width;
+				totalWidth += button.width;
 			}
-			float num4 = (0f - num3) * 0.5f;
-			MUDialogButton[] buttons2 = _buttons;
-			foreach (MUDialogButton mUDialogButton3 in buttons2)
+			float offset = -totalWidth * 0.5f;
+			foreach (MUDialogButton button in _buttons)
 			{
-				float num5 = mUDialogButton3.width * 0.5f;
-				num4 += num5;
-				mUDialogButton3.transform.localPosition = new Vector3(num4, 0f, 0f);
-				mUDialogButton3.height = 112f;
-				num4 += num5 + num2;
+				float halfWidth = button.width * 0.5f;
+				offset += halfWidth;
+				button.transform.localPosition = new Vector3(offset, 0f, 0f);
+				button.height = 112f;
+				offset += halfWidth + margin;
 			}
-			_buttonContainer.SetWidth(num3);
+			_buttonContainer.SetWidth(totalWidth);
 		}
 		_buttonContainer.SetActive(true);
 		PlayShow();
