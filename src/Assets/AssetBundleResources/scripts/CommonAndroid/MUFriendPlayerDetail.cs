@@ -165,12 +165,11 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			iconList[1].button.onClick.RemoveAllListeners();
 			bool isSeriesBonus = false;
 			MUOutputStatus.FollowerCostumeStatusData param = new MUOutputStatus.FollowerCostumeStatusData();
-			List<UUResources.IRequest> obj;
-			List<UUResources.IRequest> list = (obj = new List<UUResources.IRequest>());
-			iconList[0].AddResourcesRequestsForAppearanceID(obj, data.friendData.costumeInfoList[0].appearanceId, 0f);
+			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
+			iconList[0].AddResourcesRequestsForAppearanceID(requests, data.friendData.costumeInfoList[0].appearanceId, 0f);
 			if (data.friendData.costumeInfoList.Count == 1)
 			{
-				UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate
 				{
 					_singerSkill.name = data.friendData.costumeInfoList[0].skills[1].name;
 					_singerSkill.summary = data.friendData.costumeInfoList[0].skills[1].summary;
@@ -214,8 +213,8 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			}
 			else
 			{
-				iconList[1].AddResourcesRequestsForAppearanceID(obj, data.friendData.costumeInfoList[1].appearanceId, 0f);
-				UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate
+				iconList[1].AddResourcesRequestsForAppearanceID(requests, data.friendData.costumeInfoList[1].appearanceId, 0f);
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate
 				{
 					_singerSkill.name = data.friendData.costumeInfoList[0].skills[0].name;
 					_singerSkill.summary = data.friendData.costumeInfoList[0].skills[0].summary;
@@ -249,9 +248,9 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 					});
 					iconList[1].button.onClick.AddListener(delegate
 					{
-						MUCommonCostumeInfoDialogContent content2 = MUCommonCostumeInfoDialogContent.GetContent();
-						content2.SetContentInMasterData(data.friendData.costumeInfoList[1]);
-						MUContentDialog.GetContentDialog().ShowWithButton("衣装詳細", content2, delegate
+						MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
+						content.SetContentInMasterData(data.friendData.costumeInfoList[1]);
+						MUContentDialog.GetContentDialog().ShowWithButton("衣装詳細", content, delegate
 						{
 						}, "閉じる");
 					});
@@ -289,13 +288,12 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			iconList[1].button.onClick.RemoveAllListeners();
 			bool isSeriesBonus = false;
 			MUOutputStatus.FollowerCostumeStatusData param = new MUOutputStatus.FollowerCostumeStatusData();
-			List<UUResources.IRequest> obj;
-			List<UUResources.IRequest> list = (obj = new List<UUResources.IRequest>());
+			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
 			List<UUResources.IRequest> requests2 = new List<UUResources.IRequest>();
-			iconList[0].AddResourcesRequestsForAppearanceID(obj, data.costumeInfoList[0].appearanceId, 0.033333335f);
+			iconList[0].AddResourcesRequestsForAppearanceID(requests, data.costumeInfoList[0].appearanceId, 0.033333335f);
 			if (data.costumeInfoList.Count == 1)
 			{
-				UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate
 				{
 					_singerSkill.name = data.costumeInfoList[0].skills[0].name;
 					_singerSkill.summary = data.costumeInfoList[0].skills[0].summary;
@@ -340,7 +338,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 			else
 			{
 				iconList[1].AddResourcesRequestsForAppearanceID(requests2, data.costumeInfoList[1].appearanceId, 0.033333335f);
-				UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate
 				{
 					UUResources.RequestGroup.LoadGroup(requests2.ToArray(), delegate
 					{
@@ -376,9 +374,9 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 						});
 						iconList[1].button.onClick.AddListener(delegate
 						{
-							MUCommonCostumeInfoDialogContent content2 = MUCommonCostumeInfoDialogContent.GetContent();
-							content2.SetContentInMasterData(data.costumeInfoList[1]);
-							MUContentDialog.GetContentDialog().ShowWithButton("衣装詳細", content2, delegate
+							MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
+							content.SetContentInMasterData(data.costumeInfoList[1]);
+							MUContentDialog.GetContentDialog().ShowWithButton("衣装詳細", content, delegate
 							{
 							}, "閉じる");
 						});
@@ -497,10 +495,10 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 		List<MUCostumeData> list = new List<MUCostumeData>();
 		foreach (MUCostumeMasterData costumeInfo in _info.friendData.costumeInfoList)
 		{
-			MUCostumeData mUCostumeData = MUCostumeData.New(costumeInfo);
-			if (mUCostumeData != null)
+			MUCostumeData costumeData = MUCostumeData.New(costumeInfo);
+			if (costumeData != null)
 			{
-				list.Add(mUCostumeData);
+				list.Add(costumeData);
 			}
 		}
 		if (list.Count == 1)
@@ -511,13 +509,13 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 		}
 		else if (list.Count > 1)
 		{
-			MUActorAppearances mUActorAppearances = new MUActorAppearances();
+			MUActorAppearances appearances = new MUActorAppearances();
 			MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[0].appearanceId);
 			MUActorAppearance.Elements elements3 = new MUActorAppearance.Elements(list[1].appearanceId);
 			elements2.chara = list[0].actorid;
-			mUActorAppearances[0] = elements2;
-			mUActorAppearances[1] = elements3;
-			_actor.appearances = mUActorAppearances;
+			appearances[0] = elements2;
+			appearances[1] = elements3;
+			_actor.appearances = appearances;
 		}
 		_userName.text = _info.friendData.nickName;
 		_rank.text = _info.friendData.level.ToString();
@@ -549,10 +547,10 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 		List<MUCostumeData> list = new List<MUCostumeData>();
 		foreach (MUCostumeMasterData costumeInfo in _followerInfo.costumeInfoList)
 		{
-			MUCostumeData mUCostumeData = MUCostumeData.New(costumeInfo);
-			if (mUCostumeData != null)
+			MUCostumeData costumeData = MUCostumeData.New(costumeInfo);
+			if (costumeData != null)
 			{
-				list.Add(mUCostumeData);
+				list.Add(costumeData);
 			}
 		}
 		if (list.Count == 1)
@@ -563,13 +561,13 @@ public class MUFriendPlayerDetail : MUBaseCanvas
 		}
 		else if (list.Count > 1)
 		{
-			MUActorAppearances mUActorAppearances = new MUActorAppearances();
+			MUActorAppearances appearances = new MUActorAppearances();
 			MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[0].appearanceId);
 			MUActorAppearance.Elements elements3 = new MUActorAppearance.Elements(list[1].appearanceId);
 			elements2.chara = list[0].actorid;
-			mUActorAppearances[0] = elements2;
-			mUActorAppearances[1] = elements3;
-			_actor.appearances = mUActorAppearances;
+			appearances[0] = elements2;
+			appearances[1] = elements3;
+			_actor.appearances = appearances;
 		}
 		_userName.text = _followerInfo.nickName;
 		_rank.text = _followerInfo.level.ToString();
