@@ -94,12 +94,12 @@ public class MURankingPlayerDetail : MonoBehaviour {
 
   public void CallUnFollowApi() {
     MUServerApi.instance.InvokeWWW(new UUServerApi.IApi[1] {
-      (UUServerApi.IApi) new FriendUnFollow(this.selectinfo.userId, (UUServerApi.OnResponse) ((api, responce) => { }))
-    }, (Action) (() => {
+      new FriendUnFollow(this.selectinfo.userId, (api, responce) => { })
+    }, () => {
       this.isfollow = false;
       this.ftext.text = "フォローする";
-      MUDialogs.Show("フォローを外しました", (Action)(() => UUExt.SetActive((MonoBehaviour)this._followIconImage, false)), "閉じる", (Action)null, (string)null, (Action)null);
-    }));
+      MUDialogs.Show("フォローを外しました", () => UUExt.SetActive(this._followIconImage, false), "閉じる", null, null, null);
+    });
   }
 
   public void CallFollow() {
@@ -110,12 +110,12 @@ public class MURankingPlayerDetail : MonoBehaviour {
   }
 
   public void CallFollowApi() {
-    MUFriendMg.Follow(this.selectinfo.userId, (Action<int>)(code => {
+    MUFriendMg.Follow(this.selectinfo.userId, code => {
       if(code != 0)
         return;
       this.isfollow = true;
       this.ftext.text = "フォローを外す";
-    }), null);
+    }, null);
   }
 
   public void UpdateInfo(MUFriendJWData.FollowerData data, MUCostumeSettingJWData.CostumeSettingSeriesList seriesList) {
@@ -124,36 +124,36 @@ public class MURankingPlayerDetail : MonoBehaviour {
       this._singerSkill.summary = data.costumeInfoList[0].skills[0].summary;
       this._actSkill.name = data.costumeInfoList[0].skills[1].name;
       this._actSkill.summary = data.costumeInfoList[0].skills[1].summary;
-      UUExt.SetActive((MonoBehaviour)this.iconList[0], true);
+      UUExt.SetActive(this.iconList[0], true);
       this.iconList[0].SetCostumeIconForAppearanceID(MUCostumeMasterData.GetAppearanceId(data.costumeInfoList[0].outfitType));
-      this.iconList[0].button.onClick.AddListener((UnityAction) (() => {
+      this.iconList[0].button.onClick.AddListener(() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[0], true);
-        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
-      }));
-      UUExt.SetActive((MonoBehaviour)this.iconList[1], false);
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, () => {}, "閉じる", null, null, null);
+      });
+      UUExt.SetActive(this.iconList[1], false);
     } else {
       this._singerSkill.name = data.costumeInfoList[0].skills[0].name;
       this._singerSkill.summary = data.costumeInfoList[0].skills[0].summary;
       this._actSkill.name = data.costumeInfoList[1].skills[0].name;
       this._actSkill.summary = data.costumeInfoList[1].skills[0].summary;
-      UUExt.SetActive((MonoBehaviour)this.iconList[0], true);
-      UUExt.SetActive((MonoBehaviour)this.iconList[1], true);
+      UUExt.SetActive(this.iconList[0], true);
+      UUExt.SetActive(this.iconList[1], true);
       this.iconList[0].SetCostumeIconForAppearanceID(MUCostumeMasterData.GetAppearanceId(data.costumeInfoList[0].outfitType));
       this.iconList[1].SetCostumeIconForAppearanceID(MUCostumeMasterData.GetAppearanceId(data.costumeInfoList[1].outfitType));
-      this.iconList[0].button.onClick.AddListener((UnityAction) (() => {
+      this.iconList[0].button.onClick.AddListener(() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[0], true);
-        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => {}), "閉じる", (Action) null, (string) null, (Action) null);
-      }));
-      this.iconList[1].button.onClick.AddListener((UnityAction) (() => {
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, () => {}, "閉じる", null, null, null);
+      });
+      this.iconList[1].button.onClick.AddListener(() => {
         MUCommonCostumeInfoDialogContent content = MUCommonCostumeInfoDialogContent.GetContent();
         content.SetContentInMasterData(data.costumeInfoList[1], true);
-        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, (Action) (() => { }), "閉じる", (Action) null, (string) null, (Action) null);
-      }));
+        MUContentDialog.GetContentDialog(false, true, null).ShowWithButton("衣装詳細", content, () => { }, "閉じる", null, null, null);
+      });
     }
     MUActorData favoriteActorData = MUGameManager.instance.ownUserData.favoriteActorData;
-    MUCostumeSettingJWData.CostumeSettingSeriesListInfo seriesPInfo = (MUCostumeSettingJWData.CostumeSettingSeriesListInfo) null;
+    MUCostumeSettingJWData.CostumeSettingSeriesListInfo seriesPInfo = null;
     if(seriesList != null) {
       foreach(MUCostumeSettingJWData.CostumeSettingSeriesListInfo settingSeriesListInfo in seriesList.result) {
         if(settingSeriesListInfo.costumeseriesid == data.costumeInfoList[0].seriesId)
@@ -180,47 +180,47 @@ public class MURankingPlayerDetail : MonoBehaviour {
       MUActorAppearances muActorAppearances = new MUActorAppearances();
       MUActorAppearance.Elements elements = new MUActorAppearance.Elements(list[0].appearanceId);
       elements.chara = list[0].actorid;
-      muActorAppearances[0] = (MUActorAppearance)elements;
+      muActorAppearances[0] = elements;
       ActorSetUp(muActorAppearances);
     } else if(list.Count > 1) {
       MUActorAppearances muActorAppearances = new MUActorAppearances();
       MUActorAppearance.Elements elements1 = new MUActorAppearance.Elements(list[0].appearanceId);
       MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[1].appearanceId);
       elements1.chara = list[0].actorid;
-      muActorAppearances[0] = (MUActorAppearance)elements1;
-      muActorAppearances[1] = (MUActorAppearance)elements2;
+      muActorAppearances[0] = elements1;
+      muActorAppearances[1] = elements2;
       this.ActorSetUp(muActorAppearances);
     }
     if(info.userId == MUGameManager.instance.ownUserData.userId)
       this.button.SetActive(false);
     else
       this.button.SetActive(true);
-    this.UpdateInfo(info, (MUCostumeSettingJWData.CostumeSettingSeriesList) null);
+    this.UpdateInfo(info, null);
     this._userName.text = info.nickName;
     this.isfollow = info.following;
     if(info.following) {
-      UUExt.SetActive((MonoBehaviour)this._followIconImage, true);
+      UUExt.SetActive(this._followIconImage, true);
       this.ftext.text = "フォローを外す";
     } else {
-      UUExt.SetActive((MonoBehaviour)this._followIconImage, false);
+      UUExt.SetActive(this._followIconImage, false);
       this.ftext.text = "フォローする";
     }
     if(info.followed)
-      UUExt.SetActive((MonoBehaviour)this._followerIconImage, true);
+      UUExt.SetActive(this._followerIconImage, true);
     else
-      UUExt.SetActive((MonoBehaviour)this._followerIconImage, false);
+      UUExt.SetActive(this._followerIconImage, false);
     this._rank.text = info.level.ToString();
     this._comment.text = info.comment;
   }
 
   public void ActorSetUp(MUActorAppearances ap) {
     List<IRequest> requests = new List<IRequest>();
-    requests.Add(MUActor.GetLoadRequests(ap, MUActSetData.def, (Action<ResultCode, MUActor.ResourceSet, MUActor.OverrideMotionDictionary>) ((code, ars, motions) => {
+    requests.Add(MUActor.GetLoadRequests(ap, MUActSetData.def, (code, ars, motions) => {
       this.gameObject.SetActive(true);
       this._actor.SetAppearance(ars, motions);
-    })));
-    RequestGroup.LoadGroup(requests.ToArray(), (OnCompletion<UnityEngine.Object>) (result => { }),
-      (OnProgress) (pv => {}), (string)null, 16);
+    }));
+    RequestGroup.LoadGroup(requests.ToArray(), result => { },
+      pv => {}, null, 16);
   }
 
   public void ShowDetail(MUFriendJWData.FollowerData info) {
