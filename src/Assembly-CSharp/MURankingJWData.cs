@@ -80,9 +80,9 @@ public class MURankingJWData : MonoBehaviour {
 
     protected override void PropertyProcess(JWData.PropertyProcessor proc, JWData parent) {
       base.PropertyProcess(proc, parent);
-      proc.DataProperty<MURankingJWData.RankingInfo>("rankingInfo", ref this._rankinginfo, (JWData)this);
-      proc.DataProperty<MURankingJWData.MyRank>("myRank", ref this._myrank, (JWData)this);
-      proc.DataProperty<MURankingJWData.RankingList>("list", ref this._list, (JWData)this);
+      proc.DataProperty<MURankingJWData.RankingInfo>("rankingInfo", ref this._rankinginfo, this);
+      proc.DataProperty<MURankingJWData.MyRank>("myRank", ref this._myrank, this);
+      proc.DataProperty<MURankingJWData.RankingList>("list", ref this._list, this);
     }
   }
 
@@ -231,7 +231,7 @@ public class MURankingJWData : MonoBehaviour {
       proc.Property("point", ref this._point, 0);
       proc.Property("nickename", ref this._username, string.Empty);
       proc.Property("level", ref this._userlevel, 0);
-      proc.DataProperty<MURankingJWData.FavoriteActorData>("favoriteActor", ref this._favactordata, (JWData)this);
+      proc.DataProperty<MURankingJWData.FavoriteActorData>("favoriteActor", ref this._favactordata, this);
     }
   }
 
