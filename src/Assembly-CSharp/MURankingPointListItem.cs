@@ -19,7 +19,7 @@ public class MURankingPointListItem : MUUIListItemView {
   public override void UpdateStatus() {
     base.UpdateStatus();
     this.iteminfo = this.info as MURankingJWData.RankingListItemInfo;
-    if((Object)this.iteminfo.root == (Object)null)
+    if(this.iteminfo.root == null)
       this.iteminfo.root = this._button.GetComponent<RectTransform>();
     if(this.iteminfo.ismyrank)
       this.myrankbg.enabled = true;
