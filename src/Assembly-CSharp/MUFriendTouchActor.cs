@@ -68,14 +68,14 @@ public class MUFriendTouchActor : MUTouchActor {
     if(list.Count == 1) {
       MUActorAppearance.Elements elements = new MUActorAppearance.Elements(list[0].appearanceId);
       elements.chara = list[0].actorid;
-      this.actor.appearance = (MUActorAppearance)elements;
+      this.actor.appearance = elements;
     } else if(list.Count > 1) {
       MUActorAppearances muActorAppearances = new MUActorAppearances();
       MUActorAppearance.Elements elements1 = new MUActorAppearance.Elements(list[0].appearanceId);
       MUActorAppearance.Elements elements2 = new MUActorAppearance.Elements(list[1].appearanceId);
       elements1.chara = list[0].actorid;
-      muActorAppearances[0] = (MUActorAppearance)elements1;
-      muActorAppearances[1] = (MUActorAppearance)elements2;
+      muActorAppearances[0] = elements1;
+      muActorAppearances[1] = elements2;
       this.actor.appearances = muActorAppearances;
     }
   }
@@ -98,13 +98,12 @@ public class MUFriendTouchActor : MUTouchActor {
   }
 
   public override void OnPointerUp(PointerEventData eventData) {
-    Ray ray = this._camera.ScreenPointToRay((Vector3)eventData.position);
+    Ray ray = this._camera.ScreenPointToRay(eventData.position);
     RaycastHit raycastHit;
     if(!Physics.Raycast(ray, out raycastHit)) {
       return;
     }
-    float time = Time.time;
-    if(time < this._pointerDown && this._showDetailCanvas != null) {
+    if(Time.time < this._pointerDown && this._showDetailCanvas != null) {
       this._showDetailCanvas(this._followerData);
       this._updateSelectActor(this);
     }
