@@ -38,7 +38,7 @@ public class MUFriendUIMenu : MUBaseCanvas {
   }
 
   private IEnumerator coDelay() {
-    yield return (object)null;
+    yield return null;
     this.fadeImage.transform.SetAsFirstSibling();
     this._root.transform.SetAsFirstSibling();
   }
@@ -58,8 +58,8 @@ public class MUFriendUIMenu : MUBaseCanvas {
     }
     this._sceneLabel.sprite = labelInfo.labelImage;
     this._sceneLabel.SetNativeSize();
-    float num = this._sceneLabel.rectTransform.sizeDelta.x / 2f;
-    this._sceneLabel.transform.localPosition = new Vector3(this._originPos.x + (280f + num), this._originPos.y, this._originPos.z);
+    float halfWidth = this._sceneLabel.rectTransform.sizeDelta.x / 2f;
+    this._sceneLabel.transform.localPosition = new Vector3(this._originPos.x + (280f + halfWidth), this._originPos.y, this._originPos.z);
     this._sceneLabel.color = new Color(1f, 1f, 1f, 0.0f);
     uTools.uTweenAlpha.Begin(this._sceneLabel.gameObject, 1f, 0.0f, 0.0f, 1f);
   }
@@ -70,7 +70,7 @@ public class MUFriendUIMenu : MUBaseCanvas {
         return labelInfo;
       }
     }
-    return (LabelInfo)null;
+    return null;
   }
 
   public void DrawOrder() {
