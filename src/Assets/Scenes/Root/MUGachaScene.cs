@@ -82,39 +82,39 @@ public partial class MUGachaScene : MUScene
 		{
 			MUCostumeGachaJWData.GachaTopData gachaTopData = JWData.Create<MUCostumeGachaJWData.GachaTopData>(responce.data);
 			List<MUCostumeGachaJWData.GachaSeriesData> gachaSeriesList = gachaTopData.gachaSeriesList;
-			List<int> list = new List<int>();
-			foreach (MUCostumeGachaJWData.GachaSeriesData item in gachaSeriesList)
+			List<int> itemIds = new List<int>();
+			foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries in gachaSeriesList)
 			{
-				foreach (MUCostumeGachaJWData.GachaButtonData gachaButtonList in item.gachaButtonList)
+				foreach (MUCostumeGachaJWData.GachaButtonData gachaButton in gachaSeries.gachaButtonList)
 				{
-					if (!list.Contains(gachaButtonList.mainItemId) && gachaButtonList.mainItemId != 0 && gachaButtonList.mainItemId != 1 && gachaButtonList.mainItemId != 2)
+					if (!itemIds.Contains(gachaButton.mainItemId) && gachaButton.mainItemId != 0 && gachaButton.mainItemId != 1 && gachaButton.mainItemId != 2)
 					{
-						list.Add(gachaButtonList.mainItemId);
+						itemIds.Add(gachaButton.mainItemId);
 					}
 				}
 			}
 			progressValue += 0.1f;
 			progress.Invoke(progressValue);
-			if (list.Count > 0)
+			if (itemIds.Count > 0)
 			{
 				MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.Item.ItemInfo(delegate(UUServerApi.IApi api2, UUServerApi.Response responce2)
 				{
-					JWDataList<MUItemData> jWDataList = JWData.Create<JWDataList<MUItemData>>(responce2.data.AsDictionary(), "result");
-					foreach (MUCostumeGachaJWData.GachaSeriesData item2 in gachaSeriesList)
+					JWDataList<MUItemData> itemDataList = JWData.Create<JWDataList<MUItemData>>(responce2.data.AsDictionary(), "result");
+					foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries in gachaSeriesList)
 					{
-						foreach (MUCostumeGachaJWData.GachaButtonData gachaButtonList2 in item2.gachaButtonList)
+						foreach (MUCostumeGachaJWData.GachaButtonData gachaButton in gachaSeries.gachaButtonList)
 						{
-							foreach (MUItemData item3 in (JWDataCollectionReader<MUItemData>)jWDataList)
+							foreach (MUItemData itemData in itemDataList)
 							{
-								if (item3.itemId == gachaButtonList2.mainItemId)
+								if (itemData.itemId == gachaButton.mainItemId)
 								{
-									gachaButtonList2.SetItemData(item3);
+									gachaButton.SetItemData(itemData);
 								}
 							}
 						}
 					}
 					SetupScene2(progressValue, gachaSeriesList, progress, completion);
-				}, list));
+				}, itemIds));
 			}
 			else
 			{
@@ -140,39 +140,39 @@ public partial class MUGachaScene : MUScene
 		}
 		MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.Costume.MasterList(cosIdList, delegate(UUServerApi.IApi api, UUServerApi.Response responce)
 		{
-			JWDataList<MUCostumeMasterData> jWDataList = JWData.Create<JWDataList<MUCostumeMasterData>>(responce.data);
-			List<UUResources.IRequest> list = new List<UUResources.IRequest>();
-			_uiBackground.AddResourcesRequests(list);
-			_uiCanvas.AddResourcesRequests(list);
-			Dictionary<string, Sprite> _resourceBannerDic = new Dictionary<string, Sprite>();
+			JWDataList<MUCostumeMasterData> costumeMasterList = JWData.Create<JWDataList<MUCostumeMasterData>>(responce.data);
+			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
+			_uiBackground.AddResourcesRequests(requests);
+			_uiCanvas.AddResourcesRequests(requests);
+			Dictionary<string, Sprite> bannerSprites = new Dictionary<string, Sprite>();
 			foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries in gachaSeriesList)
 			{
-				list.Add(new UUResources.Request<Texture>(gachaSeries.bannerPath, delegate(UUResources.Result<Texture> result)
+				requests.Add(new UUResources.Request<Texture>(gachaSeries.bannerPath, delegate(UUResources.Result<Texture> result)
 				{
-					_resourceBannerDic.Add(result.path, result.asset.ToSprite());
+					bannerSprites.Add(result.path, result.asset.ToSprite());
 				}));
 			}
-			MUTutorialSlide tutorialSlide = MUTutorialSlide.AddResourcesRequestsNotDisplayed(MUTutorialSlide.SlideType.Gacha, list);
-			UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate
+			MUTutorialSlide tutorialSlide = MUTutorialSlide.AddResourcesRequestsNotDisplayed(MUTutorialSlide.SlideType.Gacha, requests);
+			UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate
 			{
-				foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries2 in gachaSeriesList)
+				foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries in gachaSeriesList)
 				{
-					if (_resourceBannerDic.TryGetValue(gachaSeries2.bannerPath, out Sprite value))
+					if (bannerSprites.TryGetValue(gachaSeries.bannerPath, out Sprite bannerSprite))
 					{
-						gachaSeries2.SetBannerSprite(value);
+						gachaSeries.SetBannerSprite(bannerSprite);
 					}
 				}
 				_costumeGachaList = new List<MUCostumeGachaJWData.GachaSeriesData>();
 				_materialGachaList = new List<MUCostumeGachaJWData.GachaSeriesData>();
-				foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries3 in gachaSeriesList)
+				foreach (MUCostumeGachaJWData.GachaSeriesData gachaSeries in gachaSeriesList)
 				{
-					if (gachaSeries3.tabId == 1)
+					if (gachaSeries.tabId == 1)
 					{
-						_costumeGachaList.Add(gachaSeries3);
+						_costumeGachaList.Add(gachaSeries);
 					}
 					else
 					{
-						_materialGachaList.Add(gachaSeries3);
+						_materialGachaList.Add(gachaSeries);
 					}
 				}
 				_costumeGachaList.Sort((MUCostumeGachaJWData.GachaSeriesData a, MUCostumeGachaJWData.GachaSeriesData b) => a.orderNo - b.orderNo);
@@ -235,21 +235,21 @@ public partial class MUGachaScene : MUScene
 		{
 			camera.gameObject.SetActive(false);
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(_showObj, Vector3.right * 4000f, Quaternion.identity) as GameObject;
-		MUCreateCostumeCompletionManager cpManager = gameObject.GetComponent<MUCreateCostumeCompletionManager>();
+		GameObject showObject = UnityEngine.Object.Instantiate(_showObj, Vector3.right * 4000f, Quaternion.identity) as GameObject;
+		MUCreateCostumeCompletionManager cpManager = showObject.GetComponent<MUCreateCostumeCompletionManager>();
 		cpManager.Init(showResultList[0]);
-		gameObject.SetActive(value: true);
-		Animator anim = gameObject.GetComponent<Animator>();
+		showObject.SetActive(value: true);
+		Animator anim = showObject.GetComponent<Animator>();
 		while (!UnityEngine.Input.GetMouseButtonDown(0))
 		{
 			AnimatorStateInfo currentAnimatorStateInfo = anim.GetCurrentAnimatorStateInfo(0);
 			yield return null;
 		}
 		yield return new WaitForSeconds(cpManager.FadeOout());
-		UnityEngine.Object.Destroy(gameObject);
-		foreach (Camera camera2 in _cameraList)
+		UnityEngine.Object.Destroy(showObject);
+		foreach (Camera camera in _cameraList)
 		{
-			camera2.gameObject.SetActive(value: true);
+			camera.gameObject.SetActive(value: true);
 		}
 		uTools.uTweenAlpha.Begin(_uiCanvas.fadeImage.gameObject, 0.2f, 0f, 1f, 0f);
 		yield return new WaitForSeconds(0.2f);
