@@ -272,12 +272,12 @@ public class MUACMainCamera : MonoBehaviour
             }, null)
         }, completion);
         UUExtEventDelegator.FixedLoop(this, () => {
-            bool flag = updates.Update(Time.deltaTime);
+            bool running = updates.Update(Time.deltaTime);
             if (onChangePosition != null)
             {
                 onChangePosition(transform);
             }
-            return flag;
+            return running;
         }, true);
     }
 
