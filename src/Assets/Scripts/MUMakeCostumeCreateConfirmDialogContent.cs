@@ -45,8 +45,8 @@ public class MUMakeCostumeCreateConfirmDialogContent : MUDialogContent
             MakeCostumeData.NeedMaterialData material = costumeData.materialList[i];
             _itemList[i].gameObject.SetActive(true);
             _itemList[i].icon = costumeData.GetSprite("iti" +  costumeData.materialList[i].itemId);
-            int num = MUGameManager.instance.ownUserData.items.AtId(material.itemId).have;
-            _itemList[i].SetHaveNeed(material.num.ToString(), num.ToString());
+            int haveNum = MUGameManager.instance.ownUserData.items.AtId(material.itemId).have;
+            _itemList[i].SetHaveNeed(material.num.ToString(), haveNum.ToString());
         }
 
         if (costumeData.haveFlg)

@@ -62,11 +62,11 @@ public class MUMakeCostumeListItemView : MUUIListItemView
                 MUItemData item = MUGameManager.instance.ownUserData.items.AtId(cmd.costumeData.materialList[i].itemId);
                 _itemList[i].icon = cmd.costumeData.GetSprite(item.resourceId);
                 _itemList[i].itemid = cmd.costumeData.materialList[i].itemId;
-                int num = MUGameManager.instance.ownUserData.items.AtId(cmd.costumeData.materialList[i].itemId).have;
+                int haveNum = MUGameManager.instance.ownUserData.items.AtId(cmd.costumeData.materialList[i].itemId).have;
                 int needNum = cmd.costumeData.materialList[i].num;
-                _itemList[i].haveNeed = num.ToString() + "/" + needNum.ToString();
-                if (num < needNum) { _button.buttonEnabled = false; _canvasGroup.alpha = 0.5f; }
-                if (isTrade == true) { isTrade = (num >= needNum) ? true : false; } 
+                _itemList[i].haveNeed = haveNum.ToString() + "/" + needNum.ToString();
+                if (haveNum < needNum) { _button.buttonEnabled = false; _canvasGroup.alpha = 0.5f; }
+                if (isTrade == true) { isTrade = (haveNum >= needNum) ? true : false; } 
             }
             _isTrade = isTrade;
         }
