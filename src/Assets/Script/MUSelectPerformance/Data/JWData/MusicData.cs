@@ -86,11 +86,11 @@ namespace MUSelectPerformanceJWData {
             proc.Property("offVocalClip", ref _offVocalClip, string.Empty);
             UU.JWDataList<MUSelectPerformanceJWData.StageData> stageDataList = null;
             proc.DataProperty<UU.JWDataList<MUSelectPerformanceJWData.StageData>>("stageList", ref stageDataList, this);
-            if ((object)_stageList == null)
+            if (_stageList == null)
             {
                 _stageList = new System.Collections.Generic.List<MUSelectPerformanceJWData.StageData>();
             }
-            foreach (MUSelectPerformanceJWData.StageData stage in (UU.JWDataCollectionReader<MUSelectPerformanceJWData.StageData>)stageDataList)
+            foreach (MUSelectPerformanceJWData.StageData stage in stageDataList)
             {
                 _stageList.Add(stage);
             }

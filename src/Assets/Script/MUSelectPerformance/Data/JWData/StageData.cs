@@ -98,11 +98,11 @@ namespace MUSelectPerformanceJWData {
             proc.Property("cost", ref _cost, 0);
             UU.JWDataList<MUSelectPerformanceJWData.StageResourceData> resourceDataList = null;
             proc.DataProperty<UU.JWDataList<MUSelectPerformanceJWData.StageResourceData>>("stageResource", ref resourceDataList, this);
-            if ((object)_stageResourceList == null)
+            if (_stageResourceList == null)
             {
                 _stageResourceList = new System.Collections.Generic.List<MUSelectPerformanceJWData.StageResourceData>();
             }
-            foreach (MUSelectPerformanceJWData.StageResourceData resource in (UU.JWDataCollectionReader<MUSelectPerformanceJWData.StageResourceData>)resourceDataList)
+            foreach (MUSelectPerformanceJWData.StageResourceData resource in resourceDataList)
             {
                 _stageResourceList.Add(resource);
             }
