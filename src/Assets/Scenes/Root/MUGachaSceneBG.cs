@@ -29,7 +29,7 @@ public class MUGachaSceneBG : MonoBehaviour
 			bgEffect.transform.localPosition += Vector3.right;
 			if (bgEffect.transform.localPosition.x >= INTERVAL)
 			{
-				bgEffect.transform.localPosition = Vector3.right * -1920f;
+				bgEffect.transform.localPosition = Vector3.right * -INTERVAL;
 			}
 		}
 	}
