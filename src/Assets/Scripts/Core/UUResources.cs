@@ -1628,7 +1628,7 @@ public partial class UUResources : UUMonoBehaviour
                         {
                             case ResultCode.CRCMismatch:
                                 {
-                                    if (retryCount < 5)
+                                    if (retryCount < RetryMaxCountForCRCMismatch)
                                     {
 										_DelayActionWithFrameCount( () =>
 										{
@@ -1867,7 +1867,7 @@ public partial class UUResources : UUMonoBehaviour
                         }
                     case ResultCode.CRCMismatch:
                         {
-                            if (retryCount < 5)
+                            if (retryCount < RetryMaxCountForCRCMismatch)
                             {
                                 _DelayActionWithFrameCount( () =>
                                 {
