@@ -19,37 +19,37 @@ public class MUStoryRehearsalSelectCast : MUBaseCanvas
     public void UpdateStatusWindow(int performerId, MUCostumeSettingJWData.CostumeSettingSeriesList seriesList, MUStarAttr attr)
     {
         MUActorData actorData = MUGameManager.instance.ownUserData.GetActorData(performerId);
-        List<MUCostumeData> list = new List<MUCostumeData>();
+        List<MUCostumeData> costumeDatas = new List<MUCostumeData>();
         using (List<int>.Enumerator enumerator = actorData.costumes.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
-                int current = enumerator.Current;
-                if (current != 0) list.Add(MUGameManager.instance.ownUserData.costumes.AtId(current));
+                int costumeId = enumerator.Current;
+                if (costumeId != 0) costumeDatas.Add(MUGameManager.instance.ownUserData.costumes.AtId(costumeId));
             }
         }
-        using (List<MUCostumeData>.Enumerator enumerator2 = list.GetEnumerator())
+        using (List<MUCostumeData>.Enumerator enumerator2 = costumeDatas.GetEnumerator())
         {
             while (enumerator2.MoveNext())
             {
-                foreach (MUSkillData current2 in enumerator2.Current.skills)
+                foreach (MUSkillData skill in enumerator2.Current.skills)
                 {
-                    if (!current2.isPassiveSkill)
+                    if (!skill.isPassiveSkill)
                     {
-                        this._singerDetailWindow.SetActSkillInfo(current2.name, current2.summary);
+                        this._singerDetailWindow.SetActSkillInfo(skill.name, skill.summary);
                     }
                 }
             }
         }
         this._singerDetailWindow.SetSingerSkillInfo();
         MUCostumeSettingJWData.CostumeSettingSeriesListInfo costumeInSyncSeries = null;
-        if (list.Count == 2 && list[0].seriesid == list[1].seriesid)
+        if (costumeDatas.Count == 2 && costumeDatas[0].seriesid == costumeDatas[1].seriesid)
         {
-            foreach (MUCostumeSettingJWData.CostumeSettingSeriesListInfo current3 in seriesList.result)
+            foreach (MUCostumeSettingJWData.CostumeSettingSeriesListInfo info in seriesList.result)
             {
-                if (current3.costumeseriesid == list[0].seriesid)
+                if (info.costumeseriesid == costumeDatas[0].seriesid)
                 {
-                    costumeInSyncSeries = current3;
+                    costumeInSyncSeries = info;
                 }
             }
         }
