@@ -54,10 +54,10 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
         this._decideButton.interactable = true;
         if (this._repertoireList != null && repertoireId != 0)
         {
-            int num = this._repertoireList.FindIndex((MUSelectPerformanceJWData.RepertoireData d) => d.repertoireId == repertoireId);
-            if (num >= 0)
+            int index = this._repertoireList.FindIndex((MUSelectPerformanceJWData.RepertoireData d) => d.repertoireId == repertoireId);
+            if (index >= 0)
             {
-                this._view.currentPosition = (float)num;
+                this._view.currentPosition = index;
             }
         }
     }
@@ -79,7 +79,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             }));
             requests.Add(new Request<Texture2D>("musicjacket/" + repertoire.music.jacketId, (Result<Texture2D> result) =>
             {
-                Vector2 size = new Vector2((float)result.asset.width, (float)result.asset.height);
+                Vector2 size = new Vector2(result.asset.width, result.asset.height);
                 Sprite sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, size), Vector2.one / 2f);
                 sprite.name = result.asset.name;
                 this._jacketList.Add(sprite);
@@ -99,7 +99,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             this._rightArrow.SetActive(true);
             this._leftArrow.SetActive(true);
             this._rightArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * 10f + 400f, 0f, 0f);
-            this._leftArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * -10f + -400f, 0f, 0f);
+            this._leftArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * -10f - 400f, 0f, 0f);
         }
     }
 
@@ -118,28 +118,28 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
 
     public List<MUSelectPerformanceMusicUnit> InitMusicUnit(List<MUSelectPerformanceJWData.RepertoireData> repertoireList)
     {
-        List<MUSelectPerformanceMusicUnit> list = new List<MUSelectPerformanceMusicUnit>();
-        List<MUSelectPerformanceJWData.RepertoireData> list2 = new List<MUSelectPerformanceJWData.RepertoireData>(repertoireList);
+        List<MUSelectPerformanceMusicUnit> musicUnitList = new List<MUSelectPerformanceMusicUnit>();
+        List<MUSelectPerformanceJWData.RepertoireData> orderRepertoireList = new List<MUSelectPerformanceJWData.RepertoireData>(repertoireList);
         if (this._logData.repertoireId != 0)
         {
-            MUSelectPerformanceJWData.RepertoireData repertoireData = null;
-            foreach (MUSelectPerformanceJWData.RepertoireData current in list2)
+            MUSelectPerformanceJWData.RepertoireData targetData = null;
+            foreach (MUSelectPerformanceJWData.RepertoireData data in orderRepertoireList)
             {
-                if (this._logData.repertoireId == current.repertoireMissionId)
+                if (this._logData.repertoireId == data.repertoireMissionId)
                 {
-                    Sprite mockSprite = this.GetMockSprite(current.music.jacketId);
-                    list.Add(new MUSelectPerformanceMusicUnit(current, mockSprite, this._logData.singerId, this._logData.difficulty));
-                    repertoireData = current;
+                    Sprite sprite = this.GetMockSprite(data.music.jacketId);
+                    musicUnitList.Add(new MUSelectPerformanceMusicUnit(data, sprite, this._logData.singerId, this._logData.difficulty));
+                    targetData = data;
                 }
             }
-            if (repertoireData != null)
+            if (targetData != null)
             {
-                list2.Remove(repertoireData);
+                orderRepertoireList.Remove(targetData);
             }
-            foreach (MUSelectPerformanceJWData.RepertoireData current2 in list2)
+            foreach (MUSelectPerformanceJWData.RepertoireData data in orderRepertoireList)
             {
-                Sprite mockSprite2 = this.GetMockSprite(current2.music.jacketId);
-                list.Add(new MUSelectPerformanceMusicUnit(current2, mockSprite2, 0, MUStageDifficulty.Type.Easy));
+                Sprite sprite = this.GetMockSprite(data.music.jacketId);
+                musicUnitList.Add(new MUSelectPerformanceMusicUnit(data, sprite, 0, MUStageDifficulty.Type.Easy));
             }
         }
         else
@@ -148,18 +148,18 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             {
                 while (enumerator2.MoveNext())
                 {
-                    MUSelectPerformanceJWData.RepertoireData current3 = enumerator2.Current;
-                    Sprite mockSprite3 = this.GetMockSprite(current3.music.jacketId);
-                    list.Add(new MUSelectPerformanceMusicUnit(current3, mockSprite3, 0, MUStageDifficulty.Type.Easy));
+                    MUSelectPerformanceJWData.RepertoireData data = enumerator2.Current;
+                    Sprite sprite = this.GetMockSprite(data.music.jacketId);
+                    musicUnitList.Add(new MUSelectPerformanceMusicUnit(data, sprite, 0, MUStageDifficulty.Type.Easy));
                 }
             }
         }
-        return list;
+        return musicUnitList;
     }
 
     public void SetMusicUnit(List<MUSelectPerformanceMusicUnit> cellDataList)
     {
-        this._view.SetData(cellDataList, new Action(this.FinishMoveAction));
+        this._view.SetData(cellDataList, this.FinishMoveAction);
         int num = 0;
         foreach (Transform transform in this._view.transform)
         {
@@ -167,17 +167,17 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             {
                 transform.gameObject.SetActive(true);
             }
-            MUSelectPerformanceMusicCell component = transform.GetComponent<MUSelectPerformanceMusicCell>();
-            component._buttonAction += delegate
+            MUSelectPerformanceMusicCell cell = transform.GetComponent<MUSelectPerformanceMusicCell>();
+            cell._buttonAction += delegate
             {
                 this.FinishMoveAction();
             };
-            component._moving += delegate
+            cell._moving += delegate
             {
                 this._isMoving = true;
                 this._decideButton.interactable = false;
             };
-            component.Init(true);
+            cell.Init(true);
         }
     }
 
@@ -270,7 +270,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
                 cellList.Add(item2.gameObject.GetComponent<MUSelectPerformanceMusicCell>());
             }
         }
-        while (cellList.TrueForAll(new Predicate<MUSelectPerformanceMusicCell>(this.DelayGetCell)))
+        while (cellList.TrueForAll(this.DelayGetCell))
         {
             yield return null;
         }
@@ -288,7 +288,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
 
     private bool DelayGetCell(MUSelectPerformanceMusicCell cell)
     {
-        return (cell.GetDistance() == 1f) ? true : false;
+        return cell.GetDistance() == 1f;
     }
 
     public void SetMusic()
@@ -342,11 +342,11 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             this._element.sprite = info.repertoire.stageIcon;
             this._cost.text = "x" + info.currentStage.cost.ToString();
             Sprite sprite = null;
-            foreach (MUStoryRehearsalTopMenu.RankStatus current in this._rankInfoList)
+            foreach (MUStoryRehearsalTopMenu.RankStatus status in this._rankInfoList)
             {
-                if (current.name == info.currentStage.maxRank)
+                if (status.name == info.currentStage.maxRank)
                 {
-                    sprite = current.image;
+                    sprite = status.image;
                 }
             }
             this._rank.sprite = sprite;
@@ -354,9 +354,9 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
 
         public void SetSingerName(int id)
         {
-            string text;
-            MUADCharacterID.characterID.TryGetValue(id, out text);
-            this._singer.text = text;
+            string singerName;
+            MUADCharacterID.characterID.TryGetValue(id, out singerName);
+            this._singer.text = singerName;
         }
 
         public void SetSingerName(string setName)
