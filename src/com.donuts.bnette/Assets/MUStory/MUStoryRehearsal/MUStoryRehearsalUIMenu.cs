@@ -47,8 +47,8 @@ public class MUStoryRehearsalUIMenu : MUBaseCanvas
         }
         this._sceneLabel.sprite = labelInfo.labelImage;
         this._sceneLabel.SetNativeSize();
-        float num = this._sceneLabel.rectTransform.sizeDelta.x / 2f;
-        this._sceneLabel.transform.localPosition = new Vector3(this._originPos.x + (280f + num), this._originPos.y, this._originPos.z);
+        float halfWidth = this._sceneLabel.rectTransform.sizeDelta.x / 2f;
+        this._sceneLabel.transform.localPosition = new Vector3(this._originPos.x + (280f + halfWidth), this._originPos.y, this._originPos.z);
         this._sceneLabel.color = new Color(1f, 1f, 1f, 0f);
         uTweenAlpha.Begin(this._sceneLabel.gameObject, 1f, 0f, 0f, 1f);
     }
