@@ -108,9 +108,9 @@ public class MUStoryEventTopMenu : MUBaseCanvas {
 		this._selectSingerButton.interactable = true;
 
 		if(this._repertoireList !=null && repertoireId !=  0) {
-			int repertoireCount = this._repertoireList.FindIndex(d => d.repertoireId == repertoireId);
-			if(repertoireCount >=0) {
-				this._view.currentPosition = repertoireCount;
+			int index = this._repertoireList.FindIndex(d => d.repertoireId == repertoireId);
+			if(index >=0) {
+				this._view.currentPosition = index;
 			}
 		}
 
@@ -162,7 +162,7 @@ public class MUStoryEventTopMenu : MUBaseCanvas {
 			this._leftArrow.SetActive(true);
 
             this._rightArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * 10f + 400f, 0f, 0f);
-            this._leftArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * -10f + -400f, 0f, 0f);
+            this._leftArrow.transform.localPosition = new Vector3(Mathf.Sin(Time.time * 10f) * -10f - 400f, 0f, 0f);
 		}
 	}
 
@@ -328,7 +328,7 @@ public class MUStoryEventTopMenu : MUBaseCanvas {
 	}
 
 	private bool DelayGetCell(MUSelectPerformanceMusicCell cell) {
-		return (cell.GetDistance() == 1f) ? true : false;
+		return cell.GetDistance() == 1f;
 	}
 
 	public void SetMusic() {
