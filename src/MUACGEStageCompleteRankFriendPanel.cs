@@ -70,9 +70,9 @@ public class MUACGEStageCompleteRankFriendPanel : MonoBehaviour
 			this._singerFavorValueText.text = "×0";
 			this._singerFavorAddText.text = "( - )";
 		}
-		int num = this._fd.money.reward + this._fd.money.obtain;
-		this._enneValueText.text = MUEnne.GetDisplayString(this._ud.enne + num);
-		this._enneAddText.text = string.Format("(+{0})", MUEnne.GetDisplayString(num));
+		int gainedEnne = this._fd.money.reward + this._fd.money.obtain;
+		this._enneValueText.text = MUEnne.GetDisplayString(this._ud.enne + gainedEnne);
+		this._enneAddText.text = string.Format("(+{0})", MUEnne.GetDisplayString(gainedEnne));
 		return;
 	}
 
@@ -113,8 +113,8 @@ public class MUACGEStageCompleteRankFriendPanel : MonoBehaviour
 			this._audioSE.PlayOneShot(this._seExpUp, 1f);
 			UUExtEventDelegator.Loop(this, UUAnimation.NewEaseInOut(1f, delegate (float d)
 			{
-				int num = Mathf.FloorToInt(Mathf.Lerp(exp, rank.exp, d));
-				this.SetExp(num, rank.nextExp, totalAddExp + num - exp);
+				int currentExp = Mathf.FloorToInt(Mathf.Lerp(exp, rank.exp, d));
+				this.SetExp(currentExp, rank.nextExp, totalAddExp + currentExp - exp);
 				return;
 			}, delegate (bool finished)
 			{
