@@ -57,11 +57,10 @@ public class MUACGEStageCompleteRankingPanel : MonoBehaviour
 
 	public bool SetData(MUACPlayData data)
 	{
-		MUACPlayData.FinishResponse finishResponse = data.finishResponse;
-		MUACPlayData.FinishResponse.EventRanking eventRanking = this._eventRanking = finishResponse.eventRanking;
+		MUACPlayData.FinishResponse.EventRanking eventRanking = this._eventRanking = data.finishResponse.eventRanking;
 		if (eventRanking != null)
 		{
-			int num = eventRanking.point.get + eventRanking.point.special;
+			int totalPoint = eventRanking.point.get + eventRanking.point.special;
 			if (this._getEventPtAndSpecialPtText != null)
 			{
 				this._getEventPtAndSpecialPtText.text = string.Format("獲得イベントpt：<color=#FCAF04>{0:#,0}</color>pt\n特効ボーナス：<color=#FCAF04>{1:#,0}</color>pt", eventRanking.point.get, eventRanking.point.special);
@@ -86,7 +85,7 @@ public class MUACGEStageCompleteRankingPanel : MonoBehaviour
 				}
 				if (this._getTotalEventPtText != null)
 				{
-					this._getTotalEventPtText.text = string.Format("合計獲得イベントpt：<color=#FCAF04>{0:#,0}</color>pt", num);
+					this._getTotalEventPtText.text = string.Format("合計獲得イベントpt：<color=#FCAF04>{0:#,0}</color>pt", totalPoint);
 				}
 			}
 			this.SetPoint(eventRanking.point.before);
@@ -145,12 +144,12 @@ public class MUACGEStageCompleteRankingPanel : MonoBehaviour
 	public void SetPoint(int point)
 	{
 		this._totalPtText.text = string.Format("累計イベントpt：<color=#FCAF04>{0:#,0}</color>pt", point);
-		int num = 0;
+		int pointToNext = 0;
 		if (this.isValidNext)
 		{
-			num = this._eventRanking.point.next - point;
+			pointToNext = this._eventRanking.point.next - point;
 		}
-		this._nextRewardPtText.text = string.Format("次の報酬まであと <color=#FCAF04>{0:#,0}</color>pt", num);
+		this._nextRewardPtText.text = string.Format("次の報酬まであと <color=#FCAF04>{0:#,0}</color>pt", pointToNext);
 		return;
 	}
 
@@ -183,11 +182,11 @@ public class MUACGEStageCompleteRankingPanel : MonoBehaviour
 			int pPt = point;
 			UUExtEventDelegator.Loop(this, UUAnimation.NewEaseInOut(1f, (float d) =>
 			{
-				int num = Mathf.FloorToInt(Mathf.Lerp(point, targetPoint, d));
-				this.SetPoint(num);
-				if (num > pPt)
+				int currentPoint = Mathf.FloorToInt(Mathf.Lerp(point, targetPoint, d));
+				this.SetPoint(currentPoint);
+				if (currentPoint > pPt)
 				{
-					pPt = num;
+					pPt = currentPoint;
 					this._audioSE.pitch = 1f + d;
 					this._audioSE.Play();
 				}
