@@ -52,11 +52,11 @@ public class MUACGEStageComplete : MUACActorEvent
 			this._acMainCamera = value;
 			if (this._acMainCamera != null)
 			{
-				MULookAt component = this._mainCamera.GetComponent<MULookAt>();
+				MULookAt lookAt = this._mainCamera.GetComponent<MULookAt>();
 				MULerpPosition position = this._mainCamera.GetComponent<MULerpPosition>();
-				UUExt.SetTransform(component.home, this._mainCamera.transform);
+				UUExt.SetTransform(lookAt.home, this._mainCamera.transform);
 				UUExt.SetTransform(position.home, this._mainCamera.transform);
-				component.UpdateRotation();
+				lookAt.UpdateRotation();
 				position.UpdatePosition();
 				this.UpdateCamera();
 			}
@@ -91,11 +91,11 @@ public class MUACGEStageComplete : MUACActorEvent
 		MUGameManager.instance.LockUI();
 		UUExt.SetActive(this._actorController, true);
 		this._uiWhiteOut.gameObject.SetActive(true);
-		UUExtEventDelegator.FixedLoop(this, new Func<bool>(() =>
+		UUExtEventDelegator.FixedLoop(this, () =>
 		{
 			this.UpdateCamera();
 			return true;
-		}), true);
+		}, true);
 		MUSMBEvent[] behaviours = base.GetComponent<Animator>().GetBehaviours<MUSMBEvent>();
 		foreach (MUSMBEvent e in behaviours)
 		{
@@ -289,7 +289,7 @@ public class MUACGEStageComplete : MUACActorEvent
 				if (this._needShowMissionList && !MUGameManager.Tutorial.isActive)
 				{
 					this._needShowMissionList = false;
-					MUDialogs.ShowSongMissions(this._playData.finishResponse.missions, null, new Action(this.DoResume));
+					MUDialogs.ShowSongMissions(this._playData.finishResponse.missions, null, this.DoResume);
 				}
 				else
 				{

@@ -38,11 +38,11 @@ public class MUACGEStageComplete01 : MUACActorEvent
 				{
 					this._skybox.material = this._acMainCamera.skybox.material;
 				}
-				MULookAt component = this._mainCamera.GetComponent<MULookAt>();
+				MULookAt lookAt = this._mainCamera.GetComponent<MULookAt>();
 				MULerpPosition position = this._mainCamera.GetComponent<MULerpPosition>();
-				UUExt.SetTransform(component.home, this._mainCamera.transform);
+				UUExt.SetTransform(lookAt.home, this._mainCamera.transform);
 				UUExt.SetTransform(position.home, this._mainCamera.transform);
-				component.UpdateRotation();
+				lookAt.UpdateRotation();
 				position.UpdatePosition();
 				this.UpdateCamera();
 			}
@@ -74,11 +74,11 @@ public class MUACGEStageComplete01 : MUACActorEvent
 
 	private void Awake()
 	{
-		UUExtEventDelegator.FixedLoop(this, new Func<bool>(() =>
+		UUExtEventDelegator.FixedLoop(this, () =>
 		{
 			this.UpdateCamera();
 			return true;
-		}), true);
+		}, true);
 		return;
 	}
 
