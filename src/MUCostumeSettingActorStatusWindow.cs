@@ -108,8 +108,7 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 
 	public string GetResourceid(MUCostumeData basedata)
 	{
-		string text = string.Format("{0:D9}", basedata.appearanceId);
-		return "ch" + text;
+		return "ch" + string.Format("{0:D9}", basedata.appearanceId);
 	}
 
 	private void UpdateUI()
@@ -118,11 +117,11 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 		_actorNameRuby.text = GetCharactorNameRuby(actorinfo.actorid);
 		_mainicon.gameObject.SetActive(true);
 		List<UUResources.IRequest> list = new List<UUResources.IRequest>();
-		list.Add((UUResources.IRequest)new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[0])), (UUResources.OnCompletion<Texture2D>)delegate(UUResources.Result<Texture2D> result)
+		list.Add(new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[0])), delegate(UUResources.Result<Texture2D> result)
 		{
 			if (result.code == UUResources.ResultCode.Success)
 			{
-				Vector2 size = new Vector2((float)result.asset.width, (float)result.asset.height);
+				Vector2 size = new Vector2(result.asset.width, result.asset.height);
 				Sprite mainImage = Sprite.Create(result.asset, new Rect(Vector2.zero, size), Vector2.one / 2f);
 				_mainicon.mainImage = mainImage;
 			}
@@ -131,11 +130,11 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 		if (actorinfo.currentcostumesdata.Count == 2)
 		{
 			_subicon.gameObject.SetActive(true);
-			list.Add((UUResources.IRequest)new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[1])), (UUResources.OnCompletion<Texture2D>)delegate(UUResources.Result<Texture2D> result)
+			list.Add(new UUResources.Request<Texture2D>(Path.Combine("icon", GetResourceid(actorinfo.currentcostumesdata[1])), delegate(UUResources.Result<Texture2D> result)
 			{
 				if (result.code == UUResources.ResultCode.Success)
 				{
-					Vector2 size2 = new Vector2((float)result.asset.width, (float)result.asset.height);
+					Vector2 size2 = new Vector2(result.asset.width, result.asset.height);
 					Sprite mainImage2 = Sprite.Create(result.asset, new Rect(Vector2.zero, size2), Vector2.one / 2f);
 					_subicon.mainImage = mainImage2;
 				}
@@ -218,7 +217,7 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 
 	public void AddActorResourcesRequests(List<UUResources.IRequest> requests)
 	{
-		requests.Add((UUResources.IRequest)MUActor.GetLoadRequests(actorinfo.currentappearances, MUActSetData.def, delegate(UUResources.ResultCode code, MUActor.ResourceSet ars, MUActor.OverrideMotionDictionary motions)
+		requests.Add(MUActor.GetLoadRequests(actorinfo.currentappearances, MUActSetData.def, delegate(UUResources.ResultCode code, MUActor.ResourceSet ars, MUActor.OverrideMotionDictionary motions)
 		{
 			_actorcontroller.SetAppearance(ars, motions);
 		}));
@@ -226,7 +225,7 @@ public class MUCostumeSettingActorStatusWindow : MonoBehaviour
 
 	public void AddActorResourcesPreRequests(List<UUResources.IRequest> requests, MUActorAppearances app)
 	{
-		requests.Add((UUResources.IRequest)MUActor.GetLoadRequests(app, MUActSetData.def, delegate(UUResources.ResultCode code, MUActor.ResourceSet ars, MUActor.OverrideMotionDictionary motions)
+		requests.Add(MUActor.GetLoadRequests(app, MUActSetData.def, delegate(UUResources.ResultCode code, MUActor.ResourceSet ars, MUActor.OverrideMotionDictionary motions)
 		{
 			_muars = ars;
 			_muaomd = motions;
