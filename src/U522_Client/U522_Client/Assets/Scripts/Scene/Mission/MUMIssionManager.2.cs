@@ -88,7 +88,7 @@ public class MUMIssionManager : MUScene
         List<string> readAssetNameList = new List<string>();
 
 
-        ((UUServerApi)MUServerApi.instance).InvokeWWW(new Weltavan.ServerApi.SApis.Mission.List(missionName, delegate (UUServerApi.IApi api, UUServerApi.Response responce)
+        MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.Mission.List(missionName, delegate (UUServerApi.IApi api, UUServerApi.Response responce)
         {
             missionData = UU.JWData.Create<MUMissionJWData.MissionDataManager>(responce.data);
             readAssetNameList.Add(missionData.completionImage);
@@ -266,7 +266,7 @@ public class MUMIssionManager : MUScene
     public void OnPushAllGetRewardButton()
     {
         MUMissionJWData.AllRewardGet rewardAll;
-        ((UUServerApi)MUServerApi.instance).InvokeWWW(new Weltavan.ServerApi.SApis.Mission.AcceptAll(delegate (UUServerApi.IApi api, UUServerApi.Response responce)
+        MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.Mission.AcceptAll(delegate (UUServerApi.IApi api, UUServerApi.Response responce)
         {
             if(responce.code == 3001)
             {
@@ -279,16 +279,16 @@ public class MUMIssionManager : MUScene
                 Dictionary<string, int> itemDic = new Dictionary<string, int>();
                 foreach (var info in rewardAll.info)
                 {
-                    int num = 0;
+                    int count = 0;
                     Debug.Log(info.reward.name);
                     Debug.Log(info.reward.num);
-                    if (!itemDic.TryGetValue(info.reward.name, out num))
+                    if (!itemDic.TryGetValue(info.reward.name, out count))
                     {
                         itemDic.Add(info.reward.name, info.reward.num);
                     }
                     else
                     {
-                        itemDic[info.reward.name] = num + info.reward.num;
+                        itemDic[info.reward.name] = count + info.reward.num;
                     }
                     
                 }
