@@ -209,10 +209,10 @@ public class MUStoryRegularManager : MUScene
         foreach (var canvas in _changeCanvasList)
         {
             // 一致していたらtrueにする
-            bool flag = canvas.canvasName == target.canvasName ? true : false;
+            bool isTarget = canvas.canvasName == target.canvasName;
 
             // 非表示にする
-            canvas.gameObject.SetActive(flag);
+            canvas.gameObject.SetActive(isTarget);
         }
     }
 
