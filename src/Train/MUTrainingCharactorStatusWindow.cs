@@ -146,13 +146,13 @@ public class MUTrainingCharactorStatusWindow : MonoBehaviour
 
 	public void UpdateInfoStatusUpMultiple(MUTrainingJWData.AllStatus status, int count, Action StatuUpDialog = null, Action StoryUnlockDialog = null)
 	{
-		int num = count;
+		int remaining = count;
 		if (status.rhythm != null)
 		{
 			if (status.rhythm.rhythm.beforeparam < status.rhythm.rhythm.afterparam)
 			{
-				num--;
-				if (num != 0)
+				remaining--;
+				if (remaining != 0)
 				{
 					_rhythm.UpdateStatus(status.rhythm.rhythm, 1);
 				}
@@ -170,8 +170,8 @@ public class MUTrainingCharactorStatusWindow : MonoBehaviour
 		{
 			if (status.technique.technique.beforeparam < status.technique.technique.afterparam)
 			{
-				num--;
-				if (num != 0)
+				remaining--;
+				if (remaining != 0)
 				{
 					_technique.UpdateStatus(status.technique.technique, 1);
 				}
@@ -189,8 +189,8 @@ public class MUTrainingCharactorStatusWindow : MonoBehaviour
 		{
 			if (status.physical.physical.beforeparam < status.physical.physical.afterparam)
 			{
-				num--;
-				if (num != 0)
+				remaining--;
+				if (remaining != 0)
 				{
 					_physical.UpdateStatus(status.physical.physical, 1);
 				}
@@ -210,8 +210,8 @@ public class MUTrainingCharactorStatusWindow : MonoBehaviour
 		}
 		if (status.charisma.charisma.beforeparam < status.charisma.charisma.afterparam)
 		{
-			num--;
-			if (num != 0)
+			remaining--;
+			if (remaining != 0)
 			{
 				_charisma.UpdateStatus(status.charisma.charisma, 1);
 			}
@@ -228,13 +228,13 @@ public class MUTrainingCharactorStatusWindow : MonoBehaviour
 
 	public void SetInfo(MUActorData actor, GameObject asset)
 	{
-		string value = string.Empty;
-		MUADCharacterID.characterID.TryGetValue((int)actor.actorId, out value);
+		string actorName = string.Empty;
+		MUADCharacterID.characterID.TryGetValue((int)actor.actorId, out actorName);
 		_rhythm.SetStatus(actor.rhythm, actor.rhythmnextexp, actor.rhythmexp);
 		_technique.SetStatus(actor.technique, actor.techniquenextexp, actor.techniqueexp);
 		_physical.SetStatus(actor.physical, actor.physicalnextexp, actor.physicalexp);
 		_charisma.SetStatus(actor.charisma, actor.charismanextexp, actor.charismaexp);
-		_charactorName.text = value;
+		_charactorName.text = actorName;
 		_favtext.text = "× " + actor.favor.ToString();
 		StartCoroutine(CharactorSet(asset));
 	}
