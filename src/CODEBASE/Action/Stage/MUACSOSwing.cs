@@ -137,21 +137,21 @@ public class MUACSOSwing : MUACStageElement
 		float radius		= SwingRadius;
 		float unit			= 1.0f;
 
-		int num				= (int)(remainAngle / unit);
-        if (num <= 0)
+		int segmentCount				= (int)(remainAngle / unit);
+        if (segmentCount <= 0)
         {
-			num				= 1;
+			segmentCount				= 1;
         }
 
-		Vector3[] segments	= new Vector3[num + 1];
+		Vector3[] segments	= new Vector3[segmentCount + 1];
 		float originTheta	= (-90.0f - _angle * 0.5f).ToRad();
 		float startTheta	= originTheta + (theta).ToRad();
 		float endTheta		=  (remainAngle).ToRad();
 		Vector3 originCircle= new Vector3(radius * Mathf.Cos(originTheta), radius * Mathf.Sin(originTheta) + _yOffset, 0.0f);
 
-		for (int i = 0; i <= num; i++)
+		for (int i = 0; i <= segmentCount; i++)
 		{
-			float t			= startTheta + endTheta * i / num;
+			float t			= startTheta + endTheta * i / segmentCount;
 			segments[i]		= new Vector3(radius * Mathf.Cos(t), radius * Mathf.Sin(t), 0.0f) - originCircle;
 		}
 
