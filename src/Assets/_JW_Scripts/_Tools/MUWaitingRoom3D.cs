@@ -146,8 +146,8 @@ public class MUWaitingRoom3D : MonoBehaviour {
 						}
 						else
 						{
-							var costume = MUCostumeMasterData.cache.AtId((int)data.costumeInfo.tops);
-							var bcostume = MUCostumeMasterData.cache.AtId((int)data.costumeInfo.bottoms);
+							var costume = MUCostumeMasterData.cache.AtId(data.costumeInfo.tops);
+							var bcostume = MUCostumeMasterData.cache.AtId(data.costumeInfo.bottoms);
 							
 							var app = new MUActorAppearance.Elements(costume.appearanceId);
 							var bapp = new MUActorAppearance.Elements(bcostume.appearanceId);
@@ -182,8 +182,8 @@ public class MUWaitingRoom3D : MonoBehaviour {
 						}
 						else
 						{
-							var costume = MUCostumeMasterData.cache.AtId((int)data.costumeInfo.tops);
-							var bcostume = MUCostumeMasterData.cache.AtId((int)data.costumeInfo.bottoms);
+							var costume = MUCostumeMasterData.cache.AtId(data.costumeInfo.tops);
+							var bcostume = MUCostumeMasterData.cache.AtId(data.costumeInfo.bottoms);
 							
 							var app = new MUActorAppearance.Elements(costume.appearanceId);
 							var bapp = new MUActorAppearance.Elements(bcostume.appearanceId);
@@ -232,9 +232,9 @@ public class MUWaitingRoom3D : MonoBehaviour {
 
 			Debug.Log("hoge");
 			var app = new MUActorAppearance.Elements(costume.appearanceId);
-			app.chara = (int)costume.actorId;
+			app.chara = costume.actorId;
 
-			site = (int)costume.actorId;
+			site = costume.actorId;
 
 			_actor.appearance = app;
 		}
@@ -253,9 +253,9 @@ public class MUWaitingRoom3D : MonoBehaviour {
 			var app = new MUActorAppearance.Elements(costume.appearanceId);
 			var bapp = new MUActorAppearance.Elements(bcostume.appearanceId);
 			
-			app.chara = (int)costume.actorId;
+			app.chara = costume.actorId;
 			
-			site = (int)costume.actorId;
+			site = costume.actorId;
 
 			ap[0] = app;
 			ap[1] = bapp;
