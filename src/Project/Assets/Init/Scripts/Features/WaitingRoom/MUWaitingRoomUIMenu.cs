@@ -100,7 +100,7 @@ public class MUWaitingRoomUIMenu : MUBaseCanvas {
 
     public void OnPushChangeCast(int charaId, UU.JWDataList<MUWaitingRoomJWData.ActorList> actorInfoList, System.Action<int> completion)
     {
-        MUWaitingRoomDialogs.ChangeCast(charaId, actorInfoList, (System.Action<int>)completion);
+        MUWaitingRoomDialogs.ChangeCast(charaId, actorInfoList, completion);
     }
 
     public void HideWindow(MUWaitingRoomManager.ViewStatus status)
