@@ -222,7 +222,7 @@ public class MURankingScene : MUScene {
                 //送信するデータに追加
                 rankingListItemInfos.Add(listitemdata);
             }
-            _listViewController.AddItemInfos((IEnumerable<MUUIListItemView.Info>)rankingListItemInfos);
+            _listViewController.AddItemInfos(rankingListItemInfos);
         });
     }
     /// <summary>
@@ -257,7 +257,7 @@ public class MURankingScene : MUScene {
                 //送信するデータに追加
                 rankingListItemInfos.Add(listitemdata);
             }
-            _listViewController.AddItemInfos((IEnumerable<MUUIListItemView.Info>)rankingListItemInfos);
+            _listViewController.AddItemInfos(rankingListItemInfos);
         });
     }
     /// <summary>
