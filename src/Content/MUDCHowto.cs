@@ -18,7 +18,7 @@ public class MUDCHowto : MUDialogContent
 		public static void Show(JWDataList<MUDCHowtoItemView.HowtoInfo> itemInfos) {
 			var infos = new List<MUUIListItemView.Info>();
 			foreach(var itemInfo in itemInfos) {
-				infos.Add((MUUIListItemView.Info)itemInfo);
+				infos.Add(itemInfo);
 			}
 			Show(infos);
 		}
