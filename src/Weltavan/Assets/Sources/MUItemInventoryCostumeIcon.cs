@@ -25,7 +25,7 @@ public class MUItemInventoryCostumeIcon : MUItemIcon {
 			mainImage = data_.costumeIconImage;
 			value = string.Format("LV.{0}/{1}", data_.currentlevel, data_.maxLevel);
 
-			SetStar ((int)data_.rarity);
+			SetStar (data_.rarity);
 			this.data = data_;
 		}
 	}
