@@ -11,7 +11,7 @@ public class MUGameManager : MonoBehaviour
     const string AssetBundleFileName = "infos";
 
     const int UserBlockadeResponseCode = 9103;
-    const int AdventurePartLayer = 21;
+    const int AdventurePartLayer = MULayer.AdventurePart;
     const int AdventurePartCullingMask = 1 << 28;
 
     static MUGameManager s_instance;
@@ -731,7 +731,7 @@ public class MUGameManager : MonoBehaviour
                             switch (response.code)
                             {
                                 case (int)UU.ServerApi.ErrorCode.USER_POLICY_AGREE_NEEDED:
-                                case 204:
+                                case (int)UU.ServerApi.ErrorCode.AUTH_USER_NOT_EXIST:
                                     switch (code)
                                     {
                                         case UserBlockadeResponseCode:
