@@ -25,9 +25,9 @@ public class MUPuppetParts : MonoBehaviour
             UpdateSkinnedMeshRenderer(_skinnedMeshRenderer);
         }
 
-        if (_skinnedMeshRenderer != null && _skinnedMeshRenderer.gameObject.layer != 2)
+        if (_skinnedMeshRenderer != null && _skinnedMeshRenderer.gameObject.layer != MULayer.IgnoreRaycast)
         {
-            this.SetLayerToAll(2);
+            this.SetLayerToAll(MULayer.IgnoreRaycast);
         }
     }
 
