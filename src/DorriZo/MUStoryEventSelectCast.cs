@@ -112,7 +112,7 @@ public class MUStoryEventSelectCast : MUBaseCanvas {
 	private Action _showStatusDetailAction;
 
 
-	public void BoostItemActive(int isActive) { this._boostItemButton.SetActive((isActive != 0) ? true : false); }
+	public void BoostItemActive(int isActive) { this._boostItemButton.SetActive(isActive != 0); }
 
 
 	public MUStoryEventSelectCast.PerformerDetailWindow performerDetailWindow { get { return this._performerDetailWindow; } }

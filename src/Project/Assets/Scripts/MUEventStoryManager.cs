@@ -238,7 +238,7 @@ public class MUEventStoryManager : MUScene
     {
         var storyid = _eventStoryData.data.storyinfo.First(t => t.eventRenditionId == currentstoryid);
 
-        return storyid.storydata.First(id => id.novelNo == novelid).status != MUCastListJWData.StoryData.BUTTON_STATE.UNLOCK ? true : false;
+        return storyid.storydata.First(id => id.novelNo == novelid).status != MUCastListJWData.StoryData.BUTTON_STATE.UNLOCK;
     }
 
     public string UnlockTargetStory(int novelid)

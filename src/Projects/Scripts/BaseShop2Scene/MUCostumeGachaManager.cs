@@ -299,7 +299,7 @@ public class MUCostumeGachaManager : MUScene
     
     private void ShowCanvas(MUBaseCanvas targetCanvas){
         foreach(var checkCanvas in _changeCanvasList){
-            bool isTarget = (checkCanvas.canvasName == targetCanvas.canvasName) ? true : false;
+            bool isTarget = checkCanvas.canvasName == targetCanvas.canvasName;
             checkCanvas.gameObject.SetActive(isTarget);
         }
     }

@@ -12,7 +12,7 @@ namespace MUCastListJWData
 
         public bool isStoryEventCall
         {
-            get { return _isStoryEventCall == 0 ? false : true; }
+            get { return _isStoryEventCall != 0; }
         }
 
         public List<Info> infoList

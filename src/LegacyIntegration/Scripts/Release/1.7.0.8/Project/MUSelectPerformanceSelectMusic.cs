@@ -349,7 +349,7 @@ public class MUSelectPerformanceSelectMusic : MUBaseCanvas
 
 	bool DelayGetCell( MUSelectPerformanceMusicCell cell )
 	{
-		return cell.GetDistance () == 1 ? true : false;
+		return cell.GetDistance () == 1;
 	}
 
 	/// <summary>

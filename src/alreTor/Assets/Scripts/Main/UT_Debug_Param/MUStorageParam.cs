@@ -74,7 +74,7 @@ public class MUStorageParam<T> where T : MUStorageParam<T>
 		string valString;
 		int val;
 		if (Read (name, out valString) && int.TryParse (valString, out val)) {
-			return val != 0 ? true : false;
+			return val != 0;
 		}
 		Write (name, defaultValue);
 		return defaultValue;

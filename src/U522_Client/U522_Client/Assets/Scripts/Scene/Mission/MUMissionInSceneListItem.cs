@@ -34,8 +34,8 @@ public class MUMissionInSceneListItem : MUUIListItemView
         MissionInfo missionInfo = base.info as MissionInfo;
         this._button.image.sprite = (missionInfo.missionData.count == missionInfo.missionData.max) ? this._completionBtn : this._charengeBtn;
         this._label.text = ((missionInfo.missionData.count == missionInfo.missionData.max) ? _completionText : _charengeText);
-        this._charaImageInfo.Update(missionInfo.missionData, (missionInfo.missionData.count == missionInfo.missionData.max) ? true : false);
-        this._isReceive = (missionInfo.missionData.count == missionInfo.missionData.max) ? true : false;
+        this._charaImageInfo.Update(missionInfo.missionData, missionInfo.missionData.count == missionInfo.missionData.max);
+        this._isReceive = missionInfo.missionData.count == missionInfo.missionData.max;
         this._missionDetail.Update(missionInfo.missionData, missionInfo.rewardSprite);
         this._button.buttonId = string.Format("missionItemButton_{0:000}", this.index);
         switch (missionInfo.missionData.missionType)

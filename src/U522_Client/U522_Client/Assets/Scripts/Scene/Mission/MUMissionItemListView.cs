@@ -31,8 +31,8 @@ public class MUMissionItemListView : MUUIListItemView
         MissionInfo missionInfo = base.info as MissionInfo;
         this._button.image.sprite = (missionInfo.missionData.isComplete) ? this._completionBtn : this._charengeBtn;
         this._label.text = (missionInfo.missionData.isComplete) ? _completionText : _charengeText;
-        this._charaImageInfo.Update(missionInfo.missionData,(missionInfo.missionData.isComplete)? true:false);
-        this._isReceive = (missionInfo.missionData.isComplete) ? true : false;
+        this._charaImageInfo.Update(missionInfo.missionData,missionInfo.missionData.isComplete);
+        this._isReceive = missionInfo.missionData.isComplete;
         this._missionDetail.Update(missionInfo.missionData, missionInfo.rewardSprite);
         this._button.buttonId = string.Format("missionItemButton_{0:000}", this.index);
 
