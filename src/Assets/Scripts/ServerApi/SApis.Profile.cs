@@ -6,28 +6,6 @@ namespace Weltavan.ServerApi
 	{
 		public static partial class Profile
 		{
-			private static string EscapeJson(string s)
-			{
-				if (s == null) return s;
-				var sb = new System.Text.StringBuilder(s.Length);
-				foreach (char c in s)
-				{
-					switch (c)
-					{
-						case '"': sb.Append("\\\""); break;
-						case '\\': sb.Append("\\\\"); break;
-						case '\n': sb.Append("\\n"); break;
-						case '\r': sb.Append("\\r"); break;
-						case '\t': sb.Append("\\t"); break;
-						default:
-							if (c < 0x20) sb.Append("\\u").Append(((int)c).ToString("x4"));
-							else sb.Append(c);
-							break;
-					}
-				}
-				return sb.ToString();
-			}
-
 			/// <summary>プロフィール取得。</summary>
 			public class ProfileGet : SApi
 			{
@@ -58,7 +36,7 @@ namespace Weltavan.ServerApi
 				}
 
 				public override string      name { get { return "profile/setNickname"; } }
-				public override string      json { get { return "{\"nickname\":\"" + EscapeJson(_nickName) +"\"}"; } }
+				public override string      json { get { return "{\"nickname\":" + UU.JsonText.Write(_nickName) + "}"; } }
 			}
 
 			/// <summary>コメント変更</summary>
@@ -75,7 +53,7 @@ namespace Weltavan.ServerApi
 				}
 
 				public override string      name { get { return "profile/setComment"; } }
-				public override string      json { get { return "{\"comment\":\"" + EscapeJson(_comment) + "\"}"; } }
+				public override string      json { get { return "{\"comment\":" + UU.JsonText.Write(_comment) + "}"; } }
 
 			}
 

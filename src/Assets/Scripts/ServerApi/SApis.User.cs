@@ -23,26 +23,7 @@ namespace Weltavan.ServerApi
 				/// <param name="onResponse_">レスポンスが返ってきたときに呼ばれる関数。</param>
 				public Create(string deviceId, DeviceInfo.Platform platform, string playerName, string pnsToken, OnResponse onResponse_) : base(onResponse_)
 				{
-					_json = string.Format("{{\"deviceId\":\"{0}\",\"os\":\"{1}\",\"playerName\":\"{2}\",\"pnsToken\":\"{3}\"}}", deviceId, platform.ToString().ToLower(), EscapeJson(playerName), pnsToken);
-				}
-
-				static string EscapeJson(string s)
-				{
-					if (s == null) return s;
-					var sb = new System.Text.StringBuilder(s.Length);
-					foreach (char c in s)
-					{
-						switch (c)
-						{
-							case '"': sb.Append("\\\""); break;
-							case '\\': sb.Append("\\\\"); break;
-							default:
-								if (c < 0x20) sb.Append(string.Format("\\u{0:x4}", (int)c));
-								else sb.Append(c);
-								break;
-						}
-					}
-					return sb.ToString();
+					_json = string.Format("{{\"deviceId\":\"{0}\",\"os\":\"{1}\",\"playerName\":{2},\"pnsToken\":\"{3}\"}}", deviceId, platform.ToString().ToLower(), JsonText.Write(playerName), pnsToken);
 				}
 
 				public override string      name { get { return "user/create"; } }
