@@ -113,6 +113,26 @@ public class RehearsalLiveTests : LivesTest
 		Assert.Equal(MUStageDifficulty.Type.Hard, start.difficulty);
 		Assert.Equal("st_001_h_00", start.stageName);
 	}
+
+	// The last rehearsal played (play/rehearsal/list's lastPlayData: its repertoire, singer and difficulty) comes first, as
+	// it was chosen: 公演スタート starts it without a choice.
+	[Fact]
+	public void TheLastPlayedSongComesBackAsChosen()
+	{
+		ChangeState(state => state["users"][Device]["lastPlay"] = new JsonObject {
+			["rehearsal"] = new JsonObject { ["repertoireId"] = 12, ["singerId"] = 0, ["performerId"] = 1, ["difficulty"] = "normal" } });
+		ReachStoryTop();
+		Open("_rehearsal", "StoryRehearsal");
+		Assert.Equal("星屑のミラージュ", TextOf("_musicName"));
+		Click("_decideButton");
+		Click("_performanceButton");
+		WaitShows("公演確認");
+		Click("公演スタート");
+
+		var start = WaitStartData();
+		Assert.Equal(12, start.repertoireId);
+		Assert.Equal(MUStageDifficulty.Type.Normal, start.difficulty);
+	}
 }
 
 public class EventLiveTests : LivesTest
@@ -137,6 +157,16 @@ public class EventLiveTests : LivesTest
 		Assert.Equal("ミラ", start.singerOwnerName);
 		Assert.Equal("st_004_e_ev", start.stageName);
 		Assert.Equal(MUChara.ID.Momo, start.performerId);
+	}
+
+	// The event's last live played comes first.
+	[Fact]
+	public void TheLastPlayedEventSongComesFirst()
+	{
+		ChangeState(state => state["users"][Device]["lastPlay"] = new JsonObject {
+			["event"] = new JsonObject { ["repertoireId"] = 22, ["singerId"] = 101, ["performerId"] = 1, ["difficulty"] = "easy" } });
+		ReachStoryEvent();
+		Assert.Equal("ミラージュ・ナイト", TextOf("_musicName"));
 	}
 
 	// Mistake: the event's live period has ended by the device's clock (the server still shows it until its close), or

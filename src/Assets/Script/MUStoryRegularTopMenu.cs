@@ -205,7 +205,7 @@ public class MUStoryRegularTopMenu : MUBaseCanvas
             MUSelectPerformanceJWData.RepertoireData removeData = null;
             foreach (var piaku in pickupList)
             {
-                if (_logData.repertoireId == piaku.repertoireMissionId)
+                if (_logData.repertoireId == piaku.repertoireId)
                 {
                     var sprite = GetMockSprite(piaku.music.jacketId);
                     musicUnit.Add(new MUSelectPerformanceMusicUnit(piaku, sprite, _logData.singerId, _logData.difficulty));

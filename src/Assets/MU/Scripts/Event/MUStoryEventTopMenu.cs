@@ -187,7 +187,7 @@ public class MUStoryEventTopMenu : MUBaseCanvas {
 
 			MUSelectPerformanceJWData.RepertoireData targetData = null;
 			foreach(MUSelectPerformanceJWData.RepertoireData data in orderRepertoireList) {
-				if(this._logData.repertoireId == data.repertoireMissionId) {
+				if(this._logData.repertoireId == data.repertoireId) {
 					Sprite sprite = GetMockSprite(data.music.jacketId);
 					musicUnitList.Add(new MUSelectPerformanceMusicUnit(data, sprite, 0,this._logData.difficulty));
 					targetData = data;

@@ -125,7 +125,7 @@ public class MUStoryRehearsalTopMenu : MUBaseCanvas
             MUSelectPerformanceJWData.RepertoireData targetData = null;
             foreach (MUSelectPerformanceJWData.RepertoireData data in orderRepertoireList)
             {
-                if (this._logData.repertoireId == data.repertoireMissionId)
+                if (this._logData.repertoireId == data.repertoireId)
                 {
                     Sprite sprite = this.GetMockSprite(data.music.jacketId);
                     musicUnitList.Add(new MUSelectPerformanceMusicUnit(data, sprite, this._logData.singerId, this._logData.difficulty));
