@@ -112,15 +112,20 @@ public class MUCostumeSettingScene : MUScene
 	// 着替えて保存する
 	public void CostumeChange(MUCostumeWindowInfo.CostumeWindowInfo info, Action completion)
 	{
-		_actorInfo.CostumeChange(info.costumeType, info, _actorInfo.costumes);
+		var changed = _actorInfo.Clone();
+		changed.CostumeChange(info.costumeType, info, _actorInfo.costumes);
 
-		var ids = _actorInfo.currentcostumesid;
+		var ids = changed.currentcostumesid;
 		var sendData = new MUCostumeSettingJWData.CostumeSettingSendData();
 		sendData.actorid = _actorInfo.actorid;
 		sendData.position = new List<int> { 0, 1 };
 		sendData.costumeids = ids;
 
 		MUServerApi.instance.InvokeWWW(new SApis.MUServerApisEditCostume.ActorSetCostume(sendData, (api, response) => {
+			if(response.code != 0) {
+				return;
+			}
+			_actorInfo = changed;
 			MUGameManager.instance.ownUserData.GetActorData(_actorInfo.actorid).SetCostume(new List<int>(ids));
 			_statusWindow.PreLoadResource(_actorInfo, () => {
 				_statusWindow.UpdateWindowInfo(_actorInfo);
