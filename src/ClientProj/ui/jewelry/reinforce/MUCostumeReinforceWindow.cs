@@ -103,7 +103,7 @@ public class MUCostumeReinforceSelectCostumeWindow : MonoBehaviour
         }
         else
         {
-            _gauge.SetText("あと "+currentcostumedata.nextExp);
+            _gauge.SetText("あと "+(currentcostumedata.nextExp - currentcostumedata.currentExp));
         }
         
     }
