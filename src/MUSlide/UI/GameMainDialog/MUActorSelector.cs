@@ -294,12 +294,10 @@ public class MUActorSelector : MonoBehaviour {
         int loadedCount = 0;
         foreach (var actor in _actors) {
             actor.AddResourcesRequests(requests, (code) => {
-                if (code == UUResources.ResultCode.Success) {
-                    ++loadedCount;
+                ++loadedCount;
 
-                    if (_actors.Count == loadedCount) {
-                        _isLoaded = true;
-                    }
+                if (_actors.Count == loadedCount) {
+                    _isLoaded = true;
                 }
             });
         }
