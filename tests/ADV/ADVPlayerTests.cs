@@ -153,6 +153,23 @@ public class ADVPlayerTests : EngineTest
 		Assert.Equal(new[] { "loaded Success", "start", "end", "completion" }, _calls);
 	}
 
+	// A background that comes while the one before it still fades (a fade not waited for) shows and stays: the cut fade
+	// leaves nothing running.
+	[Fact]
+	public void ABackgroundCutsTheFadeBeforeIt()
+	{
+		Play("st020100010", 0);
+		var bg = _root.GetComponentInChildren<MUADBackGround>();
+		_adv.StartCoroutine(bg.coCrossFade("bg_0000", 1f, null));
+		Frames(5);
+		_adv.StartCoroutine(bg.coCrossFade("bg_0002", 0f, null));
+		Frames(20);
+		var main = Engine.Find("_backGround/_main").GetComponent<Image>();
+		var sub = Engine.Find("_backGround/_sub");
+		Assert.Equal(("bg_0002", 1f), (main.sprite.name, main.color.a));
+		Assert.True(sub == null || sub.GetComponent<Image>().color.a == 0f);
+	}
+
 	// Lines in full-width forms (＠, 、, ＝, ＆) read as the half-width ones; the loader lists what a scenario uses.
 	[Fact]
 	public void LinesReadInBothWidthsAndListTheirResources()

@@ -79,6 +79,8 @@ public class MUADBackGround : MonoBehaviour
 		if ( _isWork )
 		{
 			this.StopCoroutine( co );
+			foreach ( var tween in this._main.GetComponents<uTools.uTweenAlpha>() ) tween.enabled = false;
+			foreach ( var tween in this._sub.GetComponents<uTools.uTweenAlpha>() ) tween.enabled = false;
 			this.ChangeImage();
 		}
 		_isWork = true;
@@ -114,6 +116,8 @@ public class MUADBackGround : MonoBehaviour
 		if ( _isWork ) 
 		{
 			this.StopCoroutine( co );
+			foreach ( var tween in this._main.GetComponents<uTools.uTweenAlpha>() ) tween.enabled = false;
+			foreach ( var tween in this._sub.GetComponents<uTools.uTweenAlpha>() ) tween.enabled = false;
 			this.ChangeImage();
 		}
 		_isWork = true;
