@@ -86,6 +86,8 @@ public class CostumeReinforceJobTests : CostumeJobTest
 		var costume = Costume(User(), 1001);
 		Assert.Equal(new[] { 2, 100 }, new[] { (int)costume["level"], (int)costume["exp"] });
 		Assert.Equal(10, (int)User()["items"]["101"]);
+		// the window's gauge goes on from the new level: 100 of its 120
+		Assert.Equal("あと 20", TextOf("_selectcostumewindow/_gauge/_valuetext"));
 	}
 
 	// Without material "決定" is off; at the max level (the server's) the refine fails and nothing is spent.
@@ -229,6 +231,20 @@ public class CostumeEditJobTests : CostumeJobTest
 		Assert.Equal(new[] { 3001, 3002 }, Listed().Where(c => c.isSelect).Select(c => c.id).OrderBy(id => id));
 		Change(3003, "[3003,3002]");
 		Assert.True(Listed().First(c => c.id == 3004).isSetBonus);
+	}
+
+	// The server refuses the change (百 is gone from its data): she keeps her uniform here too.
+	[Fact]
+	public void ARefusedChangeKeepsTheWornCostume()
+	{
+		EnterEdit();
+		ChangeUser(user => user["actors"].AsArray().Remove(user["actors"].AsArray().First(a => (int)a["actorId"] == 1)));
+		Assert.True(Engine.Click(Row(List, Array.FindIndex(Listed(), c => c.id == 3001), "_button")));
+		Frames(5);
+		Click("_comparisonWindow/_button");
+		Frames(30);
+		Assert.Equal(new[] { 1001, 0 }, MUGameManager.instance.ownUserData.GetActorData(1).costumes);
+		Assert.Equal(new[] { 1001 }, Listed().Where(c => c.isSelect).Select(c => c.id));
 	}
 
 	/// Taps the costume's row, then the comparison window's change button: saved so, the window closes.
