@@ -25,9 +25,7 @@ public class RegularLiveTests : LivesTest
 		Click("_decideButton");
 		// idol 1 (her base 15) in 百の制服 (rhythm 100)
 		Assert.True(StepUntil(() => TextOf("_selectCastCanvas/_rhythm") == "115", 300));
-		Click("_performanceButton");
-		WaitShows("公演確認");
-		Click("公演スタート");
+		ConfirmTheLive();
 
 		var start = WaitStartData();
 		Assert.Equal(2, start.repertoireId);
@@ -82,9 +80,7 @@ public class RegularLiveTests : LivesTest
 		ReachStoryTop();
 		Open("_normal", "StoryRegular");
 		Click("_decideButton");
-		Click("_performanceButton");
-		WaitShows("公演確認");
-		Click("公演スタート");
+		ConfirmTheLive();
 		WaitShows("チケット不足");
 		Frames(20);
 		Assert.Null(Transition());
@@ -103,9 +99,7 @@ public class RehearsalLiveTests : LivesTest
 		Assert.Equal("はじまりのステージ", TextOf("MusicCell2/_title"));
 		Click("MusicCell2/Hard");
 		Click("_decideButton");
-		Click("_performanceButton");
-		WaitShows("公演確認");
-		Click("公演スタート");
+		ConfirmTheLive();
 
 		var start = WaitStartData();
 		Assert.Equal(11, start.repertoireId);
@@ -125,9 +119,7 @@ public class RehearsalLiveTests : LivesTest
 		Open("_rehearsal", "StoryRehearsal");
 		Assert.Equal("星屑のミラージュ", TextOf("_musicName"));
 		Click("_decideButton");
-		Click("_performanceButton");
-		WaitShows("公演確認");
-		Click("公演スタート");
+		ConfirmTheLive();
 
 		var start = WaitStartData();
 		Assert.Equal(12, start.repertoireId);
@@ -146,9 +138,7 @@ public class EventLiveTests : LivesTest
 		Assert.Equal("桜色メロディ", TextOf("MusicCell2/_title"));
 		Click("_selectSingerButton");
 		Assert.True(StepUntil(() => TextOf("_selectCastCanvas/_rhythm") == "115", 300), Engine.Dump());
-		Click("_performanceButton");
-		WaitShows("公演確認");
-		Click("公演スタート");
+		ConfirmTheLive();
 
 		var start = WaitStartData();
 		Assert.Equal(21, start.repertoireId);

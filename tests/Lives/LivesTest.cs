@@ -88,6 +88,14 @@ public abstract class LivesTest : GameTest
 		return (MUGameManager.ChangeSceneInfo)transition.GetType().GetField("_info", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transition);
 	}
 
+	/// The cast canvas's performance button → 公演確認 → 公演スタート.
+	protected void ConfirmTheLive()
+	{
+		Click("_performanceButton");
+		WaitShows("公演確認");
+		Click("公演スタート");
+	}
+
 	/// Waits for the change to ActionPart and returns the data the preparation built for it.
 	protected static MUACStartData WaitStartData()
 	{
